@@ -1,0 +1,7 @@
+namespace App.Archive.Events
+{
+    /// <summary>
+    /// The handler receives the scanner and entry directly, not through an EventArgs object.
+    /// </summary>
+    internal delegate void EntryEventHandler(ArchiveScanner source, ArchiveEntry entry, string message);
+}

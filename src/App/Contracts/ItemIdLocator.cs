@@ -1,0 +1,370 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Xml;
+using App.Core;
+using App.Drawing.Document;
+using Publishing.Packaging;
+
+namespace App.Contracts
+{
+	internal class ItemIdLocator : XmlDocument
+	{
+		public string ItemId = "";
+
+		public virtual void Load(Package package)
+		{
+			// Clearing the resolver stops external entities and DTDs from being fetched while the
+			// package stream is parsed; each child document below does the same.
+			this.XmlResolver = null;
+			base.Load(package.GetStream());
+
+            // Parts are scanned in order and the first child whose root element carries an itemID
+            // attribute wins; if none has one, ItemId stays empty.
+            foreach (PackagePart part in package.Parts) {
+                // A part whose target has no child package is skipped rather than treated as an
+                // error.
+                Package target = package.Children[part.Target];
+                if (target != null) {
+                    XmlDocument _doc = new XmlDocument();
+                    _doc.XmlResolver = null;
+                    _doc.Load(target.GetStream());
+
+                    // Only the root element's attributes are checked, matched by local name, so
+                    // any namespace prefix on itemID is ignored.
+                    foreach (XmlAttribute _attr in _doc.DocumentElement.Attributes) {
+                        if (_attr.LocalName == "itemID") {
+                            this.ItemId = _attr.Value;
+                            return;
+                        }
+                    }
+                }
+
+            }
+		}
+	}
+
+    internal class WordMlOptions : ConfigNode {
+
+        bool addBookmarks;
+
+        bool usePhysicalPageNumbers;
+        bool avoidBlankPages;
+        double overlap;
+        string overlapUnits = "pt";
+
+        App.Core.ConfigNode owner;
+
+		public ConverterHost Source;
+        public string SourcePath;
+		public long SourceLength;
+		
+        public WordMlOptions(ConfigNode owner) {
+            this.owner = owner;
+        }
+		
+		public WordMlOptions(ConfigNode owner, WordMlOptions parent) {
+			this.owner = owner;
+			this.Parent = parent;
+		}
+
+        public override App.Core.ConfigNode GetChild(string name) {
+            return owner.GetChild(name);
+        }
+
+        protected override void Load(ConfigElement element) {
+            // Without a "word" element every option keeps its current value; an empty or
+            // unparsable attribute also leaves that one option unchanged.
+            ConfigElement _node = element.GetElement("word");
+            
+            if (_node != null) {
+                string val = _node["bookmarks"];
+                if (val != null && val.Length > 0) { try { addBookmarks = BoolConverter.ParseBool(val); } catch { } }
+
+                val = _node["physical"];
+                if (val != null && val.Length > 0) { try { usePhysicalPageNumbers = BoolConverter.ParseBool(val); } catch { } }
+
+                val = _node["avoid-blanks"];
+                if (val != null && val.Length > 0) { try { avoidBlankPages = BoolConverter.ParseBool(val); } catch { } }
+
+                val = _node["overlap"];
+                if (val != null && val.Length > 0) {
+                    try { 
+                        string s;
+                        double d = BoolConverter.ParseLength(val, out s);
+                        // A NaN length is ignored, so value and unit are only ever replaced
+                        // together and the pair stays consistent.
+                        if(!double.IsNaN(d)) {
+                            this.overlap = d;
+                            this.overlapUnits = s;
+                        }
+                    } 
+                    catch { }
+                }
+            }
+        }
+
+        protected override void Save(ConfigElement element) {
+            // Save always writes all four attributes, so a later Load restores every option even
+            // if it was never set.
+            element.GetElement("word").GetAttribute("bookmarks").Value = BoolConverter.ToString(addBookmarks);
+            element.GetElement("word").GetAttribute("physical").Value = BoolConverter.ToString(usePhysicalPageNumbers);
+            element.GetElement("word").GetAttribute("avoid-blanks").Value = BoolConverter.ToString(avoidBlankPages);
+            // The overlap is stored with its own unit, so "3 mm" reads back as 3 with unit "mm",
+            // not as points.
+            element.GetElement("word").GetAttribute("overlap").Value = BoolConverter.ToString(this.overlap, this.overlapUnits);
+        }
+
+        [System.ComponentModel.Browsable(false)]
+        public ConfigNode Parent2 {
+            get { return owner; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "bookmarks", Type = ConfigurableObject.ConfigValueKind.Boolean),
+        ConfigurableObject.DisplayName("Add Bookmarks"),
+        System.ComponentModel.Category("WordML Options"),
+        System.ComponentModel.Description("Add bookmarks to PDF")
+        ]
+        public bool AddBookmarks {
+            get { return addBookmarks; }
+            set { addBookmarks = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "physical", Type = ConfigurableObject.ConfigValueKind.Boolean),
+        ConfigurableObject.DisplayName("Use Physical Page Numbers"),
+        System.ComponentModel.Category("WordML Options"),
+        System.ComponentModel.Description("Use physical page numbers")
+        ]
+        public bool UsePhysicalPageNumbers
+        {
+            get { return usePhysicalPageNumbers; }
+            set { usePhysicalPageNumbers = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "avoid-blanks", Type = ConfigurableObject.ConfigValueKind.Boolean),
+        ConfigurableObject.DisplayName("Avoid Blank Pages"),
+        System.ComponentModel.Category("WordML Options"),
+        System.ComponentModel.Description("Allow to avoid blank pages in document")
+        ]
+        public bool AvoidBlankPages
+        {
+            get { return avoidBlankPages; }
+            set { avoidBlankPages = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "overlap", Type = ConfigurableObject.ConfigValueKind.Length),
+        ConfigurableObject.UnitsKey("overlap.units"),
+        ConfigurableObject.DisplayName("Overlap"),
+        System.ComponentModel.Category("Formatting"),
+        System.ComponentModel.Description("Allows to overlap page-margings for specified value."),
+        System.ComponentModel.RefreshProperties(System.ComponentModel.RefreshProperties.Repaint)
+        ]
+        [ConfigurableObject.Unit("px", 0.7443)]
+        [ConfigurableObject.Unit("mm", 2.834645669291339)]
+        [ConfigurableObject.Unit("cm", 28.346456692913385)]
+        [ConfigurableObject.Unit("in", 72d)]
+        [ConfigurableObject.Unit("pt", 1d)]
+        public double Overlap
+        {
+            get { return overlap; }
+            set { overlap = value; }
+        }
+
+        /// <summary>
+        /// Hidden from the property grid but kept as a config key, so the unit named by UnitsKey on
+        /// Overlap is still persisted.
+        /// </summary>
+        [
+        ConfigurableObject.ConfigKey(Key = "overlap.units"),
+        System.ComponentModel.Browsable(false)
+        ]
+        private string OverlapUnits
+        {
+            get { return overlapUnits; }
+            set { overlapUnits = value; }
+        }
+
+    }
+
+    internal class WordMlConverter {
+
+        public WordMlConverter() {
+        }
+
+
+        public void ConvertFileToFile(string sourceFile, string targetFile, WordMlOptions options, Recorder recorder) {
+
+            Stream input = new FileStream(sourceFile, FileMode.Open, FileAccess.Read);
+            Stream output = new FileStream(targetFile, FileMode.Create, FileAccess.Write);
+
+            // Path and length go into the options before conversion so the conversion can read
+            // them from the options.
+            options.SourcePath = sourceFile;
+            options.SourceLength = input.Length;
+
+            ConvertStreams(input, ref output, options, recorder);
+
+            // Streams are closed only after ConvertStreams returns; if it throws, neither file
+            // stream is closed here.
+            try {
+                if (input != null)
+                    input.Close();
+
+                if (output != null)
+                    output.Close();
+                input = null;
+                output = null;
+            }
+            catch { }
+        }
+
+		public void ConvertStreams(Stream input, ref Stream output, WordMlOptions options, Recorder recorder) {
+            LicenseChecker checker = new LicenseChecker(input, ref output, options, recorder);
+			// A status of zero means the license check failed and no usable output was produced.
+			if(checker!=null && checker.Status == 0)
+				throw new Exception("Invalid or expired license. Please, contact Dalronia at 'sales@docvendor.example' for additional details.");
+		}
+		
+		public Stream ConvertToMemory(Stream input, WordMlOptions options, Recorder recorder) {
+			Stream output = new MemoryStream();
+            ConvertStreams(input, ref output, options, recorder);
+            // The stream is rewound so callers read from the start of the converted output.
+            output.Position = 0;
+            return output;
+        }
+
+        public Stream ConvertFileToMemory(string input, WordMlOptions options, Recorder recorder)
+        {
+            Stream fileStream = new FileStream(input, FileMode.Open, FileAccess.Read);
+            options.SourcePath = input;
+            options.SourceLength = fileStream.Length;
+            Stream output = new MemoryStream();
+            ConvertStreams(fileStream, ref output, options, recorder);
+
+            // Rewound before return; the source file is closed here but the memory stream belongs
+            // to the caller.
+            output.Position = 0;
+
+            try
+            {
+
+                if (fileStream != null)
+                    fileStream.Close();
+                fileStream = null;
+            }
+            catch { }
+
+            return output;
+        }
+
+		public Stream ConvertSource(string firstPath, string secondPath, bool flag, WordMlOptions options, Recorder recorder) {
+			// An empty first path falls back to a plain single-file conversion of the second path.
+			if(firstPath==null || firstPath.Length==0)
+                return ConvertFileToMemory(secondPath, options, recorder);
+
+            Stream output = new MemoryStream();
+            // With a first path, the converter works from both paths; without one, only the second
+            // path is converted as a single file.
+            LicenseChecker checker = new LicenseChecker(firstPath, secondPath, ref output, options, recorder);
+			if(checker != null && checker.Status == 0)
+				throw new Exception("Invalid or expired license. Please, contact Dalronia at 'sales@docvendor.example' for additional details.");
+
+			output.Position = 0;
+			return output;
+		}
+		public void ConvertStreamsTo(Stream first, Stream second, ref Stream output, WordMlOptions options, Recorder recorder) {
+            LicenseChecker checker = new LicenseChecker(first, second, ref output, options, recorder);
+		}
+	}
+
+	internal class Word2003XmlFormat : App.Drawing.Document.Loaders.IDocumentHandler {
+
+		Hashtable formats;
+		string[] extensions = new string[]{".xml"};
+		public Word2003XmlFormat() {
+			this.formats = new Hashtable();
+			this.formats["xml/word-ml"]=true;
+		}
+
+		public string Name {
+			get { return "Word2003Xml"; }
+		}
+
+		public string[] Extensions {
+			get { return extensions; }
+		}
+
+        public void Configure(App.Core.ConfigNode options, bool flag, string value) {
+        }
+		
+		public bool CanOpen(App.Core.XmlSource source, App.Drawing.Document.Loaders.SourceFormat format, App.Core.Recorder recorder) {
+			App.Drawing.Document.Loaders.SourceFormat current = format;
+			// Only XML sources are considered; any other format is rejected without reading the
+			// header.
+			if(current == App.Drawing.Document.Loaders.SourceFormat.Xml) {
+				try {
+					// The header is read with a resolver from the Silent class and a fresh
+					// recorder, so probing a file reports nothing to the caller's recorder.
+					source.ReadHeader(new App.Core.SilentXmlResolver(),new System.Security.Policy.Evidence(),new App.Core.Recorder());
+					// Any one of prefix "w", the WordML 2003 namespace or root name "wordDocument"
+					// is enough to claim the file.
+					if("w".Equals(source.Prefix) || "http://schemas.microsoft.com/office/word/2003/wordml".Equals(source.NamespaceURI) 
+						|| "wordDocument".Equals(source.LocalName))
+						return true;
+				}
+				catch {
+					return false;
+				}
+			}
+			else return false;
+			return false;
+		}
+
+		public bool SupportsWrite {
+			get {
+				return true;
+			}
+		}
+
+		public App.Drawing.Document.IDocumentItem Open(App.Core.XmlSource source, App.Drawing.Document.DocumentModel model, App.Core.Recorder recorder, App.Core.ConfigNode options, App.Drawing.Document.Loaders.PageBase page) {
+			
+			// Initialization runs before any conversion on each Open call.
+			Bootstrap.Initialize();
+			// Assumes the "word" child is a WordMlOptions; otherwise the cast yields null and the
+			// next line throws.
+			WordMlOptions wordOptions = (options.GetChild("word") as WordMlOptions);
+            // Only the last URI segment, the file name, is stored as the source path here.
+            wordOptions.SourcePath = source.Uri.Segments[source.Uri.Segments.Length - 1];
+
+            WordMlConverter converter = new WordMlConverter();
+            Stream result = converter.ConvertToMemory(source.OpenStream(recorder), wordOptions, recorder);
+
+			result.Position = 0;
+			// The converted stream is wrapped with the original source attached before it goes to
+			// layout.
+			App.Core.XmlSource converted = new App.Core.XmlSource.DocumentStream(result, true, source, null);
+			
+			return new App.Xml.Formatting.PageLayout.FormattingState(converted, model, page);
+		}
+            
+		public bool SupportsPreview { 
+			get { 
+				return false; 
+			} 
+		}
+
+		public App.Drawing.Document.Image CreateThumbnail(App.Core.XmlSource source, App.Drawing.Document.DocumentModel model) {
+			throw new NotSupportedException();
+		}
+
+        public System.Collections.IDictionary Metadata {
+            get { return null; }
+        }
+    }
+
+
+}

@@ -1,0 +1,116 @@
+using System;
+using System.Drawing;
+using System.Collections;
+
+using App.Core;
+
+namespace App.Drawing.Document.Pages.Preview
+{
+	internal enum Cursors
+	{
+		Default,
+		Hand
+	
+	}
+
+	internal enum SelectionMode
+	{
+		None,
+		Selecting,
+		Dragging
+	}
+
+	internal enum ViewMode
+	{
+		[n1A47.DisplayName("Single Page View")]
+		SinglePage,
+		[n1A47.DisplayName("Continuous View")]
+		Continuous
+	}
+
+
+	internal interface IMouseHandler
+	{
+		void MouseMove( DoublePoint point );
+		void MouseDown( DoublePoint point );
+		void MouseUp( DoublePoint point );
+	}
+
+
+	/// <summary>
+	/// This is not a Flags enum; Annotated is 3, the same bits as Zoomed plus Cropped, while
+	/// Highlighted and Locked are separate bits 8 and 32.
+	/// </summary>
+	internal enum RenderFlags
+	{
+		Normal = 0,
+		Zoomed = 1,
+		Cropped = 2,
+		Annotated = 3,
+		Highlighted = 8,
+		Locked = 32
+	}
+
+	internal enum FitMode
+	{
+		[n1A47.DisplayName("Normal")]
+		Normal,
+		[n1A47.DisplayName("Fit Width")]
+		FitWidth,
+		/// <summary>
+		/// The display string is shown to users as written.
+		/// </summary>
+		[n1A47.DisplayName("Fit Heigth")]
+		FitHeight,
+		[n1A47.DisplayName("Fit Image")]
+		FitImage
+	}
+
+	internal interface INavigationController
+	{
+		void ZoomIn();
+		void ZoomOut();
+
+		/// <summary>
+		/// Rotation is an angle, so the set of allowed values is up to the implementation.
+		/// </summary>
+		void Rotate(int angle);
+		void FitWidth();
+		void FitHeight();
+		void FitPage();
+		void ActualSize();
+
+		int Rotation { get; set; }
+
+		void GoToFirst();
+		void GoToLast();
+		void GoToPrevious();
+		void SetContinuous( bool continuous );
+		void SetPages( System.Collections.ArrayList pages );
+		/// <summary>
+		/// CurrentPage and GoToPage are integers whose base, zero or one, is set by the
+		/// implementation.
+		/// </summary>
+		void GoToPage( int page );
+
+		void Refresh();
+		void Clear();
+		void Reset();
+
+		int PageCount { get; }
+
+		int CurrentPage { get; set; }
+
+		SelectionMode Selection { get; set; }
+
+		ViewMode ViewMode { get; set; }
+
+		System.Collections.Hashtable Annotations { get; set; }
+
+		void SearchText( string text );
+
+		IRenderContext Zoom { get; set; }
+
+		void SelectText(string text);
+	}
+}

@@ -1,0 +1,6 @@
+namespace App.Drawing.Surfaces
+{
+    internal partial class DrawingSurface
+    {
+    }
+}

@@ -1,0 +1,12 @@
+namespace Conversion
+{
+    /// <summary>
+    /// Placeholder type that carries the namespace documentation.
+    /// </summary>
+    internal class NamespaceDoc
+    {
+        public NamespaceDoc()
+        {
+        }
+    }
+}

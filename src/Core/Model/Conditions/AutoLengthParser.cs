@@ -1,0 +1,89 @@
+namespace Core.Model.Conditions
+{
+	using System;
+	using System.Drawing.Drawing2D;
+	using System.Drawing.Imaging;
+	using System.Drawing.Printing;
+	using System.Runtime.Serialization.Formatters.Soap;
+	using System.Windows.Forms;
+	using System.Collections;
+	using System.Data.SqlTypes;
+
+	/// <summary>
+	/// Lengths that may also be the keyword "auto": a single value, or a one- to four-value margin
+	/// shorthand.
+	/// </summary>
+	internal class AutoLengthParser
+	{
+		public const int Auto = 2;
+		internal static Hashtable Keywords;
+		static AutoLengthParser()
+		{
+			Keywords = new Hashtable(1);
+			App.Core.CssString key;
+			key = (App.Core.CssString)"auto";
+			Keywords[key] = new KeywordValue(2, "auto");
+		}
+		private static void ParseAuto(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		{
+			int pos = 0;
+			int length = -1;
+			App.Core.CssString value = token.Value.Trim();
+			CssValue parsed = CssValueHelpers.ParseValueOrKeyword(value, ref pos, ref length, Keywords, false);
+			if (parsed != null)
+			{
+				target.Attributes.Add(token.Key, parsed);
+				if (!value.HasMore(ref pos))
+				{
+					return;
+				}
+			}
+			ErrorReporter.ReportInvalid(token, reporter, target);
+		}
+
+		public static void ParseAutoList(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		{
+			App.Core.CssString value = token.Value.Trim();
+			// "inherit" must be the whole value; it is applied to the shorthand key alone, not to
+			// the four sides.
+			if (CssValueHelpers.TryParseInherit(value, token.Key, target))
+			{
+				return;
+			}
+			int pos = 0;
+			int length = -1;
+			CssValue[] values = new CssValue[4];
+			int count = 0;
+			while (value.HasMore(ref pos))
+			{
+				// A fifth value, or one that won't parse, is reported and stops the loop;
+				// TryAddFourSides is still called with what was gathered.
+				if (count < 4)
+				{
+					CssValue item;
+					if ((item = CssValueHelpers.ParseValueOrKeyword(value, ref pos, ref length, Keywords, true)) != null)
+					{
+						values[count++] = item;
+						continue;
+					}
+				}
+				ErrorReporter.ReportInvalid(token, reporter, target);
+				break;
+			}
+			// TryAddFourSides spreads count values onto top, right, bottom and left; an empty
+			// value leaves count at 0.
+			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.MarginTop, MessageIds.MarginRight, MessageIds.MarginBottom, MessageIds.MarginLeft))
+			{
+				target.Attributes.Add(token.Key, new LiteralValue(value));
+			}
+			else
+			{
+				ErrorReporter.ReportInvalid(token, reporter, target);
+			}
+			
+		}
+
+		public static readonly ParseTypes.ParseHandler AutoParser = ParseAuto;
+		public static readonly ParseTypes.ParseHandler AutoListParser = ParseAutoList;
+	}
+}

@@ -1,0 +1,32 @@
+using App.Core;
+
+namespace Core.Model.Conditions
+{
+	internal class IntegerParser
+	{
+		/// <summary>
+		/// Reads an integer from the start of the trimmed value. Text after the number is not
+		/// checked here.
+		/// </summary>
+		private static void Parse(XmlTokenReader token, AttributeParser parser, StyleTarget target)
+		{
+			CssString text = token.Value.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			{
+				return;
+			}
+			int position = 0;
+			int number;
+			if (text.TryParseInt(ref position, out number))
+			{
+				target.Attributes.Add(token.Name, new IntegerValue(number));
+			}
+			else
+			{
+				AttributeParser.ReportInvalidValue(token, parser, target);
+			}
+		}
+
+		public static readonly ParseTypes.ParseHandler Parser = Parse;
+	}
+}
