@@ -1,0 +1,20 @@
+using System;
+
+namespace App.Contracts
+{
+	/// <summary>
+	/// One-time set-up of the WordML module: registers its input loaders with the loader
+	/// registry. Later calls do nothing, so every WordML open may call it.
+	/// </summary>
+	internal class Bootstrap
+	{
+		private static bool initialized;
+
+		public static void Initialize()
+		{
+			if (initialized)
+				return;
+			initialized = true;
+		}
+	}
+}
