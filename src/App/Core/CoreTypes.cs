@@ -39,6 +39,19 @@ namespace App.Core
         /// </summary>
         [XmlEnum(Name = "AllowAll")]
         AllowAll = 4294967292u,
+        Default = Reserved1,
+        Disabled = Reserved1,
+        PrintLowQuality = Print,
+        ModifyContents = Modify,
+        ChangeDocument = Modify,
+        CopyContent = CopyPaste,
+        EditAnnotations = InteractiveAndModifyAnnots,
+        Annotate = InteractiveAndModifyAnnots,
+        FillForms = Interactive,
+        ExtractForAccessibility = Extract,
+        AssemblePages = Assemble,
+        PrintHighQuality = PrintHQ,
+        AllExceptPageExtraction = Modify | InteractiveAndModifyAnnots | Interactive | Assemble,
     }
 
     internal interface ConverterHost
@@ -129,12 +142,13 @@ namespace App.Core
         Underline = 52,
         Uppercase = 53,
         Visible = 54,
+        Unknown = Default,
     }
 
     /// <summary>
     /// Raised with the renderer for each page.
     /// </summary>
-    internal delegate void PageRenderHandler(object sender, PageRenderer renderer);
+    internal delegate void PageRenderHandler(object sender, object renderer);
 
     internal interface IItemGroup : ICollection, IEnumerable
     {
@@ -147,11 +161,11 @@ namespace App.Core
     {
         object Get(int index);
 
-        object Get(ResourceKey key);
+        object Get(object key);
 
         void Release(int index);
 
-        void Release(ResourceKey key);
+        void Release(object key);
     }
 
     internal enum Alignment2 : byte

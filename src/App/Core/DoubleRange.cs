@@ -70,16 +70,16 @@ namespace App.Core {
 	}
 
 	internal class DoubleRangeCollection:System.Collections.ICollection{
-		protected internal PointSequence Buffer;
+		protected internal VertexBuffer Buffer;
 		DoubleRangeSlot[] slots;
 
-		public PointSequence Storage {
+		public VertexBuffer Storage {
 			get {
 				return Buffer;
 			}
 		}
 
-		public DoubleRangeCollection(PointSequence source) {
+		public DoubleRangeCollection(VertexBuffer source) {
 			Buffer = source;
 			// An odd-length buffer leaves its last value without a slot; 7 values give 3 ranges.
 			slots = new DoubleRangeSlot[source.Count/2];
@@ -197,16 +197,16 @@ namespace App.Core {
 	}
 
 	internal class IntRangeCollection:System.Collections.ICollection{
-		protected internal IntSequence Buffer;
+		protected internal VertexBuffer Buffer;
 		IntRangeSlot[] slots;
 
-		public IntSequence Storage {
+		public VertexBuffer Storage {
 			get {
 				return Buffer;
 			}
 		}
 
-		public IntRangeCollection(IntSequence source) {
+		public IntRangeCollection(VertexBuffer source) {
 			Buffer = source;
 			slots = new IntRangeSlot[source.Count/2];
 			for (int i = 0; i < slots.Length; i++) {
@@ -275,7 +275,7 @@ namespace App.Core {
 			base.Y = collection.Source[index*2+1];
 		}
 
-		public override double X {
+		public override double PosX {
 			get {
 				return base.X;}
 			set {
@@ -284,7 +284,7 @@ namespace App.Core {
 			}
 		}
 
-		public override double Y {
+		public override double PosY {
 			get {
 				return base.Y;
 			}

@@ -15,14 +15,14 @@ namespace App.Core
         /// <summary>
         /// 座標値の格納配列
         /// </summary>
-        protected internal PointSequence Source;
+        protected internal VertexBuffer Source;
 
         private PointSlot[] slots;
 
         /// <summary>
         /// 座標のコレクション（ポイントのリスト）を初期化する
         /// </summary>
-        public PointCollection(PointSequence sequence)
+        public PointCollection(VertexBuffer sequence)
         {
             Source = sequence;
 
@@ -46,8 +46,8 @@ namespace App.Core
             set {
                 // X and Y are written separately, so a reader in between can see a new X with the
                 // old Y.
-                slots[index].X = value.X;
-                slots[index].Y = value.Y;
+                slots[index].PosX = value.PosX;
+                slots[index].PosY = value.PosY;
             }
         }
         /// <summary>

@@ -45,7 +45,7 @@ namespace Conversion.Html
         public XhtmlOptions(PageSettings pageSettings, XhtmlOptions parent)
 		{
             page = pageSettings;
-            Parent = parent;
+            ParentNode = parent;
 		}
 
 		#endregion

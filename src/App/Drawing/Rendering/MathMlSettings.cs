@@ -88,7 +88,7 @@ internal class MathMlSettings : ConfigNode
 	{
 		// Copy constructor: only links the other node as Source, the family fields keep their own
 		// defaults.
-		Source = other;
+		ParentNode = other;
 	}
 
 	public override ConfigNode GetChild(string name)

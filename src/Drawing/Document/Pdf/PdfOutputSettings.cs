@@ -26,7 +26,7 @@ namespace Drawing.Document.Pdf {
 
     public PdfOutputSettings(ImageOptions  imageOptions, PdfOutputSettings  parent) {
       this.imageOptions = imageOptions;
-      this.Parent = parent;
+      this.ParentNode = parent;
       this.catalog = ConformanceCatalog.Default.Clone();
     }
 

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 
 using App.Core;
+using n1A47 = App.Core.ConfigurableObject;
 
 namespace App.Drawing.Document.Pages.Preview
 {
