@@ -29,7 +29,7 @@ namespace Conversion
 			{
 				if (i >= firstIndex)
 				{
-					Warning w = (Warning)ie.Current;
+					LogEntry w = (LogEntry)ie.Current;
 					messages.Add(new Diagnostic(w.Message, w.Data));
 				}
 				i++;

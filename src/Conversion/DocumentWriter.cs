@@ -267,7 +267,7 @@ namespace Conversion {
 				Renderer.Recorder.NodeStarted += new App.Core.Recorder.NodeStartedHandler(pageStarted.Invoke); 
 			}
 			if (pageFinished != null) {
-				Renderer.Recorder.PageFinished += new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
+				Renderer.Recorder.NodeClosed += new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace Conversion {
 				Renderer.Recorder.NodeStarted -= new App.Core.Recorder.NodeStartedHandler(pageStarted.Invoke); 
 			}
 			if (pageFinished != null) {
-				Renderer.Recorder.PageFinished -= new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
+				Renderer.Recorder.NodeClosed -= new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
 			}
 		}
 

@@ -111,7 +111,7 @@ namespace Conversion
             if (xslt.Method == Conversion.OutputMethod.Xslt)
             {
 
-                this.Source.ApplyStylesheet(xslt.Source, append);
+                this.Source.SetInner(xslt.Source, append);
             }
             else
             {

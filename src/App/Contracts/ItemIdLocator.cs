@@ -309,7 +309,7 @@ namespace App.Contracts
 				try {
 					// The header is read with a resolver from the Silent class and a fresh
 					// recorder, so probing a file reports nothing to the caller's recorder.
-					source.ReadHeader(new App.Core.SilentXmlResolver(),new System.Security.Policy.Evidence(),new App.Core.Recorder());
+					source.ReadRootElement(new App.Core.SilentXmlResolver(),new System.Security.Policy.Evidence(),new App.Core.Recorder());
 					// Any one of prefix "w", the WordML 2003 namespace or root name "wordDocument"
 					// is enough to claim the file.
 					if("w".Equals(source.Prefix) || "http://schemas.microsoft.com/office/word/2003/wordml".Equals(source.NamespaceURI) 

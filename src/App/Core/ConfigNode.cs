@@ -116,7 +116,7 @@ namespace App.Core
 
 		public void Load( XmlSource source )
         {
-			System.Xml.XmlReader reader = source.GetReader();
+			System.Xml.XmlReader reader = source.CreateReader();
 			if( reader != null )
             {
 				Load( reader );

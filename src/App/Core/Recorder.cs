@@ -21,7 +21,7 @@ namespace App.Core {
 			_Listener = new ReportLog(this);
 			_Root = new ReportNode(description, null, 1.0);
 			_Current = _Root;
-			// Default shares for named steps; StartStatus(string) looks these up, and a step
+			// Default shares for named steps; BeginProgress(string) looks these up, and a step
 			// missing here gets a share of zero.
 			Factors[ "Formatting FO" ] = 1.0;
 			Factors[ "Parsing FO" ] = 0.3;
@@ -53,7 +53,7 @@ namespace App.Core {
 		/// The handler runs before the child is attached, so a listener still sees the parent as
 		/// Current.
 		/// </summary>
-		public void StartStatus( string description,  double amount) {
+		public void BeginProgress( string description,  double amount) {
 			ReportNode child = new ReportNode(description, Current, amount);
 			if (_StartStatus != null) {
 				_StartStatus(description, amount);
@@ -64,7 +64,7 @@ namespace App.Core {
 
 		private NodeStartedHandler _StartStatus;
 
-		public event NodeStartedHandler StatusStarting {
+		public event NodeStartedHandler NodeStarted {
 			add {
 				_StartStatus += value;
 			}
@@ -73,7 +73,7 @@ namespace App.Core {
 			}
 		}
 
-		public void StartStatus( string description) {
+		public void BeginProgress( string description) {
 			double factor= 0;
 
 			// The share is capped at what is left of the parent: with 0.8 already done,
@@ -89,7 +89,7 @@ namespace App.Core {
 			_Current = child;
 		}
 
-		public event NodeClosedHandler StatusEnding {
+		public event NodeClosedHandler NodeClosed {
 			add {
 				_EndStatus += value;
 			}
@@ -99,17 +99,17 @@ namespace App.Core {
 		}
 
 		/// <summary>
-		/// Tops the step up to 1.0 first, so TotalStatus receives the unreported rest of its weight
+		/// Tops the step up to 1.0 first, so TotalProgress receives the unreported rest of its weight
 		/// before the parent is credited.
 		/// </summary>
-		public void EndStatus() {
-			UpdateStatus(1.0 - _Current.Progress);
+		public void EndProgress() {
+			StepProgress(1.0 - _Current.Progress);
 			if (_Current.Parent != null)
 				_Current.Parent.Progress = Math.Min(_Current.Parent.Progress + _Current.Amount, 1.0);
 			if (_EndStatus != null) 
 				_EndStatus( _Current.Description, _Current.Parent != null ? _Current.Parent.Description : null);
-			// Calling this on the root leaves Current null; after that, UpdateStatus and
-			// StartStatus fail on the null node.
+			// Calling this on the root leaves Current null; after that, StepProgress and
+			// BeginProgress fail on the null node.
 			_Current = _Current.Parent;
 		}
 
@@ -117,13 +117,13 @@ namespace App.Core {
 
 		private double _Total;
 
-		public double TotalStatus {
+		public double TotalProgress {
 			get {
 				return _Total;
 			}
 		}
 
-		public event ProgressHandler StatusChanging {
+		public event ProgressHandler Progress {
 			add {
 				_UpdateStatus += value;
 			}
@@ -132,7 +132,7 @@ namespace App.Core {
 			}
 		}
 
-		public void UpdateStatus( double amount)  {
+		public void StepProgress( double amount)  {
 			// The overall total grows by the step amount scaled by the node weight; both values
 			// are clamped at 1.0, so overshoot is dropped.
 			_Total = Math.Min(_Total + amount*_Current.Weight, 1.0);
@@ -152,11 +152,17 @@ namespace App.Core {
 			}
 		}
 
-		public ReportLog Listener {
+		public ReportLog Messages {
 			get {
 				return _Listener;
 			}
 		}
+
+		public ReportLog Warnings { get { return _Listener; } }
+
+		public ReportLog Errors { get { return _Listener; } }
+
+		public ReportLog Entries { get { return _Listener; } }
 
 		/// <summary>
 		/// Collects the warnings of all nodes of a Recorder.
@@ -251,7 +257,7 @@ namespace App.Core {
 				_Status = status;
 			}
 
-			public event ReportAddedHandler WarningAdded {
+			public event ReportAddedHandler ReportAdded {
 				add {
 					_WarningAdded += value;
 				}
@@ -263,7 +269,7 @@ namespace App.Core {
 			/// <summary>
 			/// Adds a warning to the current node.
 			/// </summary>
-			/// <remarks>Raises the WarningAdded event</remarks>
+			/// <remarks>Raises the ReportAdded event</remarks>
 			public void Add(LogEntry warning) {
 				// Listeners are told before the level check, so they also see a warning that is
 				// about to be thrown.

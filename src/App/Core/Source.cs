@@ -17,6 +17,8 @@ namespace App.Core
 
 			private readonly string filePath;
 
+			public override string FilePath { get { return filePath; } }
+
 			public FileConfigSource(string path, XmlSource parent) : base(parent)
 			{
 				if (parent!=null)
@@ -164,7 +166,7 @@ namespace App.Core
 							stream = new System.IO.MemoryStream((int)response.ContentLength);
 							byte[] buffer = new byte[128];
 							int read;
-							double step = response.ContentLength/128;
+							double step = 128.0/response.ContentLength;
 							while ((read = responseStream.Read(buffer,0,buffer.Length))!=0)
 							{
 								stream.Write(buffer,0,read);
@@ -514,6 +516,11 @@ namespace App.Core
 		public XmlSource ParentSource { get { return parent; } }
 
 		public System.Uri Uri { get { return sourceUri; } }
+
+		/// <summary>
+		/// The local file the source reads, or null when it is not a file.
+		/// </summary>
+		public virtual string FilePath { get { return null; } }
 
 		public string MimeType { get { return contentType; } }
 

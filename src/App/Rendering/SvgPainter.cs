@@ -2245,7 +2245,7 @@ namespace App.Rendering
                     image.LineNumber, image.LinePosition);
 				if ( source != null )
 				{
-					source.Owner = image;
+					source.Tag = image;
 					App.Drawing.Document.Image picture = 
 						drawingContext.LoadImage(source, page.ContentElement.Parent.Document);
 

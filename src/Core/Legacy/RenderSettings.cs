@@ -56,7 +56,7 @@ namespace Core.Legacy{
                     log.NodeStarted += new App.Core.Recorder.NodeStartedHandler(events.PageStarted);
                     log.NodeClosed += new App.Core.Recorder.NodeClosedHandler(events.PageFinished);
                     log.Progress += new App.Core.Recorder.ProgressHandler(events.Progress);
-                    log.Messages.MessageAdded += new App.Core.Recorder.ReportLog.ReportAddedHandler(events.Report);
+                    log.Messages.ReportAdded += new App.Core.Recorder.ReportLog.ReportAddedHandler(events.Report);
                 }
             }
 

@@ -166,7 +166,7 @@ namespace Core.Xml
         {
             System.Xml.XmlValidatingReader        validatingReader = new System.Xml.XmlValidatingReader( reader );
             validatingReader.ValidationType = System.Xml.ValidationType.None; 
-            validatingReader.XmlResolver = new ResourceResolver();
+            validatingReader.XmlResolver = new App.Core.SilentXmlResolver();
 
             validatingReader.MoveToContent();
 

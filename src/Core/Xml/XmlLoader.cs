@@ -105,7 +105,7 @@ namespace Core.Xml
 			{
 				InnerXmlValidatingReader validatingReader = new InnerXmlValidatingReader( new XmlTextReader( fileStream ) );
 				validatingReader.ValidationType = ValidationType.None; 
-				validatingReader.XmlResolver = new ResourceResolver();
+				validatingReader.XmlResolver = new SilentXmlResolver();
 				Reader = validatingReader;
 
 				ReadBody( validatingReader );
@@ -151,7 +151,7 @@ namespace Core.Xml
 
 				XmlValidatingReader validatingReader = new XmlValidatingReader( new XmlTextReader( input ) );
 				validatingReader.ValidationType = ValidationType.None; 
-				validatingReader.XmlResolver = new ResourceResolver();
+				validatingReader.XmlResolver = new SilentXmlResolver();
 				Reader = validatingReader;
 
 				ReadBody( validatingReader );

@@ -278,12 +278,12 @@ namespace App.Controls.Operations
                     source = XmlSource.Parse(sourceUri, null);
                     // Parse is given the stylesheet uri; a null result falls back to the
                     // transformation registered for the format.
-                    source.Stylesheet = XmlSource.Parse(stylesheetUri, null);
+                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
 
-                    if (source.Stylesheet != null)
+                    if (source.InnerSource != null)
                     {
                         // a custom stylesheet is in use
-                        using (Stream xmlStream = source.Transform(recorder))
+                        using (Stream xmlStream = source.OpenStream(recorder))
                         {
                             // FileMode.Create truncates an existing output file, so a failed
                             // transform can leave a partial or empty file.
@@ -339,9 +339,9 @@ namespace App.Controls.Operations
                     // relied on to release it.
                     if (source != null)
                     {
-                        if (source.Stylesheet != null)
+                        if (source.InnerSource != null)
                         {
-                            source.Stylesheet.Dispose();
+                            source.InnerSource.Dispose();
                         }
                         source.Dispose();
                     }
@@ -448,7 +448,7 @@ namespace App.Controls.Operations
                     }
 
                     source = XmlSource.Parse(sourceUri, null);
-                    source.Stylesheet = XmlSource.Parse(stylesheetUri, null);
+                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
 
                     document.Process(
                         source, 
@@ -481,9 +481,9 @@ namespace App.Controls.Operations
                 {
                     if (source != null)
                     {
-                        if (source.Stylesheet != null)
+                        if (source.InnerSource != null)
                         {
-                            source.Stylesheet.Dispose();
+                            source.InnerSource.Dispose();
                         }
                         source.Dispose();
                     }

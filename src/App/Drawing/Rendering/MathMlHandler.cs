@@ -85,8 +85,8 @@ namespace App.Drawing.Rendering
                     {
                         try
                         {
-                            source.Load(new ResourceResolver(), new Evidence(), recorder);
-                            if ("m".Equals(source.RootPrefix) || "http://www.w3.org/1998/Math/MathML".Equals(source.NamespaceURI) || "math".Equals(source.RootName))
+                            source.ReadRootElement(new SilentXmlResolver(), new Evidence(), recorder);
+                            if ("m".Equals(source.Prefix) || "http://www.w3.org/1998/Math/MathML".Equals(source.NamespaceURI) || "math".Equals(source.LocalName))
                             {
                                 result = true;
                             }

@@ -78,7 +78,7 @@ namespace Drawing.Document.Vml
 					}
 					if(source is XmlSource.FileConfigSource)
 					{
-						string ext = new FileInfo(((XmlSource.FileConfigSource)source).FileName).Extension;
+						string ext = new FileInfo(((XmlSource.FileConfigSource)source).FilePath).Extension;
 						foreach (string acc in extensions)
 						{
 							if(acc.ToLower().Equals(ext.ToLower()))
@@ -89,7 +89,7 @@ namespace Drawing.Document.Vml
 				case App.Drawing.Document.Loaders.SourceFormat.Xml:
 					try
 					{
-						source.ReadRoot(new ResourceResolver(), new System.Security.Policy.Evidence(), resolver);
+						source.ReadRootElement(new SilentXmlResolver(), new System.Security.Policy.Evidence(), resolver);
 						if("v".Equals(source.Prefix) || "urn:schemas-microsoft-com:vml".Equals(source.NamespaceURI) || "group".Equals(source.LocalName) )															
 						{
 							readedTrue = true;
@@ -133,7 +133,7 @@ namespace Drawing.Document.Vml
 		{
 			try
 			{
-				AttributeParser parser = m_serializer.Parse(source.OpenReader(document.Context));
+				AttributeParser parser = m_serializer.Parse(source.CreateReader(document.Context));
 				// The style cascade is reset before each parse because one instance is shared by
 				// all calls on this handler.
 				m_mimeXmlParser.Reset(new RuleList(),AttributeNames.Table);

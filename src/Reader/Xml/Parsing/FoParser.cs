@@ -76,7 +76,7 @@ namespace Reader.Xml.Parsing {
 		//=====================================================================
 		public override IXmlDocument Parse(Recorder recorder) {
 			root = recorder;
-			recorder.StartProgress("Parsing FO", 0);
+			recorder.BeginProgress("Parsing FO", 0);
 			try {
 				// Searching root element
 				while (xmlReader.NodeType != System.Xml.XmlNodeType.Element && xmlReader.Read());

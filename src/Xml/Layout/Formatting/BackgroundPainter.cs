@@ -62,7 +62,7 @@ namespace Xml.Layout.Formatting {
 				if ( imageSource != null ) {
 					XmlSource d = XmlSource.Parse( imageSource.Value, null );
 					if ( d != null ) {
-						d.Owner = element;
+						d.Tag = element;
 						Image images = this.area.ContentElement.Parent.Document.Resources.GetImage( d, state.Document );
 						// Only the first page of a multi-page image is used.
 						if ( images != null ) image = images[0];

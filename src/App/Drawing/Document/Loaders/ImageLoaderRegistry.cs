@@ -76,7 +76,7 @@ namespace App.Drawing.Document.Loaders
 						// This open only checks that the source is readable; the stream is not
 						// used by the searches below and is not disposed here. Any exception is
 						// caught and a placeholder is returned without a warning.
-						stream = source.OpenRead( document.Recorder );
+						stream = source.OpenStream( document.Recorder );
 					}
 					catch
 					{
@@ -234,7 +234,7 @@ namespace App.Drawing.Document.Loaders
 					Stream stream = null;
 					try
 					{
-						stream = source.OpenRead( document.Recorder );
+						stream = source.OpenStream( document.Recorder );
 					}
 					catch
 					{

@@ -89,7 +89,7 @@ namespace App.Drawing.Document.Loaders
 			try {
 				System.IO.Stream wmf = Decompress(container.OpenStream(model.Location));
 				return new App.Drawing.Document.Loaders.Images.PreviewImage(model, new App.Core.XmlSource.DocumentStream(
-					wmf, true, container.BaseLocation, container.Settings));
+					wmf, true, container.ParentSource, container.Text));
 			}
 			catch {
 				return null;

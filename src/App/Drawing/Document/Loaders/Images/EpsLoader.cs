@@ -170,7 +170,7 @@ namespace App.Drawing.Document.Loaders.Images
 			try
 			{
 				BoundingBox boundingBox = null;
-				Stream doc = source.OpenRead( document.Recorder );
+				Stream doc = source.OpenStream( document.Recorder );
 				// Assumes the stream can seek; a stream that cannot throws, which is caught below
 				// and gives null.
 				doc.Seek( 0, SeekOrigin.Begin );
@@ -276,7 +276,7 @@ namespace App.Drawing.Document.Loaders.Images
 										break;
                                 }
                                 // Passes ownership of the memory stream to the new source.
-                                img = new PreviewImage(document, new XmlSource.DocumentStream(result, true, source.BasePath, "Tiff preview"));
+                                img = new PreviewImage(document, new XmlSource.DocumentStream(result, true, source.ParentSource, "Tiff preview"));
 							}
 							catch
 							{
@@ -310,7 +310,7 @@ namespace App.Drawing.Document.Loaders.Images
 										if ( total == length )
 											break;
                                     }
-                                    img = new PreviewImage(document, new XmlSource.DocumentStream(result, true, source.BasePath, "WMF preview"));
+                                    img = new PreviewImage(document, new XmlSource.DocumentStream(result, true, source.ParentSource, "WMF preview"));
 								}
 								catch
 								{
