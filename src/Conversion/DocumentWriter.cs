@@ -487,7 +487,7 @@ namespace Conversion {
 			// not writing succeeded.
 			SubscribeEvents();
 
-			Converter.LoadLicense(App.Core.Security.License);
+			Converter.LoadLicense(App.Core.Security.CurrentKey);
 
 			System.Exception ea = null;
 			// Records the message count before writing, so the result can separate messages

@@ -263,8 +263,14 @@ namespace App.Core
 			}
 			public ConfigElement GetPropertyGroup( string name, bool create )
 			{
-				return this[ 2, name, true ];
+				return this[ 2, name, create ];
 			}
+
+			public ConfigElement GetElement( string name ) { return GetPropertyGroup( name ); }
+			public ConfigElement GetElement( string name, bool create ) { return GetPropertyGroup( name, create ); }
+			public ConfigElement GetGroup( string name ) { return GetPropertyGroup( name ); }
+			public ConfigElement GetGroup( string name, bool create ) { return GetPropertyGroup( name, create ); }
+			public ConfigElement GetNode( string name ) { return GetPropertyGroup( name ); }
 
 			public ConfigElement GetProperty( string name )
 			{
@@ -289,6 +295,11 @@ namespace App.Core
 			{
 				return this[ 3, name, create ];
 			}
+
+			public ConfigElement GetAttribute( string name ) { return GetProperty( name ); }
+			public ConfigElement GetAttribute( string name, bool create ) { return GetProperty( name, create ); }
+			public ConfigElement GetItem( string name ) { return GetProperty( name ); }
+			public ConfigElement GetEntry( string name ) { return GetProperty( name ); }
 
 			public string Name
 			{
