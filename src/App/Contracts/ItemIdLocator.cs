@@ -65,7 +65,7 @@ namespace App.Contracts
 		
 		public WordMlOptions(ConfigNode owner, WordMlOptions parent) {
 			this.owner = owner;
-			this.Parent = parent;
+			this.ParentNode = parent;
 		}
 
         public override App.Core.ConfigNode GetChild(string name) {

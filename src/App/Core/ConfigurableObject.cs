@@ -113,6 +113,11 @@ namespace App.Core {
 				get { return asRoot; }
 				set { asRoot = value; }
 			}
+
+			public bool IsSwitch {
+				get { return asRoot; }
+				set { asRoot = value; }
+			}
 		}
 
 		public class PropertyAttribute : ConfigPropertyAttribute {

@@ -97,7 +97,7 @@ namespace Core.Legacy
 		/// </summary>
 		public ConversionOptions( ConversionOptions source )
 		{
-			Original = source;
+			ParentNode = source;
 			page = new App.Drawing.Document.PageSettings( source.Page );
 			fonts = new App.Drawing.Charting.FontConfiguration( source.FontOptions );
 			svg = new App.Rendering.SvgOptions( fonts, source.SvgOptions );

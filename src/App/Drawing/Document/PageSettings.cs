@@ -14,7 +14,7 @@ namespace App.Drawing.Document {
 		}
 
 		public PageSettings(PageSettings template) {
-			Template = template;
+			ParentNode = template;
 		}
 
 		/// <summary>

@@ -23,7 +23,7 @@ namespace Toolkit.Drawing.Images
        {}
 
        public ImageOptions(ImageOptions givenOptions) {
-          this.Source = givenOptions;
+          this.ParentNode = givenOptions;
        }
 
        public override App.Core.ConfigNode GetChild(string name) {
