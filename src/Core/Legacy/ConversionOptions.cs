@@ -93,7 +93,7 @@ namespace Core.Legacy
 
 		/// <summary>
 		/// Builds every group from the matching group in source, in the same dependency order as
-		/// the other constructors, and keeps source in Original.
+		/// the other constructors, and keeps source in ParentNode.
 		/// </summary>
 		public ConversionOptions( ConversionOptions source )
 		{
