@@ -82,12 +82,35 @@ namespace App.Core {
 			set { UpperRightY = value; }
 		}
 
+		public double X {
+			get { return LowerLeftX; }
+			set { LowerLeftX = value; }
+		}
+
+		public double Y {
+			get { return LowerLeftY; }
+			set { LowerLeftY = value; }
+		}
+
 		public double Width {
 			get { return UpperRightX - LowerLeftX; }
 		}
 
 		public double Height {
 			get { return UpperRightY - LowerLeftY; }
+		}
+
+		/// <summary>
+		/// The width, signed; setting it moves the upper-right corner.
+		/// </summary>
+		public double ExtentX {
+			get { return Width; }
+			set { UpperRightX = LowerLeftX + value; }
+		}
+
+		public double ExtentY {
+			get { return Height; }
+			set { UpperRightY = LowerLeftY + value; }
 		}
 
 		public bool IsEmpty {
