@@ -1,6 +1,6 @@
 using App.Ui.Controls;
 using App.Ui.Rendering;
-using n2A75.n2A76.Win32;
+using App.Ui.Win32;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
@@ -43,7 +43,7 @@ namespace App.Controls.Commands
         CommandButton tooltipButton;
         TooltipPopup tooltip;
         ILayoutCalculator layoutEngine;
-        ColorScheme colorScheme;
+        CommandColors colorScheme;
         ButtonCollection buttons;
         MouseButtons captureButton;
         bool mouseCaptured;
@@ -89,7 +89,7 @@ namespace App.Controls.Commands
         private void InitializeFields()
         {
             // Initialize fields
-            colorScheme = new ColorScheme(this);
+            colorScheme = new CommandColors(this);
             layoutEngine = new DefaultLayoutEngine();
             buttons = new ButtonCollection();
             border = new CommandBorder();
@@ -837,7 +837,7 @@ namespace App.Controls.Commands
                 // PostMessage queues the layout, so several changes in a row share one layout pass
                 // and one repaint.
                 if (base.Handle != IntPtr.Zero)
-                    NativeMethods.PostMessage(base.Handle, LayoutMessage, 0, 0);
+                    BeginInvoke(new MethodInvoker(delegate { if (layoutRequired) { ApplyLayout(); Invalidate(); } }));
 
                 Invalidate();
             }

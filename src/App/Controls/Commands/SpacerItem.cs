@@ -58,7 +58,7 @@ namespace App.Controls.Commands
         public override void Draw(Graphics graphic, IChildStyle standAloneBox, Rectangle adornment, ItemState state, bool focus)
         {
             // State and focus are ignored, so the separator looks the same in every item state.
-            MenuPainter.DrawSeparator(graphic, standAloneBox.Style, standAloneBox.ArrowPosition, adornment, standAloneBox.BorderEdgeColor, standAloneBox.BorderFillColor);
+            MenuPainter.DrawSeparator(graphic, standAloneBox.Style, standAloneBox.ButtonOrientation, adornment, standAloneBox.SeparatorDarkColor, standAloneBox.SeparatorLightColor);
         }
 
         ///<summary>

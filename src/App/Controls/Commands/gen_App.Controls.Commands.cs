@@ -9,19 +9,19 @@ namespace App.Controls.Commands
 
     internal enum ContentMode
     {
-        ImageAndText,
+        Both,
         ImageOnly,
         TextOnly
     }
 
     /// <summary>
-    /// Both methods use the same buttons and style, so image and text bounds come from the same
-    /// inputs.
+    /// Both methods use the same buttons and style; Measure only sizes, Arrange also places the
+    /// buttons.
     /// </summary>
     internal interface ILayoutCalculator
     {
-        System.Drawing.Rectangle GetImageBounds(ButtonCollection buttons, IChildStyle style);
-        System.Drawing.Rectangle GetTextBounds(ButtonCollection buttons, IChildStyle style);
+        System.Drawing.Rectangle Measure(ButtonCollection buttons, IChildStyle style);
+        System.Drawing.Rectangle Arrange(ButtonCollection buttons, IChildStyle style);
     }
 
     internal interface IPopup
@@ -43,23 +43,17 @@ namespace App.Controls.Commands
         ContentMode DisplayMode { get; }
         bool IsActive { get; }
         App.Ui.Rendering.Side TextPlacement { get; }
-        bool IsHovered { get; }
-        bool IsPressed { get; }
-        System.Drawing.Rectangle Bounds { get; }
         System.Windows.Forms.Control Owner { get; }
-        System.Drawing.Color TextColor { get; }
-        System.Drawing.Color BorderColor { get; }
-        System.Drawing.Color HoverBackColor { get; }
-        System.Drawing.Color HoverBorderColor { get; }
-        System.Drawing.Color PressedBackColor { get; }
+        System.Drawing.Color ForeColor { get; }
+        System.Drawing.Color DisabledForeColor { get; }
+        System.Drawing.Color HighlightColor { get; }
+        System.Drawing.Color HighlightBorderColor { get; }
+        System.Drawing.Color PressedColor { get; }
         System.Drawing.Color PressedBorderColor { get; }
-        System.Drawing.Color CheckedBackColor { get; }
+        System.Drawing.Color CheckedColor { get; }
         System.Drawing.Color CheckedBorderColor { get; }
-        System.Drawing.Color DisabledTextColor { get; }
-        System.Drawing.Color HoverGradientBegin { get; }
-        System.Drawing.Color HoverGradientEnd { get; }
-        System.Drawing.Color PressedGradientBegin { get; }
-        System.Drawing.Color PressedGradientEnd { get; }
-        System.Drawing.Color ShadowColor { get; }
+        System.Drawing.Color ImageMarginColor { get; }
+        System.Drawing.Color SeparatorDarkColor { get; }
+        System.Drawing.Color SeparatorLightColor { get; }
     }
 }

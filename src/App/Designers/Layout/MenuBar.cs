@@ -9,8 +9,7 @@ using System.ComponentModel;
 using Microsoft.Win32;
 using App.Ui.Rendering;
 using App.Ui.Controls;
-using App.Ui.Captions;
-using n2A75.n2A76.Win32;
+using App.Ui.Win32;
 
 namespace App.Designers.Layout
 {
@@ -164,7 +163,7 @@ namespace App.Designers.Layout
 
 		// Images for the pendant buttons and chevron
 		private static ImageList _images =
-			CursorLoader.LoadImageStrip(typeof(MenuBar), "Crownwood.DotNetMagic.Resources.ImagesMenuControl.bmp", new Size(16, 16), new Point(0, 0));
+			CursorLoader.LoadBitmapStrip(typeof(MenuBar), "Crownwood.DotNetMagic.Resources.ImagesMenuControl.bmp", new Size(16, 16), new Point(0, 0));
 
 		// Can layered windows be used for alpha blending?
 		private static bool _supportsLayered = OSFeature.Feature.GetVersionPresent(OSFeature.LayeredWindows) != null;
@@ -202,7 +201,7 @@ namespace App.Designers.Layout
 			_lowColorDepth = (ColorUtil.ColorDepth() == 8);
 
 			Dock = DockStyle.Top;
-			Cursor = Cursors.Arrow;
+			Cursor = System.Windows.Forms.Cursors.Arrow;
 
 			// Colors used for drawing the Office2003 style
 			_colorScheme = new ColorScheme();
@@ -796,7 +795,7 @@ namespace App.Designers.Layout
 			{
 				// The control color is blended toward white for the pressed item's fill and the
 				// line under it.
-				Color _faded = ColorUtil.TintColor(color, Color.White, 200);
+				Color _faded = ColorUtil.BlendColors(color, Color.White, 200);
 				_controlColor = color; 
 				_controlColorDark = ControlPaint.Dark(color); 
 				_controlLPen = new Pen(_faded); 
@@ -817,7 +816,7 @@ namespace App.Designers.Layout
 				if (_lowColorDepth)
 					_highlightColorLight = SystemColors.Window;
 				else
-					_highlightColorLight = ColorUtil.TintColor(SystemColors.Highlight, Color.White, 70);
+					_highlightColorLight = ColorUtil.BlendColors(SystemColors.Highlight, Color.White, 70);
 			}
 			else
 			{
@@ -1023,7 +1022,9 @@ namespace App.Designers.Layout
 
 		internal void HandleNonClientMouseDown(NativeSize screenPos)
 		{
-			NativeMethods.ScreenToClient(Handle, ref screenPos);
+			Point _client = PointToClient(new Point(screenPos.Width, screenPos.Height));
+			screenPos.Width = _client.X;
+			screenPos.Height = _client.Y;
 			// NativeSize carries x in Width and y in Height once converted to client coordinates.
 			HitTestMouseDown(screenPos.Width, screenPos.Height);
 		}
@@ -1070,7 +1071,7 @@ namespace App.Designers.Layout
 
 					// This is the one!
 					if (_dm.Chevron || _dm.Command.Items.Count > 0)
-						NativeMethods.PostMessage(Handle, _dropDownMessage, 1, 0);
+						PostMenuMessage(1, 0);
 					else
 						_dm.Command.OnClick(new MenuClickEventArgs(MenuClickEventArgs.ClickSource.Mouse));
 
@@ -1101,7 +1102,9 @@ namespace App.Designers.Layout
 		
 		internal void HandleNonClientMouseMove(NativeSize screenPos)
 		{
-			NativeMethods.ScreenToClient(Handle, ref screenPos);
+			Point _client = PointToClient(new Point(screenPos.Width, screenPos.Height));
+			screenPos.Width = _client.X;
+			screenPos.Height = _client.Y;
 			HitTestMouseMove(screenPos.Width, screenPos.Height);
 		}
 
@@ -1129,12 +1132,6 @@ namespace App.Designers.Layout
 			// Start tracking when mouse enters
 			if (!_mouseOver)
 			{
-				TrackMouseInfo _tme = new TrackMouseInfo();
-				_tme.Size = 16;
-				_tme.Flags = TME_LEAVE;
-				_tme.HwndTrack = Handle;
-				_tme.HoverTime = 0;
-				NativeMethods.TrackMouseEvent(ref _tme);
 				_mouseOver = true;
 			}
 
@@ -1177,7 +1174,7 @@ namespace App.Designers.Layout
 
 								// If a popup area then force the redraw
 								if (_dm.Chevron || _dm.Command.Items.Count > 0)
-									NativeMethods.PostMessage(Handle, _dropDownMessage, 1, 0);
+									PostMenuMessage(1, 0);
 							}
 							else
 							{
@@ -2295,47 +2292,20 @@ namespace App.Designers.Layout
 				if (_form != null)
 					_form.Deactivate += new EventHandler(OnFormDeactivate);
 
-				// No caret while menu showing
-				bool _result = NativeMethods.HideCaret(IntPtr.Zero);
-
-				// Received new message
-				WinMessage _msg = new WinMessage();
-
 				_exitLoop = false;
-				// This is a private modal message pump. Messages pass through ProcessModalMessage
-				// first, and only unhandled ones are translated and dispatched. The loop is left
-				// only when _exitLoop is set by ExitMenuLoop, which may run from OnFormDeactivate,
-				// from a mouse press outside the bar, or from the keys handled above.
+				// Modal loop. DoEvents dispatches the waiting messages, and PreFilterMessage hands
+				// each one to ProcessModalMessage while _manualFocus is set. The loop is left only
+				// when _exitLoop is set by ExitMenuLoop, which may run from OnFormDeactivate, from a
+				// mouse press outside the bar, or from the keys handled there.
 				while(!_exitLoop)
 				{
-					// Wait for message to proces
-					if (NativeMethods.WaitMessage())
-					{				
-						// Pump all waiting messages until told to quit
-						while(!_exitLoop && NativeMethods.PeekMessage(ref _msg, 0, 0, 0, 0) ) 
-						{
-							// PeekMessage is called with no remove flag, so GetMessage is what
-							// actually dequeues the message. It will not block, because a message
-							// is known to be waiting.
-							if (NativeMethods.GetMessage(ref _msg, 0, 0, 0)) 
-							{
-								// Allow message to be filtered
-								if (!ProcessModalMessage(ref _msg)) 
-								{
-									NativeMethods.TranslateMessage(ref _msg);
-									NativeMethods.DispatchMessage(ref _msg);
-								}
-							}
-						}
-					}
+					Application.DoEvents();
+					if (!_exitLoop)
+						System.Threading.Thread.Sleep(10);
 				}
 
 				if (_form != null)
 					_form.Deactivate -= new EventHandler(OnFormDeactivate);
-
-				// Reshow the caret if we removed it
-				if (_result)
-					NativeMethods.ShowCaret(IntPtr.Zero);
 
 				_manualFocus = false;
 			}
@@ -2410,7 +2380,7 @@ namespace App.Designers.Layout
 							if (_selected && (_dm.Chevron || _dm.Command.Items.Count > 0))
 							{
 								// Do not alter the second mouse down flag!
-								NativeMethods.PostMessage(Handle, _dropDownMessage, 0, 1);
+								PostMenuMessage(0, 1);
 							}
 
 							break;
@@ -2450,7 +2420,7 @@ namespace App.Designers.Layout
 							if (_selected && (_dm.Chevron || _dm.Command.Items.Count > 0))
 							{
 								// Do not alter the second mouse down flag!
-								NativeMethods.PostMessage(Handle, _dropDownMessage, 0, 1);
+								PostMenuMessage(0, 1);
 							}
 
 							break;
@@ -2479,7 +2449,7 @@ namespace App.Designers.Layout
 						DrawItem(_trackItem, true);
 
 						if (_dm.Chevron || _dm.Command.Items.Count > 0)
-							NativeMethods.PostMessage(Handle, _dropDownMessage, 0, 1);
+							PostMenuMessage(0, 1);
 					}
 					else
 					{
@@ -2538,7 +2508,7 @@ namespace App.Designers.Layout
 					DrawItem(_trackItem, true);
 
 					if (_dm.Chevron || _dm.Command.Items.Count > 0)
-						NativeMethods.PostMessage(Handle, _dropDownMessage, 0, 1);
+						PostMenuMessage(0, 1);
 				}
 			}
 		}
@@ -2578,7 +2548,7 @@ namespace App.Designers.Layout
 						{
 							// Is this a popup item?
 							if (_dm.Chevron || _dm.Command.Items.Count > 0)
-								NativeMethods.PostMessage(Handle, _dropDownMessage, 0, 1);
+								PostMenuMessage(0, 1);
 
 							// Press defeated as still being tracked
 							return true;
@@ -2657,6 +2627,20 @@ namespace App.Designers.Layout
 			// Get the form associated with us
 			Form _form = FindForm();
 
+			// While a drop-down is open its own filter takes the messages; in menu mode they go to
+			// ProcessModalMessage.
+			if (_popupMenu != null)
+				return false;
+			if (_manualFocus)
+			{
+				WinMessage _msg = new WinMessage();
+				_msg.Handle = msg.HWnd;
+				_msg.Message = msg.Msg;
+				_msg.WParam = msg.WParam;
+				_msg.LParam = msg.LParam;
+				return ProcessModalMessage(ref _msg);
+			}
+
 			// By default we do not process the message
 			bool _intercept = false;
 
@@ -2666,7 +2650,7 @@ namespace App.Designers.Layout
 			else
 			{
 				// If floating we also need callbacks
-				if (Form.ActiveForm is ModalHostForm)
+				if (Form.ActiveForm is FloatWindow)
 					_intercept = true;
 			}
 
@@ -2679,9 +2663,9 @@ namespace App.Designers.Layout
 						if (Enabled && ((((int)msg.LParam) & 0x20000000) == 0))
 						{
 							// Get status of Ctrl+Shift+Alt keys
-							ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-							ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
-							ushort _ks3 = NativeMethods.GetKeyState((int)Keys.Menu);
+							ushort _ks1 = KeyState(Keys.Shift);
+							ushort _ks2 = KeyState(Keys.Control);
+							ushort _ks3 = KeyState(Keys.Alt);
 						
 							// Process the key press
 							int _wParam = (int)msg.WParam;
@@ -2711,9 +2695,9 @@ namespace App.Designers.Layout
 								if ((int)msg.WParam == (int)Keys.F10)
 								{
 									// Get status of Ctrl+Shift+Alt keys
-									ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-									ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
-									ushort _ks3 = NativeMethods.GetKeyState((int)Keys.Menu);
+									ushort _ks1 = KeyState(Keys.Shift);
+									ushort _ks2 = KeyState(Keys.Control);
+									ushort _ks3 = KeyState(Keys.Alt);
 							
 									// Generate the potential shortcut
 									int _wParam = (int)msg.WParam;
@@ -2766,9 +2750,9 @@ namespace App.Designers.Layout
 							if ((int)msg.WParam != (int)Keys.Menu)
 							{
 								// Get status of Ctrl+Shift+Alt keys
-								ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-								ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
-								ushort _ks3 = NativeMethods.GetKeyState((int)Keys.Menu);
+								ushort _ks1 = KeyState(Keys.Shift);
+								ushort _ks2 = KeyState(Keys.Control);
+								ushort _ks3 = KeyState(Keys.Alt);
 							
 								// Process the key press
 								int _wParam = (int)msg.WParam;
@@ -2831,8 +2815,8 @@ namespace App.Designers.Layout
 				case WM_KEYDOWN:
 				{
 					// Process the key press
-					ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-					ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
+					ushort _ks1 = KeyState(Keys.Shift);
+					ushort _ks2 = KeyState(Keys.Control);
 					// Inside the modal loop ALT is not folded in, so Escape and the arrow keys
 					// match with or without it.
 					int _wParam = (int)msg.WParam;
@@ -2941,9 +2925,9 @@ namespace App.Designers.Layout
 						if ((int)msg.WParam == (int)Keys.F10)
 						{
 							// Get status of Ctrl+Shift+Alt keys
-							ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-							ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
-							ushort _ks3 = NativeMethods.GetKeyState((int)Keys.Menu);
+							ushort _ks1 = KeyState(Keys.Shift);
+							ushort _ks2 = KeyState(Keys.Control);
+							ushort _ks3 = KeyState(Keys.Alt);
 							int _wParam = (int)msg.WParam;
 							if ((_ks1 & 0x8000) != 0) _wParam += (int)Keys.Shift;
 							if ((_ks2 & 0x8000) != 0) _wParam += (int)Keys.Control;
@@ -2972,9 +2956,9 @@ namespace App.Designers.Layout
 					if ((int)msg.WParam != (int)Keys.Menu)
 					{
 						// Get status of Ctrl+Shift+Alt keys
-						ushort _ks1 = NativeMethods.GetKeyState((int)Keys.ShiftKey);
-						ushort _ks2 = NativeMethods.GetKeyState((int)Keys.ControlKey);
-						ushort _ks3 = NativeMethods.GetKeyState((int)Keys.Menu);
+						ushort _ks1 = KeyState(Keys.Shift);
+						ushort _ks2 = KeyState(Keys.Control);
+						ushort _ks3 = KeyState(Keys.Alt);
 								
 						// Process the key press
 						int _wParam = (int)msg.WParam;
@@ -3097,6 +3081,22 @@ namespace App.Designers.Layout
 		{
 			// Ask to be given all the keys
 			m.Result = (IntPtr)DLGC_WANTALLKEYS;
+		}
+
+		/// <summary>Queues a drop-down message, handled once the current message is done.</summary>
+		private void PostMenuMessage(int wParam, int lParam)
+		{
+			BeginInvoke(new MethodInvoker(delegate
+			{
+				Message _m = Message.Create(Handle, _dropDownMessage, (IntPtr)wParam, (IntPtr)lParam);
+				HandleMenuMessage(ref _m);
+			}));
+		}
+
+		/// <summary>The high bit is set while the modifier key is held, as GetKeyState reports it.</summary>
+		private static ushort KeyState(Keys modifier)
+		{
+			return (ushort)(((Control.ModifierKeys & modifier) != 0) ? 0x8000 : 0);
 		}
 
 		protected override void WndProc(ref Message m)

@@ -285,7 +285,7 @@ namespace App.Ui.Controls
 				this.Height = 36;
 				tool.GripVisible = true;
 				tool.Docking += new DetachHandler(HandleToolDetach);
-				tool.Grip.SetStrip(this);
+				tool.Grip.SetAnchorControl(this);
 				// A tool arriving mid-drag is fed a synthetic grip press and move at the cursor so
 				// the drag carries on inside this strip.
 				if (tool.Edge == DockEdge.Incoming)
@@ -329,7 +329,7 @@ namespace App.Ui.Controls
 				// Detaching the handler stops a removed tool from still floating through this
 				// strip.
 				tool.Docking -= new DetachHandler(HandleToolDetach);
-				tool.Grip.SetStrip(null);
+				tool.Grip.SetAnchorControl(null);
 			}
 		}
 		private void HandleToolDetach(DockableTool tool, bool startDragging)
@@ -405,7 +405,7 @@ namespace App.Ui.Controls
 					cursor.Y += this.Height / 2;
 					Cursor.Position = cursor;
 					tool.Edge = DockEdge.Docked;
-					tool.Grip.EndDrag();
+					tool.Grip.ClearPressed();
 				}
 			}
 			if (Chrome == VisualStyle.Office2003)

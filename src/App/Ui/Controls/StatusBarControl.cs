@@ -58,10 +58,10 @@ namespace App.Ui.Controls
             // These four handlers keep one StatusPanelHost child per collection entry, in the same
             // order. Removal and layout rely on a host's index in Controls matching its panel's
             // index in Panels.
-            m_panels.InsertNotify += new ItemChangedHandler(OnPanelInserted);
-            m_panels.RemoveNotify += new ItemChangedHandler(OnPanelRemoved);
-            m_panels.ClearingNotify += new CollectionResetHandler(OnPanelsClearing);
-            m_panels.ClearNotify += new CollectionResetHandler(OnPanelsCleared);
+            m_panels.Inserted += new ItemChangedHandler(OnPanelInserted);
+            m_panels.Removed += new ItemChangedHandler(OnPanelRemoved);
+            m_panels.Clearing += new CollectionResetHandler(OnPanelsClearing);
+            m_panels.Cleared += new CollectionResetHandler(OnPanelsCleared);
 
             // Defaults for public properties
 			m_draw2003Background = true;

@@ -108,7 +108,7 @@ namespace App.Ui.Controls
 				{
 					position.Y = Screen.GetWorkingArea(this).Height - popupSize.Height - shadowDepth;
 				}
-				NativeMethods.SetWindowPos(this.Handle, IntPtr.Zero, position.X, position.Y, popupSize.Width, popupSize.Height, 0x214);
+				SetBounds(position.X, position.Y, popupSize.Width, popupSize.Height);
 			}
 		}
 		protected override void OnPaint(PaintEventArgs e)

@@ -7,31 +7,31 @@ using App.Controls.Commands;
 
 namespace App.Ui.Controls
 {
-	internal class NotifyingItemCollection : ItemCollectionBase
+	internal class CommandCollection : ItemCollectionBase
 	{
-		private ItemChangedHandler itemAdded;
+		private ItemChangedHandler itemChanged;
 
-		public event ItemChangedHandler ItemAdded
+		public event ItemChangedHandler ItemChanged
 		{
 			// Synchronized locks the instance so concurrent subscribe and unsubscribe calls cannot
 			// lose a handler.
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			add
 			{
-				itemAdded += value;
+				itemChanged += value;
 			}
 			[MethodImpl(MethodImplOptions.Synchronized)]
 			remove
 			{
-				itemAdded -= value;
+				itemChanged -= value;
 			}
 		}
 
-		public NotifyingItemCollection()
+		public CommandCollection()
 		{
-			// Subscribing this empty handler keeps itemAdded from ever being null, so Add can
+			// Subscribing this empty handler keeps itemChanged from ever being null, so Add can
 			// raise it without a null check even when no listener is attached.
-			itemAdded += new ItemChangedHandler(OnItemAdded);
+			itemChanged += new ItemChangedHandler(OnItemChanged);
 		}
 
 		public CommandBase Add(CommandBase value)
@@ -39,14 +39,14 @@ namespace App.Ui.Controls
 			base.List.Add((object)value);
 			// Raised after the item is stored, so the index is its final position; the third Add
 			// reports index 2. Insert and Remove raise nothing.
-			itemAdded(Count - 1, value);
+			itemChanged(Count - 1, value);
 			return value;
 		}
 
 		public void AddRange(CommandBase[] values)
 		{
 			CommandBase[] array = values;
-			// Each element raises its own ItemAdded, in array order.
+			// Each element raises its own ItemChanged, in array order.
 			foreach (CommandBase value in array)
 			{
 				Add(value);
@@ -81,54 +81,54 @@ namespace App.Ui.Controls
 			return base.List.IndexOf((object)value);
 		}
 
-		private void OnItemAdded(int index, object value)
+		private void OnItemChanged(int index, object value)
 		{
 		}
 	}
 }
 namespace App.Controls.Commands
 {
-	internal class ItemCollection : ItemCollectionBase
+	internal class ButtonCollection : ItemCollectionBase
 	{
-		public SubItem Add(SubItem value)
+		public CommandButton Add(CommandButton value)
 		{
 			base.List.Add((object)value);
 			return value;
 		}
 
-		public void AddRange(SubItem[] values)
+		public void AddRange(CommandButton[] values)
 		{
-			SubItem[] array = values;
-			foreach (SubItem value in array)
+			CommandButton[] array = values;
+			foreach (CommandButton value in array)
 			{
 				Add(value);
 			}
 		}
 
-		public void Remove(SubItem value)
+		public void Remove(CommandButton value)
 		{
 			base.List.Remove((object)value);
 		}
 
-		public void Insert(int index, SubItem value)
+		public void Insert(int index, CommandButton value)
 		{
 			base.List.Insert(index, (object)value);
 		}
 
-		public bool Contains(SubItem value)
+		public bool Contains(CommandButton value)
 		{
 			return base.List.Contains((object)value);
 		}
 
-		public SubItem this[int index]
+		public CommandButton this[int index]
 		{
 			get
 			{
-				return base.List[index] as SubItem;
+				return base.List[index] as CommandButton;
 			}
 		}
 
-		public int IndexOf(SubItem value)
+		public int IndexOf(CommandButton value)
 		{
 			return base.List.IndexOf((object)value);
 		}

@@ -10,14 +10,6 @@ namespace App.Ui.Controls
         Checked
     }
 
-    internal enum DockEdge
-    {
-        Left,
-        Top,
-        Right,
-        Bottom
-    }
-
     internal enum RenderMode
     {
         Default,
@@ -63,15 +55,6 @@ namespace App.Ui.Controls
     /// </summary>
     internal delegate void NodeActionHandler(GroupedTreeView tree, NodeEventArgs e);
 
-    internal enum ColorScheme
-    {
-        Auto,
-        Standard,
-        Light,
-        Dark,
-        Custom
-    }
-
     /// <summary>
     /// GetBounds receives the rectangle by ref, so it can change it, and its bool result is
     /// reported on its own.
@@ -85,14 +68,6 @@ namespace App.Ui.Controls
         System.Drawing.Color ForeColor { get; }
         int BorderWidth { get; }
         App.Ui.Rendering.VisualStyle Style { get; }
-    }
-
-    internal enum Side
-    {
-        Top,
-        Left,
-        Bottom,
-        Right
     }
 
     internal enum Proximity
@@ -136,16 +111,6 @@ namespace App.Ui.Controls
         Right,
         DoubleRight,
         DoubleLeft
-    }
-
-    internal enum FrameStyle
-    {
-        None,
-        Sunken,
-        Raised,
-        Dotted,
-        Dashed,
-        Solid
     }
 
     internal enum VisualTheme
@@ -218,19 +183,6 @@ namespace App.Ui.Controls
         Manual,
         Automatic,
         Disabled
-    }
-
-    internal delegate void DetachHandler(DockableTool tool, bool detached);
-
-    /// <summary>
-    /// None is 0, so an unset value means no placement.
-    /// </summary>
-    internal enum TabPlacement
-    {
-        None = 0,
-        Auto = 1,
-        Top = 2,
-        Bottom = 3
     }
 
     /// <summary>

@@ -1,0 +1,4 @@
+namespace App.Designers.Layout
+{
+	internal delegate void MenuEventHandler(CommandHost item);
+}

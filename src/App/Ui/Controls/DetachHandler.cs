@@ -1,0 +1,4 @@
+namespace App.Ui.Controls
+{
+	internal delegate void DetachHandler(DockableTool tool, bool detached);
+}

@@ -1,0 +1,8 @@
+namespace App.Ui.Rendering
+{
+	internal enum AnimationStyle
+	{
+		None,
+		System
+	}
+}

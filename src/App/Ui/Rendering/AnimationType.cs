@@ -1,0 +1,8 @@
+namespace App.Ui.Rendering
+{
+	internal enum AnimationType
+	{
+		None,
+		System
+	}
+}

@@ -1,0 +1,8 @@
+namespace App.Ui.Rendering
+{
+	internal enum BarOrientation
+	{
+		Horizontal,
+		Vertical
+	}
+}

@@ -1,0 +1,11 @@
+namespace App.Ui.Rendering
+{
+	internal enum Borders
+	{
+		None,
+		Top,
+		Bottom,
+		Left,
+		Right
+	}
+}

@@ -1,0 +1,4 @@
+namespace App.Ui.Rendering
+{
+	internal delegate void ItemChangedHandler(int index, object value);
+}

@@ -1,0 +1,10 @@
+namespace App.Ui.Rendering
+{
+	internal enum ItemState
+	{
+		Normal,
+		HotTrack,
+		Pressed,
+		Open
+	}
+}

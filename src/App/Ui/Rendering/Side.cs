@@ -1,0 +1,10 @@
+namespace App.Ui.Rendering
+{
+	internal enum Side
+	{
+		Top,
+		Left,
+		Bottom,
+		Right
+	}
+}
