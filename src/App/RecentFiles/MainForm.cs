@@ -1,16 +1,179 @@
 namespace App.RecentFiles {
 	using System;
+	using System.Collections;
 	using System.Drawing;
+	using System.IO;
 	using System.Windows.Forms;
+	using App.Controls.Commands;
+	using App.Controls.Common.Persistence;
+	using App.Designers.Layout;
+	using App.Ui.Controls;
+	using App.Ui.Rendering;
 
 	/// <summary>
 	/// The program's main window.
 	/// </summary>
 	class MainForm : Form {
+		// Toolbar button ids of MainToolbarConfiguration
+		const int OpenDocumentId = 1, OpenStylesheetId = 2, OpenUrlId = 3, TransformId = 4, FormatId = 5,
+			CheckId = 6, PreviewId = 7, EditConfigurationId = 8, PermissionsId = 9, ExitId = 10;
+
+		internal MenuBar menuBar;
+		internal DockableTool toolbar;
+		internal StatusBarControl statusBar;
+		internal CommandHost toolbarItem;
+		internal ImageList toolbarImages = new ImageList();
+		internal MainToolbarConfiguration toolbarConfiguration;
+		// Menu item of each toolbar button id, the button copies its text and state
+		CommandHost[] commands = new CommandHost[MainToolbarConfiguration.ButtonNames.Length];
+		ButtonCommand[] buttons = new ButtonCommand[MainToolbarConfiguration.ButtonNames.Length];
+
 		public MainForm() {
 			this.Text = Application.ProductName;
 			this.ClientSize = new Size(800, 600);
 			this.StartPosition = FormStartPosition.WindowsDefaultLocation;
+
+			menuBar = new MenuBar();
+			menuBar.Items.AddRange(new CommandHost[] {
+				Menu("&File",
+					Command(OpenDocumentId, "&Open Document...", Shortcut.CtrlO),
+					Command(OpenStylesheetId, "Open &Stylesheet...", Shortcut.None),
+					Command(OpenUrlId, "Open &URL...", Shortcut.None),
+					new CommandHost("-"),
+					Disabled(new CommandHost("Recent &Documents")),
+					Disabled(new CommandHost("Recent S&tylesheets")),
+					new CommandHost("-"),
+					Command(ExitId, "E&xit", Shortcut.None)),
+				Menu("&Run",
+					Disabled(new CommandHost("&Use Stylesheet")),
+					Disabled(new CommandHost("&Input Format")),
+					new CommandHost("-"),
+					Command(TransformId, "&Transform...", Shortcut.None),
+					Command(FormatId, "&Format...", Shortcut.F5),
+					Command(CheckId, "&Check", Shortcut.None),
+					Command(PreviewId, "&Preview", Shortcut.None)),
+				Menu("&Options",
+					Command(EditConfigurationId, "Edit &Configuration...", Shortcut.None),
+					Command(PermissionsId, "&Permissions...", Shortcut.None),
+					new CommandHost("-"),
+					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar))),
+				Menu("&View",
+					toolbarItem = new CommandHost("&Toolbar", new EventHandler(OnToggleToolbar)),
+					Disabled(new CommandHost("&Messages")),
+					Disabled(new CommandHost("&Log"))),
+				Menu("&Help",
+					Disabled(new CommandHost("&Register...")))
+			});
+			// Only Exit has its job in the build; the others wait for the document operations
+			commands[ExitId].Click += new EventHandler(OnExit);
+			for(int id = 1; id < commands.Length; id++) {
+				commands[id].Enabled = (id == ExitId);
+				toolbarImages.Images.Add(ButtonImage(MainToolbarConfiguration.ButtonNames[id]));
+				buttons[id] = new ButtonCommand(toolbarImages.Images[id - 1], commands[id].Text.Replace("&", "").Replace("...", ""), null, new EventHandler(OnButtonClick));
+				buttons[id].ToolTipText = buttons[id].Text;
+				buttons[id].Tag = commands[id];
+				buttons[id].Enabled = commands[id].Enabled;
+			}
+
+			toolbar = new DockableTool();
+			toolbar.Text = MainToolbarConfiguration.ButtonNames[MainToolbarConfiguration.MainToolbar];
+			toolbar.DisplayMode = ContentMode.ImageOnly;
+			toolbar.Dock = DockStyle.Top;
+
+			statusBar = new StatusBarControl();
+			StatusPanel status = new StatusPanel();
+			status.Text = "Ready";
+			status.AutoSizeMode = StatusBarPanelAutoSize.Spring;
+			statusBar.Panels.Add(status);
+
+			this.Controls.Add(statusBar);
+			this.Controls.Add(toolbar);
+			this.Controls.Add(menuBar);
+
+			toolbarConfiguration = ToolbarConfiguration.Load(ToolbarFile) as MainToolbarConfiguration;
+			if(toolbarConfiguration == null)
+				toolbarConfiguration = new MainToolbarConfiguration();
+			ApplyToolbar();
+		}
+
+		/// <summary>
+		/// Where the toolbar layout is kept, beside the recent files list.
+		/// </summary>
+		internal static string ToolbarFile {
+			get {
+				return Path.Combine(Application.StartupPath, "toolbar.xml");
+			}
+		}
+
+		static CommandHost Menu(string text, params CommandHost[] items) {
+			CommandHost menu = new CommandHost(text);
+			menu.Items.AddRange(items);
+			return menu;
+		}
+
+		static CommandHost Disabled(CommandHost item) {
+			item.Enabled = false;
+			return item;
+		}
+
+		CommandHost Command(int id, string text, Shortcut shortcut) {
+			commands[id] = new CommandHost(text, null, shortcut);
+			return commands[id];
+		}
+
+		/// <summary>
+		/// A placeholder glyph: the command's initial on a tile.
+		/// </summary>
+		static Image ButtonImage(string name) {
+			Bitmap image = new Bitmap(16, 16);
+			using(Graphics g = Graphics.FromImage(image))
+			using(Font font = new Font(FontFamily.GenericSansSerif, 7f, FontStyle.Bold)) {
+				g.Clear(Color.Transparent);
+				g.FillRectangle(SystemBrushes.Highlight, 1, 1, 14, 14);
+				StringFormat format = new StringFormat();
+				format.Alignment = format.LineAlignment = StringAlignment.Center;
+				g.DrawString(name.Substring(0, 1), font, SystemBrushes.HighlightText, new RectangleF(0, 0, 16, 16), format);
+			}
+			return image;
+		}
+
+		/// <summary>
+		/// Shows the buttons the configuration lists as current, in its order.
+		/// </summary>
+		internal void ApplyToolbar() {
+			ArrayList layout = (ArrayList)toolbarConfiguration.ButtonLayouts[MainToolbarConfiguration.MainToolbar];
+			toolbar.Commands.Clear();
+			for(int i = 1; i < layout.Count; i += 2) {
+				if((bool)layout[i + 1])
+					toolbar.Commands.Add(buttons[(int)layout[i]]);
+			}
+			toolbar.Visible = toolbarItem.Checked = (bool)layout[0];
+		}
+
+		void OnButtonClick(object sender, EventArgs e) {
+			((CommandHost)((ButtonCommand)sender).Tag).OnClick(new MenuClickEventArgs(MenuClickEventArgs.ClickSource.Mouse));
+		}
+
+		void OnExit(object sender, EventArgs e) {
+			Close();
+		}
+
+		void OnToggleToolbar(object sender, EventArgs e) {
+			ArrayList layout = (ArrayList)toolbarConfiguration.ButtonLayouts[MainToolbarConfiguration.MainToolbar];
+			layout[0] = !(bool)layout[0];
+			ApplyToolbar();
+			toolbarConfiguration.Save(ToolbarFile);
+		}
+
+		void OnCustomizeToolbar(object sender, EventArgs e) {
+			ToolbarConfigurationDialog dialog = null;
+			dialog = new ToolbarConfigurationDialog(toolbarConfiguration, toolbarImages, delegate {
+				toolbarConfiguration = (MainToolbarConfiguration)dialog.Configuration.Clone();
+				ApplyToolbar();
+				toolbarConfiguration.Save(ToolbarFile);
+			});
+			dialog.ShowDialog(this);
+			dialog.Dispose();
 		}
 	}
 }
