@@ -43,6 +43,7 @@ namespace App.Designers.Layout
 
 		/// <summary>Message used to notify control that drop-down needed.</summary>
 		private readonly int _dropDownMessage = WM_USER + 1;
+		private bool _menuMessagePending;
 
 		private const int			_lengthGap				= 3;
 		private const int			_shadowGap				= 1;
@@ -1085,8 +1086,8 @@ namespace App.Designers.Layout
 			// Are we entering the menu state?
 			if ((_trackItem != -1) && (_selected))
 			{
-				// Reset second mouse down
-				if (_popupMenu == null)
+				// Reset second mouse down; a drop-down still queued counts as open
+				if ((_popupMenu == null) && !_menuMessagePending)
 				{
 					// A mouse up with no popup ends the selection begun on mouse down, for example
 					// after clicking a plain command.
@@ -3086,8 +3087,10 @@ namespace App.Designers.Layout
 		/// <summary>Queues a drop-down message, handled once the current message is done.</summary>
 		private void PostMenuMessage(int wParam, int lParam)
 		{
+			_menuMessagePending = true;
 			BeginInvoke(new MethodInvoker(delegate
 			{
+				_menuMessagePending = false;
 				Message _m = Message.Create(Handle, _dropDownMessage, (IntPtr)wParam, (IntPtr)lParam);
 				HandleMenuMessage(ref _m);
 			}));

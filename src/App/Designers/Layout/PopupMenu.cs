@@ -73,6 +73,8 @@ namespace App.Designers.Layout
 			if (subMenu != null)
 				subMenu.Dismiss();
 			closed = true;
+			// Hidden at once: a drop-down opened next can run before this one's loop returns
+			Hide();
 		}
 
 		/// <summary>
@@ -96,6 +98,15 @@ namespace App.Designers.Layout
 			if (selectFirst)
 				MoveSelection(1);
 			ShowPopup();
+			// The bar reads its form's focus, so the focus goes back where it was
+			Form form = (bar == null) ? null : bar.FindForm();
+			if (form != null)
+			{
+				if (form.ActiveControl != null)
+					form.ActiveControl.Focus();
+				else
+					form.Focus();
+			}
 			Application.AddMessageFilter(this);
 			try
 			{
@@ -245,6 +256,9 @@ namespace App.Designers.Layout
 
 		public bool PreFilterMessage(ref Message m)
 		{
+			// A dismissed drop-down whose loop has not returned yet takes nothing
+			if (closed)
+				return false;
 			switch (m.Msg)
 			{
 				case WM_KEYDOWN:

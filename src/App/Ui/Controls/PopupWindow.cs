@@ -38,6 +38,20 @@ namespace App.Ui.Controls
 			set { shadow = value; }
 		}
 
+		/// <summary>
+		/// A popup, tool window style, that does not take the activation.
+		/// </summary>
+		protected override CreateParams CreateParams
+		{
+			get
+			{
+				CreateParams cp = base.CreateParams;
+				cp.Style = unchecked((int)0x80000000);
+				cp.ExStyle |= 0x08000000 | 0x80 | 0x8;
+				return cp;
+			}
+		}
+
 		protected override bool ShowWithoutActivation
 		{
 			get { return true; }
