@@ -2628,6 +2628,11 @@ namespace App.Designers.Layout
 			// Get the form associated with us
 			Form _form = FindForm();
 
+			// Mono reports the release of ALT, and of F10, as WM_KEYUP where Windows sends
+			// WM_SYSKEYUP.
+			if ((msg.Msg == WM_KEYUP) && (((int)msg.WParam == (int)Keys.Menu) || ((int)msg.WParam == (int)Keys.F10)))
+				msg.Msg = WM_SYSKEYUP;
+
 			// While a drop-down is open its own filter takes the messages; in menu mode they go to
 			// ProcessModalMessage.
 			if (_popupMenu != null)
@@ -2645,8 +2650,8 @@ namespace App.Designers.Layout
 			// By default we do not process the message
 			bool _intercept = false;
 
-			// If our form is in focus then use this
-			if ((_form != null) && (_form == Form.ActiveForm) && _form.ContainsFocus)
+			// If our form is in focus then use this (without a window manager no form is active)
+			if ((_form != null) && ((_form == Form.ActiveForm) || (Form.ActiveForm == null)) && _form.ContainsFocus)
 				_intercept = true;
 			else
 			{
