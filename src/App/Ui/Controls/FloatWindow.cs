@@ -236,8 +236,10 @@ namespace App.Ui.Controls
 		/// </summary>
 		private void HandleTimerTick(object sender, EventArgs e)
 		{
+			// Without a window manager no form is ever active; the focus tells instead.
 			if((ActiveForm is FloatWindow ||
-				ReferenceEquals(ActiveForm, ownerForm)) && IsClosing == false)
+				ReferenceEquals(ActiveForm, ownerForm) ||
+				(ActiveForm == null && (ContainsFocus || ownerForm.ContainsFocus))) && IsClosing == false)
 			{
 				Show();
 			}
