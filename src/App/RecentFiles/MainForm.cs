@@ -148,6 +148,9 @@ namespace App.RecentFiles {
 					toolbar.Commands.Add(buttons[(int)layout[i]]);
 			}
 			toolbar.Visible = toolbarItem.Checked = (bool)layout[0];
+			// A docked toolbar takes its strip along, so no empty band is left
+			if(toolbar.Parent is ControlStrip)
+				toolbar.Parent.Visible = toolbarItem.Checked;
 		}
 
 		void OnButtonClick(object sender, EventArgs e) {

@@ -834,7 +834,7 @@ namespace App.Controls.Commands
                 layoutRequired = true;
 
                 // Reading Handle forces the window to be created if it does not exist yet.
-                // PostMessage queues the layout, so several changes in a row share one layout pass
+                // BeginInvoke queues the layout, so several changes in a row share one layout pass
                 // and one repaint.
                 if (base.Handle != IntPtr.Zero)
                     BeginInvoke(new MethodInvoker(delegate { if (layoutRequired) { ApplyLayout(); Invalidate(); } }));
@@ -1267,6 +1267,15 @@ namespace App.Controls.Commands
             }
         }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            // A hidden control takes its tooltip with it
+            if (!Visible)
+                RemoveTooltip();
+
+            base.OnVisibleChanged(e);
+        }
+
         void RemoveTooltip()
         {
             // Remove existing timer, just in case
@@ -1289,8 +1298,8 @@ namespace App.Controls.Commands
             tooltipTimer.Stop();
 
             // Show a popup if the mouse has not moved and is located
-            // over a control that has a non-zero size tooltip.
-            if ((Control.MouseButtons == 0) && (Control.MousePosition == tooltipMousePosition))
+            // over a control that has a non-zero size tooltip, and the control is still shown.
+            if (Visible && (Control.MouseButtons == 0) && (Control.MousePosition == tooltipMousePosition))
             {
                 // Mouse still over the same button ...
                 Point p = PointToClient(Control.MousePosition);
