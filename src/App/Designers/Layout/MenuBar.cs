@@ -2294,21 +2294,10 @@ namespace App.Designers.Layout
 					_form.Deactivate += new EventHandler(OnFormDeactivate);
 
 				_exitLoop = false;
-				// Modal loop. DoEvents dispatches the waiting messages, and PreFilterMessage hands
-				// each one to ProcessModalMessage while _manualFocus is set. The loop is left only
-				// when _exitLoop is set by ExitMenuLoop, which may run from OnFormDeactivate, from a
-				// mouse press outside the bar, or from the keys handled there.
-				while(!_exitLoop)
-				{
-					Application.DoEvents();
-					if (!_exitLoop)
-						System.Threading.Thread.Sleep(10);
-				}
-
-				if (_form != null)
-					_form.Deactivate -= new EventHandler(OnFormDeactivate);
-
-				_manualFocus = false;
+				// Menu mode runs in the application's own message loop: while _manualFocus is set,
+				// PreFilterMessage hands each message to ProcessModalMessage. It ends in
+				// ExitMenuLoop, which may run from OnFormDeactivate, from a mouse press outside the
+				// bar, or from the keys handled there.
 			}
 		}
 
@@ -2316,7 +2305,15 @@ namespace App.Designers.Layout
 		{
 			// Only do something if we are displaying a menu
 			if (_manualFocus)
+			{
 				_exitLoop = true;
+
+				Form _form = FindForm();
+				if (_form != null)
+					_form.Deactivate -= new EventHandler(OnFormDeactivate);
+
+				_manualFocus = false;
+			}
 
 			// Check state of menu
 			if (_trackItem != -1)
