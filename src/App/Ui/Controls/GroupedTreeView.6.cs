@@ -8,7 +8,7 @@ using System.Windows.Forms;
 using Microsoft.Win32;
 using System.ComponentModel.Design;
 
-using n2A75.n2A76.Win32;
+using App.Ui.Win32;
 using App.Ui.Rendering;
 
 namespace App.Ui.Controls {

@@ -1181,7 +1181,7 @@ namespace App.Ui.Controls {
          // Mouse moves over other windows are ignored here.
          if ( form != null && ( form == Form.ActiveForm ) && form.ContainsFocus ) {
             if ( !IsDisposed ) {
-               dradaTia.zallaVik.Win32.NativeSize point;
+               App.Ui.Win32.NativeSize point;
                Rectangle bounds;
                
                switch ( message.Msg ) {
@@ -1195,7 +1195,12 @@ namespace App.Ui.Controls {
 
                         // Converts the point to screen coordinates so it can be compared with this
                         // control's own screen rectangle, whatever child window sent the message.
-                        dradaTia.zallaVik.Win32.NativeMethods.ClientToScreen( message.HWnd, ref point );
+                        Control source = Control.FromHandle( message.HWnd );
+                        if ( source != null ) {
+                           Point screen = source.PointToScreen( new Point( point.Width, point.Height ) );
+                           point.Width = screen.X;
+                           point.Height = screen.Y;
+                        }
                   
                         bounds = RectangleToScreen( ClientRectangle );
                               
@@ -1708,15 +1713,14 @@ namespace App.Ui.Controls {
                
                oldBounds = Bounds;
                
-               // Redraw is switched off while both the bounds and the children move, so no frame
-               // shows them half-updated. It must be switched back on before the invalidation
-               // below, or nothing repaints.
-               dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 0, 0 );
+               // Layout is suspended while both the bounds and the children move, so they change
+               // as one step. It is resumed before the invalidation below.
+               SuspendLayout();
                
                SetBounds( Left, ( Bottom - newHeight ), Width, newHeight );
                LayoutChildren();
                
-               dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 1, 0 );
+               ResumeLayout( false );
                
                // The parent repaints the old rectangle, so the area the control gave up while
                // shrinking does not keep stale pixels.
@@ -1754,13 +1758,13 @@ namespace App.Ui.Controls {
                   
                   Rectangle previousBounds = Bounds;
                   
-                  dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 0, 0 );
+                  SuspendLayout();
                   
                   SetBounds( ( Right - newWidth ), Top, newWidth, Height );
                   
                   LayoutChildren();
                   
-                  dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 1, 0 );
+                  ResumeLayout( false );
                   
                   Parent.Invalidate( previousBounds );
                   
