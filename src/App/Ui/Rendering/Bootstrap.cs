@@ -9,7 +9,7 @@ namespace App.Ui.Rendering
 	{
 		private static bool initialized;
 
-		public static ColorScheme StockColors;
+		private static ColorScheme StockColors;
 
 		public static void Initialize()
 		{
