@@ -1,6 +1,6 @@
 using App.Ui.Controls;
 using App.Ui.Rendering;
-using n2A75.n2A76.Win32;
+using App.Ui.Win32;
 using System.ComponentModel;
 using System.Drawing;
 using System.Drawing.Design;
@@ -43,7 +43,7 @@ namespace App.Controls.Commands
         CommandButton tooltipButton;
         TooltipPopup tooltip;
         ILayoutCalculator layoutEngine;
-        ColorScheme colorScheme;
+        CommandColors colorScheme;
         ButtonCollection buttons;
         MouseButtons captureButton;
         bool mouseCaptured;
@@ -89,7 +89,7 @@ namespace App.Controls.Commands
         private void InitializeFields()
         {
             // Initialize fields
-            colorScheme = new ColorScheme(this);
+            colorScheme = new CommandColors(this);
             layoutEngine = new DefaultLayoutEngine();
             buttons = new ButtonCollection();
             border = new CommandBorder();
@@ -834,10 +834,10 @@ namespace App.Controls.Commands
                 layoutRequired = true;
 
                 // Reading Handle forces the window to be created if it does not exist yet.
-                // PostMessage queues the layout, so several changes in a row share one layout pass
+                // BeginInvoke queues the layout, so several changes in a row share one layout pass
                 // and one repaint.
                 if (base.Handle != IntPtr.Zero)
-                    NativeMethods.PostMessage(base.Handle, LayoutMessage, 0, 0);
+                    BeginInvoke(new MethodInvoker(delegate { if (layoutRequired) { ApplyLayout(); Invalidate(); } }));
 
                 Invalidate();
             }
@@ -1267,6 +1267,15 @@ namespace App.Controls.Commands
             }
         }
 
+        protected override void OnVisibleChanged(EventArgs e)
+        {
+            // A hidden control takes its tooltip with it
+            if (!Visible)
+                RemoveTooltip();
+
+            base.OnVisibleChanged(e);
+        }
+
         void RemoveTooltip()
         {
             // Remove existing timer, just in case
@@ -1289,8 +1298,8 @@ namespace App.Controls.Commands
             tooltipTimer.Stop();
 
             // Show a popup if the mouse has not moved and is located
-            // over a control that has a non-zero size tooltip.
-            if ((Control.MouseButtons == 0) && (Control.MousePosition == tooltipMousePosition))
+            // over a control that has a non-zero size tooltip, and the control is still shown.
+            if (Visible && (Control.MouseButtons == 0) && (Control.MousePosition == tooltipMousePosition))
             {
                 // Mouse still over the same button ...
                 Point p = PointToClient(Control.MousePosition);
