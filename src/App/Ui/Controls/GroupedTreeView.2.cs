@@ -266,6 +266,74 @@ namespace App.Ui.Controls
 
             #endregion // end of Events
 
+        #region Property change raisers
+        protected virtual void OnVerticalScrollBarVisibilityChanged() { if (PropertyChanged01 != null) PropertyChanged01(this, EventArgs.Empty); }
+        protected virtual void OnHorizontalScrollBarVisibilityChanged() { if (PropertyChanged02 != null) PropertyChanged02(this, EventArgs.Empty); }
+        protected virtual void OnMouseWheelScrollingChanged() { if (PropertyChanged03 != null) PropertyChanged03(this, EventArgs.Empty); }
+        protected virtual void OnAllowGroupSelectionChanged() { if (PropertyChanged04 != null) PropertyChanged04(this, EventArgs.Empty); }
+        protected virtual void OnGroupTextRenderingHintChanged() { if (PropertyChanged05 != null) PropertyChanged05(this, EventArgs.Empty); }
+        protected virtual void OnGroupFontChanged() { if (PropertyChanged06 != null) PropertyChanged06(this, EventArgs.Empty); }
+        protected virtual void OnGroupEditOnDelayedClickChanged() { if (PropertyChanged07 != null) PropertyChanged07(this, EventArgs.Empty); }
+        protected virtual void OnShowGroupArrowsChanged() { if (PropertyChanged08 != null) PropertyChanged08(this, EventArgs.Empty); }
+        protected virtual void OnGroupChildLeftPaddingChanged() { if (PropertyChanged09 != null) PropertyChanged09(this, EventArgs.Empty); }
+        protected virtual void OnGroupChildTopPaddingChanged() { if (PropertyChanged10 != null) PropertyChanged10(this, EventArgs.Empty); }
+        protected virtual void OnGroupChildBottomPaddingChanged() { if (PropertyChanged11 != null) PropertyChanged11(this, EventArgs.Empty); }
+        protected virtual void OnGroupColorsChanged() { if (PropertyChanged12 != null) PropertyChanged12(this, EventArgs.Empty); }
+        protected virtual void OnGroupBackColorChanged() { if (PropertyChanged13 != null) PropertyChanged13(this, EventArgs.Empty); }
+        protected virtual void OnGroupForeColorChanged() { if (PropertyChanged14 != null) PropertyChanged14(this, EventArgs.Empty); }
+        protected virtual void OnGroupLineColorChanged() { if (PropertyChanged15 != null) PropertyChanged15(this, EventArgs.Empty); }
+        protected virtual void OnGroupHotTrackBackColorChanged() { if (PropertyChanged16 != null) PropertyChanged16(this, EventArgs.Empty); }
+        protected virtual void OnGroupSelectedBackColorChanged() { if (PropertyChanged17 != null) PropertyChanged17(this, EventArgs.Empty); }
+        protected virtual void OnGroupSelectedInactiveBackColorChanged() { if (PropertyChanged18 != null) PropertyChanged18(this, EventArgs.Empty); }
+        protected virtual void OnGroupHotTrackForeColorChanged() { if (PropertyChanged19 != null) PropertyChanged19(this, EventArgs.Empty); }
+        protected virtual void OnGroupSelectedForeColorChanged() { if (PropertyChanged20 != null) PropertyChanged20(this, EventArgs.Empty); }
+        protected virtual void OnGroupExpandOnDragHoverChanged() { if (PropertyChanged21 != null) PropertyChanged21(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxLineColorChanged() { if (PropertyChanged22 != null) PropertyChanged22(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxBackColorChanged() { if (PropertyChanged23 != null) PropertyChanged23(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxSelectedBackColorChanged() { if (PropertyChanged24 != null) PropertyChanged24(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxColumnBackColorChanged() { if (PropertyChanged25 != null) PropertyChanged25(this, EventArgs.Empty); }
+        protected virtual void OnGroupBackgroundGradientImageBoxChanged() { if (PropertyChanged26 != null) PropertyChanged26(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxGradientDirectionChanged() { if (PropertyChanged27 != null) PropertyChanged27(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxGradientColorModeChanged() { if (PropertyChanged28 != null) PropertyChanged28(this, EventArgs.Empty); }
+        protected virtual void OnGroupBordersChanged() { if (PropertyChanged29 != null) PropertyChanged29(this, EventArgs.Empty); }
+        protected virtual void OnGroupHotFontStyleChanged() { if (PropertyChanged30 != null) PropertyChanged30(this, EventArgs.Empty); }
+        protected virtual void OnUseGroupHotFontStyleChanged() { if (PropertyChanged31 != null) PropertyChanged31(this, EventArgs.Empty); }
+        protected virtual void OnGroupSelectedFontStyleChanged() { if (PropertyChanged32 != null) PropertyChanged32(this, EventArgs.Empty); }
+        protected virtual void OnUseGroupSelectedFontStyleChanged() { if (PropertyChanged33 != null) PropertyChanged33(this, EventArgs.Empty); }
+        protected virtual void OnGroupGradientDirectionChanged() { if (PropertyChanged34 != null) PropertyChanged34(this, EventArgs.Empty); }
+        protected virtual void OnGroupGradientColorModeChanged() { if (PropertyChanged35 != null) PropertyChanged35(this, EventArgs.Empty); }
+        protected virtual void OnGroupBackgroundGradientChanged() { if (PropertyChanged36 != null) PropertyChanged36(this, EventArgs.Empty); }
+        protected virtual void OnGroupLeftPaddingChanged() { if (PropertyChanged37 != null) PropertyChanged37(this, EventArgs.Empty); }
+        protected virtual void OnGroupHeightPaddingChanged() { if (PropertyChanged38 != null) PropertyChanged38(this, EventArgs.Empty); }
+        protected virtual void OnGroupHotTrackChanged() { if (PropertyChanged39 != null) PropertyChanged39(this, EventArgs.Empty); }
+        protected virtual void OnGroupClickExpandActionChanged() { if (PropertyChanged40 != null) PropertyChanged40(this, EventArgs.Empty); }
+        protected virtual void OnGroupDoubleClickExpandActionChanged() { if (PropertyChanged41 != null) PropertyChanged41(this, EventArgs.Empty); }
+        protected virtual void OnCollapseOthersOnGroupExpandChanged() { if (PropertyChanged42 != null) PropertyChanged42(this, EventArgs.Empty); }
+        protected virtual void OnFillSpareSpaceChanged() { if (PropertyChanged43 != null) PropertyChanged43(this, EventArgs.Empty); }
+        protected virtual void OnShowGroupImageBoxChanged() { if (PropertyChanged44 != null) PropertyChanged44(this, EventArgs.Empty); }
+        protected virtual void OnShowImageBoxColumnChanged() { if (PropertyChanged45 != null) PropertyChanged45(this, EventArgs.Empty); }
+        protected virtual void OnShowImageBoxBorderChanged() { if (PropertyChanged46 != null) PropertyChanged46(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxWidthChanged() { if (PropertyChanged47 != null) PropertyChanged47(this, EventArgs.Empty); }
+        protected virtual void OnImageBoxGapChanged() { if (PropertyChanged48 != null) PropertyChanged48(this, EventArgs.Empty); }
+        protected virtual void OnNodeClickExpandActionChanged() { if (PropertyChanged49 != null) PropertyChanged49(this, EventArgs.Empty); }
+        protected virtual void OnNodeDoubleClickExpandActionChanged() { if (PropertyChanged50 != null) PropertyChanged50(this, EventArgs.Empty); }
+        protected virtual void OnFullRowSelectChanged() { if (PropertyChanged51 != null) PropertyChanged51(this, EventArgs.Empty); }
+        protected virtual void OnUpdateImmediatelyChanged() { if (PropertyChanged52 != null) PropertyChanged52(this, EventArgs.Empty); }
+        protected virtual void OnShowNodeTooltipsChanged() { if (PropertyChanged53 != null) PropertyChanged53(this, EventArgs.Empty); }
+        protected virtual void OnUseNodeSpecificTooltipsChanged() { if (PropertyChanged54 != null) PropertyChanged54(this, EventArgs.Empty); }
+        protected virtual void OnAllowNodeSelectionChanged() { if (PropertyChanged55 != null) PropertyChanged55(this, EventArgs.Empty); }
+        protected virtual void OnNodeEditOnDelayedClickChanged() { if (PropertyChanged56 != null) PropertyChanged56(this, EventArgs.Empty); }
+        protected virtual void OnAllowNodeLabelEditChanged() { if (PropertyChanged57 != null) PropertyChanged57(this, EventArgs.Empty); }
+        protected virtual void OnAllowNodeExpansionChanged() { if (PropertyChanged58 != null) PropertyChanged58(this, EventArgs.Empty); }
+        protected virtual void OnNodeExpandOnDragHoverChanged() { if (PropertyChanged59 != null) PropertyChanged59(this, EventArgs.Empty); }
+        protected virtual void OnIndicatorDisplayChanged() { if (PropertyChanged60 != null) PropertyChanged60(this, EventArgs.Empty); }
+        protected virtual void OnNodeVerticalGapChanged() { if (PropertyChanged61 != null) PropertyChanged61(this, EventArgs.Empty); }
+        protected virtual void OnMinNodeHeightChanged() { if (PropertyChanged62 != null) PropertyChanged62(this, EventArgs.Empty); }
+        protected virtual void OnMaxNodeHeightChanged() { if (PropertyChanged63 != null) PropertyChanged63(this, EventArgs.Empty); }
+        protected virtual void OnImageListChanged() { if (PropertyChanged64 != null) PropertyChanged64(this, EventArgs.Empty); }
+        protected virtual void OnImageIndexChanged() { if (PropertyChanged65 != null) PropertyChanged65(this, EventArgs.Empty); }
+        #endregion
+
 
         }
 }

@@ -132,7 +132,7 @@ namespace App.Ui.Controls
 		static GroupedTreeView()
 		{
 			// Load the shared indicator images
-			_baseDec = CursorLoader.LoadBitmapStrip(typeof(GroupedTreeView), 
+			defaultImages = CursorLoader.LoadBitmapStrip(typeof(GroupedTreeView), 
 													"Crownwood.DotNetMagic.Resources.Indicators.bmp",
 													new Size(13, 13), 
 													new Point(0, 0));
@@ -157,63 +157,63 @@ namespace App.Ui.Controls
 
 			// The named visual style classes let themed boxes, checks and buttons be drawn with
 			// the current Windows theme.
-			_tv32Style = new Style(this, "TreeView");
-			_button32Style = new Style(this, "Button");
+			buttonTheme = new ThemePart(this, "TreeView");
+			checkTheme = new ThemePart(this, "Button");
 
 			// Create holder classes
-			_colors = new ColorScheme();
-			_nodes = new NodeCollection(this);
-			_borderPadding = new BorderPadding();
-			_borderPadding.PaddingChanged += new EventHandler(OnBorderPaddingChanged);
+			themeCache = new ColorScheme();
+			nodes = new NodeCollection(this);
+			contentPadding = new BorderPadding();
+			contentPadding.PaddingChanged += new EventHandler(OnBorderPaddingChanged);
 
 			// Both style and colour-map changes on either style object go through one handler, so
 			// theme changes repaint the tree and its buttons alike.
-			_tv32Style.StyleChanged += new EventHandler(OnStyleChanged);
-			_tv32Style.ColorMapChanged += new EventHandler(OnStyleChanged);
-			_button32Style.StyleChanged += new EventHandler(OnStyleChanged);
-			_button32Style.ColorMapChanged += new EventHandler(OnStyleChanged);
+			buttonTheme.StyleChanged += new EventHandler(OnStyleChanged);
+			buttonTheme.ColorMapChanged += new EventHandler(OnStyleChanged);
+			checkTheme.StyleChanged += new EventHandler(OnStyleChanged);
+			checkTheme.ColorMapChanged += new EventHandler(OnStyleChanged);
 
 			// Create the controllers
-			_defaultNodeController = new NodeRenderer();
-			_defaultGroupController = new TreeNodePainter();
-			_alternateNodeController = new AlternateNodeController();
-			_alternateGroupController = new AlternateGroupController();
+			defaultNodeController = new NodeRenderer();
+			defaultGroupController = new TreeNodePainter();
+			alternateNodeController = new AlternateNodeController();
+			alternateGroupController = new AlternateGroupController();
 			
 			// Create the timers
-			_tipTimer = new System.Windows.Forms.Timer();
+			tooltipTimer = new System.Windows.Forms.Timer();
 			// The tooltip appears only after the pointer rests on a node for 1000 ms.
-			_tipTimer.Interval = 1000;
-			_tipTimer.Tick += new EventHandler(OnToolTipTimer);
+			tooltipTimer.Interval = 1000;
+			tooltipTimer.Tick += new EventHandler(OnTooltipTick);
 
-			_hoverTimer = new System.Windows.Forms.Timer();
+			pendingActionTimer = new System.Windows.Forms.Timer();
 			// Hover processing uses a shorter 250 ms delay, so it reacts well before the tooltip
 			// shows.
-			_hoverTimer.Interval = 250;
-			_hoverTimer.Tick += new EventHandler(OnHoverTimer);
+			pendingActionTimer.Interval = 250;
+			pendingActionTimer.Tick += new EventHandler(OnPendingActionTick);
 
-			_scrollTimer = new System.Windows.Forms.Timer();
+			scrollTimer = new System.Windows.Forms.Timer();
 			// While dragging near an edge the view auto-scrolls at most once every 500 ms.
-			_scrollTimer.Interval = 500;
-			_scrollTimer.Tick += new EventHandler(OnScrollTimer);
+			scrollTimer.Interval = 500;
+			scrollTimer.Tick += new EventHandler(OnScrollTick);
 
-			_refreshTimer = new System.Windows.Forms.Timer();
+			editTimer = new System.Windows.Forms.Timer();
 			// Refreshes are batched and run at most once every 500 ms.
-			_refreshTimer.Interval = 500;
-			_refreshTimer.Tick += new EventHandler(OnRefreshTimer);
+			editTimer.Interval = 500;
+			editTimer.Tick += new EventHandler(OnEditTick);
 
 			// Update fields related to look&feel
 			UpdateCachedLookAndFeel();
 
 			// Scrolling starts at the top-left with no pixel offset.
-			_pixelOffset = Point.Empty;
+			scrollOffset = Point.Empty;
 
-			_nodesWithFocus = new ArrayList();
+			visibleNodes = new ArrayList();
 			
 			// This table holds the selected nodes as its keys; SelectedNode, NodeIndex and
 			// DetachAllNodes all read it.
-			_rectHash = new Hashtable();
+			selectedNodes = new Hashtable();
 
-			_controlHash = new Hashtable();
+			controlHash = new Hashtable();
 
 			// Apply the default property values
 			ResetBorderDefaults();
@@ -242,7 +242,7 @@ namespace App.Ui.Controls
 			ResetUseNodeSpecificTooltips();
 
 			// We need to know when the user changes windows colors
-			Microsoft.Win32.SystemEvents.UserPreferenceChanged += new Microsoft.Win32.UserPreferenceChangedEventHandler(OnPreferenceChanged);
+			Microsoft.Win32.SystemEvents.UserPreferenceChanged += new Microsoft.Win32.UserPreferenceChangedEventHandler(OnUserPreferenceChanged);
 		}
 
 		/// <summary>
@@ -252,14 +252,14 @@ namespace App.Ui.Controls
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ITabBehavior NodeController
 		{
-			get { return _nodeController; }
+			get { return nodeController; }
 
 			set
 			{
 				// The outgoing controller is told it is detached before being replaced, so it can
 				// unhook from this control; on first assignment there is none to detach.
-				if (_nodeController != null)
-					_nodeController.OnDetached(this);
+				if (nodeController != null)
+					nodeController.OnDetached(this);
 				
 				// A null value means "use the default for the current ViewControllers setting",
 				// which is how ResetNodeController works; any ViewControllers value outside
@@ -269,19 +269,19 @@ namespace App.Ui.Controls
 					switch (ViewControllers)
 					{
 						case ViewControllerKind.Alternate:
-							_nodeController = _alternateNodeController;
+							nodeController = alternateNodeController;
 							break;
 						case ViewControllerKind.Default:
-							_nodeController = _defaultNodeController;
+							nodeController = defaultNodeController;
 							break;
 					}
 				}
 				else
-					_nodeController = value;
+					nodeController = value;
 
 				// The new controller is attached before the caches and layout are rebuilt, because
 				// UpdateAll and InvalidateLayout go through the controller now in force.
-				_nodeController.OnAttached(this);
+				nodeController.OnAttached(this);
 
 				UpdateAll();
 				InvalidateLayout();
@@ -304,14 +304,14 @@ namespace App.Ui.Controls
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Hidden)]
 		public ITabPainter GroupController
 		{
-			get { return _groupController; }
+			get { return groupController; }
 
 			set
 			{
 				// The outgoing group controller finishes its frame before the replacement is
 				// chosen, mirroring the detach step for node controllers.
-				if (_groupController != null)
-					_groupController.FinishFrame(this);
+				if (groupController != null)
+					groupController.FinishFrame(this);
 				
 				// Null falls back to the default or alternate group controller chosen by
 				// ViewControllers, so ResetGroupController follows that setting rather than always
@@ -321,19 +321,19 @@ namespace App.Ui.Controls
 					switch (ViewControllers)
 					{
 						case ViewControllerKind.Alternate:
-							_groupController = _alternateGroupController;
+							groupController = alternateGroupController;
 							break;
 						case ViewControllerKind.Default:
-							_groupController = _defaultGroupController;
+							groupController = defaultGroupController;
 							break;
 					}
 				}
 				else
-					_groupController = value;
+					groupController = value;
 
 				// PrepareFrame runs on the new controller before UpdateAll and InvalidateLayout,
 				// which rely on it.
-				_groupController.PrepareFrame(this);
+				groupController.PrepareFrame(this);
 
 				UpdateAll();
 				InvalidateLayout();
@@ -356,25 +356,25 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(ViewControllerKind), "Default")]
 		public ViewControllerKind ViewControllers
 		{
-			get { return _useViewControllers; }
+			get { return viewControllerKind; }
 			set
 			{
 				// Remember setting
-				_useViewControllers = value;
+				viewControllerKind = value;
 
 				// Change in style therefore change in defaults
-				switch(_useViewControllers)
+				switch(viewControllerKind)
 				{
 					// Switching the kind replaces both controllers together, overwriting any
 					// custom node or group controller set earlier; a custom controller has to be
 					// set again after changing this property.
 					case ViewControllerKind.Alternate:
-						NodeController = _alternateNodeController;
-						GroupController = _alternateGroupController;
+						NodeController = alternateNodeController;
+						GroupController = alternateGroupController;
 						break;
 					case ViewControllerKind.Default:
-						NodeController = _defaultNodeController;
-						GroupController = _defaultGroupController;
+						NodeController = defaultNodeController;
+						GroupController = defaultGroupController;
 						break;
 				}
 
@@ -403,7 +403,7 @@ namespace App.Ui.Controls
 		{
 			// A new index object wraps the live selection table on every read, so it reflects
 			// later selection changes instead of a snapshot.
-			get { return new NodeIndex(_rectHash); }
+			get { return new NodeIndex(selectedNodes); }
 		}
 
 		/// <summary>
@@ -415,15 +415,15 @@ namespace App.Ui.Controls
 			get 
 			{
 				// If the focused node is selected then return it
-				if (_focusedNode != null && _focusedNode.IsSelected)
-					return _focusedNode;
+				if (focusedNode != null && focusedNode.IsSelected)
+					return focusedNode;
 
 				// Otherwise return the first selected node
-				if (_rectHash.Count != 0)
+				if (selectedNodes.Count != 0)
 				{
 					// A Hashtable has no defined key order, so "first selected" is whichever key
 					// enumeration gives first, not the earliest selected.
-					foreach (TreeNodeItem node in _rectHash.Keys)
+					foreach (TreeNodeItem node in selectedNodes.Keys)
 						return node;
 				}
 
@@ -434,7 +434,7 @@ namespace App.Ui.Controls
 			{
 				// The assignment is ignored for null, when selection is turned off, or when the
 				// node's controller refuses it; setting null never clears the selection.
-				if (value != null && SelectMode != SelectMode.None && value.Controller.CanStartDrag(this, value)) 
+				if (value != null && SelectionMode != NodeSelectionMode.None && value.Controller.CanStartDrag(this, value)) 
 					SelectNode(value);
 			}
 		}
@@ -447,7 +447,7 @@ namespace App.Ui.Controls
 			// DetachNode is called while enumerating the selection table's keys; if it removes the
 			// node from that table the enumeration throws, so this loop relies on DetachNode
 			// leaving the table's key set unchanged.
-			foreach (TreeNodeItem node in _rectHash.Keys)
+			foreach (TreeNodeItem node in selectedNodes.Keys)
 				DetachNode(node);
 
 			// The selection-changed notification is raised once after all nodes are handled, not
@@ -461,7 +461,7 @@ namespace App.Ui.Controls
 		[Browsable(false)]
 		public TreeNodeItem FocusedNode
 		{
-			get { return _focusedNode; }
+			get { return focusedNode; }
 			set { SetFocusedNode(value); }
 		}
 
@@ -474,7 +474,7 @@ namespace App.Ui.Controls
 		[Editor("Crownwood.DotNetMagic.Controls.NodeCollectionEditor", typeof(System.Drawing.Design.UITypeEditor))] 
 		public NodeCollection Nodes
 		{
-			get { return _nodes; }
+			get { return nodes; }
 		}
 
 		/// <summary>
@@ -485,12 +485,12 @@ namespace App.Ui.Controls
 		[DefaultValue(null)]
 		public ContextMenu NodeContextMenu
 		{
-			get { return _nodeContextMenu; }
+			get { return nodeContextMenu; }
 			set
 			{
-				if (_nodeContextMenu != value)
+				if (nodeContextMenu != value)
 				{
-					_nodeContextMenu = value;
+					nodeContextMenu = value;
 					OnNodeContextMenuChanged();
 				}
 			}
@@ -512,12 +512,12 @@ namespace App.Ui.Controls
 		[DefaultValue(null)]
 		public ContextMenu BackgroundContextMenu
 		{
-			get { return _blankContextMenu; }
+			get { return blankContextMenu; }
 			set
 			{
-				if (_blankContextMenu != value)
+				if (blankContextMenu != value)
 				{
-					_blankContextMenu = value;
+					blankContextMenu = value;
 					OnBackgroundContextMenuChanged();
 				}
 			}
@@ -539,12 +539,12 @@ namespace App.Ui.Controls
 		[DefaultValue("\\")]
 		public string PathDelimiter
 		{
-			get { return _pathSeparator; }
+			get { return pathSeparator; }
 			set 
 			{ 
-				if (_pathSeparator != value)
+				if (pathSeparator != value)
 				{
-					_pathSeparator = value;
+					pathSeparator = value;
 					OnPathDelimiterChanged();
 				}
 			}
@@ -586,7 +586,7 @@ namespace App.Ui.Controls
 		[DesignerSerializationVisibility(DesignerSerializationVisibility.Content)]
 		public BorderPadding BorderPadding
 		{
-			get { return _borderPadding; }
+			get { return contentPadding; }
 		}
 
 		/// <summary>
@@ -594,10 +594,10 @@ namespace App.Ui.Controls
 		/// </summary>
 		public void ResetBorderPadding()
 		{
-			_borderPadding.ResetLeft();
-			_borderPadding.ResetTop();
-			_borderPadding.ResetRight();
-			_borderPadding.ResetBottom();
+			contentPadding.ResetLeft();
+			contentPadding.ResetTop();
+			contentPadding.ResetRight();
+			contentPadding.ResetBottom();
         }
 		
 		/// <summary>
@@ -608,17 +608,17 @@ namespace App.Ui.Controls
 		[Description("Indicates whether or not the tree control should have a border.")]
 		public BorderStyle2 BorderStyle
 		{
-			get { return _ideBorderStyle; }
+			get { return borderStyle; }
 			set 
 			{
-				if (_ideBorderStyle != value) 
+				if (borderStyle != value) 
 				{
-					_ideBorderStyle = value;
+					borderStyle = value;
 
 					// Non-client metrics depend on the border style, so they are recomputed with a
 					// temporary Graphics before the borders and scrollbars are laid out again.
 					using (Graphics g = CreateGraphics())
-						UpdateNonClientMetrics(g);
+						UpdateBorderMetrics(g);
 
 					// Update scrollbar values
 					UpdateBorders();
@@ -645,12 +645,12 @@ namespace App.Ui.Controls
 		[Description("The color used to draw the non-3D border styles.")]
 		public Color BorderLineColor
 		{
-			get { return _ideBorderDark; }
+			get { return borderColor; }
 			set 
 			{
-				if (_ideBorderDark != value) 
+				if (borderColor != value) 
 				{
-					_ideBorderDark = value;
+					borderColor = value;
 					UpdateBorderColors();
 					RefreshDrawing();
 				}
@@ -670,7 +670,7 @@ namespace App.Ui.Controls
 		/// Gets a reference to the Panel holding the content.
 		/// </summary>
 		[Browsable(false)]
-		public System.Windows.Forms.Panel ContentPanel { get { return _scrollPanel; } }
+		public System.Windows.Forms.Panel ContentPanel { get { return scrollPanel; } }
 
 		/// <summary>
 		/// Gets and sets the width of lines.
@@ -680,13 +680,13 @@ namespace App.Ui.Controls
 		[Description("Defines the width of lines.")]
 		public int LineWidth 
 		{
-			get { return _lineWidth; }
+			get { return lineWidth; }
 			set
 			{
-				if (_lineWidth != value)
+				if (lineWidth != value)
 				{
 					// Remember new value
-					_lineWidth = value;
+					lineWidth = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -714,13 +714,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color of lines.")]
 		public Color LineColor 
 		{
-			get { return _lineColor; }
+			get { return lineColor; }
 			set
 			{
-				if (_lineColor != value)
+				if (lineColor != value)
 				{
 					// Remember new value
-					_lineColor = value;
+					lineColor = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -748,13 +748,13 @@ namespace App.Ui.Controls
 		[Description("Defines the style used for lines.")]
 		public LineStyle LineStyle 
 		{
-			get { return _lineType; }
+			get { return lineType; }
 			set
 			{
-				if (_lineType != value)
+				if (lineType != value)
 				{
 					// Remember new value
-					_lineType = value;
+					lineType = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -782,17 +782,17 @@ namespace App.Ui.Controls
 		[Description("Defines length used for drawing box.")]
 		public int BoxLength 
 		{
-			get { return _boxLength; }
+			get { return boxLength; }
 			set
 			{
-				if (_boxLength != value)
+				if (boxLength != value)
 				{
 					// Has to have a minimum value
-					_boxLength = value;
+					boxLength = value;
 					// The length is clamped to at least 1 pixel, so 0 or a negative value becomes
 					// 1; the getter can return a value other than the one just set.
-					if (_boxLength < 1)
-						_boxLength = 1;
+					if (boxLength < 1)
+						boxLength = 1;
 
 					OnBoxLengthChanged();
 
@@ -818,13 +818,13 @@ namespace App.Ui.Controls
 		[Description("Determines how Boxes are drawn.")]
 		public BoxStyle BoxDrawingMode 
 		{
-			get { return _boxVisibility; }
+			get { return boxVisibility; }
 			set
 			{
-				if (_boxVisibility != value)
+				if (boxVisibility != value)
 				{
 					// Remember new value
-					_boxVisibility = value;
+					boxVisibility = value;
 
 					OnBoxDrawingModeChanged();
 
@@ -850,13 +850,13 @@ namespace App.Ui.Controls
 		[Description("Should box be drawn when node has no children.")]
 		public bool ShowBoxWithoutChildren 
 		{
-			get { return _mustDrawBoxOnNodesWithNoChildren; }
+			get { return mustDrawBoxOnNodesWithNoChildren; }
 			set
 			{
-				if (_mustDrawBoxOnNodesWithNoChildren != value)
+				if (mustDrawBoxOnNodesWithNoChildren != value)
 				{
 					// Remember new value
-					_mustDrawBoxOnNodesWithNoChildren = value;
+					mustDrawBoxOnNodesWithNoChildren = value;
 
 					OnShowBoxWithoutChildrenChanged();
 
@@ -882,13 +882,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color of box signs.")]
 		public Color BoxSignColor 
 		{
-			get { return _boxColor; }
+			get { return boxColor; }
 			set
 			{
-				if (_boxColor != value)
+				if (boxColor != value)
 				{
 					// Remember new value
-					_boxColor = value;
+					boxColor = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -916,13 +916,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color of box borders.")]
 		public Color BoxBorderColor 
 		{
-			get { return _boxBorderColor; }
+			get { return boxBorderColor; }
 			set
 			{
-				if (_boxBorderColor != value)
+				if (boxBorderColor != value)
 				{
 					// Remember new value
-					_boxBorderColor = value;
+					boxBorderColor = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -950,13 +950,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color of box borders.")]
 		public Color BoxFillColor 
 		{
-			get { return _boxBackground; }
+			get { return boxBackground; }
 			set
 			{
-				if (_boxBackground != value)
+				if (boxBackground != value)
 				{
 					// Remember new value
-					_boxBackground = value;
+					boxBackground = value;
 
 					// Update cache
 					UpdateLinesCache();
@@ -984,13 +984,13 @@ namespace App.Ui.Controls
 		[Description("Determine when Boxes are displayed.")]
 		public ConnectorMode BoxDisplayMode 
 		{
-			get { return _boxUse; }
+			get { return boxUse; }
 			set
 			{
-				if (_boxUse != value)
+				if (boxUse != value)
 				{
 					// Remember new value
-					_boxUse = value;
+					boxUse = value;
 
 					OnBoxDisplayModeChanged();
 
@@ -1016,13 +1016,13 @@ namespace App.Ui.Controls
 		[Description("Determine when Lines are displayed.")]
 		public ConnectorMode LineDisplayMode 
 		{
-			get { return _lineUse; }
+			get { return lineUse; }
 			set
 			{
-				if (_lineUse != value)
+				if (lineUse != value)
 				{
 					// Remember new value
-					_lineUse = value;
+					lineUse = value;
 
 					OnLineDisplayModeChanged();
 
@@ -1048,13 +1048,13 @@ namespace App.Ui.Controls
 		[Description("Defines the width of the lines column.")]
 		public int LinesColumnWidth 
 		{
-			get { return _maximumLineIndent; }
+			get { return maximumLineIndent; }
 			set
 			{
-				if (_maximumLineIndent != value)
+				if (maximumLineIndent != value)
 				{
 					// Remember new value
-					_maximumLineIndent = value;
+					maximumLineIndent = value;
 
 					OnLinesColumnWidthChanged();
 
@@ -1080,13 +1080,13 @@ namespace App.Ui.Controls
 		[Description("Define the style of checkboxes.")]
 		public CheckHitArea CheckStyle 
 		{
-			get { return _checkStyle; }
+			get { return checkStyle; }
 			set
 			{
-				if (_checkStyle != value)
+				if (checkStyle != value)
 				{
 					// Remember new value
-					_checkStyle = value;
+					checkStyle = value;
 
 					OnCheckStyleChanged();
 
@@ -1115,16 +1115,16 @@ namespace App.Ui.Controls
 		[Description("Define size for drawing a checkbox.")]
 		public int CheckSize 
 		{
-			get { return _checkLength; }
+			get { return checkLength; }
 			set
 			{
-				if (_checkLength != value)
+				if (checkLength != value)
 				{
 					// Remember new value
-					_checkLength = value;
+					checkLength = value;
 
 					// ensure checks are at least a minimum size
-					if (_checkLength < 9) _checkLength = 9;
+					if (checkLength < 9) checkLength = 9;
 
 					OnCheckSizeChanged();
 					UpdateAll();
@@ -1151,15 +1151,15 @@ namespace App.Ui.Controls
 		[Description("Pixel gap between start of node and start of check.")]
 		public int CheckGap 
 		{
-			get { return _preCheckGap; }
+			get { return preCheckGap; }
 			set
 			{
-				if (_preCheckGap!= value)
+				if (preCheckGap!= value)
 				{
 					// Remember new value
-					_preCheckGap = value;
+					preCheckGap = value;
 					// A negative gap becomes 0, so the check never starts before the node.
-					if (_preCheckGap < 0) _preCheckGap = 0;
+					if (preCheckGap < 0) preCheckGap = 0;
 
 					OnCheckGapChanged();
 
@@ -1188,15 +1188,15 @@ namespace App.Ui.Controls
 		[Description("Pixel gap between end of check and start of image.")]
 		public int CheckImageGap 
 		{
-			get { return _postCheckGap; }
+			get { return postCheckGap; }
 			set
 			{
-				if (_postCheckGap!= value)
+				if (postCheckGap!= value)
 				{
 					// Remember new value
-					_postCheckGap = value;
+					postCheckGap = value;
 					// A negative gap becomes 0, so the image never overlaps the check.
-					if (_postCheckGap < 0) _postCheckGap = 0;
+					if (postCheckGap < 0) postCheckGap = 0;
 
 					OnCheckImageGapChanged();
 
@@ -1225,13 +1225,13 @@ namespace App.Ui.Controls
 		[Description("Define how checkboxes are drawn.")]
 		public BoxStyle CheckDrawingMode 
 		{
-			get { return _checkBoxes; }
+			get { return checkBoxes; }
 			set
 			{
-				if (_checkBoxes != value)
+				if (checkBoxes != value)
 				{
 					// Remember new value
-					_checkBoxes = value;
+					checkBoxes = value;
 
 					OnCheckDrawingModeChanged();
 
@@ -1257,13 +1257,13 @@ namespace App.Ui.Controls
 		[Description("Width of the check border.")]
 		public int CheckBorderWidth 
 		{
-			get { return _checkBorderThickness; }
+			get { return checkBorderThickness; }
 			set
 			{
-				if (_checkBorderThickness != value)
+				if (checkBorderThickness != value)
 				{
 					// Remember new value
-					_checkBorderThickness = value;
+					checkBorderThickness = value;
 
 					OnCheckBorderWidthChanged();
 
@@ -1289,13 +1289,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color of check borders.")]
 		public Color CheckBorderColor 
 		{
-			get { return _checkBorderColor; }
+			get { return checkBorderColor; }
 			set
 			{
-				if (_checkBorderColor != value)
+				if (checkBorderColor != value)
 				{
 					// Remember new value
-					_checkBorderColor = value;
+					checkBorderColor = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1323,13 +1323,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color inside the check box.")]
 		public Color CheckInteriorColor 
 		{
-			get { return _checkBackground; }
+			get { return checkBackground; }
 			set
 			{
-				if (_checkBackground != value)
+				if (checkBackground != value)
 				{
 					// Remember new value
-					_checkBackground = value;
+					checkBackground = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1357,13 +1357,13 @@ namespace App.Ui.Controls
 		[Description("Defines the color inside the check box when hot tracked.")]
 		public Color CheckHotInteriorColor 
 		{
-			get { return _hotCheckBackground; }
+			get { return hotCheckBackground; }
 			set
 			{
-				if (_hotCheckBackground != value)
+				if (hotCheckBackground != value)
 				{
 					// Remember new value
-					_hotCheckBackground = value;
+					hotCheckBackground = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1391,13 +1391,13 @@ namespace App.Ui.Controls
 		[Description("Defines the ticked color inside the check box.")]
 		public Color CheckTickColor 
 		{
-			get { return _checkTick; }
+			get { return checkTick; }
 			set
 			{
-				if (_checkTick != value)
+				if (checkTick != value)
 				{
 					// Remember new value
-					_checkTick = value;
+					checkTick = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1425,13 +1425,13 @@ namespace App.Ui.Controls
 		[Description("Defines the ticked color inside the check box when hot tracking.")]
 		public Color CheckHotTickColor 
 		{
-			get { return _hotCheckTick; }
+			get { return hotCheckTick; }
 			set
 			{
-				if (_hotCheckTick != value)
+				if (hotCheckTick != value)
 				{
 					// Remember new value
-					_hotCheckTick = value;
+					hotCheckTick = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1459,13 +1459,13 @@ namespace App.Ui.Controls
 		[Description("Defines the mixed color inside the check box.")]
 		public Color CheckMixedColor 
 		{
-			get { return _checkMixed; }
+			get { return checkMixed; }
 			set
 			{
-				if (_checkMixed != value)
+				if (checkMixed != value)
 				{
 					// Remember new value
-					_checkMixed = value;
+					checkMixed = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1493,13 +1493,13 @@ namespace App.Ui.Controls
 		[Description("Defines the mixed color inside the check box when hot tracking.")]
 		public Color CheckHotMixedColor 
 		{
-			get { return _hotCheckMixed; }
+			get { return hotCheckMixed; }
 			set
 			{
-				if (_hotCheckMixed != value)
+				if (hotCheckMixed != value)
 				{
 					// Remember new value
-					_hotCheckMixed = value;
+					hotCheckMixed = value;
 
 					// Update caches
 					UpdateCheckColorCache();
@@ -1527,15 +1527,15 @@ namespace App.Ui.Controls
 		[Description("Defines the vertical scrolling granularity.")]
 		public MeasureUnit VerticalScrollUnit 
 		{
-			get { return _verticalGranular; }
+			get { return scrollUnit; }
 			set
 			{
-				if (_verticalGranular != value)
+				if (scrollUnit != value)
 				{
-					_verticalGranular = value;
+					scrollUnit = value;
 					// Pixel and node units measure the offset differently, so the stored offset is
 					// cleared instead of converted and the view goes back to the top.
-					_pixelOffset = Point.Empty;
+					scrollOffset = Point.Empty;
 
 					OnVerticalScrollUnitChanged();
 						

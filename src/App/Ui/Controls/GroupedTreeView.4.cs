@@ -21,13 +21,13 @@ namespace App.Ui.Controls
 		[Category("Scrolling")]
 		public ScrollBarVisibility VerticalScrollBarVisibility
 		{
-			get { return _verticalBar; }
+			get { return verticalScrollBarVisibility; }
 
 			set
 			{
-				if (_verticalBar != value)
+				if (verticalScrollBarVisibility != value)
 				{
-					_verticalBar = value;
+					verticalScrollBarVisibility = value;
 
 					// Update actual display to reflect new setting
 					OnVerticalScrollBarVisibilityChanged();
@@ -54,13 +54,13 @@ namespace App.Ui.Controls
 		[Description("Decide when the horizontal scrollbar is shown.")]
 		public ScrollBarVisibility HorizontalScrollBarVisibility
 		{
-			get { return _horizontalBar; }
+			get { return horizontalScrollBarVisibility; }
 
 			set
 			{
-				if (_horizontalBar != value)
+				if (horizontalScrollBarVisibility != value)
 				{
-					_horizontalBar = value;
+					horizontalScrollBarVisibility = value;
 
 					// Update actual display to reflect new setting
 					OnHorizontalScrollBarVisibilityChanged();
@@ -87,13 +87,13 @@ namespace App.Ui.Controls
 		[Description("Should mouse wheel be used to scroll vertically.")]
 		public bool MouseWheelScrolling
 		{
-			get { return _mouseWheel; }
+			get { return mouseWheel; }
 
 			set
 			{
-				if (_mouseWheel != value)
+				if (mouseWheel != value)
 				{
-					_mouseWheel = value;
+					mouseWheel = value;
 
 					// Update actual display to reflect new setting
 					OnMouseWheelScrollingChanged();
@@ -117,13 +117,13 @@ namespace App.Ui.Controls
 		[Description("Can group level nodes be selected.")]
 		public bool AllowGroupSelection
 		{
-			get { return _groupSelect; }
+			get { return groupSelect; }
 
 			set
 			{
-				if (_groupSelect != value)
+				if (groupSelect != value)
 				{
-					_groupSelect = value;
+					groupSelect = value;
 
 					// Update actual display to reflect new setting
 					OnAllowGroupSelectionChanged();
@@ -146,13 +146,13 @@ namespace App.Ui.Controls
 		[Description("Control how group text is rendered.")]
 		public TextRenderingHint GroupTextRenderingHint
 		{
-			get { return _groupTextRenderingHint; }
+			get { return groupTextRenderingHint; }
 
 			set
 			{
-				if (_groupTextRenderingHint != value)
+				if (groupTextRenderingHint != value)
 				{
-					_groupTextRenderingHint = value;
+					groupTextRenderingHint = value;
 
 					// Update actual display to reflect new setting
 					OnGroupTextRenderingHintChanged();
@@ -177,13 +177,13 @@ namespace App.Ui.Controls
 		[Description("Defines the font for drawing group text.")]
 		public Font GroupFont
 		{
-			get { return _groupFont; }
+			get { return groupFont; }
 
 			set
 			{
-				if (_groupFont != value)
+				if (groupFont != value)
 				{
-					_groupFont = value;
+					groupFont = value;
 
 					// Update actual display to reflect new setting
 					OnGroupFontChanged();
@@ -224,13 +224,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool GroupEditOnDelayedClick
 		{
-			get { return _groupDelayedEditing; }
+			get { return groupDelayedEditing; }
 
 			set
 			{
-				if (_groupDelayedEditing != value)
+				if (groupDelayedEditing != value)
 				{
-					_groupDelayedEditing = value;
+					groupDelayedEditing = value;
 
 					// Update actual display to reflect new setting
 					OnGroupEditOnDelayedClickChanged();
@@ -253,13 +253,13 @@ namespace App.Ui.Controls
 		[Description("Should arrows be shown on the group nodes.")]
 		public bool ShowGroupArrows
 		{
-			get { return _groupExpandable; }
+			get { return groupExpandable; }
 
 			set
 			{
-				if (_groupExpandable != value)
+				if (groupExpandable != value)
 				{
-					_groupExpandable = value;
+					groupExpandable = value;
 
 					// Update actual display to reflect new setting
 					OnShowGroupArrowsChanged();
@@ -285,13 +285,13 @@ namespace App.Ui.Controls
 		[Description("Defines extra space on left of group children.")]
 		public int GroupChildLeftPadding
 		{
-			get { return _groupExtraChildIndent; }
+			get { return groupExtraChildIndent; }
 
 			set
 			{
-				if (_groupExtraChildIndent != value)
+				if (groupExtraChildIndent != value)
 				{
-					_groupExtraChildIndent = value;
+					groupExtraChildIndent = value;
 
 					// Update actual display to reflect new setting
 					OnGroupChildLeftPaddingChanged();
@@ -317,13 +317,13 @@ namespace App.Ui.Controls
 		[Description("Defines extra space at top of group children.")]
 		public int GroupChildTopPadding
 		{
-			get { return _groupExtraChildTop; }
+			get { return groupExtraChildTop; }
 
 			set
 			{
-				if (_groupExtraChildTop != value)
+				if (groupExtraChildTop != value)
 				{
-					_groupExtraChildTop = value;
+					groupExtraChildTop = value;
 
 					// Update actual display to reflect new setting
 					OnGroupChildTopPaddingChanged();
@@ -350,13 +350,13 @@ namespace App.Ui.Controls
 		[Description("Defines extra space at bottom of group children.")]
 		public int GroupChildBottomPadding
 		{
-			get { return _groupExtraChildBottom; }
+			get { return groupExtraChildBottom; }
 
 			set
 			{
-				if (_groupExtraChildBottom != value)
+				if (groupExtraChildBottom != value)
 				{
-					_groupExtraChildBottom = value;
+					groupExtraChildBottom = value;
 
 					// Update actual display to reflect new setting
 					OnGroupChildBottomPaddingChanged();
@@ -382,13 +382,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(GroupColorStyle), "ControlProperties")]
 		public GroupColorStyle GroupColors
 		{
-			get { return _groupColorMode; }
+			get { return groupColorMode; }
 
 			set
 			{
-				if (_groupColorMode != value)
+				if (groupColorMode != value)
 				{
-					_groupColorMode = value;
+					groupColorMode = value;
 
 					// Update actual display to reflect new setting
 					OnGroupColorsChanged();
@@ -415,13 +415,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "ControlDark")]
 		public Color GroupBackColor
 		{
-			get { return _groupBackColor; }
+			get { return groupBackColor; }
 
 			set
 			{
-				if (_groupBackColor != value)
+				if (groupBackColor != value)
 				{
-					_groupBackColor = value;
+					groupBackColor = value;
 
 					// Update actual display to reflect new setting
 					OnGroupBackColorChanged();
@@ -448,13 +448,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "ControlText")]
 		public Color GroupForeColor
 		{
-			get { return _groupForeColor; }
+			get { return groupForeColor; }
 
 			set
 			{
-				if (_groupForeColor != value)
+				if (groupForeColor != value)
 				{
-					_groupForeColor = value;
+					groupForeColor = value;
 
 					// Update actual display to reflect new setting
 					OnGroupForeColorChanged();
@@ -481,13 +481,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "ControlText")]
 		public Color GroupLineColor
 		{
-			get { return _groupLineColor; }
+			get { return groupLineColor; }
 
 			set
 			{
-				if (_groupLineColor != value)
+				if (groupLineColor != value)
 				{
-					_groupLineColor = value;
+					groupLineColor = value;
 
 					// Update actual display to reflect new setting
 					ClearDrawingCache();
@@ -517,13 +517,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "HotTrack")]
 		public Color GroupHotTrackBackColor
 		{
-			get { return _groupTrackBack; }
+			get { return groupTrackBack; }
 
 			set
 			{
-				if (_groupTrackBack != value)
+				if (groupTrackBack != value)
 				{
-					_groupTrackBack = value;
+					groupTrackBack = value;
 
 					// Update actual display to reflect new setting
 					OnGroupHotTrackBackColorChanged();
@@ -550,13 +550,13 @@ namespace App.Ui.Controls
 		[Description("Defines the group background color when selected.")]
 		public Color GroupSelectedBackColor
 		{
-			get { return _groupSelectBack; }
+			get { return groupSelectBack; }
 
 			set
 			{
-				if (_groupSelectBack != value)
+				if (groupSelectBack != value)
 				{
-					_groupSelectBack = value;
+					groupSelectBack = value;
 
 					// Update actual display to reflect new setting
 					OnGroupSelectedBackColorChanged();
@@ -583,13 +583,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "Highlight")]
 		public Color GroupSelectedInactiveBackColor
 		{
-			get { return _groupSelectBackNoFocus; }
+			get { return groupSelectBackNoFocus; }
 
 			set
 			{
-				if (_groupSelectBackNoFocus != value)
+				if (groupSelectBackNoFocus != value)
 				{
-					_groupSelectBackNoFocus = value;
+					groupSelectBackNoFocus = value;
 
 					// Update actual display to reflect new setting
 					OnGroupSelectedInactiveBackColorChanged();
@@ -616,13 +616,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "HighlightText")]
 		public Color GroupHotTrackForeColor
 		{
-			get { return _groupTrackFore; }
+			get { return groupTrackFore; }
 
 			set
 			{
-				if (_groupTrackFore != value)
+				if (groupTrackFore != value)
 				{
-					_groupTrackFore = value;
+					groupTrackFore = value;
 
 					// Update actual display to reflect new setting
 					OnGroupHotTrackForeColorChanged();
@@ -649,13 +649,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "HighlightText")]
 		public Color GroupSelectedForeColor
 		{
-			get { return _groupSelectFore; }
+			get { return groupSelectFore; }
 
 			set
 			{
-				if (_groupSelectFore != value)
+				if (groupSelectFore != value)
 				{
-					_groupSelectFore = value;
+					groupSelectFore = value;
 
 					// Update actual display to reflect new setting
 					OnGroupSelectedForeColorChanged();
@@ -682,13 +682,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool GroupExpandOnDragHover
 		{
-			get { return _groupExpandOnDragHover; }
+			get { return groupExpandOnDragHover; }
 
 			set
 			{
-				if (_groupExpandOnDragHover != value)
+				if (groupExpandOnDragHover != value)
 				{
-					_groupExpandOnDragHover = value;
+					groupExpandOnDragHover = value;
 					OnGroupExpandOnDragHoverChanged();
 				}
 			}
@@ -710,13 +710,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "InfoText")]
 		public Color ImageBoxLineColor
 		{
-			get { return _groupImageLineColor; }
+			get { return groupImageLineColor; }
 
 			set
 			{
-				if (_groupImageLineColor != value)
+				if (groupImageLineColor != value)
 				{
-					_groupImageLineColor = value;
+					groupImageLineColor = value;
 
 					// Update actual display to reflect new setting
 					ClearDrawingCache();
@@ -746,13 +746,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "Info")]
 		public Color ImageBoxBackColor
 		{
-			get { return _groupImageBackColor; }
+			get { return groupImageBackColor; }
 
 			set
 			{
-				if (_groupImageBackColor != value)
+				if (groupImageBackColor != value)
 				{
-					_groupImageBackColor = value;
+					groupImageBackColor = value;
 
 					// Update actual display to reflect new setting
 					ClearDrawingCache();
@@ -782,13 +782,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "Info")]
 		public Color ImageBoxSelectedBackColor
 		{
-			get { return _groupImageSelectBack; }
+			get { return groupImageSelectBack; }
 
 			set
 			{
-				if (_groupImageSelectBack != value)
+				if (groupImageSelectBack != value)
 				{
-					_groupImageSelectBack = value;
+					groupImageSelectBack = value;
 
 					// Update actual display to reflect new setting
 					ClearDrawingCache();
@@ -818,13 +818,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(Color), "Control")]
 		public Color ImageBoxColumnBackColor
 		{
-			get { return _groupImageColumnBack; }
+			get { return groupImageColumnBack; }
 
 			set
 			{
-				if (_groupImageColumnBack != value)
+				if (groupImageColumnBack != value)
 				{
-					_groupImageColumnBack = value;
+					groupImageColumnBack = value;
 
 					// Update actual display to reflect new setting
 					ClearDrawingCache();
@@ -854,13 +854,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool GroupBackgroundGradientImageBox
 		{
-			get { return _groupImageBackGradient; }
+			get { return groupImageBackGradient; }
 
 			set
 			{
-				if (_groupImageBackGradient != value)
+				if (groupImageBackGradient != value)
 				{
-					_groupImageBackGradient = value;
+					groupImageBackGradient = value;
 
 					// Update actual display to reflect new setting
 					OnGroupBackgroundGradientImageBoxChanged();
@@ -887,13 +887,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(TextAngle), "TopToBottom")]
 		public TextAngle ImageBoxGradientDirection
 		{
-			get { return _groupImageBackDirection; }
+			get { return groupImageBackDirection; }
 
 			set
 			{
-				if (_groupImageBackDirection != value)
+				if (groupImageBackDirection != value)
 				{
-					_groupImageBackDirection = value;
+					groupImageBackDirection = value;
 
 					// Update actual display to reflect new setting
 					OnImageBoxGradientDirectionChanged();
@@ -920,13 +920,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(GradientColorMode), "VeryLightToColor")]
 		public GradientColorMode ImageBoxGradientColorMode
 		{
-			get { return _groupImageBackColorMode; }
+			get { return groupImageBackColorMode; }
 
 			set
 			{
-				if (_groupImageBackColorMode != value)
+				if (groupImageBackColorMode != value)
 				{
-					_groupImageBackColorMode = value;
+					groupImageBackColorMode = value;
 
 					// Update actual display to reflect new setting
 					OnImageBoxGradientColorModeChanged();
@@ -953,13 +953,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(GroupBorderStyle), "AllEdges")]
 		public GroupBorderStyle GroupBorders
 		{
-			get { return _groupBorderStyle; }
+			get { return groupBorderStyle; }
 
 			set
 			{
-				if (_groupBorderStyle != value)
+				if (groupBorderStyle != value)
 				{
-					_groupBorderStyle = value;
+					groupBorderStyle = value;
 
 					// Update actual display to reflect new setting
 					OnGroupBordersChanged();
@@ -986,13 +986,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(FontStyle), "Regular")]
 		public FontStyle GroupHotFontStyle
 		{
-			get { return _groupHotFontStyle; }
+			get { return groupHotFontStyle; }
 
 			set
 			{
-				if (_groupHotFontStyle != value)
+				if (groupHotFontStyle != value)
 				{
-					_groupHotFontStyle = value;
+					groupHotFontStyle = value;
 
 					// Update actual display to reflect new setting
 					OnGroupHotFontStyleChanged();
@@ -1022,13 +1022,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool UseGroupHotFontStyle
 		{
-			get { return _groupHotFontUse; }
+			get { return groupHotFontUse; }
 
 			set
 			{
-				if (_groupHotFontUse != value)
+				if (groupHotFontUse != value)
 				{
-					_groupHotFontUse = value;
+					groupHotFontUse = value;
 
 					// Update actual display to reflect new setting
 					OnUseGroupHotFontStyleChanged();
@@ -1058,13 +1058,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(FontStyle), "Regular")]
 		public FontStyle GroupSelectedFontStyle
 		{
-			get { return _groupSelectFontStyle; }
+			get { return groupSelectFontStyle; }
 
 			set
 			{
-				if (_groupSelectFontStyle != value)
+				if (groupSelectFontStyle != value)
 				{
-					_groupSelectFontStyle = value;
+					groupSelectFontStyle = value;
 
 					// Update actual display to reflect new setting
 					OnGroupSelectedFontStyleChanged();
@@ -1094,13 +1094,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool UseGroupSelectedFontStyle
 		{
-			get { return _groupSelectFontUse; }
+			get { return groupSelectFontUse; }
 
 			set
 			{
-				if (_groupSelectFontUse != value)
+				if (groupSelectFontUse != value)
 				{
-					_groupSelectFontUse = value;
+					groupSelectFontUse = value;
 
 					// Update actual display to reflect new setting
 					OnUseGroupSelectedFontStyleChanged();
@@ -1130,13 +1130,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(TextAngle), "TopToBottom")]
 		public TextAngle GroupGradientDirection
 		{
-			get { return _groupBackDirection; }
+			get { return groupBackDirection; }
 
 			set
 			{
-				if (_groupBackDirection != value)
+				if (groupBackDirection != value)
 				{
-					_groupBackDirection = value;
+					groupBackDirection = value;
 
 					// Update actual display to reflect new setting
 					OnGroupGradientDirectionChanged();
@@ -1163,13 +1163,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(GradientColorMode), "VeryLightToColor")]
 		public GradientColorMode GroupGradientColorMode
 		{
-			get { return _groupBackColorMode; }
+			get { return groupBackColorMode; }
 
 			set
 			{
-				if (_groupBackColorMode != value)
+				if (groupBackColorMode != value)
 				{
-					_groupBackColorMode = value;
+					groupBackColorMode = value;
 
 					// Update actual display to reflect new setting
 					OnGroupGradientColorModeChanged();
@@ -1196,13 +1196,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool GroupBackgroundGradient
 		{
-			get { return _groupBackGradient; }
+			get { return groupBackGradient; }
 
 			set
 			{
-				if (_groupBackGradient != value)
+				if (groupBackGradient != value)
 				{
-					_groupBackGradient = value;
+					groupBackGradient = value;
 
 					// Update actual display to reflect new setting
 					OnGroupBackgroundGradientChanged();
@@ -1229,17 +1229,17 @@ namespace App.Ui.Controls
 		[DefaultValue(3)]
 		public int GroupLeftPadding
 		{
-			get { return _groupExtraLeft; }
+			get { return groupExtraLeft; }
 
 			set
 			{
-				if (_groupExtraLeft != value)
+				if (groupExtraLeft != value)
 				{
 					// A negative padding is clamped to 0 after the change test. Setting -5 when
 					// the value is already 0 still runs the notifications and the size and layout
 					// invalidation.
 					if (value < 0) value = 0;
-					_groupExtraLeft = value;
+					groupExtraLeft = value;
 
 					// Update actual display to reflect new setting
 					OnGroupLeftPaddingChanged();
@@ -1268,17 +1268,17 @@ namespace App.Ui.Controls
 		[DefaultValue(5)]
 		public int GroupHeightPadding
 		{
-			get { return _groupExtraHeight; }
+			get { return groupExtraHeight; }
 
 			set
 			{
-				if (_groupExtraHeight != value)
+				if (groupExtraHeight != value)
 				{
 					// A negative padding is clamped to 0 after the change test, so setting a
 					// negative value while the value is already 0 still raises the change
 					// notification and recomputes size and layout.
 					if (value < 0) value = 0;
-					_groupExtraHeight = value;
+					groupExtraHeight = value;
 
 					// Update actual display to reflect new setting
 					OnGroupHeightPaddingChanged();
@@ -1308,13 +1308,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool GroupHotTrack
 		{
-			get { return _groupHotTrack; }
+			get { return groupHotTrack; }
 
 			set
 			{
-				if (_groupHotTrack != value)
+				if (groupHotTrack != value)
 				{
-					_groupHotTrack = value;
+					groupHotTrack = value;
 
 					// Update actual display to reflect new setting
 					OnGroupHotTrackChanged();
@@ -1341,13 +1341,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(ClickAction), "Toggle")]
 		public ClickAction GroupClickExpandAction
 		{
-			get { return _groupExpand1; }
+			get { return groupExpand1; }
 
 			set
 			{
-				if (_groupExpand1 != value)
+				if (groupExpand1 != value)
 				{
-					_groupExpand1 = value;
+					groupExpand1 = value;
 					// No repaint or layout is needed here because the setting only affects how
 					// clicks are handled.
 					OnGroupClickExpandActionChanged();
@@ -1370,13 +1370,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(ClickAction), "Expand")]
 		public ClickAction GroupDoubleClickExpandAction
 		{
-			get { return _groupExpand2; }
+			get { return groupExpand2; }
 
 			set
 			{
-				if (_groupExpand2 != value)
+				if (groupExpand2 != value)
 				{
-					_groupExpand2 = value;
+					groupExpand2 = value;
 					// No repaint or layout is needed here because the setting only affects how
 					// double clicks are handled.
 					OnGroupDoubleClickExpandActionChanged();
@@ -1400,17 +1400,17 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool CollapseOthersOnGroupExpand
 		{
-			get { return _groupMutualExclusive; }
+			get { return groupMutualExclusive; }
 
 			set
 			{
-				if (_groupMutualExclusive != value)
+				if (groupMutualExclusive != value)
 				{
-					_groupMutualExclusive = value;
+					groupMutualExclusive = value;
 
 					// The auto-expand runs only when the option is turned on. Turning it off
 					// leaves the current expansion state as it is.
-					if (_groupMutualExclusive)
+					if (groupMutualExclusive)
 					{
 						// If no visible node is expanded then expand the
 						// first visible node that has children
@@ -1469,13 +1469,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool FillSpareSpace
 		{
-			get { return _groupAutoFill; }
+			get { return groupAutoFill; }
 
 			set
 			{
-				if (_groupAutoFill != value)
+				if (groupAutoFill != value)
 				{
-					_groupAutoFill = value;
+					groupAutoFill = value;
 
 					// Update actual display to reflect new setting
 					OnFillSpareSpaceChanged();
@@ -1502,13 +1502,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool ShowGroupImageBox
 		{
-			get { return _groupImageVisible; }
+			get { return groupImageVisible; }
 
 			set
 			{
-				if (_groupImageVisible != value)
+				if (groupImageVisible != value)
 				{
-					_groupImageVisible = value;
+					groupImageVisible = value;
 
 					// Update actual display to reflect new setting
 					OnShowGroupImageBoxChanged();
@@ -1535,13 +1535,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool ShowImageBoxColumn
 		{
-			get { return _groupImageColumn; }
+			get { return groupImageColumn; }
 
 			set
 			{
-				if (_groupImageColumn != value)
+				if (groupImageColumn != value)
 				{
-					_groupImageColumn = value;
+					groupImageColumn = value;
 
 					// Update actual display to reflect new setting
 					OnShowImageBoxColumnChanged();
@@ -1568,13 +1568,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool ShowImageBoxBorder
 		{
-			get { return _groupImageBorder; }
+			get { return groupImageBorder; }
 
 			set
 			{
-				if (_groupImageBorder != value)
+				if (groupImageBorder != value)
 				{
-					_groupImageBorder = value;
+					groupImageBorder = value;
 
 					// Update actual display to reflect new setting
 					OnShowImageBoxBorderChanged();
@@ -1601,7 +1601,7 @@ namespace App.Ui.Controls
 		[DefaultValue(20)]
 		public int ImageBoxWidth
 		{
-			get { return _groupImageWidth; }
+			get { return groupImageWidth; }
 
 			set
 			{
@@ -1612,10 +1612,10 @@ namespace App.Ui.Controls
 
 				// This compares against the clamped value, so different out-of-range inputs that
 				// clamp to the same width are all treated as no change.
-				if (_groupImageWidth != value)
+				if (groupImageWidth != value)
 				{
 					// Setting a new width value
-					_groupImageWidth = value;
+					groupImageWidth = value;
 
 					// Update actual display to reflect new setting
 					OnImageBoxWidthChanged();
@@ -1641,7 +1641,7 @@ namespace App.Ui.Controls
 		[DefaultValue(6)]
 		public int ImageBoxGap
 		{
-			get { return _groupImageGap; }
+			get { return groupImageGap; }
 
 			set
 			{
@@ -1651,10 +1651,10 @@ namespace App.Ui.Controls
 
 				// This compares against the clamped value, so only a real change to the gap
 				// triggers a repaint.
-				if (_groupImageGap != value)
+				if (groupImageGap != value)
 				{
 					// Setting a new gap value
-					_groupImageGap = value;
+					groupImageGap = value;
 
 					// Update actual display to reflect new setting
 					OnImageBoxGapChanged();
@@ -1681,13 +1681,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(ClickAction), "None")]
 		public ClickAction NodeClickExpandAction
 		{
-			get { return _nodeExpand1; }
+			get { return nodeExpand1; }
 
 			set
 			{
-				if (_nodeExpand1 != value)
+				if (nodeExpand1 != value)
 				{
-					_nodeExpand1 = value;
+					nodeExpand1 = value;
 					// Only the stored action and the notification change; nothing is redrawn.
 					OnNodeClickExpandActionChanged();
 				}
@@ -1709,13 +1709,13 @@ namespace App.Ui.Controls
 		[DefaultValue(typeof(ClickAction), "Toggle")]
 		public ClickAction NodeDoubleClickExpandAction
 		{
-			get { return _nodeExpand2; }
+			get { return nodeExpand2; }
 
 			set
 			{
-				if (_nodeExpand2 != value)
+				if (nodeExpand2 != value)
 				{
-					_nodeExpand2 = value;
+					nodeExpand2 = value;
 					// Only the stored action and the notification change; nothing is redrawn.
 					OnNodeDoubleClickExpandActionChanged();
 				}
@@ -1737,13 +1737,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool CollapseOthersOnNodeExpand
 		{
-			get { return _nodeMutualExclusive; }
+			get { return nodeMutualExclusive; }
 
 			set
 			{
-				if (_nodeMutualExclusive != value)
+				if (nodeMutualExclusive != value)
 				{
-					_nodeMutualExclusive = value;
+					nodeMutualExclusive = value;
 
 					// Process any change needed to remove mutual exclusiveness
 					EnforceCollapseOthersOnNodeExpand();
@@ -1770,13 +1770,13 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool FullRowSelect
 		{
-			get { return _nodeFullWidth; }
+			get { return nodeFullWidth; }
 
 			set
 			{
-				if (_nodeFullWidth != value)
+				if (nodeFullWidth != value)
 				{
-					_nodeFullWidth = value;
+					nodeFullWidth = value;
 					// Full-row selection changes node extents, so the layout is recomputed after
 					// the change notification.
 					OnFullRowSelectChanged();
@@ -1802,16 +1802,16 @@ namespace App.Ui.Controls
 		[DefaultValue(false)]
 		public bool UpdateImmediately
 		{
-			// The getter and setter use the field _ignoreSizeStringChanges. The property name and
+			// The getter and setter use the field ignoreSizeStringChanges. The property name and
 			// the field name are the only guide to what it does, because the field is only read
 			// and written here.
-			get { return _ignoreSizeStringChanges; }
+			get { return ignoreSizeStringChanges; }
 
 			set
 			{
-				if (_ignoreSizeStringChanges != value)
+				if (ignoreSizeStringChanges != value)
 				{
-					_ignoreSizeStringChanges = value;
+					ignoreSizeStringChanges = value;
 					OnUpdateImmediatelyChanged();
 				}
 			}
@@ -1833,13 +1833,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool ShowNodeTooltips
 		{
-			get { return _nodeToolTips; }
+			get { return nodeToolTips; }
 
 			set
 			{
-				if (_nodeToolTips != value)
+				if (nodeToolTips != value)
 				{
-					_nodeToolTips = value;
+					nodeToolTips = value;
 					OnShowNodeTooltipsChanged();
 				}
 			}
@@ -1860,13 +1860,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool UseNodeSpecificTooltips
 		{
-			get { return _nodeToolTipsUse; }
+			get { return nodeToolTipsUse; }
 
 			set
 			{
-				if (_nodeToolTipsUse != value)
+				if (nodeToolTipsUse != value)
 				{
-					_nodeToolTipsUse = value;
+					nodeToolTipsUse = value;
 					OnUseNodeSpecificTooltipsChanged();
 				}
 			}
@@ -1887,13 +1887,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool AllowNodeSelection
 		{
-			get { return _nodeSelect; }
+			get { return nodeSelect; }
 
 			set
 			{
-				if (_nodeSelect != value)
+				if (nodeSelect != value)
 				{
-					_nodeSelect = value;
+					nodeSelect = value;
 					OnAllowNodeSelectionChanged();
 				}
 			}
@@ -1914,13 +1914,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool NodeEditOnDelayedClick
 		{
-			get { return _nodeDelayedEditing; }
+			get { return nodeDelayedEditing; }
 
 			set
 			{
-				if (_nodeDelayedEditing != value)
+				if (nodeDelayedEditing != value)
 				{
-					_nodeDelayedEditing = value;
+					nodeDelayedEditing = value;
 					OnNodeEditOnDelayedClickChanged();
 				}
 			}
@@ -1941,13 +1941,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool AllowNodeLabelEdit
 		{
-			get { return _nodeEditable; }
+			get { return nodeEditable; }
 
 			set
 			{
-				if (_nodeEditable != value)
+				if (nodeEditable != value)
 				{
-					_nodeEditable = value;
+					nodeEditable = value;
 					OnAllowNodeLabelEditChanged();
 				}
 			}
@@ -1968,16 +1968,16 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool AllowNodeExpansion
 		{
-			// AllowNodeExpansion is stored in _nodeLabelEdit, and AllowNodeLabelEdit is stored in
-			// _nodeEditable. Keep these pairings as they are when renaming, because other code may
+			// AllowNodeExpansion is stored in nodeLabelEdit, and AllowNodeLabelEdit is stored in
+			// nodeEditable. Keep these pairings as they are when renaming, because other code may
 			// read the fields directly.
-			get { return _nodeLabelEdit; }
+			get { return nodeLabelEdit; }
 
 			set
 			{
-				if (_nodeLabelEdit != value)
+				if (nodeLabelEdit != value)
 				{
-					_nodeLabelEdit = value;
+					nodeLabelEdit = value;
 					OnAllowNodeExpansionChanged();
 				}
 			}
@@ -1998,13 +1998,13 @@ namespace App.Ui.Controls
 		[DefaultValue(true)]
 		public bool NodeExpandOnDragHover
 		{
-			get { return _nodeExpandOnDragHover; }
+			get { return nodeExpandOnDragHover; }
 
 			set
 			{
-				if (_nodeExpandOnDragHover != value)
+				if (nodeExpandOnDragHover != value)
 				{
-					_nodeExpandOnDragHover = value;
+					nodeExpandOnDragHover = value;
 					OnNodeExpandOnDragHoverChanged();
 				}
 			}
@@ -2029,15 +2029,15 @@ namespace App.Ui.Controls
 		{
 			get
 			{
-				return _indicatorStyle;
+				return indicatorStyle;
 			}
 
 			set
 			{
-				if (_indicatorStyle != value)
+				if (indicatorStyle != value)
 				{
 					// Cache new value
-					_indicatorStyle = value;
+					indicatorStyle = value;
 
 					// Update actual display to reflect new setting
 					OnIndicatorDisplayChanged();
@@ -2064,13 +2064,13 @@ namespace App.Ui.Controls
 		[Category("Nodes")]
 		public int NodeVerticalGap
 		{
-			get { return _nodeSpacing; }
+			get { return nodeSpacing; }
 
 			set
 			{
-				if (_nodeSpacing != value)
+				if (nodeSpacing != value)
 				{
-					_nodeSpacing = value;
+					nodeSpacing = value;
 
 					OnNodeVerticalGapChanged();
 					// The gap changes where each node is placed but not how large it is, so only
@@ -2094,13 +2094,13 @@ namespace App.Ui.Controls
 		[Description("Defines the minimum height for a node.")]
 		public int MinNodeHeight
 		{
-			get { return _nodeHeight; }
+			get { return nodeHeight; }
 
 			set
 			{
-				if (_nodeHeight != value)
+				if (nodeHeight != value)
 				{
-					_nodeHeight = value;
+					nodeHeight = value;
 					OnMinNodeHeightChanged();
 
 					// Setting this value can change the node and control sizes
@@ -2138,13 +2138,13 @@ namespace App.Ui.Controls
 		[DefaultValue(9999)]
 		public int MaxNodeHeight
 		{
-			get { return _nodeMaxHeight; }
+			get { return nodeMaxHeight; }
 
 			set
 			{
-				if (_nodeMaxHeight != value)
+				if (nodeMaxHeight != value)
 				{
-					_nodeMaxHeight = value;
+					nodeMaxHeight = value;
 					OnMaxNodeHeightChanged();
 
 					// Setting this value can change the node and control sizes
@@ -2172,13 +2172,13 @@ namespace App.Ui.Controls
 		[Category("Images")]
 		public ImageList ImageList
 		{
-			get { return _imageList; }
+			get { return imageList; }
 
 			set
 			{
-				if (_imageList != value)
+				if (imageList != value)
 				{
-					_imageList = value;
+					imageList = value;
 
 					// Update actual display to reflect new setting
 					OnImageListChanged();
@@ -2208,17 +2208,17 @@ namespace App.Ui.Controls
 		[DefaultValue(-1)]
 		public int ImageIndex
 		{
-			get { return _imageIndex; }
+			get { return imageIndex; }
 
 			set
 			{
-				if (_imageIndex != value)
+				if (imageIndex != value)
 				{
 					// Cache new value
-					_imageIndex = value;
+					imageIndex = value;
 
 					// Coerce acceptable range
-					if (_imageIndex < -1) _imageIndex = -1;
+					if (imageIndex < -1) imageIndex = -1;
 
 					// Update actual display to reflect new setting
 					OnImageIndexChanged();
@@ -2238,6 +2238,323 @@ namespace App.Ui.Controls
 		public void ResetImageIndex()
 		{
 			ImageIndex = -1;
+		}
+
+		#endregion
+		#region Node colours and fonts
+		[Category("Nodes")]
+		[DefaultValue(typeof(TextRenderingHint), "SystemDefault")]
+		public TextRenderingHint TextRenderingHint
+		{
+			get { return textRenderingHint; }
+			set
+			{
+				if (textRenderingHint != value)
+				{
+					textRenderingHint = value;
+					InvalidateNodeSize();
+					OnTextRenderingHintChanged();
+				}
+			}
+		}
+
+		public void ResetTextRenderingHint()
+		{
+			TextRenderingHint = TextRenderingHint.SystemDefault;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "WindowText")]
+		public Color NodeForeColor
+		{
+			get { return nodeForeColor; }
+			set
+			{
+				if (nodeForeColor != value)
+				{
+					nodeForeColor = value;
+					RefreshDrawing();
+					OnNodeForeColorChanged();
+				}
+			}
+		}
+
+		public void ResetNodeForeColor()
+		{
+			NodeForeColor = SystemColors.WindowText;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "Window")]
+		public Color NodeBackColor
+		{
+			get { return nodeBackColor; }
+			set
+			{
+				if (nodeBackColor != value)
+				{
+					nodeBackColor = value;
+					RefreshDrawing();
+					OnNodeBackColorChanged();
+				}
+			}
+		}
+
+		public void ResetNodeBackColor()
+		{
+			NodeBackColor = SystemColors.Window;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "")]
+		public Color HotTrackColor
+		{
+			get { return nodeHoverBackColor; }
+			set
+			{
+				if (nodeHoverBackColor != value)
+				{
+					nodeHoverBackColor = value;
+					ClearDrawingCache();
+					OnHotTrackColorChanged();
+				}
+			}
+		}
+
+		public void ResetHotTrackColor()
+		{
+			HotTrackColor = Color.Empty;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "HotTrack")]
+		public Color HotTrackForeColor
+		{
+			get { return nodeHoverForeColor; }
+			set
+			{
+				if (nodeHoverForeColor != value)
+				{
+					nodeHoverForeColor = value;
+					RefreshDrawing();
+					OnHotTrackForeColorChanged();
+				}
+			}
+		}
+
+		public void ResetHotTrackForeColor()
+		{
+			HotTrackForeColor = SystemColors.HotTrack;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "Highlight")]
+		public Color SelectedColor
+		{
+			get { return nodeSelectedBackColor; }
+			set
+			{
+				if (nodeSelectedBackColor != value)
+				{
+					nodeSelectedBackColor = value;
+					ClearDrawingCache();
+					OnSelectedColorChanged();
+				}
+			}
+		}
+
+		public void ResetSelectedColor()
+		{
+			SelectedColor = SystemColors.Highlight;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "Control")]
+		public Color SelectedInactiveColor
+		{
+			get { return selectedInactiveColor; }
+			set
+			{
+				if (selectedInactiveColor != value)
+				{
+					selectedInactiveColor = value;
+					ClearDrawingCache();
+					OnSelectedInactiveColorChanged();
+				}
+			}
+		}
+
+		public void ResetSelectedInactiveColor()
+		{
+			SelectedInactiveColor = SystemColors.Control;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "HighlightText")]
+		public Color SelectedForeColor
+		{
+			get { return nodeSelectedForeColor; }
+			set
+			{
+				if (nodeSelectedForeColor != value)
+				{
+					nodeSelectedForeColor = value;
+					RefreshDrawing();
+					OnSelectedForeColorChanged();
+				}
+			}
+		}
+
+		public void ResetSelectedForeColor()
+		{
+			SelectedForeColor = SystemColors.HighlightText;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(Color), "ControlText")]
+		public Color SelectedInactiveForeColor
+		{
+			get { return selectedInactiveForeColor; }
+			set
+			{
+				if (selectedInactiveForeColor != value)
+				{
+					selectedInactiveForeColor = value;
+					RefreshDrawing();
+					OnSelectedInactiveForeColorChanged();
+				}
+			}
+		}
+
+		public void ResetSelectedInactiveForeColor()
+		{
+			SelectedInactiveForeColor = SystemColors.ControlText;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(FontStyle), "Underline")]
+		public FontStyle NodeHotFontStyle
+		{
+			get { return nodeHoverFontStyle; }
+			set
+			{
+				if (nodeHoverFontStyle != value)
+				{
+					nodeHoverFontStyle = value;
+					RefreshDrawing();
+					OnNodeHotFontStyleChanged();
+				}
+			}
+		}
+
+		public void ResetNodeHotFontStyle()
+		{
+			NodeHotFontStyle = FontStyle.Underline;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(typeof(FontStyle), "Bold")]
+		public FontStyle NodeSelectedFontStyle
+		{
+			get { return nodeSelectedFontStyle; }
+			set
+			{
+				if (nodeSelectedFontStyle != value)
+				{
+					nodeSelectedFontStyle = value;
+					RefreshDrawing();
+					OnNodeSelectedFontStyleChanged();
+				}
+			}
+		}
+
+		public void ResetNodeSelectedFontStyle()
+		{
+			NodeSelectedFontStyle = FontStyle.Bold;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(false)]
+		public bool UseHotFontStyle
+		{
+			get { return useHotFontStyle; }
+			set
+			{
+				if (useHotFontStyle != value)
+				{
+					useHotFontStyle = value;
+					RefreshDrawing();
+					OnUseHotFontStyleChanged();
+				}
+			}
+		}
+
+		public void ResetUseHotFontStyle()
+		{
+			UseHotFontStyle = false;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(false)]
+		public bool UseSelectedFontStyle
+		{
+			get { return useSelectedFontStyle; }
+			set
+			{
+				if (useSelectedFontStyle != value)
+				{
+					useSelectedFontStyle = value;
+					RefreshDrawing();
+					OnUseSelectedFontStyleChanged();
+				}
+			}
+		}
+
+		public void ResetUseSelectedFontStyle()
+		{
+			UseSelectedFontStyle = false;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(1)]
+		public int SmallScrollChange
+		{
+			get { return smallScrollChange; }
+			set
+			{
+				if (smallScrollChange != value)
+				{
+					smallScrollChange = value;
+					UpdateScrollbars();
+					OnSmallScrollChangeChanged();
+				}
+			}
+		}
+
+		public void ResetSmallScrollChange()
+		{
+			SmallScrollChange = 1;
+		}
+
+		[Category("Nodes")]
+		[DefaultValue(10)]
+		public int LargeScrollChange
+		{
+			get { return largeScrollChange; }
+			set
+			{
+				if (largeScrollChange != value)
+				{
+					largeScrollChange = value;
+					UpdateScrollbars();
+					OnLargeScrollChangeChanged();
+				}
+			}
+		}
+
+		public void ResetLargeScrollChange()
+		{
+			LargeScrollChange = 10;
 		}
 
 		#endregion

@@ -3,6 +3,7 @@ using System.Drawing;
 using System.Collections;
 
 using System.Windows.Forms;
+using System.ComponentModel;
 
 namespace App.Ui.Controls
 {
@@ -760,7 +761,7 @@ namespace App.Ui.Controls
 					TreeNodeItem target = focusedNode.Parent;
 					if (target != null)
 					{
-						if (ClickAction == ActivationMode.FocusOnly)
+						if (activationMode == ActivationMode.FocusOnly)
 						{
 							FocusNode(target);
 						}
@@ -795,7 +796,7 @@ namespace App.Ui.Controls
 					TreeNodeItem target = focusedNode.Nodes.GetFirstNode();
 					if (target != null)
 					{
-						if (ClickAction == ActivationMode.FocusOnly)
+						if (activationMode == ActivationMode.FocusOnly)
 						{
 							FocusNode(target);
 						}
@@ -814,7 +815,7 @@ namespace App.Ui.Controls
 			TreeNodeItem target = Nodes.GetFirstNode();
 			if (target != null)
 			{
-				if (control || ClickAction == ActivationMode.FocusOnly) { FocusNode(target); }
+				if (control || activationMode == ActivationMode.FocusOnly) { FocusNode(target); }
 				else
 				{
 					SelectNode(target, shift, control);
@@ -828,7 +829,7 @@ namespace App.Ui.Controls
 			TreeNodeItem target = Nodes.GetLastNode();
 			if (target != null)
 			{
-				if (control || ClickAction == ActivationMode.FocusOnly) { FocusNode(target); }
+				if (control || activationMode == ActivationMode.FocusOnly) { FocusNode(target); }
 				else
 				{
 					SelectNode(target, shift, control);
@@ -863,7 +864,7 @@ namespace App.Ui.Controls
 			else { target = Nodes.GetFirstNode(); }
 			if (target != null)
 			{
-				if (control || ClickAction == ActivationMode.FocusOnly) { FocusNode(target); }
+				if (control || activationMode == ActivationMode.FocusOnly) { FocusNode(target); }
 				else
 				{
 					SelectNode(target, shift, control);
@@ -893,7 +894,7 @@ namespace App.Ui.Controls
 			else { target = Nodes.GetLastNode(); }
 			if (target != null)
 			{
-				if (control || ClickAction == ActivationMode.FocusOnly) { FocusNode(target); }
+				if (control || activationMode == ActivationMode.FocusOnly) { FocusNode(target); }
 				else
 				{
 					SelectNode(target, shift, control);
@@ -975,9 +976,9 @@ namespace App.Ui.Controls
                 bounds = ToContentRect(bounds);
                 App.Ui.Win32.CheckButtonState state;
                 App.Ui.Win32.CheckPart part;
-                // Only CheckHitArea.Left2 draws a check box. Every other style draws a radio
-                // button.
-                if (style == CheckHitArea.Left2)
+                // Only CheckHitArea.RadioButton draws a radio button. Every other style draws a check
+                // box.
+                if (style != CheckHitArea.RadioButton)
                 {
                     part = App.Ui.Win32.CheckPart.Checkbox;
                 }
@@ -1491,6 +1492,561 @@ namespace App.Ui.Controls
             else { return false; }
         }
         #endregion        
+
+    		#region Defaults
+		private void ResetBorderDefaults()
+		{
+			ResetBackColor();
+			ResetBorderStyle();
+			ResetBorderLineColor();
+			ResetBorderPadding();
+		}
+
+		private void ResetLineDefaults()
+		{
+			ResetLineColor();
+			ResetLineWidth();
+			ResetLineStyle();
+			ResetLineDisplayMode();
+			ResetLinesColumnWidth();
+		}
+
+		private void ResetBoxDefaults()
+		{
+			ResetBoxLength();
+			ResetBoxDrawingMode();
+			ResetBoxSignColor();
+			ResetBoxBorderColor();
+			ResetBoxFillColor();
+			ResetBoxDisplayMode();
+			ResetShowBoxWithoutChildren();
+		}
+
+		private void ResetCheckDefaults()
+		{
+			ResetCheckStyle();
+			ResetCheckSize();
+			ResetCheckGap();
+			ResetCheckImageGap();
+			ResetCheckBorderWidth();
+			ResetCheckDrawingMode();
+			ResetCheckBorderColor();
+			ResetCheckInteriorColor();
+			ResetCheckHotInteriorColor();
+			ResetCheckTickColor();
+			ResetCheckHotTickColor();
+			ResetCheckMixedColor();
+			ResetCheckHotMixedColor();
+		}
+
+		private void ResetScrollDefaults()
+		{
+			InitializeScrollBars();
+			ResetVerticalScrollBarVisibility();
+			ResetHorizontalScrollBarVisibility();
+			ResetVerticalScrollUnit();
+			ResetMouseWheelScrolling();
+			ResetSmallScrollChange();
+			ResetLargeScrollChange();
+		}
+
+		/// <summary>
+		/// The group and image box properties, in the order InitializeResources resets them.
+		/// </summary>
+		private void ResetGroupDefaults()
+		{
+			ResetGroupFont();
+			ResetShowGroupArrows();
+			ResetGroupChildLeftPadding();
+			ResetGroupChildTopPadding();
+			ResetGroupChildBottomPadding();
+			ResetGroupBackColor();
+			ResetGroupForeColor();
+			ResetGroupLineColor();
+			ResetGroupHotTrackBackColor();
+			ResetGroupHotTrackForeColor();
+			ResetGroupHotFontStyle();
+			ResetUseGroupHotFontStyle();
+			ResetGroupSelectedBackColor();
+			ResetGroupSelectedInactiveBackColor();
+			ResetGroupSelectedForeColor();
+			ResetGroupSelectedFontStyle();
+			ResetUseGroupSelectedFontStyle();
+			ResetGroupGradientColorMode();
+			ResetGroupGradientDirection();
+			ResetGroupBackgroundGradient();
+			ResetGroupLeftPadding();
+			ResetGroupHeightPadding();
+			ResetGroupHotTrack();
+			ResetGroupBorders();
+			ResetGroupClickExpandAction();
+			ResetGroupDoubleClickExpandAction();
+			ResetCollapseOthersOnGroupExpand();
+			ResetFillSpareSpace();
+			ResetShowGroupImageBox();
+			ResetShowImageBoxColumn();
+			ResetImageBoxWidth();
+			ResetImageBoxGap();
+			ResetShowImageBoxBorder();
+			ResetImageBoxLineColor();
+			ResetImageBoxBackColor();
+			ResetImageBoxSelectedBackColor();
+			ResetImageBoxColumnBackColor();
+			ResetGroupBackgroundGradientImageBox();
+			ResetImageBoxGradientDirection();
+			ResetImageBoxGradientColorMode();
+			ResetGroupTextRenderingHint();
+			ResetAllowGroupSelection();
+			ResetGroupExpandOnDragHover();
+		}
+
+		/// <summary>
+		/// The controllers and node properties, in the order InitializeResources resets them.
+		/// </summary>
+		private void ResetNodeDefaults()
+		{
+			ResetViewControllers();
+			ResetSelectionMode();
+			ResetIndicatorDisplay();
+			ResetNodeVerticalGap();
+			ResetMinNodeHeight();
+			ResetMaxNodeHeight();
+			ResetTextRenderingHint();
+			ResetNodeForeColor();
+			ResetNodeBackColor();
+			ResetHotTrackForeColor();
+			ResetSelectedForeColor();
+			ResetSelectedInactiveForeColor();
+			ResetSelectedColor();
+			ResetSelectedInactiveColor();
+			ResetHotTrackColor();
+			ResetNodeHotFontStyle();
+			ResetNodeSelectedFontStyle();
+			ResetNodeClickExpandAction();
+			ResetNodeDoubleClickExpandAction();
+			ResetCollapseOthersOnNodeExpand();
+			ResetFullRowSelect();
+			ResetAllowNodeSelection();
+			ResetAllowNodeExpansion();
+			ResetNodeExpandOnDragHover();
+			ResetAllowNodeLabelEdit();
+		}
+		#endregion
+
+		#region Selection and focus
+		/// <summary>
+		/// Gets and sets how many nodes can be selected at once.
+		/// </summary>
+		[Category("Nodes")]
+		[DefaultValue(typeof(NodeSelectionMode), "Multiple")]
+		public NodeSelectionMode SelectionMode
+		{
+			get { return selectionMode; }
+			set
+			{
+				if (selectionMode != value)
+				{
+					selectionMode = value;
+					ClearSelection();
+					OnSelectionChanged();
+				}
+			}
+		}
+
+		public void ResetSelectionMode()
+		{
+			SelectionMode = NodeSelectionMode.Multiple;
+		}
+
+		[Browsable(false)]
+		public int SelectedNodeCount
+		{
+			get { return selectedNodes.Count; }
+		}
+
+		[Browsable(false)]
+		public int SelectionCount
+		{
+			get { return SelectedNodeCount; }
+		}
+
+		internal bool IsNodeSelected(TreeNodeItem node)
+		{
+			return selectedNodes.ContainsKey(node);
+		}
+
+		/// <summary>
+		/// Selects node as a click with the current modifier keys does.
+		/// </summary>
+		public void SelectNode(TreeNodeItem node)
+		{
+			SelectNode(node, (ModifierKeys & Keys.Shift) != 0, (ModifierKeys & Keys.Control) != 0);
+		}
+
+		/// <summary>
+		/// With Multiple selection, Control toggles the node and Shift extends the selection from
+		/// the anchor; otherwise the node becomes the only selection.
+		/// </summary>
+		public void SelectNode(TreeNodeItem node, bool shift, bool control)
+		{
+			if (SelectionMode == NodeSelectionMode.None)
+				FocusNode(node);
+			else if (SelectionMode == NodeSelectionMode.Multiple && control)
+				ToggleNodeSelection(node);
+			else if (SelectionMode == NodeSelectionMode.Multiple && shift)
+				ExtendSelectionTo(node);
+			else
+				SelectNodeOnly(node);
+			OnSelectionChanged();
+		}
+
+		/// <summary>
+		/// A press on a node that is already selected: Control takes it out of the selection,
+		/// otherwise only the focus moves to it.
+		/// </summary>
+		internal void HandleNodeSelection(TreeNodeItem node)
+		{
+			if (SelectionMode == NodeSelectionMode.Multiple && (ModifierKeys & Keys.Control) != 0)
+			{
+				ToggleNodeSelection(node);
+				OnSelectionChanged();
+			}
+			else
+				FocusNode(node);
+		}
+
+		internal void SetSelected(TreeNodeItem node, bool selected)
+		{
+			if (selected && !selectedNodes.ContainsKey(node) && node.Controller.CanSelect(this, node))
+				selectedNodes.Add(node, node);
+			else if (!selected)
+				selectedNodes.Remove(node);
+			InvalidateNode(node);
+		}
+
+		private void ClearSelection()
+		{
+			foreach (TreeNodeItem node in selectedNodes.Keys)
+				InvalidateNode(node);
+			selectedNodes.Clear();
+		}
+
+		private void FocusNode(TreeNodeItem node)
+		{
+			SetFocusedNode(node);
+		}
+
+		/// <summary>
+		/// Moves the focus to node and scrolls it into view.
+		/// </summary>
+		private void SetFocusedNode(TreeNodeItem node)
+		{
+			if (focusedNode != null)
+				InvalidateNode(focusedNode);
+			focusedNode = node;
+			if (node != null)
+			{
+				RevealNode(node, true, true);
+				ScrollIntoView(node);
+				InvalidateNode(node);
+			}
+		}
+
+		internal void RefreshFocusedNode(bool singleSelected)
+		{
+			RefreshFocusedNode();
+		}
+
+		/// <summary>
+		/// Takes node out of its collection; the selection is left as it is.
+		/// </summary>
+		private void DetachNode(TreeNodeItem node)
+		{
+			if (node.OwnerCollection != null)
+				node.OwnerCollection.Remove(node);
+		}
+
+		private void OnSelectionChanged()
+		{
+			InvalidateOnce();
+		}
+
+		private bool RaiseBeforeSelect(TreeNodeItem node)
+		{
+			if (NodeSelecting != null)
+				NodeSelecting(this, new NodeEventArgs(node));
+			return true;
+		}
+
+		private void RaiseAfterSelect(TreeNodeItem node)
+		{
+			if (NodeSelected != null)
+				NodeSelected(this, node, null);
+		}
+
+		private void RaiseAfterDeselect(TreeNodeItem node)
+		{
+			InvalidateNode(node);
+		}
+
+		internal void RaiseNodeDoubleClick()
+		{
+			if (NodeActivated != null && focusedNode != null)
+				NodeActivated(this, new NodeEventArgs(focusedNode));
+		}
+		#endregion
+
+		#region Expansion
+		/// <summary>
+		/// Called after a node expanded or collapsed: lays the tree out again, keeps the focus on a
+		/// shown node and raises NodeExpanded or NodeCollapsed.
+		/// </summary>
+		internal void OnNodeCollapsed(TreeNodeItem node)
+		{
+			InvalidateLayout();
+			if (node.IsExpanded)
+			{
+				if (NodeExpanded != null)
+					NodeExpanded(this, node, null);
+			}
+			else
+			{
+				if (focusedNode != null && !IsNodeShowing(focusedNode))
+					EnsureSelectionVisible();
+				if (NodeCollapsed != null)
+					NodeCollapsed(this, new NodeEventArgs(node));
+			}
+		}
+
+		internal void CollapseNode(TreeNodeItem node, bool all)
+		{
+			node.Collapse();
+			if (all)
+				foreach (TreeNodeItem child in node.Nodes)
+					CollapseNode(child, true);
+		}
+
+		/// <summary>
+		/// After node was hidden, moves the focus onto a node still shown.
+		/// </summary>
+		internal void EnsureNodeVisible(TreeNodeItem node, bool select)
+		{
+			if (focusedNode != null && (focusedNode == node || !IsNodeShowing(focusedNode)))
+				SelectNextVisibleNode(select);
+		}
+
+		/// <summary>
+		/// Keeps at most one expanded node in each collection.
+		/// </summary>
+		private void EnforceCollapseOthersOnNodeExpand()
+		{
+			EnforceCollapseOthers(Nodes);
+		}
+
+		private void EnforceCollapseOthers(NodeCollection nodes)
+		{
+			bool found = false;
+			foreach (TreeNodeItem node in nodes)
+			{
+				if (node.IsExpanded)
+				{
+					if (found)
+						node.Collapse();
+					found = true;
+				}
+				EnforceCollapseOthers(node.Nodes);
+			}
+		}
+		#endregion
+
+		#region Invalidation
+		public void InvalidateLayout()
+		{
+			isLayoutSuspended = false;
+			ResetLayoutState();
+		}
+
+		private void InvalidateNodeLayout()
+		{
+			needsRebuild = true;
+			InvalidateLayout();
+		}
+
+		private void InvalidateNodeSize()
+		{
+			InvalidateNodeLayout();
+		}
+
+		private void RefreshView()
+		{
+			InvalidateLayout();
+		}
+
+		internal void RefreshLayout(bool immediate)
+		{
+			InvalidateLayout();
+			if (immediate)
+				Update();
+		}
+
+		private void RepaintView()
+		{
+			Invalidate();
+		}
+
+		private void RefreshDrawing()
+		{
+			Invalidate();
+		}
+
+		private void UpdateAll()
+		{
+			ClearDrawingCache();
+			InvalidateNodeLayout();
+		}
+
+		private void UpdateScrollbars()
+		{
+			ResetLayoutState();
+		}
+
+		private void UpdateBorders()
+		{
+			ResetLayoutState();
+		}
+
+		/// <summary>
+		/// Drops every cached pen, brush and font, so they are made again in the new colours.
+		/// </summary>
+		private void ClearDrawingCache()
+		{
+			DisposeBasePens();
+			DisposeStatePens();
+			DisposeLinePens();
+			DisposeSelectionBrushes();
+			foreach (IDisposable item in drawingCache.Values)
+				item.Dispose();
+			drawingCache.Clear();
+			Invalidate();
+		}
+
+		private void UpdateLinesCache() { ClearDrawingCache(); }
+		private void UpdateCheckColorCache() { ClearDrawingCache(); }
+		private void UpdateBorderColors() { ClearDrawingCache(); }
+		private void UpdateCachedLookAndFeel() { ClearDrawingCache(); }
+		private void UpdateGroupHotFont() { ClearDrawingCache(); }
+		private void UpdateGroupSelectedFont() { ClearDrawingCache(); }
+
+		private void InvalidateNode(TreeNodeItem node)
+		{
+			InvalidateNode(node, false);
+		}
+
+		/// <summary>
+		/// Repaints the row of node; with layout, lays the tree out again first.
+		/// </summary>
+		private void InvalidateNode(TreeNodeItem node, bool layout)
+		{
+			if (layout || !isLayoutSuspended)
+				InvalidateLayout();
+			else
+			{
+				Rectangle bounds = ToContentRect(node.Layout.Bounds);
+				Invalidate(new Rectangle(contentArea.Left, bounds.Top, contentArea.Width, bounds.Height + 1));
+			}
+		}
+
+		private void UpdateNodeState(TreeNodeItem node, bool layout)
+		{
+			InvalidateNode(node, layout);
+		}
+
+		private void UpdateHotTracking()
+		{
+			Update();
+		}
+		#endregion
+
+		#region Drawing helpers
+		internal bool ThemesEnabled { get { return IsThemed; } }
+		internal bool ThemesActive { get { return IsThemed; } }
+		internal Size ThemedGlyphSize { get { return ContentSize; } }
+		internal Rectangle DrawRectangle { get { return contentArea; } }
+		internal TreeNodeItem HotNode { get { return hotNode; } }
+		internal TreeNodeItem DropHighlightNode { get { return dropTargetNode; } }
+		internal TreeNodeItem SelectedNode2 { get { return activeNode; } }
+		internal Point LastMousePoint { get { return ToClientPoint(PointToClient(MousePosition)); } }
+		internal Color HotBackColor { get { return HotTrackColor; } }
+		internal Color HoverColor { get { return HotTrackColor; } }
+		internal Color HotForeColor { get { return HotTrackForeColor; } }
+		internal FontStyle HotFontStyle { get { return NodeHotFontStyle; } }
+		internal FontStyle SelectedFontStyle { get { return NodeSelectedFontStyle; } }
+		internal Color BorderColor { get { return BorderLineColor; } }
+		internal int SelectedImageIndex { get { return ImageIndex; } }
+		internal Size IndicatorSize { get { return defaultImages.ImageSize; } }
+		internal int ImageGap { get { return 1; } }
+		internal int ImageTextGap { get { return 3; } }
+
+		internal Point ClientToAbsolute(Point point) { return ToClientPoint(point); }
+		internal Point AbsoluteToClient(Point point) { return ToContentPoint(point); }
+		internal TreeNodeItem GetNodeAtRow(int y) { return GetNodeAtY(y); }
+		internal TreeNodeItem GetNodeAtPoint(Point point) { return GetNodeAt(point); }
+
+		internal void DrawThemedGlyph(Graphics g, Rectangle bounds, bool expanded)
+		{
+			DrawToggleButton(g, bounds, expanded);
+		}
+
+		internal void DrawThemedCheckBox(Graphics g, Rectangle bounds, CheckState state, CheckHitArea style, bool isHot)
+		{
+			DrawCheckBox(g, bounds, state, style, Enabled);
+		}
+
+		internal Image GetTickImage(TickMark mark)
+		{
+			return defaultImages.Images[(int)mark];
+		}
+
+		internal Brush GetSelectedBackBrush() { return GetSelectedBrush(); }
+		internal Brush GetHotBackBrush() { return GetHoverBrush(); }
+		internal Brush GetInactiveSelectedBackBrush() { return CachedBrush("inactive", SelectedInactiveColor); }
+		internal Brush GetBoxBrush() { return CachedBrush("box", BoxFillColor); }
+		internal Pen GetBoxPen() { return CachedPen("box", BoxBorderColor); }
+		internal Pen GetGlyphPen() { return CachedPen("glyph", BoxSignColor); }
+		internal Brush GetCheckBorderBrush() { return CachedBrush("checkBorder", CheckBorderColor); }
+		internal Brush GetCheckInteriorBrush() { return CachedBrush("check", CheckInteriorColor); }
+		internal Brush GetCheckHotInteriorBrush() { return CachedBrush("checkHot", CheckHotInteriorColor); }
+		internal Brush GetIndeterminateBrush() { return CachedBrush("mixed", CheckMixedColor); }
+		internal Brush GetIndeterminateHotBrush() { return CachedBrush("mixedHot", CheckHotMixedColor); }
+		internal Brush GetRadioBrush() { return CachedBrush("radio", CheckTickColor); }
+		internal Brush GetRadioHotBrush() { return CachedBrush("radioHot", CheckHotTickColor); }
+		internal Pen GetCheckMarkPen() { return CachedPen("tick", CheckTickColor); }
+		internal Pen GetCheckMarkHotPen() { return CachedPen("tickHot", CheckHotTickColor); }
+
+		internal Font GetBoldFont()
+		{
+			Font font = drawingCache["bold"] as Font;
+			if (font == null)
+				drawingCache["bold"] = font = new Font(Font, FontStyle.Bold);
+			return font;
+		}
+
+		private Brush CachedBrush(string key, Color color)
+		{
+			Brush brush = drawingCache[key] as Brush;
+			if (brush == null)
+				drawingCache[key] = brush = new SolidBrush(color);
+			return brush;
+		}
+
+		private Pen CachedPen(string key, Color color)
+		{
+			Pen pen = drawingCache[key] as Pen;
+			if (pen == null)
+				drawingCache[key] = pen = new Pen(color);
+			return pen;
+		}
+		#endregion
 
     }
 

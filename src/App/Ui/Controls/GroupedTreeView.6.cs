@@ -6,9 +6,10 @@ using System.Drawing.Imaging;
 using System.Windows.Forms;
 
 using Microsoft.Win32;
+using System.ComponentModel;
 using System.ComponentModel.Design;
 
-using n2A75.n2A76.Win32;
+using App.Ui.Win32;
 using App.Ui.Rendering;
 
 namespace App.Ui.Controls {
@@ -507,6 +508,10 @@ namespace App.Ui.Controls {
 		#endregion
 
 		#region Misc
+		void OnBorderPaddingChanged(object sender, System.EventArgs e) {
+			ResetLayoutState();
+		}
+
 		void OnStyleChanged(object sender, System.EventArgs e) {
 			ResetLayoutState();
 		}
@@ -706,6 +711,405 @@ namespace App.Ui.Controls {
 				EndEdit(false);
 			}
 			Refresh();
+		}
+		#endregion
+			#region Control overrides
+		protected override void OnHandleCreated(EventArgs e) {
+			base.OnHandleCreated(e);
+			OnLayoutInitialized(this, e);
+		}
+
+		protected override void Dispose(bool disposing) {
+			if(disposing) {
+				SystemEvents.UserPreferenceChanged -= OnUserPreferenceChanged;
+				tooltipTimer.Dispose();
+				pendingActionTimer.Dispose();
+				scrollTimer.Dispose();
+				editTimer.Dispose();
+				HideTooltip();
+				ClearDrawingCache();
+			}
+			base.Dispose(disposing);
+		}
+
+		/// <summary>
+		/// Lays the tree out when needed, then draws the border and the nodes. Nodes draw in layout
+		/// coordinates, so the graphics is moved by the content origin and the scroll offset.
+		/// </summary>
+		protected override void OnPaint(PaintEventArgs e) {
+			invalidatePending = false;
+			PaintTree(e.Graphics);
+			PaintBorder(e);
+			Rectangle clip = Rectangle.Intersect(e.ClipRectangle, contentArea);
+			if(!clip.IsEmpty) {
+				System.Drawing.Drawing2D.GraphicsState state = e.Graphics.Save();
+				e.Graphics.SetClip(clip);
+				Point origin = ToContentPoint(Point.Empty);
+				e.Graphics.TranslateTransform(origin.X, origin.Y);
+				e.Graphics.TextRenderingHint = TextRenderingHint;
+				clipArea = ToClientRect(clip);
+				PaintNodes(e);
+				GroupController.PaintAfterNodes(this, e.Graphics, visibleNodes);
+				NodeController.DrawOverlay(this, e.Graphics, visibleNodes);
+				e.Graphics.Restore(state);
+			}
+			base.OnPaint(e);
+		}
+
+		protected override void OnSizeChanged(EventArgs e) {
+			InvalidateLayout();
+			// The base constructor sizes the control before the controllers exist.
+			if(NodeController != null) {
+				NodeController.SizeChanged(this);
+				GroupController.SizeChanged(this);
+			}
+			base.OnSizeChanged(e);
+		}
+
+		protected override void OnGotFocus(EventArgs e) {
+			Invalidate();
+			base.OnGotFocus(e);
+		}
+
+		protected override void OnLostFocus(EventArgs e) {
+			Invalidate();
+			base.OnLostFocus(e);
+		}
+
+		/// <summary>
+		/// A press on a +/- box goes to the level's controller; other presses go to the node's
+		/// controller, which checks, expands and selects.
+		/// </summary>
+		protected override void OnMouseDown(MouseEventArgs e) {
+			Focus();
+			EndEdit(false);
+			HideTooltip();
+			pendingNode = null;
+			if(contentArea.Contains(e.Location)) {
+				Point point = ToClientPoint(e.Location);
+				TreeNodeItem row = GetNodeAtY(e.Y);
+				if(row == null || !row.OwnerCollection.Controller.MouseDown(this, row.OwnerCollection, row, e.Button, point)) {
+					TreeNodeItem node = NodeController.GetNodeAt(this, e.Location);
+					if(node != null && node.Controller.MouseDown(this, node, e.Button, point)) {
+						anchorDragNode = node;
+						dragStartPoint = e.Location;
+					} else if(e.Button == MouseButtons.Right && BackgroundContextMenu != null) {
+						BackgroundContextMenu.Show(this, e.Location);
+					}
+				}
+			}
+			base.OnMouseDown(e);
+		}
+
+		protected override void OnMouseUp(MouseEventArgs e) {
+			anchorDragNode = null;
+			TreeNodeItem node = NodeController.GetNodeAt(this, e.Location);
+			if(node != null) {
+				node.Controller.MouseUp(this, node, e.Button, ToClientPoint(e.Location));
+			}
+			base.OnMouseUp(e);
+		}
+
+		protected override void OnMouseDoubleClick(MouseEventArgs e) {
+			TreeNodeItem node = NodeController.GetNodeAt(this, e.Location);
+			if(node != null) {
+				node.Controller.HandleClick(this, node, ToClientPoint(e.Location));
+			}
+			base.OnMouseDoubleClick(e);
+		}
+
+		/// <summary>
+		/// Moving a pressed node further than the system drag size starts dragging it; otherwise
+		/// the node under the pointer becomes the hot node and shows its tooltip.
+		/// </summary>
+		protected override void OnMouseMove(MouseEventArgs e) {
+			if(anchorDragNode != null && e.Button == MouseButtons.Left) {
+				Size drag = SystemInformation.DragSize;
+				if(Math.Abs(e.X - dragStartPoint.X) > drag.Width || Math.Abs(e.Y - dragStartPoint.Y) > drag.Height) {
+					TreeNodeItem node = anchorDragNode;
+					anchorDragNode = null;
+					if(node.Controller.CanStartDrag(this, node)) {
+						DragState.IsDragging = true;
+						try {
+							DoDragDrop(node, DragDropEffects.Move | DragDropEffects.Copy);
+						} finally {
+							DragState.IsDragging = false;
+						}
+					}
+				}
+			} else {
+				TreeNodeItem node = contentArea.Contains(e.Location) ? NodeController.GetNodeAt(this, e.Location) : null;
+				SetHotNode(node);
+				SetActiveNode(node);
+			}
+			base.OnMouseMove(e);
+		}
+
+		protected override void OnMouseLeave(EventArgs e) {
+			SetHotNode(null);
+			SetActiveNode(null);
+			base.OnMouseLeave(e);
+		}
+
+		protected override void OnMouseWheel(MouseEventArgs e) {
+			if(MouseWheelScrolling && verticalScrollBar.Visible) {
+				int step = VerticalScrollUnit == MeasureUnit.Node ? SmallScrollChange : SmallScrollChange * Font.Height;
+				int value = verticalScrollBar.Value - Math.Sign(e.Delta) * step * SystemInformation.MouseWheelScrollLines;
+				int max = verticalScrollBar.Maximum - verticalScrollBar.LargeChange + 1;
+				verticalScrollBar.Value = Math.Max(verticalScrollBar.Minimum, Math.Min(max, value));
+			}
+			base.OnMouseWheel(e);
+		}
+
+		protected override bool IsInputKey(Keys keyData) {
+			switch(keyData & Keys.KeyCode) {
+				case Keys.Up:
+				case Keys.Down:
+				case Keys.Left:
+				case Keys.Right:
+				case Keys.Home:
+				case Keys.End:
+				case Keys.PageUp:
+				case Keys.PageDown:
+					return true;
+			}
+			return base.IsInputKey(keyData);
+		}
+
+		protected override void OnKeyDown(KeyEventArgs e) {
+			bool shift = e.Shift;
+			bool control = e.Control;
+			HideTooltip();
+			switch(e.KeyCode) {
+				case Keys.Up: e.Handled = SelectPreviousSibling(shift, control); break;
+				case Keys.Down: e.Handled = SelectNextSibling(shift, control); break;
+				case Keys.Left: e.Handled = CollapseOrSelectParent(shift, control); break;
+				case Keys.Right: e.Handled = ExpandOrSelectChild(shift, control); break;
+				case Keys.Home: e.Handled = SelectFirstNode(shift, control); break;
+				case Keys.End: e.Handled = SelectLastNode(shift, control); break;
+				case Keys.PageUp: e.Handled = SelectPageUp(shift, control); break;
+				case Keys.PageDown: e.Handled = SelectPageDown(shift, control); break;
+				case Keys.Add: e.Handled = ExpandCurrent(); break;
+				case Keys.Subtract: e.Handled = CollapseCurrent(); break;
+				case Keys.Space:
+					if(focusedNode != null) {
+						SelectNode(focusedNode, shift, control);
+						e.Handled = true;
+					}
+					break;
+				case Keys.F2:
+					if(focusedNode != null) {
+						focusedNode.BeginEdit();
+						e.Handled = true;
+					}
+					break;
+			}
+			base.OnKeyDown(e);
+		}
+		#endregion
+
+		#region Drag and drop
+		TreeNodeItem GetDragNode(DragEventArgs e) {
+			Point point = PointToClient(new Point(e.X, e.Y));
+			return contentArea.Contains(point) ? NodeController.GetNodeAt(this, point) : null;
+		}
+
+		protected override void OnDragOver(DragEventArgs e) {
+			TreeNodeItem node = GetDragNode(e);
+			if(node != dropTargetNode && dropTargetNode != null) {
+				dropTargetNode.Controller.DragLeave(this, dropTargetNode);
+			}
+			if(node != null) {
+				if(node != dropTargetNode) {
+					node.Controller.DragEnter(this, node, e);
+				}
+				node.Controller.DragOver(this, node, e);
+			} else {
+				e.Effect = DragDropEffects.None;
+			}
+			// A node the pointer rests on expands after a while.
+			if(node != pendingNode) {
+				pendingNode = node;
+				pendingActionTimer.Stop();
+				if(node != null) {
+					pendingActionTimer.Start();
+				}
+			}
+			// Near the top or bottom edge the view scrolls.
+			Point point = PointToClient(new Point(e.X, e.Y));
+			int edge = Font.Height;
+			if(point.Y < contentArea.Top + edge || point.Y > contentArea.Bottom - edge) {
+				scrollingUp = point.Y < contentArea.Top + edge;
+				if(!scrollTimer.Enabled) {
+					scrollTimer.Start();
+				}
+			} else {
+				scrollTimer.Stop();
+			}
+			base.OnDragOver(e);
+		}
+
+		protected override void OnDragLeave(EventArgs e) {
+			StopDragTracking();
+			base.OnDragLeave(e);
+		}
+
+		protected override void OnDragDrop(DragEventArgs e) {
+			TreeNodeItem node = GetDragNode(e);
+			if(node != null) {
+				node.Controller.DragDrop(this, node, e);
+			}
+			StopDragTracking();
+			base.OnDragDrop(e);
+		}
+
+		void StopDragTracking() {
+			if(dropTargetNode != null) {
+				dropTargetNode.Controller.DragLeave(this, dropTargetNode);
+			}
+			pendingNode = null;
+			pendingActionTimer.Stop();
+			scrollTimer.Stop();
+		}
+
+		internal void OnNodeDragEnter(TreeNodeItem node, DragEventArgs e) {
+			dropTargetNode = node;
+			InvalidateNode(node);
+			if(NodeDragEnter != null) {
+				NodeDragEnter(this, e);
+			}
+		}
+
+		/// <summary>
+		/// DropHighlightNode is the node under the pointer while the NodeDragOver and NodeDragDrop
+		/// handlers run.
+		/// </summary>
+		internal void OnNodeDragOver(TreeNodeItem node, DragEventArgs e) {
+			if(NodeDragOver != null) {
+				NodeDragOver(this, e);
+			}
+		}
+
+		internal void OnNodeDragLeave(TreeNodeItem node) {
+			if(dropTargetNode == node) {
+				dropTargetNode = null;
+			}
+			InvalidateNode(node);
+		}
+
+		internal void OnNodeDragDrop(TreeNodeItem node, DragEventArgs e) {
+			if(NodeDragDrop != null) {
+				NodeDragDrop(this, e);
+			}
+			InvalidateLayout();
+		}
+		#endregion
+
+		#region Label edit
+		/// <summary>
+		/// A second click on the selected node starts the editor once editTimer runs out, unless a
+		/// double click comes first.
+		/// </summary>
+		internal void BeginLabelEdit(TreeNodeItem node) {
+			editNode = node;
+			editTimer.Stop();
+			editTimer.Start();
+		}
+
+		internal bool CanEditNode(TreeNodeItem node) {
+			return node.Controller.AllowsLabelEdit(this, node);
+		}
+
+		internal bool CanShowEditor(TreeNodeItem node) {
+			return node.Visible && IsNodeShowing(node) && (nodeEditor == null || !nodeEditor.Visible);
+		}
+
+		internal void ShowLabelEditor(TreeNodeItem node, Rectangle bounds) {
+			if(nodeEditor == null) {
+				nodeEditor = new TextBox();
+				nodeEditor.Visible = false;
+				nodeEditor.Leave += OnEditorLeave;
+				nodeEditor.KeyDown += OnEditorKeyDown;
+				nodeEditor.TextChanged += ResizeEditor;
+				Controls.Add(nodeEditor);
+			}
+			isEditing = true;
+			nodeEditor.Tag = node;
+			nodeEditor.Font = node.NodeFont;
+			nodeEditor.Text = node.Text;
+			bounds = ToContentRect(bounds);
+			nodeEditor.SetBounds(bounds.X, bounds.Y, bounds.Width, bounds.Height);
+			nodeEditor.Show();
+			nodeEditor.Focus();
+			nodeEditor.SelectAll();
+			InvalidateNode(node);
+		}
+
+		/// <summary>
+		/// Closes the editor; unless cancelled, the NodeEdited handlers may change or refuse the
+		/// label before the node takes it.
+		/// </summary>
+		void EndEdit(bool cancel) {
+			if(!isEditing) {
+				return;
+			}
+			isEditing = false;
+			TreeNodeItem node = nodeEditor.Tag as TreeNodeItem;
+			nodeEditor.Tag = null;
+			nodeEditor.Hide();
+			if(!cancel && node != null) {
+				LabelEditEventArgs args = new LabelEditEventArgs(node, nodeEditor.Text);
+				if(NodeEdited != null) {
+					NodeEdited(this, args);
+				}
+				if(!args.Cancel) {
+					node.Text = args.Label;
+				}
+			}
+			Focus();
+			InvalidateLayout();
+		}
+
+		internal TreeNodeItem EditedNode {
+			get { return isEditing ? nodeEditor.Tag as TreeNodeItem : null; }
+		}
+
+		internal bool ShouldShowContextMenu(TreeNodeItem node) {
+			if(NodeContextMenu == null) {
+				return false;
+			}
+			CancelEventArgs args = new CancelEventArgs();
+			if(NodeContextOpening != null) {
+				NodeContextOpening(this, args);
+			}
+			return !args.Cancel;
+		}
+		#endregion
+
+		#region Scrolling
+		/// <summary>
+		/// Scrolls so that node's row lies inside the content area.
+		/// </summary>
+		void ScrollIntoView(TreeNodeItem node) {
+			int index = visibleNodes.IndexOf(node);
+			if(index < 0) {
+				return;
+			}
+			if(VerticalScrollUnit == MeasureUnit.Node) {
+				if(index < scrollOffset.Y) {
+					scrollOffset.Y = index;
+				} else if(index >= scrollOffset.Y + fullyVisibleCount) {
+					scrollOffset.Y = index - fullyVisibleCount + 1;
+				}
+			} else {
+				Rectangle bounds = node.Layout.Bounds;
+				if(bounds.Top < scrollOffset.Y) {
+					scrollOffset.Y = bounds.Top;
+				} else if(bounds.Bottom > scrollOffset.Y + contentArea.Height) {
+					scrollOffset.Y = bounds.Bottom - contentArea.Height;
+				}
+			}
+			RefreshView();
 		}
 		#endregion
 	}

@@ -247,6 +247,105 @@ namespace App.Ui.Controls
 		private ITabPainter listPainter;
 		private ITabPainter groupPainter;
 		private ViewControllerKind viewControllerKind;
+		private Color selectedInactiveColor;
+		private Color selectedInactiveForeColor;
+		private FontStyle nodeSelectedFontStyle;
+		private bool useHotFontStyle;
+		private bool useSelectedFontStyle;
+		private int smallScrollChange;
+		private int largeScrollChange;
+		private NodeSelectionMode selectionMode;
+		private TreeNodeItem anchorDragNode;
+		private Hashtable drawingCache = new Hashtable();
+		private ITabPainter alternateGroupController;
+		private ITabBehavior alternateNodeController;
+		private ContextMenu blankContextMenu;
+		private Color boxBackground;
+		private Color boxBorderColor;
+		private Color boxColor;
+		private int boxLength;
+		private ConnectorMode boxUse;
+		private BoxStyle boxVisibility;
+		private Color checkBackground;
+		private int checkBorderThickness;
+		private BoxStyle checkBoxes;
+		private int checkLength;
+		private Color checkMixed;
+		private CheckHitArea checkStyle;
+		private Color checkTick;
+		private Hashtable controlHash;
+		private ITabPainter defaultGroupController;
+		private ITabBehavior defaultNodeController;
+		private bool groupAutoFill;
+		private GradientColorMode groupBackColorMode;
+		private TextAngle groupBackDirection;
+		private bool groupBackGradient;
+		private GroupColorStyle groupColorMode;
+		private ITabPainter groupController;
+		private bool groupDelayedEditing;
+		private ClickAction groupExpand1;
+		private ClickAction groupExpand2;
+		private bool groupExpandOnDragHover;
+		private bool groupExpandable;
+		private int groupExtraChildBottom;
+		private int groupExtraChildIndent;
+		private int groupExtraChildTop;
+		private int groupExtraHeight;
+		private int groupExtraLeft;
+		private FontStyle groupHotFontStyle;
+		private bool groupHotFontUse;
+		private bool groupHotTrack;
+		private Color groupImageBackColor;
+		private GradientColorMode groupImageBackColorMode;
+		private TextAngle groupImageBackDirection;
+		private bool groupImageBackGradient;
+		private bool groupImageBorder;
+		private bool groupImageColumn;
+		private Color groupImageColumnBack;
+		private int groupImageGap;
+		private Color groupImageLineColor;
+		private Color groupImageSelectBack;
+		private bool groupImageVisible;
+		private int groupImageWidth;
+		private Color groupLineColor;
+		private bool groupMutualExclusive;
+		private bool groupSelect;
+		private Color groupSelectBack;
+		private Color groupSelectBackNoFocus;
+		private FontStyle groupSelectFontStyle;
+		private bool groupSelectFontUse;
+		private Color groupSelectFore;
+		private Color groupTrackBack;
+		private Color groupTrackFore;
+		private Color hotCheckBackground;
+		private Color hotCheckMixed;
+		private Color hotCheckTick;
+		private bool ignoreSizeStringChanges;
+		private IndentStyle indicatorStyle;
+		private Color lineColor;
+		private LineStyle lineType;
+		private ConnectorMode lineUse;
+		private int lineWidth;
+		private int maximumLineIndent;
+		private bool mouseWheel;
+		private bool mustDrawBoxOnNodesWithNoChildren;
+		private ITabBehavior nodeController;
+		private bool nodeDelayedEditing;
+		private bool nodeEditable;
+		private ClickAction nodeExpand1;
+		private ClickAction nodeExpand2;
+		private bool nodeExpandOnDragHover;
+		private bool nodeFullWidth;
+		private bool nodeLabelEdit;
+		private int nodeMaxHeight;
+		private bool nodeMutualExclusive;
+		private bool nodeSelect;
+		private int nodeSpacing;
+		private bool nodeToolTips;
+		private bool nodeToolTipsUse;
+		private int postCheckGap;
+		private int preCheckGap;
+		private Panel scrollPanel;
 		/// <summary>
 		/// Backing field for ViewControllersChanged. It is null until the first handler is added
 		/// and becomes null again after the last one is removed. Any code that raises the event has
@@ -1225,6 +1324,53 @@ namespace App.Ui.Controls
 			}
 		}
 		
+		#endregion
+		#region Property change raisers
+		protected virtual void OnViewControllersChanged() { EventHandler handler = viewControllersChangedHandler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnNodeContextMenuChanged() { EventHandler handler = propertyChanged1Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBackgroundContextMenuChanged() { EventHandler handler = propertyChanged2Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnPathDelimiterChanged() { EventHandler handler = propertyChanged3Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLineWidthChanged() { EventHandler handler = propertyChanged4Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLineColorChanged() { EventHandler handler = propertyChanged5Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLineStyleChanged() { EventHandler handler = propertyChanged6Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxLengthChanged() { EventHandler handler = propertyChanged7Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxDrawingModeChanged() { EventHandler handler = propertyChanged8Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnShowBoxWithoutChildrenChanged() { EventHandler handler = propertyChanged9Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxSignColorChanged() { EventHandler handler = propertyChanged102Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxBorderColorChanged() { EventHandler handler = propertyChanged112Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxFillColorChanged() { EventHandler handler = propertyChanged122Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnBoxDisplayModeChanged() { EventHandler handler = propertyChanged132Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLineDisplayModeChanged() { EventHandler handler = propertyChanged142Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLinesColumnWidthChanged() { EventHandler handler = propertyChanged152Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckStyleChanged() { EventHandler handler = propertyChanged162Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckSizeChanged() { EventHandler handler = propertyChanged172Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckGapChanged() { EventHandler handler = propertyChanged182Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckImageGapChanged() { EventHandler handler = propertyChanged192Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckDrawingModeChanged() { EventHandler handler = propertyChanged202Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckBorderWidthChanged() { EventHandler handler = propertyChanged212Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckBorderColorChanged() { EventHandler handler = propertyChanged222Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckInteriorColorChanged() { EventHandler handler = propertyChanged232Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckHotInteriorColorChanged() { EventHandler handler = propertyChanged242Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckTickColorChanged() { EventHandler handler = propertyChanged252Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckHotTickColorChanged() { EventHandler handler = propertyChanged262Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckMixedColorChanged() { EventHandler handler = propertyChanged272Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnCheckHotMixedColorChanged() { EventHandler handler = propertyChanged282Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnVerticalScrollUnitChanged() { EventHandler handler = propertyChanged292Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnTextRenderingHintChanged() { EventHandler handler = propertyChanged302Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnNodeForeColorChanged() { EventHandler handler = propertyChanged312Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnNodeBackColorChanged() { EventHandler handler = propertyChanged322Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnHotTrackColorChanged() { EventHandler handler = propertyChanged332Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnHotTrackForeColorChanged() { EventHandler handler = propertyChanged342Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnSelectedColorChanged() { EventHandler handler = propertyChanged352Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnSelectedInactiveColorChanged() { EventHandler handler = propertyChanged362Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnSelectedForeColorChanged() { EventHandler handler = propertyChanged372Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnSelectedInactiveForeColorChanged() { EventHandler handler = propertyChanged382Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnNodeHotFontStyleChanged() { EventHandler handler = propertyChanged392Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnNodeSelectedFontStyleChanged() { EventHandler handler = propertyChanged402Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnUseHotFontStyleChanged() { EventHandler handler = propertyChanged412Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnUseSelectedFontStyleChanged() { EventHandler handler = propertyChanged422Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnSmallScrollChangeChanged() { EventHandler handler = propertyChanged432Handler; if (handler != null) handler(this, EventArgs.Empty); }
+		protected virtual void OnLargeScrollChangeChanged() { EventHandler handler = propertyChanged442Handler; if (handler != null) handler(this, EventArgs.Empty); }
 		#endregion
 	}
 }

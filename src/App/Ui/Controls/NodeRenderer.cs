@@ -1045,7 +1045,7 @@ namespace App.Ui.Controls
 				foreach (TreeNodeItem child in node.Nodes)
 				{
 					if (child.Visible)
-						treeView.SetSelected(child, true);
+						treeView.SetSelected(child, false);
 				}
 			}
 
@@ -1065,7 +1065,7 @@ namespace App.Ui.Controls
 				// Captured before SetSelected changes the selection count.
 				bool singleSelected = (treeView.SelectedNodeCount == 1 && node.IsSelected);
 				if (treeView.SelectedNodeCount > 0)
-					treeView.SetSelected(node, true);
+					treeView.SetSelected(node, false);
 				treeView.EnsureNodeVisible(node, singleSelected);
 			}
 		}

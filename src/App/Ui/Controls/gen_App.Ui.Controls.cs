@@ -1,5 +1,7 @@
 namespace App.Ui.Controls
 {
+    using System.Windows.Forms;
+
     /// <summary>
     /// Indeterminate sits between the other two, so Checked is 2, not 1.
     /// </summary>
@@ -30,17 +32,23 @@ namespace App.Ui.Controls
         Inset,
         Outset,
         RaisedInner3D,
-        RaisedOuter3D,
-        SunkenInner3D,
-        SunkenOuter3D,
-        Etched
+        RaisedOuter,
+        SunkenInner,
+        SunkenOuter,
+        Etched,
+        Adjust,
+        Bump,
+        Flat,
+        Raised,
+        Sunken
     }
 
     internal enum BoxStyle
     {
         Flat,
         Themed,
-        Classic
+        Classic,
+        Gradient
     }
 
     internal enum SelectionStyle
@@ -211,8 +219,9 @@ namespace App.Ui.Controls
     internal enum IndentStyle
     {
         None,
-        Fixed,
-        Proportional
+        RootOnly,
+        AllLevels,
+        Grouped
     }
 
     internal enum LineStyle
@@ -272,7 +281,7 @@ namespace App.Ui.Controls
 
     internal enum ConnectorMode
     {
-        None,
+        Never,
         RootOnly,
         ChildrenOnly,
         Everywhere
@@ -330,7 +339,8 @@ namespace App.Ui.Controls
         None,
         CheckBox,
         RadioButton,
-        Image
+        Image,
+        ThreeState
     }
 
     /// <summary>
@@ -343,7 +353,8 @@ namespace App.Ui.Controls
         CheckBox,
         RadioButton,
         Image,
-        ThreeState
+        ThreeState,
+        Inherit
     }
 
     internal enum ClickAction
@@ -357,7 +368,8 @@ namespace App.Ui.Controls
     {
         None,
         Solid,
-        Gradient
+        Gradient,
+        ControlProperties
     }
 
     internal enum ViewStyle
@@ -382,7 +394,7 @@ namespace App.Ui.Controls
     {
         Never,
         Always,
-        Auto
+        WhenNeeded
     }
 
     internal enum MeasureUnit
@@ -397,7 +409,13 @@ namespace App.Ui.Controls
         LightToDark,
         DarkToLight,
         Custom,
-        Themed
+        Themed,
+        VeryLightToColor,
+        Flat2,
+        Raised2,
+        Sunken2,
+        LightFlat,
+        Etched2
     }
 
     internal enum GroupBorderStyle
@@ -405,7 +423,8 @@ namespace App.Ui.Controls
         None,
         Line,
         Box,
-        Rounded
+        Rounded,
+        AllEdges
     }
 
     /// <summary>

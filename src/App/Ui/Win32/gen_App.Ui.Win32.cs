@@ -266,5 +266,7 @@ namespace App.Ui.Win32
         Ok = 0,
         NoChange = 1,
         Failed = 2,
+        /// <summary>The true size of a theme part (GetThemePartSize).</summary>
+        Actual = 1,
     }
 }

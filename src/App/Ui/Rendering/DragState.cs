@@ -1,0 +1,10 @@
+namespace App.Ui.Rendering
+{
+	/// <summary>
+	/// Whether a drag started by one of the kit's controls is under way.
+	/// </summary>
+	internal class DragState
+	{
+		public static bool IsDragging;
+	}
+}
