@@ -6,7 +6,7 @@ using App.Ui.Controls;
 namespace GroupedTreeViewExample
 {
 	/// <summary>
-	/// Shows a GroupedTreeView with two groups of nodes. Nodes can be expanded, selected, edited
+	/// Shows a GroupedTreeView with two groups of nodes in the grouped look. Nodes can be expanded, selected, edited
 	/// (click a selected node again), and dragged onto another node to move them there.
 	/// </summary>
 	internal static class Program
@@ -20,6 +20,9 @@ namespace GroupedTreeViewExample
 			tree.Dock = DockStyle.Fill;
 			tree.AllowDrop = true;
 			tree.UseNodeSpecificTooltips = true;
+			// Root nodes become groups: shaded bands with an arrow that open and close on a click.
+			tree.ViewControllers = ViewControllerKind.Alternate;
+			tree.ShowGroupArrows = true;
 
 			TreeNodeItem documents = tree.Nodes.Add("Documents");
 			documents.Nodes.Add("Report.fo").TooltipText = "XSL-FO report, 12 pages";
