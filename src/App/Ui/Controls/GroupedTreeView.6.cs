@@ -636,6 +636,11 @@ namespace App.Ui.Controls {
 				--scrollOffset.Y;
 				RefreshView();
 			} else {
+				// Scrolling down stops at the bottom.
+				if(!verticalScrollBar.Visible || scrollOffset.Y >= verticalScrollBar.Maximum - verticalScrollBar.LargeChange + 1) {
+					scrollTimer.Stop();
+					return;
+				}
 				++scrollOffset.Y;
 				RefreshView();
 			}
@@ -699,7 +704,7 @@ namespace App.Ui.Controls {
 		void OnVerticalScroll(object sender, EventArgs e) {
 			scrollOffset.Y = verticalScrollBar.Value;
 			// Any edit ends first. Refresh paints at once rather than on the next paint message.
-			if(FocusNode != null) {
+			if(FocusedNode != null) {
 				EndEdit(false);
 			}
 			Refresh();
@@ -707,7 +712,7 @@ namespace App.Ui.Controls {
 
 		void OnHorizontalScroll(object sender, EventArgs e) {
 			scrollOffset.X = horizontalScrollBar.Value;
-			if(FocusNode != null) {
+			if(FocusedNode != null) {
 				EndEdit(false);
 			}
 			Refresh();

@@ -67,7 +67,21 @@ namespace App.Ui.Controls
 		public int SelectedImageIndex { get; set; }
 		public CheckBoxKind CheckBoxStyle { get; set; }
 		public TickMark TickMark { get; set; }
-		public bool Selectable { get; set; }
+		private bool selectable;
+
+		/// <summary>
+		/// Whether the node can be selected; a node made unselectable leaves the selection.
+		/// </summary>
+		public bool Selectable
+		{
+			get { return selectable; }
+			set
+			{
+				selectable = value;
+				if (TreeView != null)
+					Controller.OnNodeSelectableChanged(TreeView, this);
+			}
+		}
 		public bool IsFiltered { get; set; }
 		public object Tag { get; set; }
 
