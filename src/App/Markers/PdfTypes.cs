@@ -87,7 +87,7 @@ namespace App.Markers
         bool Value { get; set; }
     }
 
-    internal enum ObjectType : int
+    internal enum PdfObjectType : int
     {
         Null = 0,
         Boolean = 1,
@@ -122,6 +122,10 @@ namespace App.Markers
         Stream GetEncodedData(PdfItem filter, PdfItem decodeParms);
 
         bool IsEncrypted { get; }
+
+        bool IsExternal { get; }
+
+        Stream GetDataStream();
 
         CryptFilter CryptFilter { get; }
 
@@ -202,7 +206,7 @@ namespace App.Markers
 
         long Id { get; }
 
-        ObjectType ObjectType { get; }
+        PdfObjectType ObjectType { get; }
 
         bool IsIndirect { get; }
 
@@ -217,6 +221,8 @@ namespace App.Markers
         PdfObject Owner { get; set; }
 
         object Tag { get; set; }
+
+        PdfObject Value { get; }
     }
 
     internal enum OcgState : int
@@ -412,6 +418,8 @@ namespace App.Markers
         PdfReference Add();
 
         PdfReference Add(PdfObject item);
+
+        PdfReference Register(PdfObject item);
 
         void Delete(int index);
     }

@@ -42,33 +42,11 @@ namespace App.Markers
         Backward
     }
 
-    internal enum FitMode
-    {
-        Width = 1,
-        Height,
-        Page
-    }
-
     internal enum PageLayout
     {
         SinglePage,
         Continuous,
         TwoColumns
-    }
-
-    /// <summary>
-    /// Undefined is placed last but has the value -1, so None remains the default 0.
-    /// </summary>
-    internal enum PageMode
-    {
-        None,
-        Outlines,
-        Thumbnails,
-        FullScreen,
-        OptionalContent,
-        Attachments,
-        Custom,
-        Undefined = -1
     }
 
     internal enum Orientation
@@ -112,26 +90,11 @@ namespace App.Markers
         BottomRight
     }
 
-    internal enum TextDirection
-    {
-        LeftToRight,
-        RightToLeft,
-        TopToBottom
-    }
-
     internal enum FillMode
     {
         None,
         Solid,
         Pattern
-    }
-
-    internal enum ColorSpace
-    {
-        Gray,
-        Rgb,
-        Cmyk,
-        Indexed
     }
 
     internal enum ByteOrder

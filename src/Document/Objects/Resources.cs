@@ -3,6 +3,8 @@ using App.Markers;
 
 namespace Document.Objects
 {
+	using Document = App.Markers.Document;
+
 	internal sealed class IndirectObject : PdfObjectBase, PdfReference, PdfItem, System.ICloneable
 	{
 		private PdfValue content;
@@ -19,7 +21,7 @@ namespace Document.Objects
 			PdfReference r2 = obj as PdfReference;
 			if (r2 == null)
 				return false;
-			return objectNumber == r2.ObjectNumber && OwningDocument == r2.OwningDocument;
+			return objectNumber == r2.ObjectNumber && OwningDocument == r2.Document;
 		}
 
 		public override object Payload

@@ -1,0 +1,28 @@
+using System.IO;
+
+namespace App.Markers
+{
+	/// <summary>
+	/// A PDF document: the catalog with its page tree, the document information and the table of
+	/// indirect objects.
+	/// </summary>
+	internal abstract class Document
+	{
+		public abstract IObjectTable Objects { get; }
+
+		public abstract Catalog Catalog { get; }
+
+		public abstract PdfDictionary Info { get; }
+
+		public abstract ISecurityHandler SecurityHandler { get; }
+
+		/// <summary>
+		/// Appends a page of the given media box to the page tree.
+		/// </summary>
+		public abstract Page AddPage(App.Core.BoundingBox mediaBox);
+
+		public abstract Page this[PdfReference page] { get; }
+
+		public abstract void Save(Stream stream, DocumentSecurity security);
+	}
+}

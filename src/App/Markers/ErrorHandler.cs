@@ -1,0 +1,4 @@
+namespace App.Markers
+{
+	internal delegate void ErrorHandler(string message);
+}

@@ -1,0 +1,6 @@
+namespace App.Markers
+{
+	internal interface PdfNull : PdfObject
+	{
+	}
+}

@@ -1,0 +1,33 @@
+namespace App.Markers
+{
+	/// <summary>
+	/// Base of the typed views over a PDF object. The object keeps its wrapper, so one object has
+	/// one view.
+	/// </summary>
+	internal class PdfWrapper
+	{
+		protected PdfObject baseObject;
+
+		public PdfWrapper(PdfObject obj)
+		{
+			baseObject = obj;
+			if (obj != null)
+				obj.Wrapper = this;
+		}
+
+		public PdfObject BaseObject
+		{
+			get { return baseObject; }
+		}
+
+		public PdfDictionary Dictionary
+		{
+			get { return baseObject as PdfDictionary; }
+		}
+
+		public PdfReference Reference
+		{
+			get { return baseObject == null ? null : baseObject.Reference; }
+		}
+	}
+}
