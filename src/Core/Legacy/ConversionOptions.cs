@@ -93,11 +93,11 @@ namespace Core.Legacy
 
 		/// <summary>
 		/// Builds every group from the matching group in source, in the same dependency order as
-		/// the other constructors, and keeps source in Original.
+		/// the other constructors, and keeps source in ParentNode.
 		/// </summary>
 		public ConversionOptions( ConversionOptions source )
 		{
-			Original = source;
+			ParentNode = source;
 			page = new App.Drawing.Document.PageSettings( source.Page );
 			fonts = new App.Drawing.Charting.FontConfiguration( source.FontOptions );
 			svg = new App.Rendering.SvgOptions( fonts, source.SvgOptions );
