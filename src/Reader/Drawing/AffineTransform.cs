@@ -210,7 +210,7 @@ namespace Reader.Drawing
 			return(new App.Core.DoublePoint(ScaleX*point.X + ShearX*point.Y + OffsetX, ShearY*point.X + ScaleY*point.Y + OffsetY));
 		}
 		public App.Core.Point Transform(App.Core.Point point) {
-			return(new App.Core.Point(ScaleX*point.X + ShearX*point.Y + OffsetX, ShearY*point.X + ScaleY*point.Y + OffsetY));
+			return(new App.Core.Point(ScaleX*point.PosX + ShearX*point.PosY + OffsetX, ShearY*point.PosX + ScaleY*point.PosY + OffsetY));
 		}
 		/// <summary>
 		/// Only the two stored corners are mapped. Under rotation or shear the result does not

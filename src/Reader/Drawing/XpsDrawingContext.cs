@@ -128,6 +128,8 @@ namespace Reader.Drawing {
             get { return recorder; }
         }
 
+        public Recorder Recorder { get { return recorder; } }
+
         /// <param name="source"></param>
         /// <param name="model">The document the image belongs to.</param>
         public Image LoadImage(XmlSource source, DocumentModel model) {

@@ -56,6 +56,9 @@ namespace App.Drawing.Document
 					placedDocuments.Add(result);
 				return result;
 			}
+			public IDocumentItem Load(App.Core.XmlSource source, App.Drawing.Document.Loaders.PageBase page) { return Place(source, page); }
+			public IDocumentItem Load(App.Core.XmlSource source, App.Drawing.Document.Loaders.PageBase page, string entryName) { return Place(source, page, entryName); }
+			public IDocumentItem Process(App.Core.XmlSource source, App.Drawing.Document.Loaders.PageBase page, string entryName) { return Place(source, page, entryName); }
 			public IDocumentItem RootPlacement
 			{
 				get {return rootPlacement;}
@@ -70,6 +73,7 @@ namespace App.Drawing.Document
 					el.EnablePageCount();
 				RemoveCompleted(true);
 			}
+			public void WriteDocument(Stream stream, string fileName, App.Core.DocumentInfo info, bool allFonts) { Save(stream, fileName, info, allFonts); }
 			public virtual void Save(string fileName)
 			{
 				if (disposed)
@@ -100,6 +104,7 @@ namespace App.Drawing.Document
 			{
 				get {return elementList;}
 			}
+			public DocumentModel.ElementCollection Children { get {return elementList;} }
 			public virtual bool IsSupported(App.Drawing.Charting.IFontFace font)
 			{
 				if (disposed)
@@ -130,10 +135,13 @@ namespace App.Drawing.Document
 			{
 				get {return resourceSet.Resources;}
 			}
+			public App.Core.ConfigNode Config { get {return MeasureUnit;} }
 			public virtual App.Core.Recorder Defaults
 			{
 				get {return resourceSet.Model;}
 			}
+			public App.Core.Recorder Recorder { get {return Defaults;} }
+			public App.Core.Recorder Owner { get {return Defaults;} }
 			public EntryTree Assets {get {return assetRegistry;}}
 			protected ArrayList layers = new ArrayList();
 			public void AddRange(ICollection views)
@@ -446,6 +454,7 @@ namespace App.Drawing.Document
 			{
 				get {return activeStyle;}
 			}
+			public DrawingContext Context { get {return activeStyle;} }
 			internal void SetActiveStyle(DrawingContext style)
 			{
 				activeStyle = style;
@@ -481,6 +490,7 @@ namespace App.Drawing.Document
 			{
 				get {return bounds;}
 			}
+			public App.Core.BoundingBox Region { get {return bounds;} }
 			/// <summary>
 			/// A null key falls back to the style's own key. Otherwise the given key is combined
 			/// with it.
@@ -489,6 +499,7 @@ namespace App.Drawing.Document
 			{
 				return ReferenceEquals(key, null) ? style.Key : new PageOptions(key, style.Key);
 			}
+			protected internal static PageOptions GetIndex(DrawingContext style, PageOptions key) { return ResolveKey(style, key); }
 			/// <summary>
 			/// Zero-width or zero-height targets are skipped because no transform can map from an
 			/// empty rectangle. ActiveStyle must be set before this is called.
@@ -506,6 +517,8 @@ namespace App.Drawing.Document
 				target.Positions.Add(clipItem);
 				states.Add(clipItem);
 			}
+			public void Place(DocumentObject target, App.Core.BoundingBox rect, PageOptions key) { AddPosition(target, rect, key); }
+			public void SetBackground(DocumentObject target, App.Core.BoundingBox rect, PageOptions key) { AddPosition(target, rect, key); }
 			public virtual int Index
 			{
 				get {return -1;}

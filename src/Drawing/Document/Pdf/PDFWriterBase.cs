@@ -251,8 +251,8 @@ internal class PdfPageRenderer:LayeredPage{
         // the given radius.
         shd["ShadingType"]=(PdfItem)PdfFactory.CreateInteger((long)3);
         shd["Coords"]=PdfConvert.ToArray(new double[]{
-          source.A.X,source.A.Y,0,
-          source.B.X,source.B.Y,
+          source.A.PosX,source.A.PosY,0,
+          source.B.PosX,source.B.PosY,
           ((RadialBounds)source.B).Radius
           });
         }
@@ -260,8 +260,8 @@ internal class PdfPageRenderer:LayeredPage{
         {
         shd["ShadingType"]=(PdfItem)PdfFactory.CreateInteger((long)2);
         shd["Coords"]=PdfConvert.ToArray(new double[]{
-          source.A.X,source.A.Y,
-          source.B.X,source.B.Y
+          source.A.PosX,source.A.PosY,
+          source.B.PosX,source.B.PosY
           });
         }
       System.Collections.IList stops=source.GetStops();

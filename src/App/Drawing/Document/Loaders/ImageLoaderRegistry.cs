@@ -373,6 +373,8 @@ namespace App.Drawing.Document.Loaders
 				/// <param name="document">The document.</param>
 				/// <param name="callback">The page callback.</param>
 				/// <returns>The converted document item.</returns>
+				public IDocumentItem Open(XmlSource source, DocumentModel document, PageBase callback, IEnumerable additionalLoaders) { return ConvertDocument(source, document, callback, additionalLoaders); }
+				public IDocumentItem Open(XmlSource source, DocumentModel document, PageBase callback, IEnumerable additionalLoaders, string loaderName) { return ConvertDocument(source, document, callback, additionalLoaders, loaderName); }
 				public virtual IDocumentItem ConvertDocument(XmlSource source, DocumentModel document, PageBase callback)
 				{
 					// No loader name filter: any loader that can convert documents may match.

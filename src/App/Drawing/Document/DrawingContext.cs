@@ -1,0 +1,337 @@
+using System;
+using System.Collections;
+using App.Core;
+using App.Drawing.Document.Layout;
+using Reader.Drawing;
+using Reader.Drawing.Colors;
+
+namespace App.Drawing.Document
+{
+	/// <summary>
+	/// One layer of a page or form, drawn in PDF's imaging model: a path is built with MoveTo,
+	/// LineTo, curves and shapes, then painted with PaintPath; Save and Restore bracket graphics
+	/// state changes. The base keeps the graphics state and the current point; the output formats
+	/// override the calls to write their own operators. Path and paint calls return the context,
+	/// so they can be chained.
+	/// </summary>
+	internal abstract class DrawingContext : IDisposable
+	{
+		/// <summary>
+		/// Control point distance for a quarter ellipse drawn as a cubic curve.
+		/// </summary>
+		protected const double Kappa = 0.5522847498;
+
+		protected DocumentObject owner;
+		protected PageOptions key;
+		protected ColorReference state;
+		protected Stack stateStack = new Stack();
+		protected DoublePoint currentPoint;
+		protected DoublePoint startPoint;
+		private Stack activeStack = new Stack();
+		protected bool disposed = false;
+
+		protected DrawingContext(DocumentObject owner, PageOptions key)
+		{
+			this.owner = owner;
+			this.key = key;
+			state = owner.Document.CreateDefaultStyle(true);
+		}
+
+		public DocumentObject Parent
+		{
+			get { return owner; }
+		}
+
+		public DocumentObject Owner
+		{
+			get { return owner; }
+		}
+
+		public PageOptions Key
+		{
+			get { return key; }
+		}
+
+		public PageOptions Mapping
+		{
+			get { return key; }
+		}
+
+		public ColorReference State
+		{
+			get { return state; }
+		}
+
+		public ColorReference CurrentStyle
+		{
+			get { return state; }
+		}
+
+		public ColorReference GraphicsState
+		{
+			get { return state; }
+		}
+
+		public AffineTransform CurrentTransform
+		{
+			get { return state.Transform; }
+		}
+
+		/// <summary>
+		/// The number of saved states, that is the nesting depth of Save calls.
+		/// </summary>
+		public int Level
+		{
+			get { return stateStack.Count; }
+		}
+
+		#region Path
+		public virtual DrawingContext MoveTo(double x, double y)
+		{
+			currentPoint = startPoint = new DoublePoint(x, y);
+			return this;
+		}
+
+		public virtual DrawingContext LineTo(double x, double y)
+		{
+			currentPoint = new DoublePoint(x, y);
+			return this;
+		}
+
+		public virtual DrawingContext AppendCubicCurve(double x1, double y1, double x2, double y2, double x3, double y3)
+		{
+			currentPoint = new DoublePoint(x3, y3);
+			return this;
+		}
+
+		public DrawingContext CurveTo(double x1, double y1, double x2, double y2, double x3, double y3)
+		{
+			return AppendCubicCurve(x1, y1, x2, y2, x3, y3);
+		}
+
+		/// <summary>
+		/// A quadratic curve from the current point, drawn as the equal cubic.
+		/// </summary>
+		public virtual DrawingContext AppendCurve(double x1, double y1, double x2, double y2)
+		{
+			DoublePoint p0 = currentPoint;
+			return AppendCubicCurve(p0.X + 2 * (x1 - p0.X) / 3, p0.Y + 2 * (y1 - p0.Y) / 3, x2 + 2 * (x1 - x2) / 3, y2 + 2 * (y1 - y2) / 3, x2, y2);
+		}
+
+		public virtual DrawingContext AppendCurve(DoublePoint control, DoublePoint end)
+		{
+			return AppendCurve(control.X, control.Y, end.X, end.Y);
+		}
+
+		public virtual DrawingContext ClosePath()
+		{
+			currentPoint = startPoint;
+			return this;
+		}
+
+		public virtual DrawingContext AddRectangle(double x, double y, double width, double height)
+		{
+			return MoveTo(x, y).LineTo(x + width, y).LineTo(x + width, y + height).LineTo(x, y + height).ClosePath();
+		}
+
+		public DrawingContext Rectangle(BoundingBox box)
+		{
+			return AddRectangle(box.Left, box.Bottom, box.Width, box.Height);
+		}
+
+		public virtual DrawingContext AddEllipse(double x, double y, double width, double height)
+		{
+			double rx = width / 2, ry = height / 2, cx = x + rx, cy = y + ry;
+			MoveTo(cx + rx, cy);
+			AppendCubicCurve(cx + rx, cy + ry * Kappa, cx + rx * Kappa, cy + ry, cx, cy + ry);
+			AppendCubicCurve(cx - rx * Kappa, cy + ry, cx - rx, cy + ry * Kappa, cx - rx, cy);
+			AppendCubicCurve(cx - rx, cy - ry * Kappa, cx - rx * Kappa, cy - ry, cx, cy - ry);
+			AppendCubicCurve(cx + rx * Kappa, cy - ry, cx + rx, cy - ry * Kappa, cx + rx, cy);
+			return ClosePath();
+		}
+
+		public virtual DrawingContext AddCircle(double x, double y, double radius)
+		{
+			return AddEllipse(x - radius, y - radius, 2 * radius, 2 * radius);
+		}
+
+		public DrawingContext Circle(double x, double y, double radius)
+		{
+			return AddCircle(x, y, radius);
+		}
+
+		/// <summary>
+		/// Paints the current path and starts a new one. Printable strokes, Selectable fills,
+		/// Readonly closes the path first, Hidden clips (Locked clips even-odd) and Archived fills
+		/// even-odd.
+		/// </summary>
+		public virtual DrawingContext PaintPath(PageOptions2 mode)
+		{
+			return this;
+		}
+
+		public DrawingContext Stroke(PageOptions2 mode)
+		{
+			return PaintPath(mode);
+		}
+
+		public DrawingContext DrawPath(PageOptions2 mode)
+		{
+			return PaintPath(mode);
+		}
+
+		public DrawingContext EndPath(PageOptions2 mode)
+		{
+			return PaintPath(mode);
+		}
+
+		public DrawingContext Paint(PageOptions2 mode)
+		{
+			return PaintPath(mode);
+		}
+
+		public DrawingContext BeginClip()
+		{
+			return this;
+		}
+
+		public DrawingContext BeginFill(IColor color)
+		{
+			return SetFillColor(color);
+		}
+		#endregion
+
+		#region Graphics state
+		public virtual DrawingContext SaveState()
+		{
+			stateStack.Push(state);
+			state = state.Clone();
+			return this;
+		}
+
+		public virtual DrawingContext RestoreState()
+		{
+			state = (ColorReference)stateStack.Pop();
+			return this;
+		}
+
+		public DrawingContext Save()
+		{
+			return SaveState();
+		}
+
+		public DrawingContext Restore()
+		{
+			return RestoreState();
+		}
+
+		/// <summary>
+		/// Concatenates the matrix with the current transform: it acts on coordinates before the
+		/// transform already in place.
+		/// </summary>
+		public virtual DrawingContext SetTransform(AffineTransform matrix)
+		{
+			state.Transform.Multiply(matrix);
+			return this;
+		}
+
+		public DrawingContext Concat(AffineTransform matrix)
+		{
+			return SetTransform(matrix);
+		}
+
+		public DrawingContext ApplyTransform(AffineTransform matrix)
+		{
+			return SetTransform(matrix);
+		}
+
+		public virtual DrawingContext SetStrokeColor(IColor color)
+		{
+			state.StrokeColor = color;
+			return this;
+		}
+
+		public virtual DrawingContext SetFillColor(IColor color)
+		{
+			state.FillColor = color;
+			return this;
+		}
+
+		public DrawingContext SetColor(IColor color)
+		{
+			return SetStrokeColor(color).SetFillColor(color);
+		}
+
+		public virtual DrawingContext SetLineWidth(double width)
+		{
+			state.LineWidth = width;
+			return this;
+		}
+
+		public virtual DrawingContext SetLineCap(System.Drawing.Drawing2D.LineCap cap)
+		{
+			state.LineCap = cap;
+			return this;
+		}
+
+		public virtual DrawingContext SetLineJoin(System.Drawing.Drawing2D.LineJoin join)
+		{
+			state.LineJoin = join;
+			return this;
+		}
+
+		public virtual DrawingContext SetMiterLimit(double limit)
+		{
+			state.MiterLimit = limit;
+			return this;
+		}
+		#endregion
+
+		#region Content
+		/// <summary>
+		/// Draws the image into the box, which is given in the current coordinates.
+		/// </summary>
+		public virtual DrawingContext DrawImage(System.Drawing.Image image, BoundingBox bounds)
+		{
+			return this;
+		}
+
+		public virtual DrawingContext BeginMarkedContent(IVisibilityRule rule)
+		{
+			return this;
+		}
+
+		public virtual DrawingContext EndMarkedContent(IVisibilityRule rule)
+		{
+			return this;
+		}
+		#endregion
+
+		/// <summary>
+		/// Makes this context the owner's active one until End.
+		/// </summary>
+		public DrawingContext Begin()
+		{
+			activeStack.Push(owner.ActiveStyle);
+			owner.SetActiveStyle(this);
+			return this;
+		}
+
+		public DrawingContext End()
+		{
+			owner.SetActiveStyle((DrawingContext)activeStack.Pop());
+			return this;
+		}
+
+		public void Dispose()
+		{
+			Dispose(true);
+			GC.SuppressFinalize(this);
+		}
+
+		protected virtual void Dispose(bool disposing)
+		{
+			disposed = true;
+		}
+	}
+}

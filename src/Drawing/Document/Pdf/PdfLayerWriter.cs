@@ -1,0 +1,171 @@
+namespace Drawing.Document.Pdf{
+  using System;
+  using System.Drawing;
+  using System.Drawing.Imaging;
+  using System.Globalization;
+  using System.IO;
+  using System.Text;
+  using App.Core;
+  using App.Markers;
+  using App.Drawing.Document;
+  using Reader.Drawing;
+  using Reader.Drawing.Colors;
+
+  /// <summary>
+  /// Writes one layer of a page or form as a PDF content stream. Colours with one, three or four
+  /// components go out as gray, RGB or CMYK; images become image XObjects of the page.
+  /// </summary>
+  internal class PdfLayerWriter:DrawingContext{
+    private StringBuilder content=new StringBuilder();
+    private PdfResourceManager resources;
+    public PdfLayerWriter(DocumentObject page,PageOptions layer,PdfResourceManager resources):base(page,layer){
+      this.resources=resources;
+      }
+    public PageOptions Layer{
+      get{return key;}
+      }
+    private PdfLayerWriter Op(string op,params double[] values){
+      resources.ProcSets.Pdf=true;
+      foreach(double value in values){
+        content.Append(Format(value));
+        content.Append(' ');
+        }
+      content.Append(op);
+      content.Append('\n');
+      return this;
+      }
+    /// <summary>
+    /// Numbers are written with at most the document's precision in decimals and no exponent.
+    /// </summary>
+    private string Format(double value){
+      string text=Math.Round(value,owner.Document.Precision).ToString("0.########",CultureInfo.InvariantCulture);
+      return text=="-0"?"0":text;
+      }
+    public override DrawingContext MoveTo(double x,double y){
+      base.MoveTo(x,y);
+      return Op("m",x,y);
+      }
+    public override DrawingContext LineTo(double x,double y){
+      base.LineTo(x,y);
+      return Op("l",x,y);
+      }
+    public override DrawingContext AppendCubicCurve(double x1,double y1,double x2,double y2,double x3,double y3){
+      base.AppendCubicCurve(x1,y1,x2,y2,x3,y3);
+      return Op("c",x1,y1,x2,y2,x3,y3);
+      }
+    public override DrawingContext ClosePath(){
+      base.ClosePath();
+      return Op("h");
+      }
+    public override DrawingContext AddRectangle(double x,double y,double width,double height){
+      base.MoveTo(x,y);
+      return Op("re",x,y,width,height);
+      }
+    public override DrawingContext PaintPath(PageOptions2 mode){
+      if((mode&PageOptions2.Readonly)!=0)Op("h");
+      if((mode&PageOptions2.Locked)!=0)Op("W*");
+      else if((mode&PageOptions2.Hidden)!=0)Op("W");
+      bool fill=(mode&PageOptions2.Selectable)!=0,stroke=(mode&PageOptions2.Printable)!=0,evenOdd=(mode&PageOptions2.Archived)!=0;
+      if(fill&&stroke)return Op(evenOdd?"B*":"B");
+      if(fill)return Op(evenOdd?"f*":"f");
+      if(stroke)return Op("S");
+      return Op("n");
+      }
+    public override DrawingContext SaveState(){
+      base.SaveState();
+      return Op("q");
+      }
+    public override DrawingContext RestoreState(){
+      base.RestoreState();
+      return Op("Q");
+      }
+    public override DrawingContext SetTransform(AffineTransform matrix){
+      base.SetTransform(matrix);
+      return Op("cm",matrix.Elements);
+      }
+    public override DrawingContext SetStrokeColor(IColor color){
+      base.SetStrokeColor(color);
+      return WriteColor(color,true);
+      }
+    public override DrawingContext SetFillColor(IColor color){
+      base.SetFillColor(color);
+      return WriteColor(color,false);
+      }
+    private DrawingContext WriteColor(IColor color,bool stroke){
+      double[] c=color.Components;
+      switch(c.Length){
+        case 1:return Op(stroke?"G":"g",c);
+        case 4:return Op(stroke?"K":"k",c);
+        default:
+          RgbColor rgb=color.ToRgb();
+          return Op(stroke?"RG":"rg",rgb.Components);
+        }
+      }
+    public override DrawingContext SetLineWidth(double width){
+      base.SetLineWidth(width);
+      return Op("w",width);
+      }
+    public override DrawingContext SetLineCap(System.Drawing.Drawing2D.LineCap cap){
+      base.SetLineCap(cap);
+      return Op("J",cap==System.Drawing.Drawing2D.LineCap.Round?1:cap==System.Drawing.Drawing2D.LineCap.Square?2:0);
+      }
+    public override DrawingContext SetLineJoin(System.Drawing.Drawing2D.LineJoin join){
+      base.SetLineJoin(join);
+      return Op("j",join==System.Drawing.Drawing2D.LineJoin.Round?1:join==System.Drawing.Drawing2D.LineJoin.Bevel?2:0);
+      }
+    public override DrawingContext SetMiterLimit(double limit){
+      base.SetMiterLimit(limit);
+      return Op("M",limit);
+      }
+    /// <summary>
+    /// The image is stored as 8-bit RGB; its alpha, when not fully opaque, becomes a soft mask.
+    /// </summary>
+    public override DrawingContext DrawImage(System.Drawing.Image image,BoundingBox bounds){
+      Bitmap bitmap=new Bitmap(image);
+      int w=bitmap.Width,h=bitmap.Height;
+      byte[] rgb=new byte[w*h*3],alpha=new byte[w*h];
+      bool opaque=true;
+      for(int y=0;y<h;y++)
+        for(int x=0;x<w;x++){
+          Color pixel=bitmap.GetPixel(x,y);
+          int i=y*w+x;
+          rgb[3*i]=pixel.R;rgb[3*i+1]=pixel.G;rgb[3*i+2]=pixel.B;
+          alpha[i]=pixel.A;
+          if(pixel.A!=255)opaque=false;
+          }
+      bitmap.Dispose();
+      PdfStream stream=ImageStream(rgb,w,h,"DeviceRGB");
+      if(!opaque)
+        stream.Dictionary["SMask"]=owner.Document is PdfRenderer?((PdfRenderer)owner.Document).Document.Objects.Add(ImageStream(alpha,w,h,"DeviceGray")):null;
+      PdfReference reference=((PdfRenderer)owner.Document).Document.Objects.Add(stream);
+      string name=resources.GetXObjectName(reference);
+      resources.ProcSets.ImageColor=true;
+      Op("q");
+      Op("cm",bounds.Width,0,0,bounds.Height,bounds.Left,bounds.Bottom);
+      content.Append('/').Append(name).Append(" Do\n");
+      return Op("Q");
+      }
+    private static PdfStream ImageStream(byte[] samples,int width,int height,string space){
+      PdfStream stream=PdfFactory.CreateStream(new MemoryStream(samples));
+      stream.Dictionary["Type"]=PdfFactory.CreateName("XObject");
+      stream.Dictionary["Subtype"]=PdfFactory.CreateName("Image");
+      stream.Dictionary["Width"]=PdfFactory.CreateInteger(width);
+      stream.Dictionary["Height"]=PdfFactory.CreateInteger(height);
+      stream.Dictionary["ColorSpace"]=PdfFactory.CreateName(space);
+      stream.Dictionary["BitsPerComponent"]=PdfFactory.CreateInteger(8);
+      return stream;
+      }
+    public void DrawForm(string name){
+      content.Append('/').Append(name).Append(" Do\n");
+      }
+    /// <summary>
+    /// The layer's content, with the states still open closed at the end.
+    /// </summary>
+    public Stream GetStream(){
+      StringBuilder text=new StringBuilder(content.ToString());
+      for(int i=0;i<Level;i++)
+        text.Append("Q\n");
+      return new MemoryStream(Encoding.ASCII.GetBytes(text.ToString()));
+      }
+    }
+}

@@ -1,0 +1,120 @@
+namespace Drawing.Document.Pdf{
+  using System;
+  using System.Collections;
+  using System.IO;
+  using App.Core;
+  using App.Markers;
+  using App.Drawing.Document;
+  using App.Drawing.FontSettings;
+  using Reader.Drawing;
+
+  /// <summary>
+  /// The PDF output document. Pages and forms are drawn into PdfPageRenderer and PdfFormCanvas
+  /// layers; Save builds the PDF pages from them, adds the links and named destinations, and
+  /// writes the file, encrypted when the document info has passwords.
+  /// </summary>
+  internal class PdfRenderer:DocumentModel{
+    private App.Markers.Document document;
+    private PdfReference defaultColorSpace;
+    private Hashtable mappings=new Hashtable();
+    public PdfRenderer(Recorder recorder,ConfigNode config,RenderContext context)
+      :base(new XpsDrawingContext((DrawingHost)null,recorder,config),context){
+      document=PdfFactory.CreateDocument();
+      // DefaultRGB is a calibrated space with the D65 white point of sRGB.
+      PdfArray calRgb=PdfFactory.CreateArray();
+      calRgb.Add(PdfFactory.CreateName("CalRGB"));
+      PdfDictionary parameters=PdfFactory.CreateDictionary();
+      parameters["WhitePoint"]=PdfConvert.ToArray(new double[]{0.9505,1,1.089});
+      calRgb.Add(parameters);
+      defaultColorSpace=document.Objects.Add(calRgb);
+      }
+    public App.Markers.Document Document{
+      get{return document;}
+      }
+    public PdfReference DefaultColorSpace{
+      get{return defaultColorSpace;}
+      }
+    /// <summary>
+    /// The object already made for key in the resource category name, or null.
+    /// </summary>
+    public PdfReference Mapper(string name,object key){
+      return Mapper(name,key,false);
+      }
+    public PdfReference Mapper(string name,object key,bool create){
+      Hashtable table=mappings[name] as Hashtable;
+      return table==null?null:table[key] as PdfReference;
+      }
+    public void Mapping(string name,object key,PdfReference value){
+      Hashtable table=mappings[name] as Hashtable;
+      if(table==null)mappings[name]=table=new Hashtable();
+      table[key]=value;
+      }
+    public override LayeredPage AddPath(BoundingBox bounds){
+      if(disposed)
+        throw new ObjectDisposedException("ArtDoc");
+      PdfPageRenderer page=new PdfPageRenderer(this,paths.Count,bounds);
+      paths.Add(page);
+      return page;
+      }
+    public override DocumentObject CreatePage(BoundingBox bounds){
+      if(disposed)
+        throw new ObjectDisposedException("ArtDoc");
+      PdfFormCanvas form=new PdfFormCanvas(this,bounds);
+      pages.Add(form);
+      return form;
+      }
+    /// <summary>
+    /// Links to an "ID" go to the named destination of that name; named destinations show their
+    /// first position's top left corner. A null stream only finishes the document.
+    /// </summary>
+    public override void Save(Stream stream,string fileName,DocumentInfo info,bool allFonts){
+      base.Save(stream,fileName,info,allFonts);
+      if(stream==null)return;
+      Hashtable pageRefs=new Hashtable();
+      foreach(PdfPageRenderer layered in paths){
+        Page page=document.AddPage(layered.MediaBox);
+        layered.WritePageContents(page,false);
+        foreach(PageObject link in layered.CollectPageObjects())
+          page.Annotations.Add(document.Objects.Add(CreateLink(link)));
+        pageRefs[layered]=page.Dictionary.Reference;
+        }
+      foreach(DictionaryEntry entry in options.GetNamedItems(this)){
+        PagePosition[] positions=(PagePosition[])entry.Value;
+        if(positions.Length==0)continue;
+        PdfArray dest=PdfFactory.CreateArray();
+        dest.Add((PdfItem)pageRefs[positions[0].Page]);
+        dest.Add(PdfFactory.CreateName("XYZ"));
+        dest.Add(PdfFactory.CreateNumber(positions[0].Position.Left));
+        dest.Add(PdfFactory.CreateNumber(positions[0].Position.Top));
+        dest.Add(PdfFactory.CreateNull());
+        document.Catalog.Destinations[(string)entry.Key]=dest;
+        }
+      DocumentSecurity security=null;
+      if(info!=null){
+        security=new DocumentSecurity();
+        security.UserPassword=info.UserPassword;
+        security.OwnerPassword=info.OwnerPassword;
+        security.Permissions=(uint)info.Permissions;
+        }
+      document.Save(stream,security);
+      }
+    private PdfDictionary CreateLink(PageObject link){
+      PdfDictionary annot=PdfFactory.CreateDictionary();
+      annot["Type"]=PdfFactory.CreateName("Annot");
+      annot["Subtype"]=PdfFactory.CreateName("Link");
+      BoundingBox area=link.Position.Bounds;
+      annot["Rect"]=PdfConvert.ToArray(new double[]{area.Left,area.Bottom,area.Right,area.Top});
+      annot["Border"]=PdfConvert.ToArray(new int[]{0,0,0});
+      string id=link.Properties["ID"] as string;
+      if(id!=null)
+        annot["Dest"]=PdfFactory.CreateName(id);
+      else if(link.Properties["URI"]!=null){
+        PdfDictionary action=PdfFactory.CreateDictionary();
+        action["S"]=PdfFactory.CreateName("URI");
+        action["URI"]=PdfFactory.CreateString((string)link.Properties["URI"]);
+        annot["A"]=action;
+        }
+      return annot;
+      }
+    }
+}
