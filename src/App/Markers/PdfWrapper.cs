@@ -20,9 +20,17 @@ namespace App.Markers
 			get { return baseObject; }
 		}
 
-		public PdfDictionary Dictionary
+		public virtual PdfDictionary Dictionary
 		{
 			get { return baseObject as PdfDictionary; }
+		}
+
+		/// <summary>
+		/// The wrapped object itself, whatever its type.
+		/// </summary>
+		public PdfObject Target
+		{
+			get { return baseObject; }
 		}
 
 		public PdfReference Reference

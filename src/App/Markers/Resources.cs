@@ -1,0 +1,38 @@
+using System;
+using System.Reflection;
+
+namespace App.Markers
+{
+	/// <summary>
+	/// Finds the typed view of a PDF object. An object keeps the view made for it, so asking
+	/// again gives the same view; otherwise the type's static Factory(PdfObject) makes one.
+	/// </summary>
+	internal class Resources
+	{
+		public static object Get(PdfItem item, Type type)
+		{
+			if (item == null)
+				return null;
+			PdfObject obj = item.Value;
+			if (obj == null)
+				return null;
+			if (obj.Wrapper != null && type.IsInstanceOfType(obj.Wrapper))
+				return obj.Wrapper;
+			for (Type t = type; t != null; t = t.BaseType)
+			{
+				MethodInfo factory = t.GetMethod("Factory", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new Type[] {typeof(PdfObject)}, null);
+				if (factory != null)
+				{
+					object result = factory.Invoke(null, new object[] {obj});
+					return type.IsInstanceOfType(result) ? result : null;
+				}
+			}
+			return null;
+		}
+
+		public object this[PdfItem item, Type type]
+		{
+			get { return Get(item, type); }
+		}
+	}
+}
