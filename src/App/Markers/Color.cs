@@ -289,7 +289,7 @@ namespace App.Markers
 
 	class DeviceNColorSpace : SpecialColorSpace
 	{
-		ColorantNameList names;
+		ColorantNameCollection names;
 		public readonly ColorantSpaceCollection Colorants;
 
 		public new static DeviceNColorSpace Create(bool overWrite,params string[] colorantNames)
@@ -330,7 +330,7 @@ namespace App.Markers
 					PdfArray namesArray = array[1] as PdfArray;
 					if(namesArray!=null)
 					{
-						names = new ColorantNameList(namesArray,namesArray.Count);
+						names = new ColorantNameCollection(namesArray,namesArray.Count);
 					}
 				}
 				return names;

@@ -16,6 +16,21 @@ namespace App.Markers
 
 		public abstract ISecurityHandler SecurityHandler { get; }
 
+		private Resources resources;
+
+		/// <summary>
+		/// The views of this document's resources (colour spaces, functions).
+		/// </summary>
+		public Resources Resources
+		{
+			get
+			{
+				if (resources == null)
+					resources = new Resources(this);
+				return resources;
+			}
+		}
+
 		/// <summary>
 		/// Appends a page of the given media box to the page tree.
 		/// </summary>

@@ -110,6 +110,59 @@ namespace App.Markers
 			return Current.NewStream(data, null, false);
 		}
 
+		public static PdfArray CreateNameArray(bool indirect, string[] names)
+		{
+			PdfArray array = CreateArray();
+			foreach (string name in names)
+				array.Add(CreateName(name));
+			if (indirect)
+				MakeIndirect(array);
+			return array;
+		}
+
+		/// <summary>
+		/// Puts the object under an indirect object of its own, outside any document; it joins
+		/// a document when something there refers to it.
+		/// </summary>
+		public static PdfReference MakeIndirect(PdfObject obj)
+		{
+			if (obj.IsIndirect || (obj.Parent != null && obj.Parent.IsIndirect))
+				return obj.Reference;
+			global::Document.Objects.IndirectObject reference = new global::Document.Objects.IndirectObject();
+			reference.Content = obj;
+			return reference;
+		}
+
+		/// <summary>
+		/// Managed objects need no release; the calls that hand an object back are kept for the
+		/// callers that make them.
+		/// </summary>
+		public static void Release(PdfItem item)
+		{
+		}
+
+		public static void ReleaseObject(PdfItem item)
+		{
+		}
+
+		/// <summary>
+		/// Copies count numbers of a PDF array, from start, into values from offset. Items that
+		/// are not numbers copy as 0.
+		/// </summary>
+		public static void CopyNumbers(PdfArray array, int start, int count, double[] values, int offset)
+		{
+			for (int i = 0; i < count; i++)
+			{
+				PdfNumber number = array[start + i] as PdfNumber;
+				values[offset + i] = number == null ? 0 : number.DoubleValue;
+			}
+		}
+
+		public static void ReadNumbers(PdfArray array, int start, int count, double[] values, int offset)
+		{
+			CopyNumbers(array, start, count, values, offset);
+		}
+
 		public static Document CreateDocument()
 		{
 			return Current.NewDocument();

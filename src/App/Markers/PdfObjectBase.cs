@@ -98,6 +98,21 @@ namespace App.Markers
 			get { return Content; }
 		}
 
+		public PdfObject DefiningObject
+		{
+			get { return Content; }
+		}
+
+		public Document documentData
+		{
+			get { return OwningDocument; }
+		}
+
+		public long mID
+		{
+			get { return Id; }
+		}
+
 		public PdfObject Resolve()
 		{
 			return Content;

@@ -223,6 +223,12 @@ namespace App.Markers
         object Tag { get; set; }
 
         PdfObject Value { get; }
+
+        PdfObject DefiningObject { get; }
+
+        Document documentData { get; }
+
+        long mID { get; }
     }
 
     internal enum OcgState : int

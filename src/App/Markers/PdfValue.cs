@@ -20,13 +20,21 @@ namespace App.Markers
 		{
 			if (item == null)
 				item = PdfFactory.CreateNull();
+			// The one null object belongs to no container.
+			if (item is PdfNull)
+				return item;
 			PdfValue value = item as PdfValue;
-			if (value != null && value.Parent != null && value.Parent != container && !(value is PdfNull))
+			// The content of an indirect object is stored as a reference to it.
+			if (value != null && value.Parent != null && value.Parent.IsIndirect)
+			{
+				item = value.Parent.Reference;
+				value = null;
+			}
+			else if (value != null && value.Parent != null && value.Parent != container)
 				value = (PdfValue)value.Clone();
 			if (value != null)
 			{
-				if (!(value is PdfNull))
-					value.Parent = container;
+				value.Parent = container;
 				if (container.Document != null)
 					value.AssignOwner(container.Document);
 				return value;

@@ -15,6 +15,11 @@ namespace App.Markers
 				obj.Wrapper = this;
 		}
 
+		public PdfObject DefiningObject
+		{
+			get { return baseObject; }
+		}
+
 		public PdfObject BaseObject
 		{
 			get { return baseObject; }

@@ -30,9 +30,32 @@ namespace App.Markers
 			return null;
 		}
 
+		private Document document;
+
+		public Resources(Document document)
+		{
+			this.document = document;
+		}
+
 		public object this[PdfItem item, Type type]
 		{
 			get { return Get(item, type); }
+		}
+
+		/// <summary>
+		/// Puts a view's object into this document, as a shared indirect object when it is an
+		/// array, dictionary or stream, and returns the view of the document's object.
+		/// </summary>
+		public object Add(object value)
+		{
+			PdfWrapper wrapper = value as PdfWrapper;
+			if (wrapper == null || wrapper.DefiningObject == null)
+				return value;
+			PdfObject obj = wrapper.DefiningObject;
+			if (obj.Document == document || obj.Kind == PdfObjectType.Name || obj.Kind == PdfObjectType.Null)
+				return value;
+			PdfReference reference = document.Objects.Add(obj);
+			return reference.Resolve() == obj ? value : Get(reference, value.GetType());
 		}
 	}
 }
