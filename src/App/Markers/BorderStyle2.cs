@@ -1,5 +1,6 @@
 using System;
 using App.Markers;
+using LineStyle = App.Markers.BorderStyle;
 
 namespace App.Markers
 {

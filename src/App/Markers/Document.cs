@@ -38,6 +38,14 @@ namespace App.Markers
 
 		public abstract Page this[PdfReference page] { get; }
 
+		/// <summary>
+		/// The page views, by the reference of their page objects.
+		/// </summary>
+		public Document Pages
+		{
+			get { return this; }
+		}
+
 		public abstract void Save(Stream stream, DocumentSecurity security);
 	}
 }

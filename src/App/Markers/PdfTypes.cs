@@ -127,6 +127,10 @@ namespace App.Markers
 
         Stream GetDataStream();
 
+        Stream OpenStream();
+
+        Stream OpenData();
+
         CryptFilter CryptFilter { get; }
 
         void SetData(Stream stream);

@@ -86,6 +86,16 @@ namespace Document.Objects
 			return GetDecodedData();
 		}
 
+		public Stream OpenStream()
+		{
+			return GetDecodedData();
+		}
+
+		public Stream OpenData()
+		{
+			return GetDecodedData();
+		}
+
 		public Stream GetDecodedData()
 		{
 			if (!encoded)
