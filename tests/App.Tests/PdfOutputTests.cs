@@ -36,13 +36,13 @@ namespace App.Tests
 			link["Type"] = PdfFactory.CreateName("Annot");
 			link["Subtype"] = PdfFactory.CreateName("Link");
 			link["Rect"] = PdfConvert.ToArray(new int[] {50, 700, 250, 800});
-			link["Dest"] = PdfFactory.CreateName("target");
+			link["Dest"] = PdfFactory.CreateString("target");
 			page.Annotations.Add(doc.Objects.Add(link));
 			Page second = doc.AddPage(new BoundingBox(0, 0, 300, 400));
 			PdfArray dest = PdfFactory.CreateArray();
 			dest.Add(second.Dictionary.Reference);
 			dest.Add(PdfFactory.CreateName("Fit"));
-			doc.Catalog.Destinations["target"] = dest;
+			new NamedDestinations(doc)["target"] = new Destination(dest);
 			doc.Catalog.Comments.Add(second.Annotations, LogLevel.None, "Note (1)", 0);
 			return doc;
 		}
@@ -63,7 +63,7 @@ namespace App.Tests
 			Run("qpdf", "--qdf --object-streams=disable " + path + " " + plain);
 			string text = File.ReadAllText(plain);
 			Assert.Contains("50 700 200 100 re", text);
-			Assert.Contains("/target [", text);
+			Assert.Matches("2 \\[ Fit +\\] \"target\"", Run("pdfinfo", "-dests " + path));
 			Assert.Contains("/Contents <feff004e006f007400650020002800310029>", text);
 		}
 

@@ -66,8 +66,8 @@ namespace App.Tests
 			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + path + " " + plain);
 			string text = File.ReadAllText(plain);
 			Assert.Contains("/URI (http://example.com/)", text);
-			Assert.Contains("/Dest /target", text);
-			Assert.Contains("/target [", text);
+			Assert.Contains("/Dest (target)", text);
+			Assert.Matches("2 \\[ XYZ +10 +350 +null +\\] \"target\"", PdfOutputTests.Run("pdfinfo", "-dests " + path));
 			Assert.Contains("/Subtype /Image", text);
 			Assert.Contains("\nW\n", text);
 		}

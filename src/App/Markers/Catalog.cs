@@ -12,26 +12,15 @@ namespace App.Markers
 			comments = new CommentCollection(this);
 		}
 
+		public PdfItem this[string key]
+		{
+			get { return Dictionary[key]; }
+			set { Dictionary[key] = value; }
+		}
+
 		public CommentCollection Comments
 		{
 			get { return comments; }
-		}
-
-		/// <summary>
-		/// The named destinations (/Dests), created on first use.
-		/// </summary>
-		public PdfDictionary Destinations
-		{
-			get
-			{
-				PdfDictionary dests = Dictionary["Dests"] as PdfDictionary;
-				if (dests == null)
-				{
-					dests = PdfFactory.CreateDictionary();
-					Dictionary["Dests"] = Dictionary.Document.Objects.Add(dests);
-				}
-				return dests;
-			}
 		}
 
 		/// <summary>

@@ -5,6 +5,7 @@ namespace Drawing.Document.Pdf{
 	using App.Core;
   using App.Markers;
 	using Reader.Drawing.Colors;
+	using PatternColorSpace = Reader.Drawing.Colors.PatternColorSpace;
   using Toolkit.Drawing.Images;
 	using App.Drawing.Document;
 	using App.Drawing.Document.Loaders;

@@ -78,6 +78,7 @@ namespace Drawing.Document.Pdf{
           page.Annotations.Add(document.Objects.Add(CreateLink(link)));
         pageRefs[layered]=page.Dictionary.Reference;
         }
+      NamedDestinations destinations=new NamedDestinations(document);
       foreach(DictionaryEntry entry in options.GetNamedItems(this)){
         PagePosition[] positions=(PagePosition[])entry.Value;
         if(positions.Length==0)continue;
@@ -87,7 +88,7 @@ namespace Drawing.Document.Pdf{
         dest.Add(PdfFactory.CreateNumber(positions[0].Position.Left));
         dest.Add(PdfFactory.CreateNumber(positions[0].Position.Top));
         dest.Add(PdfFactory.CreateNull());
-        document.Catalog.Destinations[(string)entry.Key]=dest;
+        destinations[(string)entry.Key]=new Destination(dest);
         }
       DocumentSecurity security=null;
       if(info!=null){
@@ -107,7 +108,7 @@ namespace Drawing.Document.Pdf{
       annot["Border"]=PdfConvert.ToArray(new int[]{0,0,0});
       string id=link.Properties["ID"] as string;
       if(id!=null)
-        annot["Dest"]=PdfFactory.CreateName(id);
+        annot["Dest"]=PdfFactory.CreateString(id);
       else if(link.Properties["URI"]!=null){
         PdfDictionary action=PdfFactory.CreateDictionary();
         action["S"]=PdfFactory.CreateName("URI");
