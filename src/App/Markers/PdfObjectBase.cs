@@ -103,6 +103,11 @@ namespace App.Markers
 			get { return Content; }
 		}
 
+		public PdfObject BaseObject
+		{
+			get { return Content; }
+		}
+
 		public Document documentData
 		{
 			get { return OwningDocument; }

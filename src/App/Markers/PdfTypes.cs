@@ -230,6 +230,8 @@ namespace App.Markers
 
         PdfObject DefiningObject { get; }
 
+        PdfObject BaseObject { get; }
+
         Document documentData { get; }
 
         long mID { get; }

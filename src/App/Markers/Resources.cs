@@ -18,6 +18,9 @@ namespace App.Markers
 				return null;
 			if (obj.Wrapper != null && type.IsInstanceOfType(obj.Wrapper))
 				return obj.Wrapper;
+			// Asked for an object type rather than a view, the object itself is the answer.
+			if (type.IsInstanceOfType(obj))
+				return obj;
 			for (Type t = type; t != null; t = t.BaseType)
 			{
 				MethodInfo factory = t.GetMethod("Factory", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly, null, new Type[] {typeof(PdfObject)}, null);
