@@ -170,11 +170,8 @@ namespace App.Markers
 		#region Rendering intent : RI
 
 		// 8.6.5.8
-		/// Rendering intent
-        // 0 = AbsoluteColorimetric 
-        // 1 = RelativeColorimetric 
-        // 2 = Saturation 
-        // 3 = Perceptual
+		/// Rendering intent; the PDF names are the RenderingIntent names, and Default writes
+		/// RelativeColorimetric, PDF's own default.
 		public App.Core.RenderingIntent Intent
 		{
 			get
@@ -186,14 +183,14 @@ namespace App.Markers
 				for (int index = 0; index < IntentNames.Length; index++)
 				{
 					if (intentName == IntentNames[index])
-						return (App.Core.RenderingIntent)index;
+						return (App.Core.RenderingIntent)Enum.Parse(typeof(App.Core.RenderingIntent), intentName);
 				}
 
 				return App.Core.RenderingIntent.RelativeColorimetric;
 			}
 			set
 			{
-                Dictionary["RI"] = PdfFactory.CreateName(IntentNames[(int)value]);
+                Dictionary["RI"] = PdfFactory.CreateName(value == App.Core.RenderingIntent.Default ? "RelativeColorimetric" : value.ToString());
 			}
 		}
 		#endregion Rendering intent : RI

@@ -21,12 +21,7 @@ namespace Drawing.Document.Pdf{
       :base(new XpsDrawingContext((DrawingHost)null,recorder,config),context){
       document=PdfFactory.CreateDocument();
       // DefaultRGB is a calibrated space with the D65 white point of sRGB.
-      PdfArray calRgb=PdfFactory.CreateArray();
-      calRgb.Add(PdfFactory.CreateName("CalRGB"));
-      PdfDictionary parameters=PdfFactory.CreateDictionary();
-      parameters["WhitePoint"]=PdfConvert.ToArray(new double[]{0.9505,1,1.089});
-      calRgb.Add(parameters);
-      defaultColorSpace=document.Objects.Add(calRgb);
+      defaultColorSpace=document.Objects.Add(CalRgbColorSpace.Create(false,new double[]{0.9505,1,1.089}).Source);
       }
     public App.Markers.Document Document{
       get{return document;}
