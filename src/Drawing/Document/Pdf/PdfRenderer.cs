@@ -20,8 +20,11 @@ namespace Drawing.Document.Pdf{
     public PdfRenderer(Recorder recorder,ConfigNode config,RenderContext context)
       :base(new XpsDrawingContext((DrawingHost)null,recorder,config),context){
       document=PdfFactory.CreateDocument();
-      // DefaultRGB is a calibrated space with the D65 white point of sRGB.
-      defaultColorSpace=document.Objects.Add(CalRgbColorSpace.Create(false,new double[]{0.9505,1,1.089}).Source);
+      // DefaultRGB is a calibrated space close to sRGB: its D65 white point, gamma 2.2 and
+      // primaries.
+      CalRgbColorSpace srgb=CalRgbColorSpace.Create(false,new double[]{0.9505,1,1.089},new double[3],new double[]{2.2,2.2,2.2});
+      srgb.Dictionary["Matrix"]=PdfConvert.ToArray(new double[]{0.4124,0.2126,0.0193,0.3576,0.7152,0.1192,0.1805,0.0722,0.9505});
+      defaultColorSpace=document.Objects.Add(srgb.Source);
       }
     public App.Markers.Document Document{
       get{return document;}
