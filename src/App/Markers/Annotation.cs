@@ -35,6 +35,8 @@ namespace App.Markers
 					return new StrikeOutAnnotation(dictionary);
 				case "Popup":
 					return new PopupAnnotation(dictionary);
+				case "Screen":
+					return new ScreenAnnotation(dictionary);
 			}
 			return null;
 		}

@@ -18,7 +18,7 @@ namespace App.Markers
 
 		public static EntryCollection Create()
 		{
-			return new EntryCollection(PdfFactory.CreateObject(0));
+			return new EntryCollection(PdfFactory.CreateObject((int)PdfObjectType.Array));
 		}
 
 		public ResourceItem this[int index]

@@ -110,6 +110,26 @@ namespace App.Markers
 			return Current.NewStream(data, null, false);
 		}
 
+		/// <summary>
+		/// An empty object of the given PdfObjectType: false, 0, an empty string, name, array,
+		/// dictionary or stream, or null.
+		/// </summary>
+		public static PdfObject CreateObject(int kind)
+		{
+			switch ((PdfObjectType)kind)
+			{
+				case PdfObjectType.Boolean: return CreateBoolean(false);
+				case PdfObjectType.Integer: return CreateInteger(0);
+				case PdfObjectType.Real: return CreateReal(0);
+				case PdfObjectType.String: return CreateString("");
+				case PdfObjectType.Name: return CreateName("");
+				case PdfObjectType.Array: return CreateArray();
+				case PdfObjectType.Dictionary: return CreateDictionary();
+				case PdfObjectType.Stream: return CreateStream(new MemoryStream());
+			}
+			return CreateNull();
+		}
+
 		public static PdfArray CreateNameArray(bool indirect, string[] names)
 		{
 			PdfArray array = CreateArray();
@@ -142,6 +162,10 @@ namespace App.Markers
 		}
 
 		public static void ReleaseObject(PdfItem item)
+		{
+		}
+
+		public static void Attach(PdfItem item)
 		{
 		}
 

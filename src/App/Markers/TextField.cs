@@ -1,0 +1,12 @@
+namespace App.Markers
+{
+	/// <summary>
+	/// A text field (/FT /Tx).
+	/// </summary>
+	internal class TextField : Field
+	{
+		public TextField(PdfObject obj) : base(obj)
+		{
+		}
+	}
+}
