@@ -134,10 +134,11 @@ namespace Drawing.Document.Pdf{
           if(pixel.A!=255)opaque=false;
           }
       bitmap.Dispose();
+      IObjectTable objects=((PdfRenderer)owner.Document).Document.Objects;
       PdfStream stream=ImageStream(rgb,w,h,"DeviceRGB");
       if(!opaque)
-        stream.Dictionary["SMask"]=owner.Document is PdfRenderer?((PdfRenderer)owner.Document).Document.Objects.Add(ImageStream(alpha,w,h,"DeviceGray")):null;
-      PdfReference reference=((PdfRenderer)owner.Document).Document.Objects.Add(stream);
+        stream.Dictionary["SMask"]=objects.Add(ImageStream(alpha,w,h,"DeviceGray"));
+      PdfReference reference=objects.Add(stream);
       string name=resources.GetXObjectName(reference);
       resources.ProcSets.ImageColor=true;
       Op("q");
