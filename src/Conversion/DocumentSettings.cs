@@ -1,19 +1,10 @@
 namespace Conversion {
 	[System.Runtime.InteropServices.Guid("8A862605-C16A-4603-BE24-20B37B03122E")]
 	[System.Runtime.InteropServices.ClassInterface(System.Runtime.InteropServices.ClassInterfaceType.AutoDual)]
-	internal class DocumentSettings {
+	internal partial class DocumentSettings {
 		internal Core.Legacy.ConversionOptions Document;
 		internal Core.Legacy.DocumentEvents Events;
 
-
-		/// <summary>
-		/// Only this constructor sets Events. Settings built through the other constructor carry no
-		/// event sink, so writers made from them attach no default handlers.
-		/// </summary>
-		internal DocumentSettings(Core.Legacy.RenderSettings settings) {
-			this.Document = settings.Config;
-			this.Events = settings.Logger;
-		}
 
 		internal DocumentSettings(Core.Legacy.ConversionOptions document) {
 			this.Document = document;
@@ -25,7 +16,6 @@ namespace Conversion {
 		/// </summary>
 		public static DocumentSettings Create() { return new DocumentSettings(new Core.Legacy.ConversionOptions()); }
 		public static DocumentSettings Create(string path) { return new DocumentSettings(new Core.Legacy.ConversionOptions(path)); }
-		public static DocumentSettings Create(App.Core.XmlSource source) { return new DocumentSettings(new Core.Legacy.ConversionOptions(source)); }
 		public static DocumentSettings Create(System.IO.Stream stream) { return new DocumentSettings(new Core.Legacy.ConversionOptions(stream)); }
 		public void Save(string path) { Document.Save(path); }
 
@@ -57,32 +47,32 @@ namespace Conversion {
 		/// The page's left margin.
 		/// </summary>
 		public double PageMarginLeft {
-			get { return Document.Page.MarginLeft; }
-			set { Document.Page.MarginLeft = value; }
+			get { return Document.Page.CropLeft; }
+			set { Document.Page.CropLeft = value; }
 		}
 
 		/// <summary>
 		/// The page's top margin.
 		/// </summary>
 		public double PageMarginTop {
-			get { return Document.Page.MarginTop; }
-			set { Document.Page.MarginTop = value; }
+			get { return Document.Page.CropTop; }
+			set { Document.Page.CropTop = value; }
 		}
 
 		/// <summary>
 		/// The page's right margin.
 		/// </summary>
 		public double PageMarginRight {
-			get { return Document.Page.MarginRight; }
-			set { Document.Page.MarginRight = value; }
+			get { return Document.Page.CropRight; }
+			set { Document.Page.CropRight = value; }
 		}
 
 		/// <summary>
 		/// The page's bottom margin.
 		/// </summary>
 		public double PageMarginBottom {
-			get { return Document.Page.MarginBottom; }
-			set { Document.Page.MarginBottom = value; }
+			get { return Document.Page.CropBottom; }
+			set { Document.Page.CropBottom = value; }
 		}
 
 		public string FontFamily {
@@ -94,90 +84,90 @@ namespace Conversion {
 		}
 
 		public double FontSize {
-			get { return Document.FontOptions.FontSize; }
-			set { Document.FontOptions.FontSize = value; }
+			get { return Document.FontOptions.Size2; }
+			set { Document.FontOptions.Size2 = value; }
 		}
 
 		public bool ImageEnabled {
-			get { return Document.Image.Enabled; }
-			set { Document.Image.Enabled = value; }
+			get { return Document.Image.DownsampleImages; }
+			set { Document.Image.DownsampleImages = value; }
 		}
 
 		public int ImageQuality {
-			get { return Document.Image.Quality; }
-			set { Document.Image.Quality = value; }
+			get { return Document.Image.MaxResolution; }
+			set { Document.Image.MaxResolution = value; }
 		}
 
 		public bool EmbedFonts {
-			get { return Document.PdfOptions.EmbedFonts; }
-			set { Document.PdfOptions.EmbedFonts = value; }
+			get { return Document.PdfOptions.EmbedSystemFonts; }
+			set { Document.PdfOptions.EmbedSystemFonts = value; }
 		}
 
 		public bool CompressStreams {
-			get { return Document.PdfOptions.CompressStreams; }
-			set { Document.PdfOptions.CompressStreams = value; }
+			get { return Document.PdfOptions.MakeSubsets; }
+			set { Document.PdfOptions.MakeSubsets = value; }
 		}
 
 		public bool PrintEnabled {
-			get { return Document.PdfOptions.PrintEnabled; }
-			set { Document.PdfOptions.PrintEnabled = value; }
+			get { return Document.PdfOptions.UseType1Fonts; }
+			set { Document.PdfOptions.UseType1Fonts = value; }
 		}
 
 		public bool CopyEnabled {
-			get { return Document.PdfOptions.CopyEnabled; }
-			set { Document.PdfOptions.CopyEnabled = value; }
+			get { return Document.PdfOptions.UseOnlyType1Fonts; }
+			set { Document.PdfOptions.UseOnlyType1Fonts = value; }
 		}
 
 		public bool EditEnabled {
-			get { return Document.PdfOptions.EditEnabled; }
-			set { Document.PdfOptions.EditEnabled = value; }
+			get { return Document.PdfOptions.EmbedSystemFontsAlways; }
+			set { Document.PdfOptions.EmbedSystemFontsAlways = value; }
 		}
 
         public string PdfVersion {
-			get { return Drawing.Document.Pdf.PdfVersions.ToString(Document.PdfOptions.Version); }
+			get { return Drawing.Document.Pdf.ConformanceLevelConverter.ToString(Document.PdfOptions.PdfConformance); }
 			// The version is stored parsed. Setting an unparsable string fails in Parse, and
 			// reading returns the canonical ToString text rather than the string that was set.
-			set { Document.PdfOptions.Version = Drawing.Document.Pdf.PdfVersions.Parse(value); }
+			set { Document.PdfOptions.PdfConformance = Drawing.Document.Pdf.ConformanceLevelConverter.Parse(value); }
 		}
 
 		public string Title {
-			get { return Document.PdfOptions.Title; }
-			set { Document.PdfOptions.Title = value; }
+			get { return Document.PdfOptions.OutputCondition; }
+			set { Document.PdfOptions.OutputCondition = value; }
 		}
 
 		public string Author {
-			get { return Document.PdfOptions.Author; }
-			set { Document.PdfOptions.Author = value; }
+			get { return Document.PdfOptions.OutputProfile; }
+			set { Document.PdfOptions.OutputProfile = value; }
 		}
 
 		public bool OpenAfterSave {
-			get { return Document.PdfOptions.OpenAfterSave; }
-			set { Document.PdfOptions.OpenAfterSave = value; }
+			get { return Document.PdfOptions.IgnoreImageOpacity; }
+			set { Document.PdfOptions.IgnoreImageOpacity = value; }
 		}
 
 		public bool LinksEnabled {
-			get { return Document.WordOptions.LinksEnabled; }
-			set { Document.WordOptions.LinksEnabled = value; }
+			get { return Document.WordOptions.UsePhysicalPageNumbers; }
+			set { Document.WordOptions.UsePhysicalPageNumbers = value; }
 		}
 
 		public bool OutlinesEnabled {
-			get { return Document.WordOptions.OutlinesEnabled; }
-			set { Document.WordOptions.OutlinesEnabled = value; }
+			get { return Document.WordOptions.AddBookmarks; }
+			set { Document.WordOptions.AddBookmarks = value; }
 		}
 
 		public double Scale {
-			get { return Document.WordOptions.Scale; }
-			set { Document.WordOptions.Scale = value; }
+			get { return Document.WordOptions.Overlap; }
+			set { Document.WordOptions.Overlap = value; }
 		}
 
 		public bool Rotate {
-			get { return Document.WordOptions.Rotate; }
-			set { Document.WordOptions.Rotate = value; }
+			get { return Document.WordOptions.AvoidBlankPages; }
+			set { Document.WordOptions.AvoidBlankPages = value; }
 		}
 
 		public bool Bookmarks {
-			get { return Document.XhtmlOptions.LinksEnabled; }
-			set { Document.XhtmlOptions.LinksEnabled = value; }
+			get { return Document.XhtmlOptions.Bookmarks; }
+			set { Document.XhtmlOptions.Bookmarks = value; }
 		}
 	}
 }

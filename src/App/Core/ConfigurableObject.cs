@@ -526,6 +526,11 @@ namespace App.Core {
 				set { property = value; }
 			}
 
+			public string Path {
+				get { return property; }
+				set { property = value; }
+			}
+
 			public ConfigSupportKind Support {
 				get { return support; }
 				set { support = value; }

@@ -3,7 +3,6 @@ namespace Conversion.Html
 	using System;
 	using System.ComponentModel;
 	using App.Core;
-	using Reader.Drawing;
 	using App.Drawing.Document;
 
 	/// <summary>

@@ -4,7 +4,7 @@ namespace Core.Legacy
 	/// The root of the conversion settings. Each option group is a child node, and every group is
 	/// loaded from and saved to one shared root element.
 	/// </summary>
-	internal class ConversionOptions : App.Core.ConfigNode
+	internal partial class ConversionOptions : App.Core.ConfigNode
 	{
 		private App.Drawing.Document.PageSettings page;
 		private App.Drawing.Charting.FontConfiguration fonts;
@@ -35,23 +35,6 @@ namespace Core.Legacy
 			image = new Toolkit.Drawing.Images.ImageOptions();
 			pdf = new global::Drawing.Document.Pdf.PdfOutputSettings( image );
 			alt = new Core.Drawing.Document.Alt.AltOutputOptions();
-		}
-
-		public ConversionOptions( App.Core.XmlSource source )
-		{
-            App.Model.LicenseManager.VerifyLicense();
-			page = new App.Drawing.Document.PageSettings();
-			fonts = new App.Drawing.Charting.FontConfiguration();
-            svg = new App.Rendering.SvgOptions( fonts );
-			xhtml = new Conversion.Html.XhtmlOptions( this.Page );
-			word = new App.Contracts.WordMlOptions( this );
-			mathml = new App.Drawing.Rendering.MathMlSettings();
-			fo = new Reader.Xml.Parsing.FoSettings( Page, FontOptions );
-			image = new Toolkit.Drawing.Images.ImageOptions();
-			pdf = new global::Drawing.Document.Pdf.PdfOutputSettings( image );
-			alt = new Core.Drawing.Document.Alt.AltOutputOptions();
-            Converter.VerifyLicense();
-			Load( source );
 		}
 
 		public ConversionOptions( string fileName )

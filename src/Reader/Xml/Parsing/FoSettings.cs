@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Drawing.Design;
 
 using Reader.Xml.Parsing.Elements;
-using Reader.Xml.Parsing.Attributes;
 
 namespace Reader.Xml.Parsing {
 	
@@ -59,7 +58,7 @@ namespace Reader.Xml.Parsing {
 		public FoSettings(App.Drawing.Document.PageSettings page, App.Drawing.Charting.FontConfiguration fontConfiguration, FoSettings parentSettings) {
 			this.page = page;
 			this.fontConfiguration = fontConfiguration;
-			parent = parentSettings;
+			ParentNode = parentSettings;
 		}
 
 		//=====================================================================

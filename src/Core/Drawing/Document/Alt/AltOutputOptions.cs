@@ -5,7 +5,6 @@ using System.Drawing.Design;
 using System.ComponentModel;
 using System.Resources;
 using System.Drawing;
-using Reader.Drawing;
 using App.Drawing.Document;
 using Core.Drawing.Document.Alt;
 
@@ -21,7 +20,7 @@ namespace Core.Drawing.Document.Alt
 		/// <summary>
 		/// The source becomes the parent config node. Its values are not copied into this instance.
 		/// </summary>
-		public AltOutputOptions(Core.Drawing.Document.Alt.AltOutputOptions source):base() {Parent = source;}
+		public AltOutputOptions(Core.Drawing.Document.Alt.AltOutputOptions source):base() {ParentNode = source;}
 		#region Overrides of ConfigNode
 		public override App.Core.ConfigNode GetChild(string name) {return null;}
 		/// <summary>
