@@ -1,5 +1,7 @@
 using System;
 using System.IO;
+using App.Controls.Operations;
+using App.Core;
 using Conversion;
 using Xunit;
 
@@ -44,6 +46,65 @@ namespace App.Tests
 			finally
 			{
 				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void BrokenOrForeignConfigFileIsRefused()
+		{
+			string path = TempConf();
+			try
+			{
+				File.WriteAllText(path, "<config><property-group name=\"page\"><property name=\"width\" value=\"1cm\"");
+				Assert.ThrowsAny<System.Xml.XmlException>(() => DocumentSettings.Create(path));
+				File.WriteAllText(path, "<html><body>text</body></html>");
+				Assert.ThrowsAny<Exception>(() => DocumentSettings.Create(path));
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void ConfigurationDialogLoadsThroughItsCallerAndNamesTheFile()
+		{
+			string path = TempConf();
+			try
+			{
+				DocumentSettings settings = DocumentSettings.Create();
+				settings.PageHeight = 400;
+				settings.Save(path);
+				using (ConfigurationDialog dialog = new ConfigurationDialog())
+				{
+					DocumentSettings loaded = null;
+					dialog.ConfigLoadRequested += delegate(string file) { return DocumentSettings.Create(file); };
+					dialog.ConfigLoaded += delegate(DocumentSettings shown) { loaded = shown; };
+					dialog.LoadConfig(path);
+					Assert.Equal("Edit Configuration - " + Path.GetFileName(path), dialog.Text);
+					Assert.Equal(path, dialog.ConfigPath);
+					Assert.Equal(400, loaded.PageHeight, 2);
+				}
+			}
+			finally
+			{
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void PermissionsDialogGivesBackPasswordsAndRights()
+		{
+			DocumentInfo info = new DocumentInfo(PermissionFlags.Default | PermissionFlags.PrintLowQuality | PermissionFlags.AssemblePages | PermissionFlags.CopyContent);
+			info.UserPassword = "user";
+			info.OwnerPassword = "owner";
+			using (PermissionsDialog dialog = new PermissionsDialog())
+			{
+				dialog.Permissions = info;
+				DocumentInfo back = dialog.Permissions;
+				Assert.Equal("user", back.UserPassword);
+				Assert.Equal("owner", back.OwnerPassword);
+				Assert.Equal(PermissionFlags.Default | PermissionFlags.PrintLowQuality | PermissionFlags.AssemblePages | PermissionFlags.CopyContent | PermissionFlags.ExtractForAccessibility, back.Permissions);
 			}
 		}
 	}

@@ -141,8 +141,7 @@ namespace App.RecentFiles
 		{
 			this.operations = operations;
 
-			string  starting = Application.StartupPath.EndsWith("\\") ? Application.StartupPath : Application.StartupPath  +  "\\";
-			path = starting + "recent.xml";
+			path = Path.Combine(Application.StartupPath, "recent.xml");
 
 			FileStream file = null;
 

@@ -9,10 +9,9 @@ namespace App.RecentFiles {
 		private System.Collections.ArrayList m_Docs = new System.Collections.ArrayList();
 		private System.Collections.ArrayList m_Xsltrans = new System.Collections.ArrayList();
     /// <summary>
-    /// The check keeps a trailing backslash on StartupPath from being doubled, e.g. "C:\\app\\"
-    /// becomes "C:\\app\\conf\\default.conf".
+    /// conf/default.conf beside the program.
     /// </summary>
-    private string m_ConfigFilePath = Application.StartupPath.EndsWith("\\") ? Application.StartupPath + "conf\\default.conf" : Application.StartupPath + "\\conf\\default.conf";
+    private string m_ConfigFilePath = System.IO.Path.Combine(Application.StartupPath, System.IO.Path.Combine("conf", "default.conf"));
 		/// <summary>
 		/// HistoryLimit returns this constant, but these lists are never trimmed here. Callers must
 		/// enforce the cap of 8 themselves.

@@ -274,16 +274,15 @@ namespace App.Controls.Operations
 			saveDialog.Filter = "Config files (*.conf)|*.conf|All files (*.*)|*.*";
 			if(currentPath == null || currentPath.Length == 0)
 			{
-				// Example: "X:\App\tool.exe" gives "X:\App\conf\".
-				saveDialog.InitialDirectory = System.Windows.Forms.Application.ExecutablePath.Substring(0, System.Windows.Forms.Application.ExecutablePath.LastIndexOf('\\')+1) + "conf\\";
+				// The conf folder beside the program, e.g. "/opt/app/App.exe" gives "/opt/app/conf".
+				saveDialog.InitialDirectory = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "conf");
 				saveDialog.FileName = "New Config.conf";
 			}
 			else
 			{
-				// Split at the last backslash. "X:\cfg\a.conf" gives directory "X:\cfg\" and name
-				// "a.conf".
-				saveDialog.InitialDirectory = currentPath.Substring(0, currentPath.LastIndexOf('\\')+1);
-				saveDialog.FileName = currentPath.Substring(currentPath.LastIndexOf('\\')+1);
+				// "/cfg/a.conf" gives directory "/cfg" and name "a.conf".
+				saveDialog.InitialDirectory = System.IO.Path.GetDirectoryName(currentPath);
+				saveDialog.FileName = System.IO.Path.GetFileName(currentPath);
 			}
 
 			if(saveDialog.ShowDialog(this) == DialogResult.OK)
@@ -296,8 +295,7 @@ namespace App.Controls.Operations
 		
 		private DocumentSettings OnConfigLoadRequested(string path)
 		{
-			// With no backslash, LastIndexOf returns -1 and the whole path is shown.
-			this.Text = "Edit Configuration - " + path.Substring(path.LastIndexOf('\\')+1);
+			this.Text = "Edit Configuration - " + System.IO.Path.GetFileName(path);
 			return null;
 		}
 		private DocumentSettings OnConfigCreateRequested()
@@ -321,7 +319,7 @@ namespace App.Controls.Operations
 			{
 				System.Windows.Forms.SaveFileDialog saveDialog;
 				saveDialog = new System.Windows.Forms.SaveFileDialog();
-				saveDialog.InitialDirectory = System.Windows.Forms.Application.ExecutablePath.Substring(0, System.Windows.Forms.Application.ExecutablePath.LastIndexOf('\\')+1) + "conf\\";
+				saveDialog.InitialDirectory = System.IO.Path.Combine(System.IO.Path.GetDirectoryName(System.Windows.Forms.Application.ExecutablePath), "conf");
 				saveDialog.FileName = "New Config.conf";
 				if(saveDialog.ShowDialog(this) == DialogResult.OK)
 					currentPath = saveDialog.FileName;

@@ -478,7 +478,7 @@ namespace App.Controls.Operations
 			{
 				this.comboBox_EditingPermissions.SelectedIndex = 3;
 			}
-			if((info.Permissions & PermissionFlags.AllExceptPageExtraction) != 0)
+			if((info.Permissions & PermissionFlags.AllExceptPageExtraction) == PermissionFlags.AllExceptPageExtraction)
 			{
 				this.comboBox_EditingPermissions.SelectedIndex = 4;
 			}
