@@ -5,6 +5,9 @@ using System.Windows.Forms;
 using App.Controls.Common.Registration;
 using Xunit;
 
+// Mono's Windows Forms keeps one driver for all threads: the tests that open forms run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 namespace App.Tests
 {
 	public class StartTests
