@@ -5,10 +5,13 @@ namespace App.RecentFiles {
 	using System.IO;
 	using System.Windows.Forms;
 	using App.Controls.Commands;
+	using App.Controls.Operations;
+	using App.Core;
 	using App.Controls.Common.Persistence;
 	using App.Designers.Layout;
 	using App.Ui.Controls;
 	using App.Ui.Rendering;
+	using Conversion;
 
 	/// <summary>
 	/// The program's main window.
@@ -27,6 +30,9 @@ namespace App.RecentFiles {
 		// Menu item of each toolbar button id, the button copies its text and state
 		CommandHost[] commands = new CommandHost[MainToolbarConfiguration.ButtonNames.Length];
 		ButtonCommand[] buttons = new ButtonCommand[MainToolbarConfiguration.ButtonNames.Length];
+		// The session's config file and PDF permissions, as the recent files list keeps them
+		internal Settings session = new Settings();
+		internal DocumentInfo permissions;
 
 		public MainForm() {
 			this.Text = Application.ProductName;
@@ -64,10 +70,14 @@ namespace App.RecentFiles {
 				Menu("&Help",
 					Disabled(new CommandHost("&Register...")))
 			});
-			// Only Exit has its job in the build; the others wait for the document operations
+			// Exit and the two option dialogs have their jobs in the build; the others wait for the
+			// document operations
 			commands[ExitId].Click += new EventHandler(OnExit);
+			commands[EditConfigurationId].Click += new EventHandler(OnEditConfiguration);
+			commands[PermissionsId].Click += new EventHandler(OnPermissions);
+			permissions = new DocumentInfo(session.Mode);
 			for(int id = 1; id < commands.Length; id++) {
-				commands[id].Enabled = (id == ExitId);
+				commands[id].Enabled = (id == ExitId || id == EditConfigurationId || id == PermissionsId);
 				toolbarImages.Images.Add(ButtonImage(MainToolbarConfiguration.ButtonNames[id]));
 				buttons[id] = new ButtonCommand(toolbarImages.Images[id - 1], commands[id].Text.Replace("&", "").Replace("...", ""), null, new EventHandler(OnButtonClick));
 				buttons[id].ToolTipText = buttons[id].Text;
@@ -159,6 +169,46 @@ namespace App.RecentFiles {
 
 		void OnExit(object sender, EventArgs e) {
 			Close();
+		}
+
+		/// <summary>
+		/// Opens the dialog on the session's config file; the file chosen there is kept on OK.
+		/// </summary>
+		void OnEditConfiguration(object sender, EventArgs e) {
+			using(ConfigurationDialog dialog = new ConfigurationDialog()) {
+				dialog.ConfigLoadRequested += new ResourceLoader(LoadConfiguration);
+				dialog.ConfigCreateRequested += new ResourceProvider(DocumentSettings.Create);
+				if(session.ConfigFile == null || session.ConfigFile.Length == 0)
+					dialog.CreateConfig();
+				else
+					dialog.LoadConfig(session.ConfigFile);
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					session.ConfigFile = dialog.ConfigPath;
+			}
+		}
+
+		/// <summary>
+		/// A file that does not load is reported, and the dialog shows the default settings in
+		/// its place.
+		/// </summary>
+		DocumentSettings LoadConfiguration(string path) {
+			try {
+				return DocumentSettings.Create(path);
+			}
+			catch(Exception e) {
+				MessageBox.Show(this, path + " is not a valid configuration file.\n\n" + e.Message, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return DocumentSettings.Create();
+			}
+		}
+
+		void OnPermissions(object sender, EventArgs e) {
+			using(PermissionsDialog dialog = new PermissionsDialog()) {
+				dialog.Permissions = permissions;
+				if(dialog.ShowDialog(this) == DialogResult.OK) {
+					permissions = dialog.Permissions;
+					session.Mode = permissions.Permissions;
+				}
+			}
 		}
 
 		void OnToggleToolbar(object sender, EventArgs e) {
