@@ -107,5 +107,22 @@ namespace App.Tests
 				Assert.Equal(PermissionFlags.Default | PermissionFlags.PrintLowQuality | PermissionFlags.AssemblePages | PermissionFlags.CopyContent | PermissionFlags.ExtractForAccessibility, back.Permissions);
 			}
 		}
+
+		[Fact]
+		public void SettingsGridShowsSectionsAndReadsOptionsInsideGroups()
+		{
+			global::Core.Legacy.ConversionOptions options = DocumentSettings.Create().GetDocument();
+			options.PdfOptions.MakeSubsets = false;
+			System.ComponentModel.PropertyDescriptor pdf = System.ComponentModel.TypeDescriptor.GetProperties(options)["PdfOptions"];
+			Assert.Equal("", pdf.Converter.ConvertToString(pdf.GetValue(options)));
+			Assert.False(pdf.IsReadOnly);
+
+			System.ComponentModel.PropertyDescriptor fonts = System.ComponentModel.TypeDescriptor.GetProperties(options.PdfOptions)["Fonts"];
+			object group = fonts.GetValue(options.PdfOptions);
+			System.ComponentModel.PropertyDescriptor subsets = fonts.Converter.GetProperties(null, group, null)["MakeSubsets"];
+			Assert.Equal(false, subsets.GetValue(group));
+			subsets.SetValue(group, true);
+			Assert.True(options.PdfOptions.MakeSubsets);
+		}
 	}
 }

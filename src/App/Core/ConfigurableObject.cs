@@ -118,8 +118,14 @@ namespace App.Core {
 				this.config = config;
 			}
 
+			/// <summary>
+			/// The config key, else the tag of a child settings object, else the property's name.
+			/// </summary>
 			public string Key {
-				get { return (config != null && config.Name != null) ? config.Name : info.Name; }
+				get {
+					ConfigTagAttribute tag = (ConfigTagAttribute)Attributes[typeof(ConfigTagAttribute)];
+					return (config != null && config.Name != null) ? config.Name : (tag != null && tag.Name != null ? tag.Name : info.Name);
+				}
 			}
 
 			public string ParentKey {
@@ -162,12 +168,16 @@ namespace App.Core {
 				get { return info.PropertyType; }
 			}
 
+			/// <summary>
+			/// The value is always the owner's: a property shown inside a group is handed the
+			/// group's value as its component.
+			/// </summary>
 			public override object GetValue(object component) {
-				return info.GetValue(component, null);
+				return info.GetValue(owner, null);
 			}
 
 			public override void SetValue(object component, object value) {
-				info.SetValue(component, value, null);
+				info.SetValue(owner, value, null);
 				OnValueChanged(component, EventArgs.Empty);
 			}
 

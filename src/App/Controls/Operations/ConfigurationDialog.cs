@@ -141,7 +141,8 @@ namespace App.Controls.Operations
 			this.Controls.Add(this.applyButton);
 			this.Controls.Add(this.statusBar);
 			this.Controls.Add(this.configEditor);
-			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedToolWindow;
+			// A dialog frame, not a tool window: Mono shows no menu bar on tool windows.
+			this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;
 			this.MaximizeBox = false;
 			this.Menu = this.mainMenu;
 			this.MinimizeBox = false;
