@@ -123,6 +123,10 @@ namespace App.Tests
 			Assert.Equal(false, subsets.GetValue(group));
 			subsets.SetValue(group, true);
 			Assert.True(options.PdfOptions.MakeSubsets);
+
+			System.ComponentModel.PropertyDescriptor media = System.ComponentModel.TypeDescriptor.GetProperties(options.XhtmlOptions)["Media"];
+			media.SetValue(options.XhtmlOptions, media.Converter.ConvertFromString("print"));
+			Assert.Equal("print", options.XhtmlOptions.Media);
 		}
 	}
 }

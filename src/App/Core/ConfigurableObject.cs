@@ -606,7 +606,10 @@ namespace App.Core {
 				this.order = order;
 			}
 
-			public ValueNameAttribute(string name, int order) : this(name, order, order) {
+			/// <summary>
+			/// Without a value the name is the value, as for the string properties that use it.
+			/// </summary>
+			public ValueNameAttribute(string name, int order) : this(name, name, order) {
 			}
 
 			public string Name {
