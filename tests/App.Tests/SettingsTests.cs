@@ -125,6 +125,7 @@ namespace App.Tests
 			Assert.True(options.PdfOptions.MakeSubsets);
 
 			System.ComponentModel.PropertyDescriptor media = System.ComponentModel.TypeDescriptor.GetProperties(options.XhtmlOptions)["Media"];
+			Assert.Equal(new object[] { "screen", "print" }, new System.Collections.ArrayList(media.Converter.GetStandardValues()).ToArray());
 			media.SetValue(options.XhtmlOptions, media.Converter.ConvertFromString("print"));
 			Assert.Equal("print", options.XhtmlOptions.Media);
 		}

@@ -617,10 +617,19 @@ namespace App.Core {
 			}
 
 			/// <summary>
-			/// Each instance is its own identity, so a PropertyDescriptor keeps all the names.
+			/// Each instance is its own identity, so a PropertyDescriptor keeps all the names. Equality
+			/// is identity too: the field comparison of Attribute sees no fields in the subclasses.
 			/// </summary>
 			public override object TypeId {
 				get { return this; }
+			}
+
+			public override bool Equals(object obj) {
+				return ReferenceEquals(this, obj);
+			}
+
+			public override int GetHashCode() {
+				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 			}
 
 			public object Value {
