@@ -118,8 +118,14 @@ namespace App.Core {
 				this.config = config;
 			}
 
+			/// <summary>
+			/// The config key, else the tag of a child settings object, else the property's name.
+			/// </summary>
 			public string Key {
-				get { return (config != null && config.Name != null) ? config.Name : info.Name; }
+				get {
+					ConfigTagAttribute tag = (ConfigTagAttribute)Attributes[typeof(ConfigTagAttribute)];
+					return (config != null && config.Name != null) ? config.Name : (tag != null && tag.Name != null ? tag.Name : info.Name);
+				}
 			}
 
 			public string ParentKey {
@@ -162,12 +168,16 @@ namespace App.Core {
 				get { return info.PropertyType; }
 			}
 
+			/// <summary>
+			/// The value is always the owner's: a property shown inside a group is handed the
+			/// group's value as its component.
+			/// </summary>
 			public override object GetValue(object component) {
-				return info.GetValue(component, null);
+				return info.GetValue(owner, null);
 			}
 
 			public override void SetValue(object component, object value) {
-				info.SetValue(component, value, null);
+				info.SetValue(owner, value, null);
 				OnValueChanged(component, EventArgs.Empty);
 			}
 
@@ -526,6 +536,11 @@ namespace App.Core {
 				set { property = value; }
 			}
 
+			public string Path {
+				get { return property; }
+				set { property = value; }
+			}
+
 			public ConfigSupportKind Support {
 				get { return support; }
 				set { support = value; }
@@ -591,7 +606,10 @@ namespace App.Core {
 				this.order = order;
 			}
 
-			public ValueNameAttribute(string name, int order) : this(name, order, order) {
+			/// <summary>
+			/// Without a value the name is the value, as for the string properties that use it.
+			/// </summary>
+			public ValueNameAttribute(string name, int order) : this(name, name, order) {
 			}
 
 			public string Name {
@@ -599,10 +617,19 @@ namespace App.Core {
 			}
 
 			/// <summary>
-			/// Each instance is its own identity, so a PropertyDescriptor keeps all the names.
+			/// Each instance is its own identity, so a PropertyDescriptor keeps all the names. Equality
+			/// is identity too: the field comparison of Attribute sees no fields in the subclasses.
 			/// </summary>
 			public override object TypeId {
 				get { return this; }
+			}
+
+			public override bool Equals(object obj) {
+				return ReferenceEquals(this, obj);
+			}
+
+			public override int GetHashCode() {
+				return System.Runtime.CompilerServices.RuntimeHelpers.GetHashCode(this);
 			}
 
 			public object Value {
