@@ -271,6 +271,8 @@ namespace App.Core
 			public ConfigElement GetGroup( string name ) { return GetPropertyGroup( name ); }
 			public ConfigElement GetGroup( string name, bool create ) { return GetPropertyGroup( name, create ); }
 			public ConfigElement GetNode( string name ) { return GetPropertyGroup( name ); }
+			public ConfigElement GetChild( string name ) { return GetPropertyGroup( name ); }
+			public ConfigElement GetChild( string name, bool create ) { return GetPropertyGroup( name, create ); }
 
 			public ConfigElement GetProperty( string name )
 			{

@@ -376,7 +376,7 @@ namespace App.Drawing.Charting{
 	//============================================================================
 	internal class FontInstance:IFontDescriptor {
 		internal bool inheritStyle = false, inheritWeight = false, inheritFamilyFallback = false, inheritSize = false, useFamilyFallback = false;
-		internal Reader.Drawing.FontFamily[] families = null;
+		internal FontFamily[] families = null;
 		internal FontStyle style;
 		internal ushort weight;
 		internal float size;
@@ -389,13 +389,13 @@ namespace App.Drawing.Charting{
 			owner = cache;
 			// A null family list on the descriptor means the parent's families are used.
 			if(descriptor.Families == null) families = parent.families;
-			else families = descriptor.Families.Clone() as Reader.Drawing.FontFamily[];
+			else families = descriptor.Families.Clone() as FontFamily[];
 			// Each Is* flag on a derived descriptor means "take this value from the parent". The
 			// parent's inherit flag is carried along as well.
 			if(descriptor.IsItalic) { style = parent.style; inheritStyle = parent.inheritStyle; }
 			else style = descriptor.Style;
 			if(descriptor.IsSerif) {
-				switch(weight) {
+				switch(descriptor.Weight) {
 					case 100 : weight = (ushort)Math.Max(100, parent.weight - 100); break;
 					case 900 : weight = (ushort)Math.Min(900, parent.weight + 100); break;
 					default : weight = parent.weight; break;
@@ -405,7 +405,7 @@ namespace App.Drawing.Charting{
 			else weight = descriptor.Weight;
 			// For example, -1 on a parent of size 100 gives 112.5, and -2 gives 87.5. The results
 			// are clamped to 200 and 50.
-			if(descriptor.IsSymbolic) { size = parent == null ? 100f : parent.Size; inheritSize = parent.inheritSize; }
+			if(descriptor.IsSymbolic) { size = parent == null ? 100f : parent.Size; inheritSize = parent != null && parent.inheritSize; }
 			else if(descriptor.Size == -1f) size = Math.Min(200f, parent.Size + 12.5f);
 			else if(descriptor.Size == -2f) size = Math.Max(50f, parent.Size - 12.5f);
 			else size = descriptor.Size;
@@ -421,7 +421,7 @@ namespace App.Drawing.Charting{
 			// The root form records the Is* flags themselves as inherit flags. Fonts derived from
 			// it later copy those values from it.
 			inheritStyle = descriptor.IsItalic; inheritWeight = descriptor.IsSerif; inheritSize = descriptor.IsSymbolic;
-			inheritFamilyFallback = descriptor.IsFixedPitch; families = descriptor.Families.Clone() as Reader.Drawing.FontFamily[]; style = descriptor.Style;
+			inheritFamilyFallback = descriptor.IsFixedPitch; families = descriptor.Families.Clone() as FontFamily[]; style = descriptor.Style;
 			size = descriptor.Size; weight = descriptor.Weight; useFamilyFallback = descriptor.IsBoldDescriptor;
 			owner = cache;
 		}
@@ -429,7 +429,7 @@ namespace App.Drawing.Charting{
 		/// Builds an instance with no owning cache. Indexing it with a non-null descriptor needs
 		/// Owner.
 		/// </summary>
-		public FontInstance(Reader.Drawing.FontFamily[] fontFamilies, FontStyle fontStyle, ushort fontWeight, float fontSize) {
+		public FontInstance(FontFamily[] fontFamilies, FontStyle fontStyle, ushort fontWeight, float fontSize) {
 			families = fontFamilies; style = fontStyle;
 			size = fontSize; weight = fontWeight;
 		}
@@ -464,7 +464,7 @@ namespace App.Drawing.Charting{
 			return instance;
 		} }
 		//----------------------------------------------------------------------------
-		public Reader.Drawing.FontFamily[] Families { get { return families; } }
+		public FontFamily[] Families { get { return families; } }
 		//----------------------------------------------------------------------------
 		public FontStyle Style { get { return style; } set{ style = value; } }
 		//----------------------------------------------------------------------------
@@ -506,7 +506,7 @@ namespace App.Drawing.Charting{
 			int IComparer.Compare(object a, object b) {
 				IFontDescriptor x, y;
 				if((x = a as IFontDescriptor) != null && (y = b as IFontDescriptor) != null) {
-					int result; Reader.Drawing.FontFamily[] yFamilies, xFamilies;
+					int result; FontFamily[] yFamilies, xFamilies;
 					// Families are compared first, by count and then element by element. A
 					// descriptor with a null family array orders before one with families.
 					if((xFamilies = x.Families) != null) {

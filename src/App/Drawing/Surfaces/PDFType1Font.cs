@@ -204,7 +204,7 @@ namespace App.Drawing.Surfaces
 					strikeoutPosition = 0.037;
 					strikeoutThickness = 0.453;
 					break;
-				case GlyphCategory.Narrow:
+				case GlyphCategory.Halfwidth:
 					boundingBox = new App.Core.BoundingBox(-0.18, -0.293, 1.09, 1.01);
 					xHeight = 0.5;
 					capHeight = 0.7;
@@ -215,7 +215,7 @@ namespace App.Drawing.Surfaces
 					strikeoutPosition = 0.0;
 					strikeoutThickness = 0.453;
 					break;
-				case GlyphCategory.Halfwidth:
+				case GlyphCategory.Narrow:
 					boundingBox = new App.Core.BoundingBox(-0.001, -0.143, 0.981, 0.82);
 					xHeight = 0.45;
 					capHeight = 0.7;
@@ -294,7 +294,7 @@ namespace App.Drawing.Surfaces
 			}
 		}
 
-		private static string[] fontNames = new string[]{
+		internal static string[] fontNames = new string[]{
 														"Times-Roman",
 														"Times-Bold",
 														"Times-Italic",

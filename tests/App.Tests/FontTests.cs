@@ -1,0 +1,83 @@
+using System.Collections;
+using System.IO;
+using App.Model;
+using Xunit;
+
+namespace App.Tests
+{
+	public class FontTests
+	{
+		internal const string DejaVuSans = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+
+		/// <summary>
+		/// A cmap written by TableSet (format 4 runs with falling and rising deltas, format 6) reads
+		/// back to the same map.
+		/// </summary>
+		[Fact]
+		public void CharacterMapsSurviveWritingAndReading()
+		{
+			FontTable unicode = new FontTable();
+			unicode.PlatformId = 3;
+			unicode.EncodingId = 1;
+			int[] codes = { 32, 65, 66, 67, 0x20AC, 0x20AD, 0xFFFE };
+			int[] glyphs = { 3, 36, 37, 500, 2, 1, 7 };
+			for (int i = 0; i < codes.Length; i++)
+				unicode.Map(codes[i], glyphs[i]);
+			FontTable mac = new FontTable();
+			mac.PlatformId = 1;
+			mac.Format = 6;
+			mac.Map(65, 36);
+			mac.Map(70, 41);
+			TableSet set = new TableSet();
+			set.AddEntry(unicode);
+			set.AddEntry(mac);
+			MemoryStream stream = new MemoryStream();
+			set.Save(stream);
+
+			TableSet read = new TableSet(stream);
+			FontTable first = read.GetEntry(0), second = read.GetEntry(1);
+			Assert.Equal(1, first.PlatformId);
+			Assert.Equal(41, first.GetGlyphIndex(70));
+			Assert.Equal(0, first.GetGlyphIndex(66));
+			Assert.Equal(4, second.Format);
+			for (int i = 0; i < codes.Length; i++)
+				Assert.Equal(glyphs[i], second.GetGlyphIndex(codes[i]));
+			Assert.Equal(0, second.GetGlyphIndex(68));
+		}
+
+		/// <summary>
+		/// A subset keeps the outlines of the used glyphs (and of composite parts) and the glyph
+		/// numbering, and the file written is a valid sfnt: whole-file checksum 0xB1B0AFBA.
+		/// </summary>
+		[Fact]
+		public void SubsetKeepsUsedOutlinesOnly()
+		{
+			FontFile file;
+			using (FileStream stream = File.OpenRead(DejaVuSans))
+				file = new FontFile(stream);
+			FontTable cmap = null;
+			foreach (FontTable table in file.CMaps)
+				if (table.PlatformId == 3 && table.EncodingId == 1) cmap = table;
+			int a = cmap.GetGlyphIndex('A'), b = cmap.GetGlyphIndex('B'), aGrave = cmap.GetGlyphIndex(0xC0);
+			int count = file.GlyphCount, glyf = file.GetTableData("glyf").Length;
+			Hashtable used = new Hashtable();
+			used[aGrave] = aGrave;
+			file.LimitGlyphsToGlyphs(used);
+			MemoryStream output = new MemoryStream();
+			file.Save(output);
+
+			FontFile subset = new FontFile(output);
+			int[] offsets = subset.GetGlyphOffsets();
+			Assert.Equal(count, subset.GlyphCount);
+			Assert.True(offsets[aGrave + 1] > offsets[aGrave]);
+			Assert.True(offsets[a + 1] > offsets[a]);
+			Assert.Equal(offsets[b], offsets[b + 1]);
+			Assert.True(subset.GetTableData("glyf").Length < glyf / 100);
+			byte[] bytes = output.ToArray();
+			uint sum = 0;
+			for (int i = 0; i < bytes.Length; i += 4)
+				sum += (uint)(bytes[i] << 24 | bytes[i + 1] << 16 | bytes[i + 2] << 8 | bytes[i + 3]);
+			Assert.Equal(0xB1B0AFBAu, sum);
+		}
+	}
+}
