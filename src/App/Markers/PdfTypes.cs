@@ -127,6 +127,10 @@ namespace App.Markers
 
         Stream GetDataStream();
 
+        Stream OpenStream();
+
+        Stream OpenData();
+
         CryptFilter CryptFilter { get; }
 
         void SetData(Stream stream);
@@ -225,6 +229,8 @@ namespace App.Markers
         PdfObject Value { get; }
 
         PdfObject DefiningObject { get; }
+
+        PdfObject BaseObject { get; }
 
         Document documentData { get; }
 

@@ -20,13 +20,11 @@ namespace Drawing.Document.Pdf{
     public PdfRenderer(Recorder recorder,ConfigNode config,RenderContext context)
       :base(new XpsDrawingContext((DrawingHost)null,recorder,config),context){
       document=PdfFactory.CreateDocument();
-      // DefaultRGB is a calibrated space with the D65 white point of sRGB.
-      PdfArray calRgb=PdfFactory.CreateArray();
-      calRgb.Add(PdfFactory.CreateName("CalRGB"));
-      PdfDictionary parameters=PdfFactory.CreateDictionary();
-      parameters["WhitePoint"]=PdfConvert.ToArray(new double[]{0.9505,1,1.089});
-      calRgb.Add(parameters);
-      defaultColorSpace=document.Objects.Add(calRgb);
+      // DefaultRGB is a calibrated space close to sRGB: its D65 white point, gamma 2.2 and
+      // primaries.
+      CalRgbColorSpace srgb=CalRgbColorSpace.Create(false,new double[]{0.9505,1,1.089},new double[3],new double[]{2.2,2.2,2.2});
+      srgb.Dictionary["Matrix"]=PdfConvert.ToArray(new double[]{0.4124,0.2126,0.0193,0.3576,0.7152,0.1192,0.1805,0.0722,0.9505});
+      defaultColorSpace=document.Objects.Add(srgb.Source);
       }
     public App.Markers.Document Document{
       get{return document;}
@@ -78,6 +76,7 @@ namespace Drawing.Document.Pdf{
           page.Annotations.Add(document.Objects.Add(CreateLink(link)));
         pageRefs[layered]=page.Dictionary.Reference;
         }
+      NamedDestinations destinations=new NamedDestinations(document);
       foreach(DictionaryEntry entry in options.GetNamedItems(this)){
         PagePosition[] positions=(PagePosition[])entry.Value;
         if(positions.Length==0)continue;
@@ -87,7 +86,7 @@ namespace Drawing.Document.Pdf{
         dest.Add(PdfFactory.CreateNumber(positions[0].Position.Left));
         dest.Add(PdfFactory.CreateNumber(positions[0].Position.Top));
         dest.Add(PdfFactory.CreateNull());
-        document.Catalog.Destinations[(string)entry.Key]=dest;
+        destinations[(string)entry.Key]=new Destination(dest);
         }
       DocumentSecurity security=null;
       if(info!=null){
@@ -107,7 +106,7 @@ namespace Drawing.Document.Pdf{
       annot["Border"]=PdfConvert.ToArray(new int[]{0,0,0});
       string id=link.Properties["ID"] as string;
       if(id!=null)
-        annot["Dest"]=PdfFactory.CreateName(id);
+        annot["Dest"]=PdfFactory.CreateString(id);
       else if(link.Properties["URI"]!=null){
         PdfDictionary action=PdfFactory.CreateDictionary();
         action["S"]=PdfFactory.CreateName("URI");
