@@ -1,6 +1,11 @@
 using System.Collections;
 using System.IO;
+using App.Core;
+using App.Drawing.Charting;
+using App.Drawing.FontSettings;
+using App.Drawing.Surfaces;
 using App.Model;
+using Reader.Drawing;
 using Xunit;
 
 namespace App.Tests
@@ -8,6 +13,84 @@ namespace App.Tests
 	public class FontTests
 	{
 		internal const string DejaVuSans = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
+
+		/// <summary>
+		/// Settings whose "font" group searches the DejaVu folder.
+		/// </summary>
+		internal class FontOptions : ConfigNode
+		{
+			public FontConfiguration Fonts = new FontConfiguration();
+			public FontOptions()
+			{
+				FontFolders.FolderList folders = new FontFolders.FolderList();
+				folders.Add(Path.GetDirectoryName(DejaVuSans));
+				Fonts.Folders = folders;
+			}
+			public override ConfigNode GetChild(string name) { return name == "font" ? Fonts : null; }
+			protected override void Load(ConfigElement element) { }
+			protected override void Save(ConfigElement element) { }
+		}
+
+		internal static IFontFace Resolve(XpsDrawingContext context, string family, ushort weight, ref bool found)
+		{
+			IFontDescriptor request = new FontInstance(new FontFamily[] { FontFamily.Create(family) }, App.Drawing.Charting.FontStyle.Normal, weight, 100f);
+			return context.ResolveElement(request, 'W', false, ref found);
+		}
+
+		internal static double Measure(IFontFace face, string text, double size)
+		{
+			double width = 0;
+			foreach (char c in text)
+				width += face.Metrics[face.GetGlyphIndex(c)].Width * size;
+			return width;
+		}
+
+		/// <summary>
+		/// Font requests are answered from the font settings: a standard font measured with its AFM
+		/// widths, and a TrueType file of the font folders measured with its hmtx advances.
+		/// </summary>
+		[Fact]
+		public void FontsAreFoundThroughTheSettingsAndMeasured()
+		{
+			XpsDrawingContext context = new XpsDrawingContext((DrawingHost)null, new Recorder(), new FontOptions());
+			bool found = false;
+			IFontFace helvetica = Resolve(context, "Helvetica", 400, ref found);
+			Assert.True(found);
+			Assert.Equal("Helvetica", helvetica.PostScriptName);
+			Assert.False(helvetica.IsEmbedded);
+			// H 722, e 556, l 222, l 222, o 556 per 1000 em.
+			Assert.Equal(22.78, Measure(helvetica, "Hello", 10), 6);
+			Assert.Equal("Helvetica-Bold", Resolve(context, "Helvetica", 700, ref found).PostScriptName);
+
+			IFontFace dejaVu = Resolve(context, "DejaVu Sans", 400, ref found);
+			Assert.True(found);
+			Assert.Equal("DejaVuSans", dejaVu.PostScriptName);
+			Assert.True(dejaVu.IsEmbedded && dejaVu.IsSubset);
+			FontInfo info = new FontInfo(DejaVuSans);
+			double advances = 0;
+			foreach (char c in "Hello")
+				advances += info.GetAdvanceWidth(info.GetGlyphIndex(c));
+			Assert.Equal(advances / info.UnitsPerEm * 12, Measure(dejaVu, "Hello", 12), 6);
+			Assert.Equal("DejaVuSans-Bold", Resolve(context, "DejaVu Sans", 700, ref found).PostScriptName);
+		}
+
+		/// <summary>
+		/// A family that is not installed falls back to the default family of the font settings
+		/// (Times), and the recorder gets a warning.
+		/// </summary>
+		[Fact]
+		public void MissingFontFallsBackToTheDefaultFamilyWithAWarning()
+		{
+			Recorder recorder = new Recorder();
+			string warning = "";
+			recorder.Warnings.ReportAdded += (message, source, data, level) => warning += message;
+			XpsDrawingContext context = new XpsDrawingContext((DrawingHost)null, recorder, new FontOptions());
+			bool found = true;
+			IFontFace face = Resolve(context, "No Such Font", 400, ref found);
+			Assert.False(found);
+			Assert.Equal("Times-Roman", face.PostScriptName);
+			Assert.Contains("No Such Font", warning);
+		}
 
 		/// <summary>
 		/// A cmap written by TableSet (format 4 runs with falling and rising deltas, format 6) reads

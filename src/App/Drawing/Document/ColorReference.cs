@@ -13,6 +13,7 @@ namespace App.Drawing.Document
 		public IColor StrokeColor;
 		public IColor FillColor;
 		public double LineWidth;
+		public bool IsLineWidthSet;
 		public AffineTransform Transform;
 		public LineCap LineCap;
 		public LineJoin LineJoin;
@@ -38,6 +39,9 @@ namespace App.Drawing.Document
 			copy.Text.Scale = Text.Scale;
 			copy.Text.Mode = Text.Mode;
 			copy.Text.Matrix = Text.Matrix == null ? null : Text.Matrix.Clone();
+			copy.Text.Font = Text.Font;
+			copy.Text.Size = Text.Size;
+			copy.Text.IsRenderModeSet = Text.IsRenderModeSet;
 			return copy;
 		}
 
@@ -46,6 +50,19 @@ namespace App.Drawing.Document
 			public double Scale;
 			public PageOptions2 Mode;
 			public AffineTransform Matrix;
+			public App.Drawing.Charting.IFontFace Font;
+			public double Size;
+			public bool IsRenderModeSet;
+
+			public PageOptions2 RenderMode
+			{
+				get { return Mode; }
+			}
+
+			public double FontScale
+			{
+				get { return Scale; }
+			}
 		}
 	}
 }

@@ -265,6 +265,7 @@ namespace App.Drawing.Document
 		public virtual DrawingContext SetLineWidth(double width)
 		{
 			state.LineWidth = width;
+			state.IsLineWidthSet = true;
 			return this;
 		}
 
@@ -304,6 +305,55 @@ namespace App.Drawing.Document
 		public virtual DrawingContext EndMarkedContent(IVisibilityRule rule)
 		{
 			return this;
+		}
+		#endregion
+
+		#region Text
+		/// <summary>
+		/// The font and size ShowText draws with. Text starts at the point of the last MoveTo.
+		/// </summary>
+		public virtual DrawingContext SetFont(App.Drawing.Charting.IFontFace face, double size)
+		{
+			state.Text.Font = face;
+			state.Text.Size = size;
+			return this;
+		}
+
+		public virtual DrawingContext ShowText(string text)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// glyphs holds the font's glyph indices, characters the characters they stand for.
+		/// </summary>
+		public virtual DrawingContext ShowText(ArrayList glyphs, ArrayList characters)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// Printable strokes the glyphs, Selectable fills them.
+		/// </summary>
+		public virtual DrawingContext SetRenderMode(PageOptions2 mode)
+		{
+			state.Text.Mode = mode;
+			state.Text.IsRenderModeSet = true;
+			return this;
+		}
+
+		/// <summary>
+		/// The horizontal scale of the glyphs, 1 for none.
+		/// </summary>
+		public virtual DrawingContext SetFontScale(double scale)
+		{
+			state.Text.Scale = scale;
+			return this;
+		}
+
+		public DrawingContext ConcatTransform(AffineTransform matrix)
+		{
+			return SetTransform(matrix);
 		}
 		#endregion
 

@@ -92,6 +92,11 @@ namespace App.Drawing.FontSettings
 		{
 		}
 
+		public void Dispose()
+		{
+			Release();
+		}
+
 		/// <summary>
 		/// The fonts known to a document, by path: the fourteen standard fonts and the TrueType
 		/// files of the font folders.
@@ -101,7 +106,7 @@ namespace App.Drawing.FontSettings
 			protected PseudoFontSettings settings;
 			private FontFolders.FolderList folders = new FontFolders.FolderList();
 			private string cachePath;
-			private bool scanned;
+			private bool scanned, standard;
 
 			public LayerCollection(PseudoFontSettings settings)
 			{
@@ -136,13 +141,20 @@ namespace App.Drawing.FontSettings
 			/// </summary>
 			public void LoadDefaults()
 			{
-				for (int i = 0; i < 14; i++)
-				{
-					Type1FontInfo info = new Type1FontInfo((GlyphCategory)i, settings);
-					base[info.Path] = info;
-				}
+				standard = true;
+				scanned = false;
 				folders.Clear();
 				folders.Add(FontFolders.SystemFolder);
+			}
+
+			/// <summary>
+			/// A document lets go of the fonts when it is disposed; the next lookup finds them
+			/// again.
+			/// </summary>
+			public override void Clear()
+			{
+				base.Clear();
+				scanned = false;
 			}
 
 			/// <summary>
@@ -182,6 +194,11 @@ namespace App.Drawing.FontSettings
 				if (scanned)
 					return;
 				scanned = true;
+				for (int i = 0; standard && i < 14; i++)
+				{
+					Type1FontInfo info = new Type1FontInfo((GlyphCategory)i, settings);
+					base[info.Path] = info;
+				}
 				Hashtable cache = new Hashtable();
 				try
 				{

@@ -41,7 +41,7 @@ namespace Drawing.Document.Pdf
 							// The loop increments code once more after the match sets notFound, so
 							// the decrement below steps back to the matching index.
 							for (;notFound && code<256;code++)
-								if (App.Markers.Placeholder.StandardCodes[App.Markers.Placeholder.EncodingIndices[code]] == ch)
+								if (App.Drawing.Surfaces.DrawingSurface.StandardCodes[App.Drawing.Surfaces.DrawingSurface.EncodingIndices[code]] == ch)
 									notFound = false;
 			
 							// A character the table lacks keeps code at 256 unless it is one of
@@ -61,7 +61,7 @@ namespace Drawing.Document.Pdf
 						{
 							code=0;
 							for (;notFound && code<256;code++)
-								if (App.Markers.Placeholder.HalfwidthCodes[code] == ch)
+								if (App.Drawing.Surfaces.DrawingSurface.HalfwidthCodes[code] == ch)
 									notFound = false;
 
 							if (!notFound)
@@ -79,7 +79,7 @@ namespace Drawing.Document.Pdf
 						{
 							code=0;
 							for (;notFound && code<256;code++)
-								if (App.Markers.Placeholder.NarrowCodes[code] == ch)
+								if (App.Drawing.Surfaces.DrawingSurface.NarrowCodes[code] == ch)
 									notFound = false;
 
 							if (!notFound)
