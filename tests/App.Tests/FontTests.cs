@@ -2,9 +2,12 @@ using System.Collections;
 using System.IO;
 using App.Core;
 using App.Drawing.Charting;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
 using App.Drawing.FontSettings;
 using App.Drawing.Surfaces;
 using App.Model;
+using Drawing.Document.Pdf;
 using Reader.Drawing;
 using Xunit;
 
@@ -72,6 +75,43 @@ namespace App.Tests
 				advances += info.GetAdvanceWidth(info.GetGlyphIndex(c));
 			Assert.Equal(advances / info.UnitsPerEm * 12, Measure(dejaVu, "Hello", 12), 6);
 			Assert.Equal("DejaVuSans-Bold", Resolve(context, "DejaVu Sans", 700, ref found).PostScriptName);
+		}
+
+		/// <summary>
+		/// Text drawn through a page's DrawingContext in Helvetica (standard, not embedded) and
+		/// DejaVu Sans (TrueType, embedded as a subset) comes out of the PDF as it went in, and
+		/// pdftotext places a word as wide as its glyph advances.
+		/// </summary>
+		[Fact]
+		public void TextIsWrittenToPdfInAStandardAndAnEmbeddedFont()
+		{
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string path = Path.GetTempFileName();
+			double width;
+			using (DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new FontOptions()))
+			{
+				PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
+				object page = pages.BeginPage(null);
+				bool found = false;
+				IFontFace helvetica = Resolve(document.Resources, "Helvetica", 400, ref found);
+				IFontFace dejaVu = Resolve(document.Resources, "DejaVu Sans", 400, ref found);
+				helvetica.DrawText(72, 700, pages.ContentElement, "Hello (Helvetica) caf\u00e9", 20);
+				dejaVu.DrawText(72, 600, pages.ContentElement, "Gr\u00fc\u00dfe \u03a9 DejaVu", 20);
+				width = Measure(dejaVu, "Gr\u00fc\u00dfe", 20);
+				pages.FinishPage(page);
+				document.Save(path);
+			}
+			string fonts = PdfOutputTests.Run("pdffonts", path);
+			Assert.Matches(@"\nHelvetica +Type 1 +WinAnsi +no +no", fonts);
+			Assert.Matches(@"\n[A-Z]{6}\+DejaVuSans +CID TrueType +Identity-H +yes +yes +yes", fonts);
+			string text = PdfOutputTests.Run("pdftotext", "-enc UTF-8 " + path + " -");
+			Assert.Contains("Hello (Helvetica) caf\u00e9", text);
+			Assert.Contains("Gr\u00fc\u00dfe \u03a9 DejaVu", text);
+			string boxes = PdfOutputTests.Run("pdftotext", "-bbox -enc UTF-8 " + path + " -");
+			System.Text.RegularExpressions.Match word = System.Text.RegularExpressions.Regex.Match(boxes, "xMin=\"([0-9.]+)\" yMin=\"[0-9.]+\" xMax=\"([0-9.]+)\" yMax=\"[0-9.]+\">Gr\u00fc\u00dfe<");
+			Assert.True(word.Success, boxes);
+			Assert.Equal(width, double.Parse(word.Groups[2].Value, System.Globalization.CultureInfo.InvariantCulture) - double.Parse(word.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 1);
 		}
 
 		/// <summary>

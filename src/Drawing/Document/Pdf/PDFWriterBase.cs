@@ -309,7 +309,12 @@ internal class PdfPageRenderer:LayeredPage{
     public ProcSetFlags ProcSets{
       get{return procSets;}
       }
+    /// <summary>
+    /// A font gets an empty dictionary on first use; PdfRenderer.Save fills it once the glyphs
+    /// used are known.
+    /// </summary>
     public string GetFontName(IFontFace fm){
+      if(renderer.Mapper("Font",fm)==null)renderer.Mapping("Font",fm,renderer.Document.Objects.Add((PdfObject)PdfFactory.CreateDictionary()));
       return GetName(fm,fm.IsBold?"VF":"HF","Font");
       }
     public string GetPatternName(PatternColorSpace.PatternKind pattern){

@@ -18,6 +18,7 @@ namespace Drawing.Document.Pdf{
   internal class PdfLayerWriter:DrawingContext{
     private StringBuilder content=new StringBuilder();
     private PdfResourceManager resources;
+    private int moveStart=-1,moveEnd=-1;
     public PdfLayerWriter(DocumentObject page,PageOptions layer,PdfResourceManager resources):base(page,layer){
       this.resources=resources;
       }
@@ -43,7 +44,10 @@ namespace Drawing.Document.Pdf{
       }
     public override DrawingContext MoveTo(double x,double y){
       base.MoveTo(x,y);
-      return Op("m",x,y);
+      moveStart=content.Length;
+      Op("m",x,y);
+      moveEnd=content.Length;
+      return this;
       }
     public override DrawingContext LineTo(double x,double y){
       base.LineTo(x,y);
@@ -155,6 +159,36 @@ namespace Drawing.Document.Pdf{
       stream.Dictionary["BitsPerComponent"]=PdfFactory.CreateInteger(8);
       return stream;
       }
+    /// <summary>
+    /// Writes a text object at the current point. A MoveTo right before it only places the text,
+    /// so it is taken back out of the path. The characters become glyphs the font keeps for its
+    /// subset.
+    /// </summary>
+    public override DrawingContext ShowText(string text){
+      App.Drawing.Charting.IFontFace font=State.Text.Font;
+      if(font==null||text.Length==0)return this;
+      if(content.Length==moveEnd)content.Length=moveStart;
+      foreach(char c in text)font.TrySubset(font.GetGlyphIndex(c),false);
+      string name=resources.GetFontName(font);
+      resources.ProcSets.Text=true;
+      content.Append("BT\n/").Append(name).Append(' ').Append(Format(State.Text.Size)).Append(" Tf\n");
+      if(State.Text.Scale!=1)Op("Tz",State.Text.Scale*100);
+      if(State.Text.IsRenderModeSet){
+        bool fill=(State.Text.Mode&PageOptions2.Selectable)!=0,stroke=(State.Text.Mode&PageOptions2.Printable)!=0;
+        Op("Tr",fill&&stroke?2:stroke?1:fill?0:3);
+        }
+      Op("Td",currentPoint.X,currentPoint.Y);
+      MemoryStream bytes=new MemoryStream();
+      PdfStringWriter.WriteTextObject(font,text,owner.Document.Recorder,bytes,owner);
+      foreach(byte b in bytes.ToArray())content.Append((char)b);
+      content.Append(" Tj\nET\n");
+      return this;
+      }
+    public override DrawingContext ShowText(System.Collections.ArrayList glyphs,System.Collections.ArrayList characters){
+      StringBuilder text=new StringBuilder();
+      foreach(object c in characters)text.Append(Convert.ToChar(c));
+      return ShowText(text.ToString());
+      }
     public void DrawForm(string name){
       content.Append('/').Append(name).Append(" Do\n");
       }
@@ -165,7 +199,8 @@ namespace Drawing.Document.Pdf{
       StringBuilder text=new StringBuilder(content.ToString());
       for(int i=0;i<Level;i++)
         text.Append("Q\n");
-      return new MemoryStream(Encoding.ASCII.GetBytes(text.ToString()));
+      // Latin-1 keeps the bytes of text strings as they are.
+      return new MemoryStream(Encoding.GetEncoding(28591).GetBytes(text.ToString()));
       }
     }
 }

@@ -88,6 +88,12 @@ namespace Drawing.Document.Pdf{
         dest.Add(PdfFactory.CreateNull());
         destinations[(string)entry.Key]=new Destination(dest);
         }
+      Hashtable fonts=mappings["Font"] as Hashtable;
+      if(fonts!=null){
+        PdfFontResource writer=new PdfFontResource(this);
+        foreach(DictionaryEntry entry in fonts)
+          writer.Write((App.Drawing.Charting.IFontFace)entry.Key,(PdfDictionary)((PdfReference)entry.Value).Resolve());
+        }
       DocumentSecurity security=null;
       if(info!=null){
         security=new DocumentSecurity();
