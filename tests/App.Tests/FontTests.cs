@@ -115,6 +115,23 @@ namespace App.Tests
 		}
 
 		/// <summary>
+		/// A weight the family lacks is made up by a DecoratedFont over its regular face, which keeps
+		/// the face's vertical metrics and writes stroked glyphs.
+		/// </summary>
+		[Fact]
+		public void MissingBoldIsMadeUpFromTheRegularFace()
+		{
+			XpsDrawingContext context = new XpsDrawingContext((DrawingHost)null, new Recorder(), new FontOptions());
+			bool found = false;
+			IFontFace face = Resolve(context, "Symbol", 700, ref found);
+			DecoratedFont bold = Assert.IsType<DecoratedFont>(face);
+			Assert.Equal("Symbol", bold.Parent.PostScriptName);
+			Assert.Equal(700, bold.Weight);
+			Assert.Equal(bold.Parent.Metrics.GetWidth(true), bold.Metrics.GetWidth(true), 6);
+			Assert.Equal(bold.Parent.Metrics[bold.GetGlyphIndex('a')].Width, bold.Metrics[bold.GetGlyphIndex('a')].Width, 6);
+		}
+
+		/// <summary>
 		/// A family that is not installed falls back to the default family of the font settings
 		/// (Times), and the recorder gets a warning.
 		/// </summary>

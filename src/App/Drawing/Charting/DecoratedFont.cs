@@ -303,13 +303,13 @@ namespace App.Drawing.Charting
             // ShowText and undone afterwards.
             g.SetFont(_thickLine, scaleFactor);
             // Line width and render mode are saved for restoring. Unset values fall back to 1.0
-            // and Hidden.
+            // and Selectable (filled glyphs).
             double lineWidth = g.State.LineWidth;
             if (!g.State.IsLineWidthSet)
                 lineWidth = 1.0;
             PageOptions2 seta = g.State.Text.RenderMode;
             if (!g.State.Text.IsRenderModeSet)
-                seta = PageOptions2.Hidden;
+                seta = PageOptions2.Selectable;
 
             IColor stringColor = null;
 
@@ -392,8 +392,7 @@ namespace App.Drawing.Charting
             double lineWidth = g.State.LineWidth;
             if (!g.State.IsLineWidthSet)
                 lineWidth = 1.0;
-            // Same steps as the string overload, except that an unset render mode falls back to
-            // Selectable here.
+            // Same steps as the string overload.
             PageOptions2 stringAlign = g.State.Text.RenderMode;
             if (!g.State.Text.IsRenderModeSet)
                 stringAlign = PageOptions2.Selectable;
@@ -453,7 +452,7 @@ namespace App.Drawing.Charting
         /// <param name="id">the id of the object</param>
         public void Unload(int id) {
             _thickLine.Unload(id);
-            _metrics = new ScaledFontMetrics(_thickLine.Metrics, Ascent, Settings.Padded, Settings.StrokeWidth);
+            _metrics = new ScaledFontMetrics(_thickLine.Metrics, _heightRatio, Settings.Padded, Settings.StrokeWidth);
         }
         /// <summary>
         /// the validity of the wrapped font

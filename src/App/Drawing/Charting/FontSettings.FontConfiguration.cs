@@ -206,7 +206,7 @@ throw new ArgumentException("Font-style valid values are normal, italic, oblique
 [ConfigurableObject.ValueName("normal", (ushort)400, 0)]
 [ConfigurableObject.ValueName("bold", (ushort)700, 1)]
 [ConfigurableObject.ConfigProperty(Name = "font-weight", Group = "font", Type = ConfigurableObject.ConfigValueKind.Enum)]
-public ushort Weight2
+public ushort Weight
 {
 get
 {
@@ -286,7 +286,7 @@ throw new ArgumentException("Invalid font-stretch.");
 [ConfigurableObject.Unit("", 1.0)]
 [ConfigurableObject.Unit("pt", 1.0)][ConfigurableObject.UnitsProperty("font-size.units")]
 [ConfigurableObject.ConfigProperty(Name = "font-size", Group = "font", Type = ConfigurableObject.ConfigValueKind.Length)]
-public double Size2
+public double FontSize
 {
 get
 {
@@ -304,6 +304,15 @@ else if (!(value <= 100))
 throw new ArgumentException("Font-size can not be greater than 100pt.");
 }
 size = value;
+}
+}
+
+[Browsable(false)]
+public double Size
+{
+get
+{
+return size;
 }
 }
 

@@ -10,8 +10,7 @@ namespace App.Drawing.Charting
 {
     /// <summary>
     /// Wraps font metrics, scaling horizontal values by a coefficient and optionally widening boxes
-    /// by an offset. Most members divide the coefficient by 100, while the indexer multiplies by it
-    /// directly.
+    /// by an offset.
     /// </summary>
     internal class ScaledFontMetrics: IFontMetrics
    {
@@ -69,9 +68,9 @@ namespace App.Drawing.Charting
       public FontAdjustments GetAnchorPoint(FontAnchor anchor, bool log) {
          if(!log) return _metrics.GetAnchorPoint(anchor, log); 
 
-         FontAdjustments result = new FontAdjustments();
+         FontAdjustments result = _metrics.GetAnchorPoint(anchor, log);
 
-         double rate = _coefficient / 100.0f;
+         double rate = _coefficient;
          result.Value1 *= rate;
          result.Value5 *= rate;
          result.Value3 *= rate;
@@ -88,9 +87,9 @@ namespace App.Drawing.Charting
 
          if(!log) return _metrics.MeasureAnchor(anchor, axis, log);
 
-         // Log values are scaled as a percentage, e.g. 50 with coefficient 120 gives 60. Non-log
-         // values pass through unchanged.
-         return _metrics.MeasureAnchor(anchor, axis, log) * _coefficient / 100.0;
+         // Log values are scaled, e.g. 50 with coefficient 1.2 gives 60. Non-log values pass
+         // through unchanged.
+         return _metrics.MeasureAnchor(anchor, axis, log) * _coefficient;
       }
 
         /// <summary>
@@ -100,8 +99,8 @@ namespace App.Drawing.Charting
         /// <param name="index2">the index of second metrica</param>
         /// <returns>the scaled size of the distance</returns>
       public double MeasureSpan(int index1, int index2) {
-         // Always scaled as a percentage, with no log switch.
-         return _metrics.MeasureSpan(index1, index2) * _coefficient / 100.0;
+         // Always scaled, with no log switch.
+         return _metrics.MeasureSpan(index1, index2) * _coefficient;
       }
 
         /// <summary>
@@ -146,7 +145,8 @@ namespace App.Drawing.Charting
             if (!_calculateOffset)
                 return _metrics.RightBearing();
 
-            return _metrics.RightBearing() + (_offset * 2);
+            // The descender is negative, so it grows downwards.
+            return _metrics.RightBearing() - (_offset * 2);
         }
 
         /// <summary>
@@ -156,7 +156,7 @@ namespace App.Drawing.Charting
       public double TopOffset() {
          // Top and left offsets are scaled by the coefficient; bottom and right pass through
          // unscaled.
-         return _metrics.TopOffset() * _coefficient / 100.0;
+         return _metrics.TopOffset() * _coefficient;
       }
 
       public double BottomOffset()
@@ -169,7 +169,7 @@ namespace App.Drawing.Charting
         /// </summary>
         /// <returns>the scaled left offset</returns>
       public double LeftOffset() {
-         return _metrics.LeftOffset() * _coefficient / 100.0;
+         return _metrics.LeftOffset() * _coefficient;
       }
       public double RightOffset()
       {
@@ -177,15 +177,15 @@ namespace App.Drawing.Charting
       }
       public double GetWidth(bool log) {
          if(!log) return _metrics.GetWidth(log); 
-         return _metrics.GetWidth(log) * _coefficient / 100.0;
+         return _metrics.GetWidth(log) * _coefficient;
       }
       public double GetHeight(bool log) {
          if(!log) return _metrics.GetHeight(log); 
-         return _metrics.GetHeight(log) * _coefficient / 100.0;
+         return _metrics.GetHeight(log) * _coefficient;
       }
       public double GetDepth(bool log) {
          if(!log) return _metrics.GetDepth(log); 
-         return _metrics.GetDepth(log) * _coefficient / 100.0;
+         return _metrics.GetDepth(log) * _coefficient;
       }
 
         /// <summary>
@@ -194,13 +194,13 @@ namespace App.Drawing.Charting
         public App.Core.BoundingBox Bounds {
             get {
             App.Core.BoundingBox bounds;
-            // X edges are scaled by the coefficient over 100, Y edges are not. With the offset
+            // X edges are scaled by the coefficient, Y edges are not. With the offset
             // enabled, each side grows by the offset before the X scaling.
             if (!_calculateOffset)
-                bounds = new App.Core.BoundingBox(_metrics.Bounds.X1 * _coefficient / 100.0, _metrics.Bounds.Y1,
-                                            _metrics.Bounds.X2 * _coefficient / 100.0, _metrics.Bounds.Y2);
-                else bounds = new App.Core.BoundingBox((_metrics.Bounds.Left - _offset) * _coefficient / 100.0, _metrics.Bounds.Bottom - _offset,
-                                    (_metrics.Bounds.Right + _offset) * _coefficient / 100.0, _metrics.Bounds.Top + _offset);
+                bounds = new App.Core.BoundingBox(_metrics.Bounds.X1 * _coefficient, _metrics.Bounds.Y1,
+                                            _metrics.Bounds.X2 * _coefficient, _metrics.Bounds.Y2);
+                else bounds = new App.Core.BoundingBox((_metrics.Bounds.Left - _offset) * _coefficient, _metrics.Bounds.Bottom - _offset,
+                                    (_metrics.Bounds.Right + _offset) * _coefficient, _metrics.Bounds.Top + _offset);
                 return bounds;
             }
         }

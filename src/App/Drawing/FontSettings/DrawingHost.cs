@@ -7,7 +7,8 @@ namespace App.Drawing.FontSettings
 {
 	/// <summary>
 	/// Finds the font for a font request among the fonts of a drawing context: the requested
-	/// families in order, then the default family of the font settings.
+	/// families in order, then the default family of the font settings. Missing weight or slant is
+	/// made up with a DecoratedFont when the pseudo-font settings allow it.
 	/// </summary>
 	internal class DrawingHost
 	{
@@ -93,6 +94,13 @@ namespace App.Drawing.FontSettings
 			int glyph = code < 0 ? 1 : face.GetGlyphIndex(code);
 			if (glyph < 0 || (glyph == 0 && face.IsEmbedded))
 				return null;
+			// With pseudo fonts on, a lighter or upright face stands in for a bold or slanted one:
+			// stroked outlines, sheared glyphs.
+			PseudoFontSettings pseudo = best.Settings;
+			bool bolder = descriptor.Weight >= 600 && face.Weight < 600;
+			bool slanted = italic && (best.Style & System.Drawing.FontStyle.Italic) == 0;
+			if (pseudo != null && pseudo.UsePseudoFonts && (bolder || slanted))
+				face = new DecoratedFont(face, slanted ? descriptor.Style : face.Style, bolder ? (float)descriptor.Weight / face.Weight : 1f, 1f, new UnderlineSettings(pseudo.BoldThickness * 50, pseudo.ItalicAngle, pseudo.BackslantAngle, pseudo.BoldShift, true));
 			return face;
 		}
 	}
