@@ -84,8 +84,8 @@ namespace Conversion {
 		}
 
 		public double FontSize {
-			get { return Document.FontOptions.Size2; }
-			set { Document.FontOptions.Size2 = value; }
+			get { return Document.FontOptions.FontSize; }
+			set { Document.FontOptions.FontSize = value; }
 		}
 
 		public bool ImageEnabled {

@@ -24,7 +24,7 @@ namespace App.Tests
 		{
 			DocumentPipeline.Register(new PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
-			DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new Core.Legacy.ConversionOptions());
+			DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions());
 			PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
 
 			object first = pages.BeginPage(null);

@@ -395,7 +395,7 @@ namespace App.Drawing.Charting{
 			if(descriptor.IsItalic) { style = parent.style; inheritStyle = parent.inheritStyle; }
 			else style = descriptor.Style;
 			if(descriptor.IsSerif) {
-				switch(weight) {
+				switch(descriptor.Weight) {
 					case 100 : weight = (ushort)Math.Max(100, parent.weight - 100); break;
 					case 900 : weight = (ushort)Math.Min(900, parent.weight + 100); break;
 					default : weight = parent.weight; break;
@@ -405,7 +405,7 @@ namespace App.Drawing.Charting{
 			else weight = descriptor.Weight;
 			// For example, -1 on a parent of size 100 gives 112.5, and -2 gives 87.5. The results
 			// are clamped to 200 and 50.
-			if(descriptor.IsSymbolic) { size = parent == null ? 100f : parent.Size; inheritSize = parent.inheritSize; }
+			if(descriptor.IsSymbolic) { size = parent == null ? 100f : parent.Size; inheritSize = parent != null && parent.inheritSize; }
 			else if(descriptor.Size == -1f) size = Math.Min(200f, parent.Size + 12.5f);
 			else if(descriptor.Size == -2f) size = Math.Max(50f, parent.Size - 12.5f);
 			else size = descriptor.Size;

@@ -1,37 +1,62 @@
 using System;
-using System.Collections;
 using System.IO;
+using System.Collections;
+using System.Collections.Specialized;
 
 namespace App.Drawing.FontSettings
 {
 	/// <summary>
-	/// The folders that are searched for font files.
+	/// The folders searched for font files.
 	/// </summary>
 	internal class FontFolders
 	{
 		/// <summary>
-		/// The system's font folders that exist: the Fonts special folder, else the usual font
-		/// folders of Unix systems.
+		/// The system's font folder where there is one, otherwise the shared font folder of
+		/// Unix systems.
 		/// </summary>
-		public static FolderList GetSystemFolders()
+		public static string SystemFolder
 		{
-			FolderList folders = new FolderList();
-			string[] candidates = { Environment.GetFolderPath(Environment.SpecialFolder.Fonts), "/usr/share/fonts", "/usr/local/share/fonts" };
-			foreach (string folder in candidates)
+			get
 			{
-				if (folder != null && folder.Length > 0 && Directory.Exists(folder) && !folders.Contains(folder))
-					folders.Add(folder);
+				string folder = Environment.GetFolderPath(Environment.SpecialFolder.Fonts);
+				return folder != null && folder.Length > 0 && Directory.Exists(folder) ? folder : "/usr/share/fonts";
 			}
-			return folders;
 		}
 
-		internal class FolderList : ArrayList
+		internal class FolderList : StringCollection
 		{
-			public void Assign(FolderList other)
+			public void Assign(FolderList source)
 			{
 				Clear();
-				if (other != null)
-					AddRange(other);
+				foreach (string folder in source)
+					Add(folder);
+			}
+
+			/// <summary>
+			/// The TrueType files of every folder, subfolders included. Missing folders are
+			/// skipped.
+			/// </summary>
+			public ArrayList GetFontFiles()
+			{
+				ArrayList files = new ArrayList();
+				foreach (string folder in this)
+				{
+					if (!Directory.Exists(folder))
+						continue;
+					foreach (string file in Directory.GetFiles(folder, "*.*", SearchOption.AllDirectories))
+					{
+						if (file.EndsWith(".ttf", StringComparison.OrdinalIgnoreCase))
+							files.Add(file);
+					}
+				}
+				return files;
+			}
+
+			public override string ToString()
+			{
+				string[] folders = new string[Count];
+				CopyTo(folders, 0);
+				return string.Join(";", folders);
 			}
 		}
 	}
