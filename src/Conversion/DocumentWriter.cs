@@ -267,7 +267,7 @@ namespace Conversion {
 				Renderer.Recorder.NodeStarted += new App.Core.Recorder.NodeStartedHandler(pageStarted.Invoke); 
 			}
 			if (pageFinished != null) {
-				Renderer.Recorder.PageFinished += new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
+				Renderer.Recorder.NodeClosed += new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
 			}
 		}
 
@@ -286,7 +286,7 @@ namespace Conversion {
 				Renderer.Recorder.NodeStarted -= new App.Core.Recorder.NodeStartedHandler(pageStarted.Invoke); 
 			}
 			if (pageFinished != null) {
-				Renderer.Recorder.PageFinished -= new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
+				Renderer.Recorder.NodeClosed -= new App.Core.Recorder.NodeClosedHandler(pageFinished.Invoke); 
 			}
 		}
 
@@ -487,7 +487,7 @@ namespace Conversion {
 			// not writing succeeded.
 			SubscribeEvents();
 
-			Converter.LoadLicense(App.Core.Security.License);
+			Converter.LoadLicense(App.Core.Security.CurrentKey);
 
 			System.Exception ea = null;
 			// Records the message count before writing, so the result can separate messages
