@@ -6,7 +6,10 @@ namespace App.RecentFiles {
 	using System.Windows.Forms;
 	using App.Controls.Commands;
 	using App.Controls.Common.Persistence;
+	using App.Controls.Common.Registration;
+	using App.Controls.Operations;
 	using App.Designers.Layout;
+	using App.Ui.Captions;
 	using App.Ui.Controls;
 	using App.Ui.Rendering;
 
@@ -24,6 +27,12 @@ namespace App.RecentFiles {
 		internal CommandHost toolbarItem;
 		internal ImageList toolbarImages = new ImageList();
 		internal MainToolbarConfiguration toolbarConfiguration;
+		// The docked panes: the messages of an operation and the log of results
+		internal CaptionBar dockManager;
+		internal MessagesTreeViewer messages;
+		internal SortableListView log;
+		internal Content logContent;
+		internal CommandHost messagesItem, logItem;
 		// Menu item of each toolbar button id, the button copies its text and state
 		CommandHost[] commands = new CommandHost[MainToolbarConfiguration.ButtonNames.Length];
 		ButtonCommand[] buttons = new ButtonCommand[MainToolbarConfiguration.ButtonNames.Length];
@@ -59,8 +68,8 @@ namespace App.RecentFiles {
 					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar))),
 				Menu("&View",
 					toolbarItem = new CommandHost("&Toolbar", new EventHandler(OnToggleToolbar)),
-					Disabled(new CommandHost("&Messages")),
-					Disabled(new CommandHost("&Log"))),
+					messagesItem = new CommandHost("&Messages", new EventHandler(OnTogglePane)),
+					logItem = new CommandHost("&Log", new EventHandler(OnTogglePane))),
 				Menu("&Help",
 					Disabled(new CommandHost("&Register...")))
 			});
@@ -86,6 +95,7 @@ namespace App.RecentFiles {
 			status.AutoSizeMode = StatusBarPanelAutoSize.Spring;
 			statusBar.Panels.Add(status);
 
+			CreatePanes();
 			this.Controls.Add(statusBar);
 			this.Controls.Add(toolbar);
 			this.Controls.Add(menuBar);
@@ -94,6 +104,43 @@ namespace App.RecentFiles {
 			if(toolbarConfiguration == null)
 				toolbarConfiguration = new MainToolbarConfiguration();
 			ApplyToolbar();
+		}
+
+		/// <summary>
+		/// The messages and log panes, docked side by side along the bottom.
+		/// </summary>
+		void CreatePanes() {
+			dockManager = new CaptionBar(VisualStyle.Office2003);
+			messages = new MessagesTreeViewer();
+			messages.DocumentContent = dockManager.Add(messages, "Messages");
+			log = new SortableListView();
+			log.View = View.Details;
+			log.FullRowSelect = true;
+			foreach(string name in new string[] { "File", "Time", "State", "Duration", "Messages" }) {
+				SortableColumnHeader column = new SortableColumnHeader();
+				column.Text = name;
+				column.Width = 100;
+				log.Columns.Add(column);
+			}
+			((SortableColumnHeader)log.Columns[4]).SortKind = QueueMode.Enabled;
+			logContent = dockManager.Add(log, "Log");
+			dockManager.ContentsChanged += new EventHandler(OnPanesChanged);
+			this.Controls.Add(dockManager);
+			dockManager.ShowContent(messages.DocumentContent);
+			dockManager.ShowContent(logContent);
+		}
+
+		void OnTogglePane(object sender, EventArgs e) {
+			Content content = (sender == messagesItem) ? messages.DocumentContent : logContent;
+			if(content.Visible)
+				dockManager.HideContent(content);
+			else
+				dockManager.ShowContent(content);
+		}
+
+		void OnPanesChanged(object sender, EventArgs e) {
+			messagesItem.Checked = messages.DocumentContent.Visible;
+			logItem.Checked = logContent.Visible;
 		}
 
 		/// <summary>

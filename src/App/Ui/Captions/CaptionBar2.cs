@@ -80,12 +80,12 @@ namespace App.Ui.Captions
         /// The base class handles the attribute first, so the colour maps and layout here see the
         /// updated theme values.
         /// </summary>
-        public override void ChangeAttribute(ThemeAttribute attribute, object value)
+        public override void SetPropertyValue(PropertyKind attribute, object value)
 		{
 			// Let base class process first
-			base.ChangeAttribute(attribute, value);
+			base.SetPropertyValue(attribute, value);
 
-			switch(attribute)
+			switch((ThemeAttribute)attribute)
 			{
 				case ThemeAttribute.TextFont:
 					Font_Changed((Font)value);
@@ -100,29 +100,29 @@ namespace App.Ui.Captions
 			}            
 		}
 
-        public override void LayoutChanged()
+        public override void OnActivate()
         {
             UpdateColors();
             Invalidate();
         }
 
-        public override void ResourcesChanged()
+        public override void OnDeactivate()
         {
             UpdateColors();
             Invalidate();
         }
         
-        public override void TextChanged(string text)
+        public override void SetTitle(string text)
         {
             Text = text;
             Invalidate();
         }
 
-		public override void PositionChanged(DockingMode pos)
+		public override void SetDockingMode(DockingMode pos)
 		{
             // Side docking stacks the caption vertically only when the theme asks for it. Modes
             // not listed here keep the previous orientation and Dock.
-            if ((pos == DockingMode.Left) || (pos == DockingMode.Right))
+            if ((pos == DockingMode.DockLeft) || (pos == DockingMode.DockRight))
 			{
 				if (CaptionTheme.VerticalCaptions)
 				{
@@ -136,14 +136,14 @@ namespace App.Ui.Captions
 				}
 				
 			}
-			else if ((pos == DockingMode.Floating) || (pos == DockingMode.Top) || (pos == DockingMode.Bottom))
+			else if ((pos == DockingMode.Floating) || (pos == DockingMode.DockTop) || (pos == DockingMode.DockBottom))
 			{
 				_captionVertical = false;
 				Dock = DockStyle.Top;
 			}
 
             // Work out other button state
-            IsStateLocked = (ParentWindow.DockingMode == DockingMode.Floating);
+            IsStateLocked = (ParentWindow.DockingModeProperty == DockingMode.Floating);
 
 			LayoutButtons();
 			Invalidate();
@@ -154,7 +154,7 @@ namespace App.Ui.Captions
 		/// becomes 200x274, and Inflate restores it to 200x300. Both use the shared caption size,
 		/// so they only pair up if it has not changed in between.
 		/// </summary>
-		public override void Resize(Window window)
+		public override void ShrinkWindow(Window window)
 		{
 			if (window != null)
 			{
@@ -198,7 +198,7 @@ namespace App.Ui.Captions
             DisabledImageAttributes.SetRemapTable(new ColorMap[]{mapInactive}, ColorAdjustType.Bitmap);
         }
 
-        public override void Inflate(Window window)
+        public override void GrowWindow(Window window)
         {
             if ((window != null) && (Dock != DockStyle.None))
             {
@@ -248,7 +248,7 @@ namespace App.Ui.Captions
 		{
 			if ((PinButton != null) && (PinnedContent != null))
             {
-                if (!PinnedContent.HasPinned())
+                if (!PinnedContent.CanPin())
                 {
                     if (PinButton.Visible)
                         PinButton.Hide();
@@ -570,7 +570,7 @@ namespace App.Ui.Captions
                         // EllipsisCharacter keeps a long title on one line, cut off with an
                         // ellipsis.
                         textFormat.FormatFlags = StringFormatFlags.DirectionVertical | StringFormatFlags.NoWrap;
-                        FrameRenderer.DrawString(pe.Graphics, Text, CaptionTheme.TextFont, rect, captionBrush, textFormat);
+                        FrameRenderer.DrawVerticalText(pe.Graphics, Text, CaptionTheme.TextFont, rect, captionBrush, textFormat);
                     }
                     else
                     {
@@ -609,7 +609,7 @@ namespace App.Ui.Captions
                             textFormat.LineAlignment = StringAlignment.Center;
                             textFormat.Trimming = StringTrimming.EllipsisCharacter;
                             textFormat.FormatFlags = StringFormatFlags.DirectionVertical | StringFormatFlags.NoWrap;
-                            FrameRenderer.DrawString(pe.Graphics, Text, CaptionTheme.TextFont, rect, outerBrush, textFormat);
+                            FrameRenderer.DrawVerticalText(pe.Graphics, Text, CaptionTheme.TextFont, rect, outerBrush, textFormat);
                         }
                     }
                 }

@@ -205,7 +205,7 @@ namespace App.Ui.Captions {
         public override void SetRestoreEnabled(bool enabled) {
             // Any change to restore availability also recomputes the lock. While the linked window
             // is in mode n0DD9 the restore button stays inert even if enabled is true.
-            IsStateLocked = (n6108.n05F9 == DockingMode.n0DD9);
+            IsStateLocked = (n6108.DockingModeProperty == DockingMode.Floating);
             RestoreEnabled = enabled;
             LayoutButtons();
         }
@@ -306,9 +306,9 @@ namespace App.Ui.Captions {
             if (n6108 != null) {
                 // PinnedContent is read without a null check. This handler is only hooked while a
                 // pin button exists, and that is the same period in which PinnedContent is set.
-                if (PinnedContent.n6086()) {
+                if (PinnedContent.CanPin()) {
                     // Find out if active control is for this caption
-                    if (PinnedContent.n6087(n6108)) {
+                    if (PinnedContent.IsPinned(n6108)) {
                         // Yes, then show all
                         PinnedContent.n6089();
                     }

@@ -3,7 +3,6 @@ namespace App.Ui.Captions
     using System.Drawing.Design;
     using System.Windows.Forms;
     using System.Windows.Forms.Design;
-    using n12D5;
 
     /// <summary>
     /// Block that holds a single piece of content.

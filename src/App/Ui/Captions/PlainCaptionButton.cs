@@ -52,23 +52,23 @@ namespace App.Ui.Captions {
         /// Only modes n5FE0 and n5FE1 can give a vertical layout, and only when n51ED is set. Modes
         /// not listed leave the previous orientation unchanged.
         /// </summary>
-        public override void SetWindowState(DockingMode mode) {
+        public override void SetDockingMode(DockingMode mode) {
             switch (mode) {
-                case DockingMode.n5FE0:
-                case DockingMode.n5FE1:
+                case DockingMode.DockLeft:
+                case DockingMode.DockRight:
                     if (n5FAC.n51ED)
                         verticalLayout = true;
                     else
                         verticalLayout = false;
                     break;
-                case DockingMode.n0DD9:
-                case DockingMode.n5FDE:
-                case DockingMode.n5FDF:
+                case DockingMode.Floating:
+                case DockingMode.DockTop:
+                case DockingMode.DockBottom:
                     verticalLayout = false;
                     break;
             }
 
-            IsStateLocked = (n6108.n05F9 == DockingMode.n0DD9);
+            IsStateLocked = (n6108.DockingModeProperty == DockingMode.Floating);
             LayoutButtons();
         }
 
@@ -173,7 +173,7 @@ namespace App.Ui.Captions {
             System.Drawing.Point transparentPixel = new System.Drawing.Point(0, 0);
 
             // Load the general purpose images
-            ButtonImages = App.Ui.Rendering.CursorLoader.n5231(typeof(PlainCaptionButton), "Crownwood.DotNetMagic.Resources.ImagesCaptionPlain.bmp", imageSize, transparentPixel);
+            ButtonImages = App.Ui.Rendering.CursorLoader.LoadBitmapStrip(typeof(PlainCaptionButton), "Crownwood.DotNetMagic.Resources.ImagesCaptionPlain.bmp", imageSize, transparentPixel);
         }
 
         protected override void RefreshRestoreImage() {
@@ -197,12 +197,12 @@ namespace App.Ui.Captions {
 
             if (PinButton != null) {
                 // PinnedContent is assumed to be non-null whenever PinButton exists.
-                if (PinnedContent.n6086())
+                if (PinnedContent.CanPin())
                     PinButton.ImageAttributes = CaptionButtonBase.EnabledImageAttributes;
                 else
                     PinButton.ImageAttributes = CaptionButtonBase.DisabledImageAttributes;
 
-                bool isActive = PinnedContent.n6087(n6108);
+                bool isActive = PinnedContent.IsPinned(n6108);
 
                 if (PinnedContent.n1683 == AutoHideControl.State.n6248) {
                     if (isActive)

@@ -3,6 +3,7 @@ namespace App.Ui.Controls {
    using System.Drawing;
    using System.ComponentModel;
    using System.Windows.Forms;
+   using App.Ui.Rendering;
    
    [DefaultEvent("TitleBarTextChanged")]
    [DefaultProperty("TitleBarText")]
@@ -1060,7 +1061,7 @@ namespace App.Ui.Controls {
       
       [Category("TitleBar")]
       [Description("Policy used to draw the background.")]
-      public TextAngle BackgroundMode {
+      public BackgroundMode BackgroundMode {
          get { return titleBar.BackgroundMode; }
          set { titleBar.BackgroundMode = value; }
       }
@@ -1070,10 +1071,10 @@ namespace App.Ui.Controls {
       /// </summary>
       private bool ShouldSerializeBackgroundMode() {
          if ( Style == App.Ui.Rendering.VisualStyle.Plain ) {
-            return !( this.BackgroundMode == TextAngle.Gradient );
+            return !( this.BackgroundMode == BackgroundMode.Gradient );
          }
          else {
-            return !( this.BackgroundMode == TextAngle.None );
+            return !( this.BackgroundMode == BackgroundMode.None );
          }
       }
 
@@ -1181,7 +1182,7 @@ namespace App.Ui.Controls {
          // Mouse moves over other windows are ignored here.
          if ( form != null && ( form == Form.ActiveForm ) && form.ContainsFocus ) {
             if ( !IsDisposed ) {
-               dradaTia.zallaVik.Win32.NativeSize point;
+               App.Ui.Win32.NativeSize point;
                Rectangle bounds;
                
                switch ( message.Msg ) {
@@ -1195,7 +1196,13 @@ namespace App.Ui.Controls {
 
                         // Converts the point to screen coordinates so it can be compared with this
                         // control's own screen rectangle, whatever child window sent the message.
-                        dradaTia.zallaVik.Win32.NativeMethods.ClientToScreen( message.HWnd, ref point );
+                        Control source = Control.FromHandle( message.HWnd );
+                        if ( source == null ) {
+                           return false;
+                        }
+                        Point screen = source.PointToScreen( new Point( point.Width, point.Height ) );
+                        point.Width = screen.X;
+                        point.Height = screen.Y;
                   
                         bounds = RectangleToScreen( ClientRectangle );
                               
@@ -1711,12 +1718,12 @@ namespace App.Ui.Controls {
                // Redraw is switched off while both the bounds and the children move, so no frame
                // shows them half-updated. It must be switched back on before the invalidation
                // below, or nothing repaints.
-               dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 0, 0 );
+               SuspendLayout();
                
                SetBounds( Left, ( Bottom - newHeight ), Width, newHeight );
                LayoutChildren();
                
-               dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 1, 0 );
+               ResumeLayout();
                
                // The parent repaints the old rectangle, so the area the control gave up while
                // shrinking does not keep stale pixels.
@@ -1754,13 +1761,13 @@ namespace App.Ui.Controls {
                   
                   Rectangle previousBounds = Bounds;
                   
-                  dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 0, 0 );
+                  SuspendLayout();
                   
                   SetBounds( ( Right - newWidth ), Top, newWidth, Height );
                   
                   LayoutChildren();
                   
-                  dradaTia.zallaVik.Win32.NativeMethods.SendMessage( Handle, WM_SETREDRAW, 1, 0 );
+                  ResumeLayout();
                   
                   Parent.Invalidate( previousBounds );
                   

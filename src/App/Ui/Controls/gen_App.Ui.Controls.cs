@@ -70,11 +70,6 @@ namespace App.Ui.Controls
         App.Ui.Rendering.VisualStyle Style { get; }
     }
 
-    internal enum Proximity
-    {
-        Near,
-        Far
-    }
 
     /// <summary>
     /// Values are angles in degrees, counter-clockwise from left-to-right text; None is -1 so it
@@ -93,25 +88,7 @@ namespace App.Ui.Controls
         Diagonal315 = 315
     }
 
-    internal enum GradientStyle
-    {
-        None,
-        Horizontal,
-        ForwardDiagonal,
-        Vertical,
-        BackwardDiagonal
-    }
 
-    internal enum ArrowStyle
-    {
-        None,
-        Up,
-        Down,
-        Left,
-        Right,
-        DoubleRight,
-        DoubleLeft
-    }
 
     internal enum VisualTheme
     {

@@ -1,0 +1,71 @@
+using System.Windows.Forms;
+
+namespace App.Ui.Captions
+{
+	/// <summary>
+	/// A control the docking manager shows as a titled page of a ContentWindow.
+	/// </summary>
+	internal class Content
+	{
+		private CaptionBar manager;
+		private Control control;
+		private string title;
+		private string fullTitle;
+		private BlockBase block;
+
+		public Content(CaptionBar manager, Control control, string title)
+		{
+			this.manager = manager;
+			this.control = control;
+			this.title = title;
+		}
+
+		public CaptionBar Manager
+		{
+			get { return manager; }
+		}
+
+		public Control Control
+		{
+			get { return control; }
+		}
+
+		public string Title
+		{
+			get { return title; }
+			set { title = value; }
+		}
+
+		public string FullTitle
+		{
+			get { return fullTitle; }
+			set { fullTitle = value; }
+		}
+
+		/// <summary>
+		/// Where the content was when it was hidden, so showing it puts it back there.
+		/// </summary>
+		public BlockBase Block
+		{
+			get { return block; }
+			set { block = value; }
+		}
+
+		/// <summary>
+		/// The window whose tabs hold the content, null while it is hidden.
+		/// </summary>
+		public ContentWindow ParentWindow
+		{
+			get
+			{
+				Control page = control.Parent;
+				return (page != null && page.Parent != null) ? page.Parent.Parent as ContentWindow : null;
+			}
+		}
+
+		public bool Visible
+		{
+			get { return ParentWindow != null; }
+		}
+	}
+}

@@ -1,0 +1,4 @@
+namespace App.Ui.Captions
+{
+	internal delegate void ContextMenuHandler(System.Drawing.Point screenPoint);
+}

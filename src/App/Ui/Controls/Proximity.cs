@@ -1,0 +1,8 @@
+namespace App.Ui.Controls
+{
+	internal enum Proximity
+	{
+		Near,
+		Far
+	}
+}
