@@ -229,6 +229,8 @@ namespace App.Ui.Captions
 					int width = area.Width / count;
 					w.SetBounds(area.X + position * width, area.Y, width, area.Height);
 				}
+				// A window that comes from a floating form lays out its caption and tabs again
+				w.PerformLayout();
 				position++;
 			}
 		}

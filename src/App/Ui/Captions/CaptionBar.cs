@@ -424,9 +424,7 @@ namespace App.Ui.Captions
 			}
 			else
 				source.EnsureSelection();
-			target.TabPages.Add(page);
-			target.SelectedPage = page;
-			target.EnsureSelection();
+			((ContentWindow)target).AddContent((Content)page.Tag);
 			ActiveContent = target;
 		}
 
@@ -474,9 +472,7 @@ namespace App.Ui.Captions
 			}
 			else
 				source.EnsureSelection();
-			window.TabPages.Add(page);
-			window.SelectedPage = page;
-			window.EnsureSelection();
+			window.AddContent((Content)page.Tag);
 			ActiveContent = window;
 			return window;
 		}

@@ -55,9 +55,10 @@ namespace App.Ui.Captions
 			App.Ui.Controls.TabPage page = new App.Ui.Controls.TabPage(content.Title);
 			page.Tag = content;
 			content.Control.Dock = DockStyle.Fill;
-			page.Controls.Add(content.Control);
 			TabPages.Add(page);
 			SelectedPage = page;
+			// Added once its page shows, so that Mono lays out a list view's header
+			page.Controls.Add(content.Control);
 			EnsureSelection();
 		}
 

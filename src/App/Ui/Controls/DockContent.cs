@@ -50,7 +50,8 @@ namespace App.Ui.Controls
 
 		public System.Windows.Forms.TabPage SelectedPage
 		{
-			get { return tabs.SelectedTab; }
+			// Mono keeps a stale selected index while a page is removed
+			get { return (tabs.SelectedIndex >= 0) && (tabs.SelectedIndex < tabs.TabCount) ? tabs.TabPages[tabs.SelectedIndex] : null; }
 			set { tabs.SelectedTab = value; }
 		}
 
@@ -83,8 +84,13 @@ namespace App.Ui.Controls
 		{
 			if (IsDisposed)
 				return;
-			if ((tabs.TabCount > 0) && (tabs.SelectedIndex < 0))
-				tabs.SelectedIndex = 0;
+			if (tabs.TabCount > 0)
+			{
+				// Selected again, as Mono leaves hidden the page that moves into a removed page's place
+				int index = (SelectedPage == null) ? 0 : tabs.SelectedIndex;
+				tabs.SelectedIndex = -1;
+				tabs.SelectedIndex = index;
+			}
 			OnPagesChanged();
 		}
 
