@@ -22,8 +22,10 @@ namespace App.Ui.Rendering
 		public static Bitmap LoadBitmap(Type assemblyType, string name, Point transparentPixel)
 		{
 			Bitmap bitmap;
+			// An ARGB copy, as Mono's MakeTransparent leaves a 24 bit bitmap opaque
 			using (Stream stream = assemblyType.Assembly.GetManifestResourceStream(name))
-				bitmap = new Bitmap(stream);
+			using (Bitmap loaded = new Bitmap(stream))
+				bitmap = new Bitmap(loaded);
 			bitmap.MakeTransparent(bitmap.GetPixel(transparentPixel.X, transparentPixel.Y));
 			return bitmap;
 		}
