@@ -126,13 +126,14 @@ namespace App.Tests
 			zone.n6088(window);
 			Assert.True(zone.IsPinned(window));
 			Assert.Equal(AutoHideControl.State.Hidden, zone.n1683);
-			Assert.True(manager.Controls.Contains(zone.Slider));
+			SlidingTitleBar slider = (SlidingTitleBar)zone.Parent.Parent.Parent;
+			Assert.Same(manager, slider.Parent);
 			Assert.False(manager.Controls.Contains(zone));
-			Assert.Equal("First, Second", zone.Slider.Text);
-			Assert.False(zone.Slider.Open);
+			Assert.Equal("First, Second", slider.Text);
+			Assert.False(slider.Open);
 
 			zone.n6089();
-			Assert.Null(zone.Slider);
+			Assert.True(slider.IsDisposed);
 			Assert.True(manager.Controls.Contains(zone));
 			Assert.Equal(DockStyle.Bottom, zone.Dock);
 			manager.FindForm().Dispose();
@@ -146,10 +147,11 @@ namespace App.Tests
 			AutoHideControl zone = manager.Zone(DockingMode.DockBottom);
 			zone.n6088(first.ParentWindow);
 			manager.HideContent(first);
-			Assert.NotNull(zone.Slider);
-			Assert.Equal("Second", zone.Slider.Text);
+			SlidingTitleBar slider = (SlidingTitleBar)zone.Parent.Parent.Parent;
+			Assert.Equal("Second", slider.Text);
 			manager.HideContent(second);
-			Assert.Null(zone.Slider);
+			Assert.True(slider.IsDisposed);
+			Assert.Same(manager, zone.Parent);
 			Assert.False(zone.Visible);
 			manager.FindForm().Dispose();
 		}

@@ -42,11 +42,6 @@ namespace App.Ui.Captions
 			get { return splitter; }
 		}
 
-		public SlidingTitleBar Slider
-		{
-			get { return slider; }
-		}
-
 		public event EventHandler n608A
 		{
 			add { stateChanged += value; }

@@ -58,15 +58,9 @@ namespace App.Ui.Captions
 		}
 
 		#region Colours and fonts
-		public VisualStyle Style
-		{
-			get { return style; }
-		}
-
 		public Font CaptionFont
 		{
 			get { return captionFont; }
-			set { captionFont = value; SetPropertyValue(PropertyKind.CaptionFont, value); }
 		}
 
 		public Font TextFont
@@ -77,7 +71,6 @@ namespace App.Ui.Captions
 		public Color ActiveColor
 		{
 			get { return activeColor; }
-			set { activeColor = value; Invalidate(true); }
 		}
 
 		public Color CaptionActive
@@ -98,7 +91,6 @@ namespace App.Ui.Captions
 		public Color ActiveTextColor
 		{
 			get { return activeTextColor; }
-			set { activeTextColor = value; SetPropertyValue(PropertyKind.ActiveTextColor, value); }
 		}
 
 		public Color CaptionTextActive
@@ -109,7 +101,6 @@ namespace App.Ui.Captions
 		public Color InactiveTextColor
 		{
 			get { return inactiveTextColor; }
-			set { inactiveTextColor = value; SetPropertyValue(PropertyKind.InactiveTextColor, value); }
 		}
 
 		public Color CaptionTextInactive
@@ -128,13 +119,11 @@ namespace App.Ui.Captions
 		public bool PlainActiveCaption
 		{
 			get { return plainActiveCaption; }
-			set { plainActiveCaption = value; Invalidate(true); }
 		}
 
 		public bool VerticalCaptions
 		{
 			get { return verticalCaptions; }
-			set { verticalCaptions = value; }
 		}
 
 		public bool n51ED
@@ -148,7 +137,6 @@ namespace App.Ui.Captions
 		public bool n60CC
 		{
 			get { return allowDocking; }
-			set { allowDocking = value; }
 		}
 
 		/// <summary>
@@ -157,20 +145,6 @@ namespace App.Ui.Captions
 		public bool n60CD
 		{
 			get { return allowToggle; }
-			set { allowToggle = value; }
-		}
-
-		/// <summary>
-		/// Passes a display property on to the zones and the floating windows.
-		/// </summary>
-		public void SetPropertyValue(PropertyKind property, object value)
-		{
-			if (property == PropertyKind.BackColor)
-				BackColor = (Color)value;
-			foreach (AutoHideControl zone in zones)
-				zone.SetPropertyValue(property, value);
-			foreach (Window w in floating)
-				w.SetPropertyValue(property, value);
 		}
 		#endregion
 
@@ -181,7 +155,7 @@ namespace App.Ui.Captions
 
 		public Content Add(Control control, string title)
 		{
-			return contents.Add(new Content(this, control, title));
+			return contents.Add(new Content(control, title));
 		}
 
 		/// <summary>

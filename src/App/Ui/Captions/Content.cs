@@ -7,22 +7,15 @@ namespace App.Ui.Captions
 	/// </summary>
 	internal class Content
 	{
-		private CaptionBar manager;
 		private Control control;
 		private string title;
 		private string fullTitle;
 		private BlockBase block;
 
-		public Content(CaptionBar manager, Control control, string title)
+		public Content(Control control, string title)
 		{
-			this.manager = manager;
 			this.control = control;
 			this.title = title;
-		}
-
-		public CaptionBar Manager
-		{
-			get { return manager; }
 		}
 
 		public Control Control
@@ -33,13 +26,11 @@ namespace App.Ui.Captions
 		public string Title
 		{
 			get { return title; }
-			set { title = value; }
 		}
 
 		public string FullTitle
 		{
 			get { return fullTitle; }
-			set { fullTitle = value; }
 		}
 
 		/// <summary>

@@ -10,11 +10,6 @@ namespace App.Ui.Captions
 			return value;
 		}
 
-		public void Remove(Content value)
-		{
-			List.Remove(value);
-		}
-
 		public bool Contains(Content value)
 		{
 			return List.Contains(value);

@@ -59,7 +59,6 @@ namespace App.Ui.Captions
 		public bool n6000
 		{
 			get { return allowDocking; }
-			set { allowDocking = value; }
 		}
 
 		public virtual void SetPropertyValue(PropertyKind property, object value)

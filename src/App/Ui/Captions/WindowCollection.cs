@@ -18,11 +18,6 @@ namespace App.Ui.Captions
 			List.Remove(value);
 		}
 
-		public bool Contains(Window value)
-		{
-			return List.Contains(value);
-		}
-
 		public int IndexOf(Window value)
 		{
 			return List.IndexOf(value);

@@ -33,11 +33,6 @@ namespace App.Ui.Controls
 			Controls.Add(tabs);
 		}
 
-		public DockHost Host
-		{
-			get { return host; }
-		}
-
 		public Control ContentControl
 		{
 			get { return tabs; }

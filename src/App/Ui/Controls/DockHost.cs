@@ -28,8 +28,10 @@ namespace App.Ui.Controls
 		public DockContent NextContent(DockContent content)
 		{
 			ArrayList contents = AllContents();
+			if (content != null && !contents.Contains(content))
+				return null;
 			int index = (content == null) ? 0 : contents.IndexOf(content) + 1;
-			return (index > 0 || content == null) && index < contents.Count ? (DockContent)contents[index] : null;
+			return (index < contents.Count) ? (DockContent)contents[index] : null;
 		}
 
 		/// <summary>

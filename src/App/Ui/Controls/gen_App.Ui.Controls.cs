@@ -70,7 +70,6 @@ namespace App.Ui.Controls
         App.Ui.Rendering.VisualStyle Style { get; }
     }
 
-
     /// <summary>
     /// Values are angles in degrees, counter-clockwise from left-to-right text; None is -1 so it
     /// does not clash with 0, which means LeftToRight.
@@ -87,8 +86,6 @@ namespace App.Ui.Controls
         TopToBottom = 270,
         Diagonal315 = 315
     }
-
-
 
     internal enum VisualTheme
     {
