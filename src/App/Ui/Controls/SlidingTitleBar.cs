@@ -1178,9 +1178,9 @@ namespace App.Ui.Controls {
       public bool PreFilterMessage( ref Message message ) {
          Form form = FindForm();
          
-         // Runs only when the form that hosts this control is the active form and holds the focus.
-         // Mouse moves over other windows are ignored here.
-         if ( form != null && ( form == Form.ActiveForm ) && form.ContainsFocus ) {
+         // Runs only when the form that hosts this control holds the focus (Mono has no active form
+         // without a window manager). Mouse moves over other windows are ignored here.
+         if ( form != null && form.ContainsFocus ) {
             if ( !IsDisposed ) {
                App.Ui.Win32.NativeSize point;
                Rectangle bounds;
@@ -1197,12 +1197,11 @@ namespace App.Ui.Controls {
                         // Converts the point to screen coordinates so it can be compared with this
                         // control's own screen rectangle, whatever child window sent the message.
                         Control source = Control.FromHandle( message.HWnd );
-                        if ( source == null ) {
-                           return false;
+                        if ( source != null ) {
+                           Point screen = source.PointToScreen( new Point( point.Width, point.Height ) );
+                           point.Width = screen.X;
+                           point.Height = screen.Y;
                         }
-                        Point screen = source.PointToScreen( new Point( point.Width, point.Height ) );
-                        point.Width = screen.X;
-                        point.Height = screen.Y;
                   
                         bounds = RectangleToScreen( ClientRectangle );
                               
@@ -1715,15 +1714,14 @@ namespace App.Ui.Controls {
                
                oldBounds = Bounds;
                
-               // Redraw is switched off while both the bounds and the children move, so no frame
-               // shows them half-updated. It must be switched back on before the invalidation
-               // below, or nothing repaints.
+               // Layout is suspended while both the bounds and the children move, so they change
+               // as one step. It is resumed before the invalidation below.
                SuspendLayout();
                
                SetBounds( Left, ( Bottom - newHeight ), Width, newHeight );
                LayoutChildren();
                
-               ResumeLayout();
+               ResumeLayout( false );
                
                // The parent repaints the old rectangle, so the area the control gave up while
                // shrinking does not keep stale pixels.
@@ -1767,7 +1765,7 @@ namespace App.Ui.Controls {
                   
                   LayoutChildren();
                   
-                  ResumeLayout();
+                  ResumeLayout( false );
                   
                   Parent.Invalidate( previousBounds );
                   
