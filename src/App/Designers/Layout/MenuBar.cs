@@ -2294,21 +2294,10 @@ namespace App.Designers.Layout
 					_form.Deactivate += new EventHandler(OnFormDeactivate);
 
 				_exitLoop = false;
-				// Modal loop. DoEvents dispatches the waiting messages, and PreFilterMessage hands
-				// each one to ProcessModalMessage while _manualFocus is set. The loop is left only
-				// when _exitLoop is set by ExitMenuLoop, which may run from OnFormDeactivate, from a
-				// mouse press outside the bar, or from the keys handled there.
-				while(!_exitLoop)
-				{
-					Application.DoEvents();
-					if (!_exitLoop)
-						System.Threading.Thread.Sleep(10);
-				}
-
-				if (_form != null)
-					_form.Deactivate -= new EventHandler(OnFormDeactivate);
-
-				_manualFocus = false;
+				// Menu mode runs in the application's own message loop: while _manualFocus is set,
+				// PreFilterMessage hands each message to ProcessModalMessage. It ends in
+				// ExitMenuLoop, which may run from OnFormDeactivate, from a mouse press outside the
+				// bar, or from the keys handled there.
 			}
 		}
 
@@ -2316,7 +2305,15 @@ namespace App.Designers.Layout
 		{
 			// Only do something if we are displaying a menu
 			if (_manualFocus)
+			{
 				_exitLoop = true;
+
+				Form _form = FindForm();
+				if (_form != null)
+					_form.Deactivate -= new EventHandler(OnFormDeactivate);
+
+				_manualFocus = false;
+			}
 
 			// Check state of menu
 			if (_trackItem != -1)
@@ -2628,6 +2625,11 @@ namespace App.Designers.Layout
 			// Get the form associated with us
 			Form _form = FindForm();
 
+			// Mono reports the release of ALT, and of F10, as WM_KEYUP where Windows sends
+			// WM_SYSKEYUP.
+			if ((msg.Msg == WM_KEYUP) && (((int)msg.WParam == (int)Keys.Menu) || ((int)msg.WParam == (int)Keys.F10)))
+				msg.Msg = WM_SYSKEYUP;
+
 			// While a drop-down is open its own filter takes the messages; in menu mode they go to
 			// ProcessModalMessage.
 			if (_popupMenu != null)
@@ -2645,8 +2647,8 @@ namespace App.Designers.Layout
 			// By default we do not process the message
 			bool _intercept = false;
 
-			// If our form is in focus then use this
-			if ((_form != null) && (_form == Form.ActiveForm) && _form.ContainsFocus)
+			// If our form is in focus then use this (without a window manager no form is active)
+			if ((_form != null) && ((_form == Form.ActiveForm) || (Form.ActiveForm == null)) && _form.ContainsFocus)
 				_intercept = true;
 			else
 			{
