@@ -122,6 +122,7 @@ namespace App.Tests
 			Assert.Same(zone, window.Caption.Target);
 			Assert.True(zone.CanPin());
 			Assert.False(zone.IsPinned(window));
+			Assert.True(zone.Border.Visible);
 
 			zone.n6088(window);
 			Assert.True(zone.IsPinned(window));
@@ -131,11 +132,13 @@ namespace App.Tests
 			Assert.False(manager.Controls.Contains(zone));
 			Assert.Equal("First, Second", slider.Text);
 			Assert.False(slider.Open);
+			Assert.False(zone.Border.Visible);
 
 			zone.n6089();
 			Assert.True(slider.IsDisposed);
 			Assert.True(manager.Controls.Contains(zone));
 			Assert.Equal(DockStyle.Bottom, zone.Dock);
+			Assert.True(zone.Border.Visible);
 			manager.FindForm().Dispose();
 		}
 

@@ -22,6 +22,7 @@ namespace App.Ui.Captions
 
 		private const int DefaultExtent = 180;
 		private Splitter splitter;
+		private EdgeBorderControl border;
 		private SlidingTitleBar slider;
 		private Window maximized;
 		private EventHandler stateChanged;
@@ -34,12 +35,23 @@ namespace App.Ui.Captions
 			splitter = new Splitter();
 			splitter.Dock = EdgeStyle;
 			splitter.Visible = false;
+			border = new EdgeBorderControl(Vertical ? BarOrientation.Vertical : BarOrientation.Horizontal, null);
+			border.Dock = EdgeStyle;
+			border.Visible = false;
 			Visible = false;
 		}
 
 		public Splitter Splitter
 		{
 			get { return splitter; }
+		}
+
+		/// <summary>
+		/// The edge line between the zone and the manager's free area.
+		/// </summary>
+		public EdgeBorderControl Border
+		{
+			get { return border; }
 		}
 
 		public event EventHandler n608A
@@ -130,7 +142,7 @@ namespace App.Ui.Captions
 			host.Controls.Remove(this);
 			Dock = DockStyle.Fill;
 			slider.Panel.Controls.Add(this);
-			splitter.Visible = false;
+			splitter.Visible = border.Visible = false;
 			slider.Open = false;
 			OnStateChanged();
 		}
@@ -194,7 +206,7 @@ namespace App.Ui.Captions
 		private void UpdateVisible()
 		{
 			Visible = Windows.Count > 0;
-			splitter.Visible = Visible && (slider == null);
+			splitter.Visible = border.Visible = Visible && (slider == null);
 			if (slider != null)
 				slider.Text = WindowContents.GetContentNames(this).Join(", ");
 			PerformLayout();

@@ -44,6 +44,7 @@ namespace App.Ui.Captions
 				AutoHideControl zone = new AutoHideControl(this, mode);
 				zones[(int)mode] = zone;
 				Controls.Add(zone.Splitter);
+				Controls.Add(zone.Border);
 				Controls.Add(zone);
 			}
 		}
