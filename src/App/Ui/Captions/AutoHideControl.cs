@@ -205,8 +205,9 @@ namespace App.Ui.Captions
 
 		private void UpdateVisible()
 		{
+			// The count, not Visible, which reads false while the form is not shown yet
 			Visible = Windows.Count > 0;
-			splitter.Visible = border.Visible = Visible && (slider == null);
+			splitter.Visible = border.Visible = (Windows.Count > 0) && (slider == null);
 			if (slider != null)
 				slider.Text = WindowContents.GetContentNames(this).Join(", ");
 			PerformLayout();
