@@ -192,11 +192,13 @@ namespace App.Tests
 			Assert.Equal(DockingMode.DockLeft, window.DockingModeProperty);
 			Assert.Same(manager.Zone(DockingMode.DockLeft), window.ParentContainer);
 
-			// A double click floats the active window and docks it back to its last side
-			manager.ActiveContent = window;
-			manager.n60FF();
+			// A double click on the caption floats its window and docks it back to its last side
+			MethodInfo doubleClick = typeof(Control).GetMethod("OnDoubleClick", BindingFlags.Instance | BindingFlags.NonPublic);
+			manager.ActiveContent = second.ParentWindow;
+			doubleClick.Invoke(caption, new object[] { EventArgs.Empty });
 			Assert.Equal(DockingMode.Floating, window.DockingModeProperty);
-			manager.n60FF();
+			Assert.Equal(DockingMode.DockBottom, second.ParentWindow.DockingModeProperty);
+			doubleClick.Invoke(caption, new object[] { EventArgs.Empty });
 			Assert.Equal(DockingMode.DockLeft, window.DockingModeProperty);
 			manager.FindForm().Dispose();
 		}
