@@ -3,6 +3,7 @@ namespace App.Ui.Controls {
    using System.Drawing;
    using System.ComponentModel;
    using System.Windows.Forms;
+   using App.Ui.Rendering;
    
    [DefaultEvent("TitleBarTextChanged")]
    [DefaultProperty("TitleBarText")]
@@ -1060,7 +1061,7 @@ namespace App.Ui.Controls {
       
       [Category("TitleBar")]
       [Description("Policy used to draw the background.")]
-      public TextAngle BackgroundMode {
+      public BackgroundMode BackgroundMode {
          get { return titleBar.BackgroundMode; }
          set { titleBar.BackgroundMode = value; }
       }
@@ -1070,10 +1071,10 @@ namespace App.Ui.Controls {
       /// </summary>
       private bool ShouldSerializeBackgroundMode() {
          if ( Style == App.Ui.Rendering.VisualStyle.Plain ) {
-            return !( this.BackgroundMode == TextAngle.Gradient );
+            return !( this.BackgroundMode == BackgroundMode.Gradient );
          }
          else {
-            return !( this.BackgroundMode == TextAngle.None );
+            return !( this.BackgroundMode == BackgroundMode.None );
          }
       }
 
@@ -1177,9 +1178,9 @@ namespace App.Ui.Controls {
       public bool PreFilterMessage( ref Message message ) {
          Form form = FindForm();
          
-         // Runs only when the form that hosts this control is the active form and holds the focus.
-         // Mouse moves over other windows are ignored here.
-         if ( form != null && ( form == Form.ActiveForm ) && form.ContainsFocus ) {
+         // Runs only when the form that hosts this control holds the focus (Mono has no active form
+         // without a window manager). Mouse moves over other windows are ignored here.
+         if ( form != null && form.ContainsFocus ) {
             if ( !IsDisposed ) {
                App.Ui.Win32.NativeSize point;
                Rectangle bounds;

@@ -78,12 +78,6 @@ namespace App.Ui.Controls
         App.Ui.Rendering.VisualStyle Style { get; }
     }
 
-    internal enum Proximity
-    {
-        Near,
-        Far
-    }
-
     /// <summary>
     /// Values are angles in degrees, counter-clockwise from left-to-right text; None is -1 so it
     /// does not clash with 0, which means LeftToRight.
@@ -99,26 +93,6 @@ namespace App.Ui.Controls
         Diagonal225 = 225,
         TopToBottom = 270,
         Diagonal315 = 315
-    }
-
-    internal enum GradientStyle
-    {
-        None,
-        Horizontal,
-        ForwardDiagonal,
-        Vertical,
-        BackwardDiagonal
-    }
-
-    internal enum ArrowStyle
-    {
-        None,
-        Up,
-        Down,
-        Left,
-        Right,
-        DoubleRight,
-        DoubleLeft
     }
 
     internal enum VisualTheme
