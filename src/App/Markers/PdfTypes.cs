@@ -706,7 +706,7 @@ namespace App.Markers
         Bold = 2,
     }
 
-    internal enum TransitionStyle : int
+    internal enum TransitionKind : int
     {
         Default = 0,
         Split = 1,
