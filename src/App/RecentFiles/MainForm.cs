@@ -5,7 +5,6 @@ namespace App.RecentFiles {
 	using System.IO;
 	using System.Windows.Forms;
 	using App.Controls.Commands;
-	using App.Controls.Operations;
 	using App.Core;
 	using App.Controls.Common.Persistence;
 	using App.Controls.Common.Registration;
