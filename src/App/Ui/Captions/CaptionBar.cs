@@ -391,14 +391,7 @@ namespace App.Ui.Captions
 			System.Windows.Forms.TabPage page = source.SelectedPage;
 			if ((page == null) || (source == target))
 				return;
-			source.TabPages.Remove(page);
-			if (source.TabPages.Count == 0)
-			{
-				Detach((Window)source);
-				source.Dispose();
-			}
-			else
-				source.EnsureSelection();
+			RemovePage(source, page);
 			((ContentWindow)target).AddContent((Content)page.Tag);
 			ActiveContent = target;
 		}
@@ -439,14 +432,7 @@ namespace App.Ui.Captions
 				return null;
 			ContentWindow window = new ContentWindow(this);
 			window.DisplaySize = ((Window)source).DisplaySize;
-			source.TabPages.Remove(page);
-			if (source.TabPages.Count == 0)
-			{
-				Detach((Window)source);
-				source.Dispose();
-			}
-			else
-				source.EnsureSelection();
+			RemovePage(source, page);
 			window.AddContent((Content)page.Tag);
 			ActiveContent = window;
 			return window;
