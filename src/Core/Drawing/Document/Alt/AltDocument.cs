@@ -25,13 +25,13 @@ namespace Core.Drawing.Document.Alt
 		{
 			this.Resources = new ResourceSet ();
 			
-			this.OutputOptions = context.Config.GetChild( "alt-output" ) as AltOutputOptions;
+			this.OutputOptions = context.Resources.GetChild( "alt-output" ) as AltOutputOptions;
 			// Subsetting applies only when system fonts are embedded at all.
-			context.SubsetFonts = this.OutputOptions.EmbedSystemFonts && this.OutputOptions.MakeFontSubsets;			
-			context.EmbedFonts = this.OutputOptions.EmbedSystemFonts;
+			context.Compact = this.OutputOptions.EmbedSystemFonts && this.OutputOptions.MakeFontSubsets;			
+			context.Embedded = this.OutputOptions.EmbedSystemFonts;
 
 			// Every font passes through ShouldInclude before it is kept.
-			this.FontFilter.Filter += new FilterPredicate( this.ShouldInclude );
+			context.LayerFilter += new FilterPredicate( this.ShouldInclude );
 		}
 		
 		internal void SetWriter (DocumentWriter documentWriter)
@@ -84,17 +84,17 @@ namespace Core.Drawing.Document.Alt
 			return !this.OutputOptions.EmbedSystemFontsAlways || args.IsEmbedded;
 		}
 
-		public override DocumentObject CreateLayer (BoundingBox size)
+		public override DocumentObject CreatePage (BoundingBox size)
 		{
 			return new AltGroup (this, size, this.Resources );
 		}
 
-		public override LayeredPage CreatePage (BoundingBox size)
+		public override LayeredPage AddPath (BoundingBox size)
 		{
 			// The page index is the list count taken before the add, so pages are numbered from
 			// zero in creation order.
-			AltPage page = new AltPage (this, PageList.Count, size, this.Resources );
-			PageList.Add (page);
+			AltPage page = new AltPage (this, paths.Count, size, this.Resources );
+			paths.Add (page);
 			return page;
 		}
 
@@ -102,9 +102,9 @@ namespace Core.Drawing.Document.Alt
 		/// The base class writes first, then the chosen writer emits the output; a null writer
 		/// throws here.
 		/// </summary>
-		public override void WriteDocument (System.IO.Stream stream, string fileName, DocumentInfo info, bool option)
+		public override void Save (System.IO.Stream stream, string fileName, DocumentInfo info, bool option)
 		{
-			base.WriteDocument (stream, fileName, info, option);
+			base.Save (stream, fileName, info, option);
 
 			writer.WriteDocument( stream );
 		}
@@ -140,7 +140,7 @@ namespace Core.Drawing.Document.Alt
 
 		System.Collections.IList IDocumentItem.Children
 		{
-			get {return PageList;}
+			get {return paths;}
 		}
 				
 		public System.Collections.IDictionary Properties

@@ -58,13 +58,13 @@ namespace Core.Drawing.Document.Alt
 			return this;
 		}
 
-		public override DrawingContext AppendCurve (Point control, Point end)
+		public DrawingContext AppendCurve (Point control, Point end)
 		{
-			path.AppendCurve (control.X, control.Y, end.X, end.Y);
+			path.AppendCurve (control.PosX, control.PosY, end.PosX, end.PosY);
 			return this;
 		}
 
-		public override DrawingContext AppendRaw (params double[] values)
+		public DrawingContext AppendRaw (params double[] values)
 		{
 			path.AppendRaw (values);
 			return this;
@@ -224,8 +224,9 @@ namespace Core.Drawing.Document.Alt
 			if (matrix.IsIdentity) return this;
 			
 			// A new state is opened unless the current one is a bare save state with no matrix
-			// yet, so each state holds at most one matrix.
-			if (currentState.Matrix != null || currentState.Flags != 0x01)
+			// and nothing drawn yet, so each state holds at most one matrix and it never reaches
+			// back to what was drawn before it.
+			if (currentState.Matrix != null || currentState.Flags != 0x01 || currentState.Elements.Count > 0)
 			{			
 				GraphicsState state = new GraphicsState ();
 				currentState.Elements.Add (state);
@@ -281,10 +282,10 @@ namespace Core.Drawing.Document.Alt
 		#endregion Path Methods
          
 		#region Stroke and Filling Methods
-		public override DrawingContext SetPattern(PageRegion region)
+		public DrawingContext SetPattern(PageRegion region)
 		{
 			// Follows the same rule as SetTransform: each state holds at most one pattern.
-			if (currentState.Pattern != null || currentState.Flags != 0x01)
+			if (currentState.Pattern != null || currentState.Flags != 0x01 || currentState.Elements.Count > 0)
 			{
 				GraphicsState state = new GraphicsState ();
 				currentState.Elements.Add (state);
@@ -294,7 +295,7 @@ namespace Core.Drawing.Document.Alt
 			currentState.Pattern = resources[region];
 			currentState.Flags |= ImageFlag;
 
-			return base.SetPattern( region );
+			return this;
 		}
 
 		internal void DrawShape (AltGraphicsBuilder source, BoundingBox bounds)
@@ -324,7 +325,7 @@ namespace Core.Drawing.Document.Alt
 			internal ResourceSet resources;
 			internal GraphicsState currentState;
 		
-			PathElement.PathData path;
+			internal PathElement.PathData path;
 		
 			Stack stack;
 		#endregion Fields

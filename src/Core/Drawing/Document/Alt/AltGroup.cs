@@ -17,36 +17,36 @@ namespace Core.Drawing.Document.Alt
 		public AltGroup (AltDocument owner, BoundingBox size, ResourceSet resources) : base (owner, size)
 		{
 			this.resources = resources;
-			base.DefaultContext = this[new PageOptions ()];
+			SetActiveStyle (this[new PageOptions ()]);
 		}
 
-		protected override DrawingContext CreateBuilder (PageOptions options)
+		protected override DrawingContext CreateStyle (PageOptions options)
 		{
 			return new AltGraphicsBuilder (this, options, resources);
 		}
 
 		/// <param name="source">Page to copy from</param>
 		/// <param name="target">Coordinates on page to start copying</param>
-		public override void Replicate (DocumentObject source, BoundingBox target, PageOptions options)
+		public override void AddPosition (DocumentObject source, BoundingBox target, PageOptions options)
 		{
 			// The placement transform is the current transform followed by the mapping from the
 			// source bounds onto the target rectangle.
-			AffineTransform transform = DefaultContext.State.Transform.Clone();
+			AffineTransform transform = ActiveStyle.State.Transform.Clone();
 			transform.Multiply (AffineTransform.BetweenRects (source.Bounds, target));
 			
-			DrawnPath path = new DrawnPath (this, transform, DefaultContext.Clip, StateStack.Clone () as System.Collections.Stack);
+			DrawnPath path = new DrawnPath (this, transform, ActiveStyle.Key, stateStack.Clone () as System.Collections.Stack);
 
 			source.Positions.Add (path);
-			Placements.Add (path);
+			states.Add (path);
 
 			// Only group sources have their builders replayed; any other source is recorded as a
 			// placement only.
 			if (source is AltGroup)
-				foreach (AltGraphicsBuilder builder in ((AltGroup) source).Contexts)
+				foreach (AltGraphicsBuilder builder in ((AltGroup) source).Layers)
 				{
 					// Each source builder is drawn into the matching builder here, picked by the
 					// builder key and the given options.
-					AltGraphicsBuilder context = (AltGraphicsBuilder) this[DocumentObject.GetKey (builder, options)];
+					AltGraphicsBuilder context = (AltGraphicsBuilder) this[DocumentObject.GetIndex (builder, options)];
 					
 					context.Begin ();
 					context.DrawShape (builder, target);

@@ -20,24 +20,24 @@ namespace Core.Drawing.Document.Alt
 		public AltPage (AltDocument owner, int index, BoundingBox size, ResourceSet resources) : base (owner, index, size)
 		{
 			this.resources = resources;
-			base.DefaultContext = this[new PageOptions ()];
+			SetActiveStyle (this[new PageOptions ()]);
 		}
 
-		protected override DrawingContext CreateBuilder (PageOptions options)
+		protected override DrawingContext CreateStyle (PageOptions options)
 		{
 			return new AltGraphicsBuilder (this, options, resources);
 		}
 
-		public override void Replicate (DocumentObject source, BoundingBox target, PageOptions options)
+		public override void RenderOverlays (DocumentObject source, BoundingBox target, PageOptions options)
 		{
 			// The current transform is combined with the mapping from the source bounds to the
 			// target, the same as in AltGroup.Replicate.
-			AffineTransform transform = DefaultContext.State.Transform.Clone ();
+			AffineTransform transform = ActiveStyle.State.Transform.Clone ();
 			transform.Multiply (AffineTransform.BetweenRects (source.Bounds, target));
 
-			DrawnPath placement = new DrawnPath (this, transform, DefaultContext.Clip, StateStack.Clone () as Stack);
+			DrawnPath placement = new DrawnPath (this, transform, ActiveStyle.Key, stateStack.Clone () as Stack);
 			source.Positions.Add (placement);
-			Placements.Add (placement);
+			states.Add (placement);
 
 			// Sources that are not groups are recorded as placements and nothing is drawn for
 			// them.
@@ -45,9 +45,9 @@ namespace Core.Drawing.Document.Alt
 			if (group == null)
 				return;
 
-			foreach (AltGraphicsBuilder builder in group.Contexts)
+			foreach (AltGraphicsBuilder builder in group.Layers)
 			{
-				AltGraphicsBuilder copy = (AltGraphicsBuilder) this[DocumentObject.GetKey (builder, options)];
+				AltGraphicsBuilder copy = (AltGraphicsBuilder) this[DocumentObject.GetIndex (builder, options)];
 				copy.Begin ();
 				copy.DrawShape (builder, target);
 				copy.End ();
@@ -58,7 +58,7 @@ namespace Core.Drawing.Document.Alt
 
 		public IDocumentItem Content
 		{
-			get {return Container as IDocumentItem;}
+			get {return Document as IDocumentItem;}
 		}
 
 		public DocumentObject Viewport
@@ -66,7 +66,12 @@ namespace Core.Drawing.Document.Alt
 			get {return viewport;}
 		}
 
-		public AffineTransform Scale
+		public BoundingBox Origin
+		{
+			get {return Bounds;}
+		}
+
+		public PageAttributes Scale
 		{
 			get {return scale;}
 		}
@@ -88,7 +93,7 @@ namespace Core.Drawing.Document.Alt
 
 		public int Index
 		{
-			get {return PageNumber;}
+			get {return index;}
 		}
 
 		#endregion Properties
@@ -106,7 +111,7 @@ namespace Core.Drawing.Document.Alt
 		private ResourceSet resources;
 		internal string PageName;
 		private DocumentObject viewport;
-		private AffineTransform scale;
+		private PageAttributes scale;
 		private PageOptions margins;
 		private IVisibilityRule visibility;
 		private IList pages;

@@ -35,28 +35,28 @@ namespace Core.Drawing.Document.Alt
 			ProcessPages ();
 			ProcessContainers ();
 
-			OutlineTree outline = document.RenderContext.GetOutline (document);
+			OutlineTree outline = document.Options.GetOutline (document);
 			// GetOutline is assumed to return non-null; only its item count is checked.
 			if (outline.Items.Count > 0)
 				ProcessBookmarks (outline);
 
-			IList entries = document.RenderContext.GetEntries (document);
+			IList entries = document.Options.GetEntries (document);
 			if (entries != null && entries.Count > 0)
 				ProcessEntries (entries);
 
-			IDictionary namedItems = document.RenderContext.GetNamedItems (document);
+			IDictionary namedItems = document.Options.GetNamedItems (document);
 			if (namedItems != null)
 				ProcessNamedItems (namedItems);
 		}
 
 		protected virtual void ProcessContainers ()
 		{
-			foreach (IDocumentItem item in document.Containers)
+			foreach (IDocumentItem item in document.PlacedDocuments)
 			{
 				foreach (ItemRecord record in item.Properties.Values)
 				{
 					// GetPositions is assumed non-null; empty arrays are skipped.
-					PagePosition[] positions = document.RenderContext.GetPositions (record);
+					PagePosition[] positions = document.Options.GetPositions (record);
 					if (positions.Length > 0)
 						ProcessRecords (positions);
 				}
@@ -206,7 +206,7 @@ namespace Core.Drawing.Document.Alt
 
 		protected virtual void ProcessGroup (AltGroup group, ImageResource resource)
 		{
-			ProcessPlacements (group.Contexts);
+			ProcessPlacements (group.Layers);
 		}
 
 		protected virtual void ProcessBuilder (AltGraphicsBuilder builder, ImageResource resource)
@@ -261,9 +261,9 @@ namespace Core.Drawing.Document.Alt
 
 		protected virtual void ProcessPage (AltPage page)
 		{
-			ProcessPlacements (page.Contexts);
+			ProcessPlacements (page.Layers.GetValueList ());
 
-			ArrayList layers = page.GetLayers ();
+			ArrayList layers = page.CollectPageObjects ();
 			// Layers are sorted before output, so they are written in sort order rather than the
 			// order they were added.
 			layers.Sort ();

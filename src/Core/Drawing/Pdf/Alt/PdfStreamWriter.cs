@@ -137,17 +137,20 @@ namespace Core.Drawing.Pdf.Alt
 				value *= -1d;
 				Write ('-');
 			}
+			value = Math.Round (value, 4);
 
 			Write ((int) Math.Floor (value));
 			value -= (int) Math.Floor (value);
 
-			// Fractions below 0.1 are dropped. Otherwise four digits are written without leading
-			// zeros, e.g. 2.5 gives "2.5000" and 2.25 gives "2.2500".
-			if (value >= 0.1)
+			// Four decimals are written, rounded, with their leading zeros: 2.5 gives "2.5000" and
+			// 2.05 gives "2.0500"; a fraction below 0.00005 is dropped.
+			int fraction = (int) Math.Round (value * 10000d);
+			if (fraction > 0)
 			{
 				Write ('.');
-				value *= 10000d;
-				Write ((int) Math.Floor (value));
+				for (int scale = 1000; scale > fraction; scale /= 10)
+					Write ('0');
+				Write (fraction);
 			}
 		}
 
@@ -155,10 +158,10 @@ namespace Core.Drawing.Pdf.Alt
 		{
 			Write ('[');
 			double[] values = new double[4];
-			values[0] = box.X;
-			values[1] = box.Y;
-			values[2] = box.Width;
-			values[3] = box.Height;
+			values[0] = box.Left;
+			values[1] = box.Bottom;
+			values[2] = box.Right;
+			values[3] = box.Top;
 			Write (values);
 			Write (']');
 			WriteSpace ();

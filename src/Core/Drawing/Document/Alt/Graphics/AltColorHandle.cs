@@ -1,5 +1,6 @@
 using System;
 using App.Core;
+using Reader.Drawing;
 using Reader.Drawing.Colors; using Core.Drawing.Document.Alt.Resources;
 
 namespace  Core.Drawing.Document.Alt.Graphics
@@ -20,7 +21,7 @@ namespace  Core.Drawing.Document.Alt.Graphics
 
 			if ((handle.colorResource.Color as IColor).Profile.Name == "GradientCS")
 			{
-				handle.colorResource.Color = (handle.colorResource.Color as GradientBrush).Bind(bounds, GradientBrush.DefaultExtend);
+				handle.colorResource.Color = (handle.colorResource.Color as GradientBrush).Resolve(bounds, GradientBrush.DefaultMode);
 			}
 
 			return handle;
