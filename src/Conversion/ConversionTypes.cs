@@ -7,6 +7,7 @@ namespace Conversion
         Html2 = 2,
         Tiff2 = 3,
         ImagePages = 4,
+        Alt = 5,
     }
 
     internal delegate void PageStartedHandler(string page, double number);
