@@ -76,7 +76,7 @@ namespace App.RecentFiles {
 					messagesItem = new CommandHost("&Messages", new EventHandler(OnTogglePane)),
 					logItem = new CommandHost("&Log", new EventHandler(OnTogglePane))),
 				Menu("&Help",
-					Disabled(new CommandHost("&Register...")))
+					new CommandHost("&Register...", new EventHandler(OnRegister)))
 			});
 			// Exit and the two option dialogs have their jobs in the build; the others wait for the
 			// document operations
@@ -255,6 +255,15 @@ namespace App.RecentFiles {
 					session.Mode = permissions.Permissions;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The licence code validates the serial number typed there; a refused one leaves the run
+		/// an evaluation run.
+		/// </summary>
+		void OnRegister(object sender, EventArgs e) {
+			using(RegistrationForm form = new RegistrationForm(typeof(MainForm).Assembly))
+				form.ShowDialog(this);
 		}
 
 		void OnToggleToolbar(object sender, EventArgs e) {

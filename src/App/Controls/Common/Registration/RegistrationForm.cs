@@ -219,8 +219,20 @@ namespace App.Controls.Common.Registration {
 
         private void m_RegisterButton_Click(object sender, EventArgs e)
         {
-
-
+			// The serial number goes to the licence code as the key of this run, which validates it
+			string previousKey = App.Core.Security.CurrentKey;
+			string serial = String.Join("-", new string[] { m_Section1TB.Text, m_Section2TB.Text, m_Section3TB.Text, m_Section4TB.Text });
+			App.Core.Security.Load(serial);
+			App.Core.Security.Invoke("a", new object[] { App.Core.LicenseKeyParser.Parse(App.Core.Security.CurrentKey), Assembly.GetExecutingAssembly() });
+			if (App.Core.LicenseState.IsEvaluation()) {
+				// Refused: the run goes on with the key it had, and the form stays open
+				App.Core.Security.Load(previousKey);
+				DialogResult = DialogResult.None;
+				MessageBox.Show(this, "The serial number was not accepted. The program stays an evaluation version.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return;
+			}
+			App.Core.LicenseStore.Key = serial;
+			App.Core.LicenseStore.KeyChanged = true;
         }
 
 		/// <summary>
