@@ -84,5 +84,16 @@ namespace App.Tests
 			Assert.Equal(keyBefore, Security.CurrentKey);
 			Assert.Null(LicenseStore.Key);
 		}
+
+		[Fact]
+		public void DontShowAgainBoxCannotSetItsHookUnderMono()
+		{
+			// Mono has no SetWindowsHookEx in user32: Show fails before any box opens
+			DontShowAgainMessageBox box = new DontShowAgainMessageBox();
+			box.DontShowAgain = true;
+			Assert.Throws<EntryPointNotFoundException>(() => box.Show("text", "caption"));
+			Assert.Empty(Application.OpenForms);
+			Assert.True(box.DontShowAgain);
+		}
 	}
 }

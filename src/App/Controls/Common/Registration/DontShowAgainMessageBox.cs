@@ -90,7 +90,7 @@ namespace App.Controls.Common.Registration
 
 		/// <summary>
 		/// Read by the code that adds the checkbox to preset it, and rewritten from the checkbox
-		/// when the activate event for the tracked box arrives.
+		/// when the destroy event for the tracked box arrives.
 		/// </summary>
 		public bool DontShowAgain
 		{
@@ -225,7 +225,7 @@ namespace App.Controls.Common.Registration
 			}
 		}//end OnWindowCreated
 
-		private void OnWindowActivated(object sender,App.Hooks.WindowEventArgs e)
+		private void OnWindowDestroyed(object sender,App.Hooks.WindowEventArgs e)
 		{
 			//user closed the box
 			if (e.Handle == this.dialogHandle)
@@ -241,9 +241,9 @@ namespace App.Controls.Common.Registration
 				this.dialogHandle = IntPtr.Zero;
 				this.checkBoxHandle = IntPtr.Zero;				
 			}
-		}//end OnWindowActivated
+		}//end OnWindowDestroyed
 
-		private void OnWindowDestroyed(object sender,App.Hooks.WindowEventArgs e)
+		private void OnWindowActivated(object sender,App.Hooks.WindowEventArgs e)
 		{
 			//check this is only in case there is a change in its title
 			if (this.dialogHandle != e.Handle)
@@ -308,7 +308,7 @@ namespace App.Controls.Common.Registration
 			// WM_SETFONT call above passes 1 so the control redraws with the font.
 			SendMessage(this.checkBoxHandle,BmSetCheck,new System.IntPtr(this.dontShowAgain ? 1 : 0),System.IntPtr.Zero);
 
-		}//end OnWindowDestroyed		
+		}//end OnWindowActivated		
 
 		#endregion
 
