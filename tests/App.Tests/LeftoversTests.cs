@@ -1,10 +1,14 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
+using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using App.Controls.Common.Registration;
 using App.Core;
+using ICSharpCode.SharpZipLib.Core;
+using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
 
 namespace App.Tests
@@ -94,6 +98,65 @@ namespace App.Tests
 			Assert.Throws<EntryPointNotFoundException>(() => box.Show("text", "caption"));
 			Assert.Empty(Application.OpenForms);
 			Assert.True(box.DontShowAgain);
+		}
+
+		static byte[] Zip(params string[] namesAndTexts)
+		{
+			MemoryStream data = new MemoryStream();
+			using (ZipOutputStream zip = new ZipOutputStream(data)) {
+				for (int i = 0; i < namesAndTexts.Length; i += 2) {
+					zip.PutNextEntry(new ZipEntry(namesAndTexts[i]));
+					byte[] text = Encoding.ASCII.GetBytes(namesAndTexts[i + 1]);
+					zip.Write(text, 0, text.Length);
+				}
+			}
+			return data.ToArray();
+		}
+
+		[Fact]
+		public void ArchiveShellsListAndReadAZipMadeWithSharpZipLib()
+		{
+			byte[] data = Zip("a.txt", "first entry", "dir/b.txt", "second entry");
+			ArrayList tested = new ArrayList();
+			App.Archive.CheckResultHandler check = (status, message) => {
+				if (status.Operation == TestOperation.EntryComplete)
+					tested.Add(status.Entry.Name);
+			};
+			using (ZipFile zip = new ZipFile(new MemoryStream(data))) {
+				Assert.True(zip.TestArchive(true, TestStrategy.FindAllErrors, new ZipTestResultHandler(check)));
+				Assert.Equal(new object[] { "a.txt", "dir/b.txt" }, tested.ToArray());
+			}
+
+			string folder = Path.Combine(Path.GetTempPath(), "archive-" + Guid.NewGuid().ToString("N"));
+			ArrayList read = new ArrayList();
+			App.Notifications.ItemEventHandler item = (sender, e) => read.Add(Path.GetFileName(e.Name));
+			FastZipEvents events = new FastZipEvents();
+			events.ProcessFile = new ProcessFileHandler(item);
+			try {
+				new FastZip(events).ExtractZip(new MemoryStream(data), folder, FastZip.Overwrite.Always, null, null, null, false, true);
+				Assert.Equal(new object[] { "a.txt", "b.txt" }, read.ToArray());
+				Assert.Equal("second entry", File.ReadAllText(Path.Combine(folder, "dir/b.txt")));
+			}
+			finally {
+				if (Directory.Exists(folder))
+					Directory.Delete(folder, true);
+			}
+		}
+
+		[Fact]
+		public void DamagedZipEntryIsReportedToTheCheckHandler()
+		{
+			byte[] data = Zip("a.txt", "first entry of some length");
+			// Inside the stored data of the entry, after its 30-byte local header and name
+			data[40] ^= 0xFF;
+			ArrayList messages = new ArrayList();
+			App.Archive.CheckResultHandler check = (status, message) => {
+				if (message != null)
+					messages.Add(message);
+			};
+			using (ZipFile zip = new ZipFile(new MemoryStream(data)))
+				Assert.False(zip.TestArchive(true, TestStrategy.FindAllErrors, new ZipTestResultHandler(check)));
+			Assert.NotEmpty(messages);
 		}
 	}
 }

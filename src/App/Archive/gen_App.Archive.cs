@@ -1,4 +1,7 @@
 using System;
+// The zip entry and test status are those of SharpZipLib
+using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
+using CheckStatus = ICSharpCode.SharpZipLib.Zip.TestStatus;
 
 namespace App.Archive
 {

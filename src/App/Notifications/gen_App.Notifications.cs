@@ -1,3 +1,8 @@
+// The event data are those of SharpZipLib's file system scanner
+using ItemEventArgs = ICSharpCode.SharpZipLib.Core.ScanEventArgs;
+using ProgressEventArgs = ICSharpCode.SharpZipLib.Core.ProgressEventArgs;
+using FailureEventArgs = ICSharpCode.SharpZipLib.Core.ScanFailureEventArgs;
+
 namespace App.Notifications
 {
     /// <summary>

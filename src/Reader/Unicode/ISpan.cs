@@ -11,15 +11,6 @@ using Core.Drawing.Document.Alt.Graphics;
 
 namespace Reader.Unicode
 {
-	internal enum ElementKind
-	{
-		Empty,
-		Text,
-		Container,
-		Image,
-		Custom,
-	}
-
 	/// <summary>
 	/// Stored as a byte; members keep their ordinal order from 0, so R is 3, B is 15 and None is
 	/// 19, and inserting a member shifts every later value.

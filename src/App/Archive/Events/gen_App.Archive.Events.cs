@@ -1,3 +1,7 @@
+// The archive and entry are SharpZipLib's tar archive and tar entry
+using ArchiveScanner = ICSharpCode.SharpZipLib.Tar.TarArchive;
+using ArchiveEntry = ICSharpCode.SharpZipLib.Tar.TarEntry;
+
 namespace App.Archive.Events
 {
     /// <summary>

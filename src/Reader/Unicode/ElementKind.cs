@@ -1,0 +1,11 @@
+namespace Reader.Unicode
+{
+	internal enum ElementKind
+	{
+		Empty,
+		Text,
+		Container,
+		Image,
+		Custom,
+	}
+}
