@@ -1,12 +1,15 @@
 using System;
 using System.Collections;
+using System.ComponentModel;
 using System.IO;
 using System.Reflection;
 using System.Text;
 using System.Threading;
 using System.Windows.Forms;
 using App.Controls.Common.Registration;
+using App.Controls.Configuration;
 using App.Core;
+using App.Designers.Layout;
 using ICSharpCode.SharpZipLib.Core;
 using ICSharpCode.SharpZipLib.Zip;
 using Xunit;
@@ -157,6 +160,61 @@ namespace App.Tests
 			using (ZipFile zip = new ZipFile(new MemoryStream(data)))
 				Assert.False(zip.TestArchive(true, TestStrategy.FindAllErrors, new ZipTestResultHandler(check)));
 			Assert.NotEmpty(messages);
+		}
+
+		[Fact]
+		public void PreferencesAppliedInTheDialogAreSavedAndReadBackByANewHolder()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "preferences-" + Guid.NewGuid().ToString("N") + ".xml");
+			try {
+				RunOnUiThread(() => {
+					MenuBar menuBar = new MenuBar();
+					CommandHost view = new CommandHost("&View");
+					CommandHost log = new CommandHost("&Log");
+					log.Checked = true;
+					view.Items.Add(log);
+					menuBar.Items.Add(view);
+					SettingsStore store = SettingsStore.LoadFromFile(path, menuBar);
+					ApplicationPreferences target = new ApplicationPreferences(store);
+					using (App.Controls.Configuration.ConfigurationDialog dialog = new App.Controls.Configuration.ConfigurationDialog(target)) {
+						dialog.ApplyConfiguration += (s, e) => SettingsStore.WriteToFile(path, store);
+						// The grid's object, edited as the user does it: by display name, through the converters
+						object edited = ((PropertyGrid)Field(Field(dialog, "m_ConfigurationEditor"), "m_ConfigGrid")).SelectedObject;
+						PropertyDescriptorCollection properties = TypeDescriptor.GetProperties(edited);
+						Assert.Equal("Configuration File", properties[0].DisplayName);
+						Assert.Equal("Show Status Bar", properties[1].DisplayName);
+						Assert.Equal("Yes", properties[1].Converter.ConvertTo(properties[1].GetValue(edited), typeof(string)));
+						properties[0].SetValue(edited, "/tmp/other.conf");
+						properties[1].SetValue(edited, properties[1].Converter.ConvertFrom("No"));
+						Assert.True(target.ShowStatusBar);
+						dialog.GetType().GetMethod("m_ApplyButton_Click", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(dialog, new object[] { null, EventArgs.Empty });
+					}
+					Assert.Equal("/tmp/other.conf", target.ConfigFile);
+				});
+				ApplicationPreferences read = new ApplicationPreferences(SettingsStore.LoadFromFile(path, null));
+				Assert.Equal("/tmp/other.conf", read.ConfigFile);
+				Assert.False(read.ShowStatusBar);
+				Assert.Equal(new object[] { "&Log" }, ((ArrayList)read.Schema.SelectedChildren["&View"]).ToArray());
+			}
+			finally {
+				File.Delete(path);
+			}
+		}
+
+		[Fact]
+		public void BrokenPreferencesFileGivesTheDefaults()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "preferences-" + Guid.NewGuid().ToString("N") + ".xml");
+			try {
+				File.WriteAllText(path, "<SOAP-ENV:Envelope");
+				ApplicationPreferences read = new ApplicationPreferences(SettingsStore.LoadFromFile(path, new MenuBar()));
+				Assert.True(read.ShowStatusBar);
+				Assert.EndsWith(Path.Combine("conf", "default.conf"), read.ConfigFile);
+				Assert.Empty(read.ApplicationSettings.DictKeys);
+			}
+			finally {
+				File.Delete(path);
+			}
 		}
 	}
 }

@@ -589,6 +589,13 @@ namespace App.Core {
 		public class DisplayNameAttribute : System.ComponentModel.DisplayNameAttribute {
 			public DisplayNameAttribute(string displayName) : base(displayName) {
 			}
+
+			/// <summary>
+			/// The name itself, as the preferences' property grid and enum converter read it.
+			/// </summary>
+			public override string ToString() {
+				return DisplayName;
+			}
 		}
 
 		/// <summary>

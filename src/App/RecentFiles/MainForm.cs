@@ -41,6 +41,8 @@ namespace App.RecentFiles {
 		// The session's config file and PDF permissions, as the recent files list keeps them
 		internal Settings session = new Settings();
 		internal DocumentInfo permissions;
+		// The preferences, kept with the menu bar's state
+		internal App.Controls.Configuration.SettingsStore preferences;
 
 		public MainForm() {
 			this.Text = Application.ProductName;
@@ -70,7 +72,8 @@ namespace App.RecentFiles {
 					Command(EditConfigurationId, "Edit &Configuration...", Shortcut.None),
 					Command(PermissionsId, "&Permissions...", Shortcut.None),
 					new CommandHost("-"),
-					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar))),
+					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar)),
+					new CommandHost("P&references...", new EventHandler(OnPreferences))),
 				Menu("&View",
 					toolbarItem = new CommandHost("&Toolbar", new EventHandler(OnToggleToolbar)),
 					messagesItem = new CommandHost("&Messages", new EventHandler(OnTogglePane)),
@@ -113,6 +116,9 @@ namespace App.RecentFiles {
 			if(toolbarConfiguration == null)
 				toolbarConfiguration = new MainToolbarConfiguration();
 			ApplyToolbar();
+
+			preferences = App.Controls.Configuration.SettingsStore.LoadFromFile(PreferencesFile, menuBar);
+			ApplyPreferences();
 		}
 
 		/// <summary>
@@ -158,6 +164,15 @@ namespace App.RecentFiles {
 		internal static string ToolbarFile {
 			get {
 				return Path.Combine(Application.StartupPath, "toolbar.xml");
+			}
+		}
+
+		/// <summary>
+		/// Where the preferences are kept, beside the recent files list.
+		/// </summary>
+		internal static string PreferencesFile {
+			get {
+				return Path.Combine(Application.StartupPath, "preferences.xml");
 			}
 		}
 
@@ -264,6 +279,28 @@ namespace App.RecentFiles {
 		void OnRegister(object sender, EventArgs e) {
 			using(RegistrationForm form = new RegistrationForm(typeof(MainForm).Assembly))
 				form.ShowDialog(this);
+		}
+
+		void OnPreferences(object sender, EventArgs e) {
+			using(App.Controls.Configuration.ConfigurationDialog dialog = new App.Controls.Configuration.ConfigurationDialog(new App.Controls.Configuration.ApplicationPreferences(preferences))) {
+				dialog.ApplyConfiguration += new EventHandler(OnApplyPreferences);
+				dialog.ShowDialog(this);
+			}
+		}
+
+		/// <summary>
+		/// Apply and OK: the preferences take effect and are saved with the menu bar's state.
+		/// </summary>
+		void OnApplyPreferences(object sender, EventArgs e) {
+			ApplyPreferences();
+			preferences.Schema.CaptureGroupStates(menuBar);
+			App.Controls.Configuration.SettingsStore.WriteToFile(PreferencesFile, preferences);
+		}
+
+		void ApplyPreferences() {
+			App.Controls.Configuration.ApplicationPreferences values = new App.Controls.Configuration.ApplicationPreferences(preferences);
+			session.ConfigFile = values.ConfigFile;
+			statusBar.Visible = values.ShowStatusBar;
 		}
 
 		void OnToggleToolbar(object sender, EventArgs e) {

@@ -3,6 +3,7 @@ using System.ComponentModel;
 using System.Drawing.Design;
 using System.Collections;
 using App.Designers.Layout;
+using DisplayNameAttribute = App.Core.ConfigurableObject.DisplayNameAttribute;
 
 namespace App.Controls.Configuration {
 	/// <summary>

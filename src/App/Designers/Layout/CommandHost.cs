@@ -28,6 +28,7 @@ namespace App.Designers.Layout
 		private bool enabled = true;
 		private bool visible = true;
 		private bool isChecked;
+		private bool checkable;
 		private Shortcut shortcut = Shortcut.None;
 		private Image image;
 		private MenuItemCollection2 items = new MenuItemCollection2();
@@ -78,7 +79,44 @@ namespace App.Designers.Layout
 		public bool Checked
 		{
 			get { return isChecked; }
-			set { if (isChecked != value) { isChecked = value; OnPropertyChanged(Property.Checked); } }
+			set { checkable = true; if (isChecked != value) { isChecked = value; OnPropertyChanged(Property.Checked); } }
+		}
+
+		/// <summary>
+		/// An item given a check state shows a check mark; the preferences keep which are checked.
+		/// </summary>
+		public bool IsCheckable
+		{
+			get { return checkable; }
+		}
+
+		public bool IsChecked
+		{
+			get { return isChecked; }
+		}
+
+		/// <summary>
+		/// A menu of its own items, as the preferences keep the menu bar's groups: by their text,
+		/// their open drop-down and whether they can be opened.
+		/// </summary>
+		public bool IsGroup
+		{
+			get { return items.Count > 0; }
+		}
+
+		public bool IsExpanded
+		{
+			get { return items.Expanded; }
+		}
+
+		public object Key
+		{
+			get { return text; }
+		}
+
+		public bool? State
+		{
+			get { return enabled; }
 		}
 
 		public Shortcut Shortcut
