@@ -216,5 +216,14 @@ namespace App.Tests
 				File.Delete(path);
 			}
 		}
+
+		[Fact]
+		public void EnumMembersShowInTheGridUnderTheirDisplayNames()
+		{
+			App.Controls.Configuration.EnumConverter converter = new App.Controls.Configuration.EnumConverter(typeof(DocumentHistory.ShowDocumentMode));
+			Assert.Equal("Show Previous Active Document", converter.ConvertTo(null, null, DocumentHistory.ShowDocumentMode.ShowPrevious, typeof(string)));
+			Assert.Equal(DocumentHistory.ShowDocumentMode.ShowFirst, converter.ConvertFrom(null, null, "Show First Document"));
+			Assert.Equal(DocumentHistory.ShowDocumentMode.ShowLast, converter.ConvertFrom(null, null, "ShowLast"));
+		}
 	}
 }
