@@ -5,6 +5,6 @@ namespace Core.Xml
 {
 	internal interface IXmlDocument : IXmlElement
 	{
-		n24CD Factory { get; }
+		FactoryDefault Factory { get; }
 	}
 }

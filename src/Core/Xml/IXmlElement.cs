@@ -8,7 +8,7 @@ namespace Core.Xml
 {
 	internal interface IXmlElement
 	{
-		AttributeName Name { get; }
+		QualifiedName Name { get; }
 
 		IXmlDocument Owner2 { get; }
 
@@ -21,7 +21,7 @@ namespace Core.Xml
 		/// <summary>
 		/// Contents are loaded through the factory supplied by the caller.
 		/// </summary>
-		void Load( IList contents, Element element, object state, n24CD factory );
+		void Load( IList contents, Element element, object state, FactoryDefault factory );
 
 		IXmlElement CreateChild( IXmlAttributeCollection attributes, IList contents, Recorder recorder );
 	}

@@ -12,10 +12,10 @@ namespace Core.Xml
 		/// Each Apply returns a new NumericAttribute.
 		/// </summary>
 		NumericAttribute Apply( IXmlContext context, double value );
-		NumericAttribute Apply( IXmlContext context, AttributeName name );
-		NumericAttribute Apply( IXmlContext context, AttributeName name, AttributeName key );
+		NumericAttribute Apply( IXmlContext context, QualifiedName name );
+		NumericAttribute Apply( IXmlContext context, QualifiedName name, QualifiedName key );
 
-		double Measure( IXmlContext context, AttributeName name );
+		double Measure( IXmlContext context, QualifiedName name );
 
 		bool IsCompatible( IXmlAttribute other );
 	}
@@ -31,9 +31,9 @@ namespace Core.Xml
 
 		IXmlAttribute Resolve( IXmlKeyAttribute key );
 
-		AttributeHandler GetHandler( AttributeName name );
+		AttributeHandler GetHandler( QualifiedName name );
 
-		double GetDouble( AttributeName name );
+		double GetDouble( QualifiedName name );
 
 		object GetValue();
 	}
@@ -45,7 +45,7 @@ namespace Core.Xml
 
 	internal interface IXmlKeyAttribute : IXmlAttribute
 	{
-		AttributeName Key { get; }
+		QualifiedName Key { get; }
 	}
 
 	internal interface IXmlStringAttribute : IXmlAttribute
@@ -54,17 +54,17 @@ namespace Core.Xml
 	}
 
 	/// <summary>
-	/// The indexer and Remove are keyed by AttributeName, one value per name.
+	/// The indexer and Remove are keyed by QualifiedName, one value per name.
 	/// </summary>
 	internal interface IXmlAttributeCollection
 	{
-		void Add( AttributeName name, IXmlAttribute value );
+		void Add( QualifiedName name, IXmlAttribute value );
 
 		int Count { get; }
 
-		void Remove( AttributeName name );
+		void Remove( QualifiedName name );
 
-		IXmlAttribute this[ AttributeName name ]{ get; set; }
+		IXmlAttribute this[ QualifiedName name ]{ get; set; }
 
 		NameDictionary Names { get; }
 

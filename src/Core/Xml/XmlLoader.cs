@@ -23,7 +23,7 @@ namespace Core.Xml
 		// Log that collects the errors and warnings
 		protected Recorder ErrorLog;
 
-		protected XmlTree Tree;    // top element result
+		protected XmlElement Tree;    // top element result
 
 		protected abstract void ReadBody( System.Xml.XmlReader reader );
 
@@ -224,7 +224,7 @@ namespace Core.Xml
 		/// Result element may be null if something fails, so
 		/// always expect it.
 		/// </summary>
-		public virtual XmlTree GetTree()
+		public virtual XmlElement GetTree()
 		{
 			return Tree;
 		}

@@ -104,7 +104,7 @@ namespace Xml.Parsing {
 			// nothing
 		}
 
-		public virtual IXmlElement ParseElement( AttributeName @class, IXmlElement parent, object option ) {
+		public virtual IXmlElement ParseElement( QualifiedName @class, IXmlElement parent, object option ) {
 			Element element = new Element( @class, parent, this.element, lineInfo );
 			return ParseElementContent( element, parent, option );
 		}
@@ -121,7 +121,7 @@ namespace Xml.Parsing {
 				// The attribute set is created only when at least one attribute exists, so an
 				// element without attributes gets null.
 				attrList = new AttributeSet( attributeNames );
-				AttributeName class_ = attributeNames[xmlReader.Name];
+				QualifiedName class_ = attributeNames[xmlReader.Name];
 				IXmlAttribute value = ParseAttribute( class_, element, attrList, xmlReader.Value );
 				// A handler that returns null drops the attribute from the set.
 				if( value != null ) {
@@ -221,7 +221,7 @@ namespace Xml.Parsing {
 
 		//*********************
 
-		public virtual IXmlAttribute ParseAttribute( AttributeName aName, IXmlElement element, IXmlAttributeCollection insertTo, string value ) {
+		public virtual IXmlAttribute ParseAttribute( QualifiedName aName, IXmlElement element, IXmlAttributeCollection insertTo, string value ) {
 			// A handler registered for the attribute name takes priority over the default string
 			// parsing.
 			if( attributeHandlers != null ) {
@@ -235,17 +235,17 @@ namespace Xml.Parsing {
 			return ParseAttributeDefault( aName, element, this, insertTo, value, lineInfo );
 		}
 
-		public static IXmlAttribute ParseAttributeDefault( AttributeName aName, IXmlElement element, Factory Fc, IXmlAttributeCollection insertTo, string value, IXmlLineInfo lineInfo ) {
+		public static IXmlAttribute ParseAttributeDefault( QualifiedName aName, IXmlElement element, Factory Fc, IXmlAttributeCollection insertTo, string value, IXmlLineInfo lineInfo ) {
 			return new String( value );
 		}
 
 		/// <summary>
-		/// The element's Generator decides how it is built: an ElementHandler gets the reader, an
+		/// The element's Handler decides how it is built: an ElementHandler gets the reader, an
 		/// AttributeHandler gets the option, and with neither a plain Element is parsed.
 		/// </summary>
 		public virtual IXmlElement ParseChildElement( IXmlElement parent, object option ) {
-			AttributeName class_ = elementNames[xmlReader.LocalName];
-			object value = class_.Generator;
+			QualifiedName class_ = elementNames[xmlReader.LocalName];
+			object value = class_.Handler;
 			if( value != null ) {
 				ElementHandler handler = value as ElementHandler;
 				if( handler != null ) {
@@ -264,8 +264,8 @@ namespace Xml.Parsing {
 		/// Looks up by Name, not LocalName, which for text nodes gives the reader's text node name.
 		/// </summary>
 		public virtual IXmlElement ParseTextNode( IXmlElement parent, object option ) {
-			AttributeName class_ = elementNames[xmlReader.Name];
-			object value = class_.Generator;
+			QualifiedName class_ = elementNames[xmlReader.Name];
+			object value = class_.Handler;
 			if( value != null ) {
 				ElementHandler handler = value as ElementHandler;
 				if( handler != null ) {
@@ -297,7 +297,7 @@ namespace Xml.Parsing {
 				}
 			}
 
-			AttributeName @class = elementNames[xmlReader.LocalName];
+			QualifiedName @class = elementNames[xmlReader.LocalName];
 
 			// A handler registered for the root name builds the document; a result that is not an
 			// IXmlDocument comes back as null.

@@ -8,9 +8,9 @@ namespace Xml.Parsing
     /// Builds an element for a parsed name, and gets the reader, parent and line info so an element
     /// can read further input and report where it came from.
     /// </summary>
-    internal delegate IXmlElement ElementHandler(AttributeName name, XmlReader reader, Factory factory, IXmlElement parent, IXmlDocument document, IXmlLineInfo lineInfo);
+    internal delegate IXmlElement ElementHandler(QualifiedName name, XmlReader reader, Factory factory, IXmlElement parent, IXmlDocument document, IXmlLineInfo lineInfo);
 
-    internal delegate XmlAttributeNode AttributeHandler(AttributeName name, IXmlElement element, Factory factory, IXmlAttributeCollection attributes, string value);
+    internal delegate IXmlAttribute AttributeHandler(QualifiedName name, IXmlElement element, Factory factory, IXmlAttributeCollection attributes, string value);
 }
 
 namespace Xml.Parsing.Elements
@@ -23,7 +23,7 @@ namespace Xml.Parsing.Elements
 
         IXmlElement ParseTextNode(IXmlElement parent, object node);
 
-        XmlAttributeNode ParseAttribute(AttributeName name, IXmlElement element, IXmlAttributeCollection attributes, string value);
+        IXmlAttribute ParseAttribute(QualifiedName name, IXmlElement element, IXmlAttributeCollection attributes, string value);
 
         IXmlLineInfo LineInfo { get; }
 
@@ -38,5 +38,5 @@ namespace Xml.Parsing.Elements
     /// This delegate shares its name with Xml.Parsing.AttributeHandler but differs in signature, so
     /// the namespace chooses which one is meant.
     /// </summary>
-    internal delegate IXmlElement AttributeHandler(AttributeName name, IXmlElement parent, IElementParser parser, object node);
+    internal delegate IXmlElement AttributeHandler(QualifiedName name, IXmlElement parent, IElementParser parser, object node);
 }

@@ -13,13 +13,13 @@ namespace Xml.Parsing {
 		//  Fields
 		//*************
 
-		protected readonly AttributeName node;
+		protected readonly QualifiedName node;
 
 		//*************
 		//  Construct
 		//*************
 
-		public Name( AttributeName className ) {
+		public Name( QualifiedName className ) {
 			node = className;
 		}
 
@@ -35,7 +35,7 @@ namespace Xml.Parsing {
 		//  Public method
 		//*********************
 
-		public AttributeName Key {
+		public QualifiedName Key {
 			get {
 				return node;
 			}
@@ -74,7 +74,7 @@ namespace Xml.Parsing {
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, AttributeName enclosure ) {
+		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, QualifiedName enclosure ) {
 			if( Fc != null ) {
 				IXmlAttribute value = Fc.Resolve( this );
 				if( value.Type == -1 ) {
@@ -84,7 +84,7 @@ namespace Xml.Parsing {
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, AttributeName enclosure, AttributeName point ) {
+		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, QualifiedName enclosure, QualifiedName point ) {
 			if( Fc != null ) {
 				IXmlAttribute value = Fc.Resolve( this );
 				if( value.Type == -1 ) {
@@ -94,7 +94,7 @@ namespace Xml.Parsing {
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		double IXmlAttribute.Measure( IXmlContext Fc, AttributeName enclosure ) {
+		double IXmlAttribute.Measure( IXmlContext Fc, QualifiedName enclosure ) {
 			return double.NaN;
 		}
 

@@ -17,7 +17,7 @@ namespace Xml.Parsing {
 		//  Construct
 		//*****************
 
-		public RootElement( AttributeName @class, IXmlLineInfo lineInfo, Elements.FactoryDefault factory ) : base( @class, null, null, lineInfo ) {
+		public RootElement( QualifiedName @class, IXmlLineInfo lineInfo, Elements.FactoryDefault factory ) : base( @class, null, null, lineInfo ) {
 			// The root is its own document, so children created under it can reach the document
 			// through this element.
 			Document = this;

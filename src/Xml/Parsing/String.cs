@@ -48,17 +48,17 @@ namespace Xml.Parsing {
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, AttributeName enclosure ) {
+		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, QualifiedName enclosure ) {
 			// 不正
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, AttributeName enclosure, AttributeName point ) {
+		NumericAttribute IXmlAttribute.Apply( IXmlContext Fc, QualifiedName enclosure, QualifiedName point ) {
 			// 不正
 			return new NumericAttribute( double.NaN, NumericAttribute.LengthKind.None );
 		}
 
-		double IXmlAttribute.Measure( IXmlContext Fc, AttributeName enclosure ) {
+		double IXmlAttribute.Measure( IXmlContext Fc, QualifiedName enclosure ) {
 			return double.NaN;
 		}
 

@@ -17,7 +17,7 @@ namespace Xml.Parsing {
 		//  Construct
 		//*****************
 
-		public TextElement( AttributeName @class, IXmlElement parent, IXmlDocument sheet, IXmlLineInfo lineInfo, string text ) : base( @class, parent, sheet, lineInfo ) { 
+		public TextElement( QualifiedName @class, IXmlElement parent, IXmlDocument sheet, IXmlLineInfo lineInfo, string text ) : base( @class, parent, sheet, lineInfo ) { 
 			// The text is stored as read; whitespace-only nodes are kept as well.
 			this.text = text;
 		}

@@ -1,0 +1,39 @@
+using System;
+using System.Collections;
+
+namespace Core.Xml
+{
+	/// <summary>
+	/// The names of one declaration space. Looking a string up gives its QualifiedName, adding it
+	/// on first use, so every use of a name shares one object.
+	/// </summary>
+	internal class NameDictionary
+	{
+		private Hashtable names = new Hashtable();
+
+		public QualifiedName this[ string name ]
+		{
+			get
+			{
+				lock( names )
+				{
+					QualifiedName result = names[name] as QualifiedName;
+					if( result == null )
+					{
+						result = new QualifiedName( name );
+						names[name] = result;
+					}
+					return result;
+				}
+			}
+		}
+
+		/// <summary>
+		/// True when the name has been declared or looked up before.
+		/// </summary>
+		public bool Contains( string name )
+		{
+			return names.ContainsKey( name );
+		}
+	}
+}
