@@ -100,7 +100,7 @@ namespace Drawing.Document.Pdf{
     /// <summary>
     /// Six capital letters that follow from the characters of the subset.
     /// </summary>
-    private static string SubsetTag(ArrayList codes){
+    internal static string SubsetTag(ArrayList codes){
       uint hash=2166136261;
       foreach(int code in codes)hash=(hash^(uint)code)*16777619;
       StringBuilder tag=new StringBuilder();

@@ -278,11 +278,28 @@ namespace Core.Drawing.Document.Alt
 				return;
 			}
 
-			// A simple TrueType font over the codes 32 to 255, measured in thousandths of the em.
+			// A simple TrueType font over the codes 32 to 255, measured in thousandths of the em;
+			// an embedded subset is named with its tag.
+			int fontFile = 0;
+			byte[] program = null;
+			if (document.OutputOptions.EmbedSystemFonts && face.IsEmbedded)
+			{
+				MemoryStream data = new MemoryStream ();
+				face.WriteTo (data, true);
+				if (data.Length > 0)
+				{
+					program = data.ToArray ();
+					fontFile = NewObject ();
+				}
+			}
+			string name = face.PostScriptName;
+			if (fontFile != 0 && face.IsSubset)
+				name = global::Drawing.Document.Pdf.PdfFontResource.SubsetTag (new ArrayList (resource.Characters.Keys)) + "+" + name;
+
 			int descriptor = NewObject ();
 			BeginObject (number);
 			file.Write ("<< /Type /Font /Subtype /TrueType /BaseFont /");
-			file.Write (face.PostScriptName);
+			file.Write (name);
 			file.Write (" /Encoding /WinAnsiEncoding /FirstChar 32 /LastChar 255 /Widths [");
 			for (int code = 32; code < 256; code++)
 			{
@@ -296,23 +313,10 @@ namespace Core.Drawing.Document.Alt
 			file.Write (">>");
 			EndObject ();
 
-			int fontFile = 0;
-			byte[] program = null;
-			if (document.OutputOptions.EmbedSystemFonts && face.IsEmbedded)
-			{
-				MemoryStream data = new MemoryStream ();
-				face.WriteTo (data, true);
-				if (data.Length > 0)
-				{
-					program = data.ToArray ();
-					fontFile = NewObject ();
-				}
-			}
-
 			BoundingBox box = face.Metrics.Bounds;
 			BeginObject (descriptor);
 			file.Write ("<< /Type /FontDescriptor /FontName /");
-			file.Write (face.PostScriptName);
+			file.Write (name);
 			file.Write (" /Flags 32 /FontBBox ");
 			file.Write (new BoundingBox (Math.Round (box.Left * 1000), Math.Round (box.Bottom * 1000), Math.Round (box.Right * 1000), Math.Round (box.Top * 1000)));
 			file.Write ("/ItalicAngle 0 /Ascent ");
