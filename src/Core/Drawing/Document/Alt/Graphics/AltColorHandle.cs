@@ -12,7 +12,8 @@ namespace  Core.Drawing.Document.Alt.Graphics
 	{
 		/// <summary>
 		/// The resource is reference counted here and released once in Dispose. A gradient is bound
-		/// to these bounds, replacing the shared resource's colour for every other user.
+		/// to these bounds, replacing the shared resource's colour until the last handle on it is
+		/// released.
 		/// </summary>
 		public static AltColorHandle Create (ColorReference reference, ResourceSet resources, BoundingBox bounds)
 		{
