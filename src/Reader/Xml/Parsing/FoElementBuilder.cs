@@ -1,3 +1,4 @@
+using Core.Xml;
 using Reader.Unicode;
 using Xml.Layout.Spans;
 using Reader.Xml.Parsing.Elements;

@@ -45,7 +45,7 @@ namespace Reader.Xml.Parsing {
 		}
 
 		//=====================================================================
-		public override AttributeValue ParseAttribute(QualifiedName name, IXmlElement owner, IXmlAttributeCollection attributes, string value) {
+		public override IXmlAttribute ParseAttribute(QualifiedName name, IXmlElement owner, IXmlAttributeCollection attributes, string value) {
 			// Values are trimmed before either the attribute's own parser or the base parser sees
 			// them.
 			value = value.Trim();
@@ -65,6 +65,7 @@ namespace Reader.Xml.Parsing {
 				// reader moves past its end, and no element is produced. Top-level elements are
 				// not filtered.
 				if (ElementLookup.Get(parent.Name, name) == Filter.None) {
+					OnAttribute(ElementInfo.Create(name, lineInfo), "Element " + name.Name + " is not allowed in " + parent.Name.Name + "; skipped.");
 					xmlReader.Skip();
 					return null;
 				}

@@ -1,5 +1,7 @@
 using System.Xml;
 
+using Core.Xml;
+
 using Reader.Xml.Parsing.Elements;
 using Xml.Layout.Blocks;
 using Reader.Unicode;

@@ -3,6 +3,7 @@ using System.Collections;
 using App.Core;
 using App.Drawing.Charting;
 using Reader.Unicode;
+using Core.Xml;
 using Reader.Xml.Parsing;
 using Reader.Xml.Parsing.Elements;
 using Xml.Layout.Formatting;

@@ -1,5 +1,6 @@
 using System;
 using App.Core;
+using Core.Xml;
 
 namespace Xml.Layout.Spans
 {
@@ -18,6 +19,20 @@ namespace Xml.Layout.Spans
 		public RegionSet(BidiDirection direction)
 		{
 			this.direction = direction;
+		}
+
+		/// <summary>
+		/// The page or region margins the element gives (margin-left, -right, -top, -bottom),
+		/// each to be resolved.
+		/// </summary>
+		public RegionSet(BidiDirection direction, IXmlElement element)
+		{
+			this.direction = direction;
+			IXmlAttributeCollection attributes = element == null ? null : element.Attributes;
+			left = Edge.Create(attributes == null ? null : attributes[attributes.Names["margin-left"]]);
+			right = Edge.Create(attributes == null ? null : attributes[attributes.Names["margin-right"]]);
+			top = Edge.Create(attributes == null ? null : attributes[attributes.Names["margin-top"]]);
+			bottom = Edge.Create(attributes == null ? null : attributes[attributes.Names["margin-bottom"]]);
 		}
 
 		public BidiDirection Direction

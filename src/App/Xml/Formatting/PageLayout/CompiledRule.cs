@@ -76,7 +76,7 @@ namespace App.Xml.Formatting.PageLayout
 		/// Tests page position first, then odd/even, then blank, returning false at the first
 		/// mismatch. Values outside the listed cases accept any page.
 		/// </summary>
-		public bool MoveNext( bool isBlank, bool isFirst, bool isOdd, bool isLast ) {
+		public bool MoveNext( bool isFirst, bool isLast, bool isBlank, bool isOdd ) {
 			switch ( this.pagePosition ) {
 				case 0:
 					break;
@@ -173,7 +173,7 @@ namespace App.Xml.Formatting.PageLayout
 			// single page.
 			int maxRepeat = 1;
 			if ( element.Name == FoNames.RepeatablePageMasterReference ) {
-				PropertyAttribute maximumRepeats = element[ FoNames.MaximumRepeats ];
+				IXmlAttribute maximumRepeats = element[ FoNames.MaximumRepeats ];
 				// Type 1 maps to -1; decrementing from -1 never reaches 0, so the cursor never
 				// runs out.
 				if ( maximumRepeats.Type == 1 ) {
@@ -199,7 +199,7 @@ namespace App.Xml.Formatting.PageLayout
 			return new RepeatablePageMaster( this.resolvedMaster, this.remaining );
 		}
 
-		public bool MoveNext( bool isBlank, bool isFirst, bool isOdd, bool isLast ) {
+		public bool MoveNext( bool isFirst, bool isLast, bool isBlank, bool isOdd ) {
 			// Once the count is 0 the cursor accepts no more pages; it has no reset.
 			if ( this.remaining == 0 ) return false;
 			this.remaining --;

@@ -31,11 +31,10 @@ namespace App.Xml.Formatting.PageLayout
 			{
 				int maximumRepeats = 1;
 
-				// Only a repeatable-page-master-reference reads maximum-repeats; other elements,
-				// such as alternatives, keep 1.
-				if (element.Name == FoNames.RepeatablePageMasterReference)
+				// The alternatives read maximum-repeats; any other element keeps 1.
+				if (element.Name == FoNames.RepeatablePageMasterAlternatives)
 				{
-					ValueAttribute repeats;
+					IXmlAttribute repeats;
 					repeats = element[FoNames.MaximumRepeats];
 					// Type 1 is no limit and gives -1.
 					if (repeats.Type == 1)
@@ -80,20 +79,20 @@ namespace App.Xml.Formatting.PageLayout
 			// Shares the alternatives list; only the counter and the current pick are copied.
 			return new ConditionalPageMaster(alternatives, repeatCount, currentReference);
 		}
-		public bool MoveNext(bool firstPage, bool lastPage, bool oddPage, bool blankPage)
+		public bool MoveNext(bool firstPage, bool lastPage, bool blankPage, bool oddPage)
 		{
 			if (repeatCount == 0)
 				return false;
-			// The counter goes up, so it only reaches zero when it starts at zero; a positive
-			// limit never ends the run here.
-			repeatCount++;
+			// The counter counts down to zero from maximum-repeats; from -1 (no limit) it never
+			// reaches zero.
+			repeatCount--;
 
 			currentReference = null;
 			// The first alternative whose conditions match this page is chosen, so list order
 			// gives priority.
 			foreach (ConditionalPageMaster2 alternative in alternatives)
 			{
-				if (alternative.MoveNext(firstPage, lastPage, oddPage, blankPage))
+				if (alternative.MoveNext(firstPage, lastPage, blankPage, oddPage))
 				{
 					currentReference = alternative;
 					return true;

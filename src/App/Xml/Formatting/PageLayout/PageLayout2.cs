@@ -9,7 +9,7 @@ using XmlParsing = Xml.Parsing;
 
 namespace App.Xml.Formatting.PageLayout
 {
-	using LengthValue = global::Reader.Xml.Parsing.LengthValue;
+	using LengthValue = global::Core.Xml.NumericAttribute;
 
 	internal class PageLayout2
 	{
@@ -89,8 +89,8 @@ namespace App.Xml.Formatting.PageLayout
 				pageMaster = master;
 
 				// page-size
-				ValueAttribute width = null;
-				ValueAttribute height = null;
+				IXmlAttribute width = null;
+				IXmlAttribute height = null;
 
 				// Declared page attributes win; the preset size, then settings, then a 21 x 27.9
 				// cm page are used only when there is no master.
@@ -119,8 +119,9 @@ namespace App.Xml.Formatting.PageLayout
 				double pageWidth = ResolvePageLength(width, holder, pageSize, settings, true, master, recorder);
 				double pageHeight = ResolvePageLength(height, holder, pageSize, settings, false, master, recorder);
 
-				// Origin at zero: left 0, right pageWidth, top pageHeight, bottom 0; direction
-				// comes from the preset page or defaults to left-to-right.
+				// Origin at the page's top-left corner: left 0, right pageWidth, bottom
+				// pageHeight, top 0; direction comes from the preset page or defaults to
+				// left-to-right.
 				outerArea = FormattingContext.Create(0d, pageWidth, pageHeight, 0d, pageSize == null ? AppCore.BidiDirection.LeftToRight : pageSize.Direction);
 				// Cloned so margins shrink only the inner area and outerArea keeps the full page.
 				innerArea = outerArea.Clone();
@@ -129,10 +130,10 @@ namespace App.Xml.Formatting.PageLayout
 				RegionSet margins = new RegionSet(outerArea.Direction, master);
 				// Margins resolve against the page width or height, with the settings margins as
 				// fallbacks and zero without settings.
-				margins.Left.Resolve(holder, pageWidth, settings == null ? 0d : settings.Page.MarginLeft, recorder);
-				margins.Right.Resolve(holder, pageWidth, settings == null ? 0d : settings.Page.MarginRight, recorder);
-				margins.Top.Resolve(holder, pageHeight, settings == null ? 0d : settings.Page.MarginTop, recorder);
-				margins.Bottom.Resolve(holder, pageHeight, settings == null ? 0d : settings.Page.MarginBottom, recorder);
+				margins.Left.Resolve(holder, pageWidth, settings == null ? 0d : settings.Page.CropLeft, recorder);
+				margins.Right.Resolve(holder, pageWidth, settings == null ? 0d : settings.Page.CropRight, recorder);
+				margins.Top.Resolve(holder, pageHeight, settings == null ? 0d : settings.Page.CropTop, recorder);
+				margins.Bottom.Resolve(holder, pageHeight, settings == null ? 0d : settings.Page.CropBottom, recorder);
 				innerArea.Left -= margins.Left.Length;
 				innerArea.Right -= margins.Right.Length;
 				innerArea.Top -= margins.Top.Length;
@@ -291,7 +292,7 @@ namespace App.Xml.Formatting.PageLayout
 				}
 			}
 
-			private static double ResolvePageLength(ValueAttribute length, CurrentHolder holder, FormattingContext pageSize, FoSettings settings, bool horizontal, FoElement master, AppCore.Recorder recorder)
+			private static double ResolvePageLength(IXmlAttribute length, CurrentHolder holder, FormattingContext pageSize, FoSettings settings, bool horizontal, FoElement master, AppCore.Recorder recorder)
 			{
 				string dimension = horizontal ? "page-width" : "page-height";
 				// Type 1 is an indefinite length and type 2 a default value; both skip the

@@ -59,7 +59,7 @@ namespace App.Xml.Formatting.PageLayout
 			/// <summary>
 			/// A simple master repeats without limit, so the cursor never runs out.
 			/// </summary>
-			public bool MoveNext(bool firstPage, bool lastPage, bool oddPage, bool blankPage)
+			public bool MoveNext(bool firstPage, bool lastPage, bool blankPage, bool oddPage)
 			{
 				return true;
 			}

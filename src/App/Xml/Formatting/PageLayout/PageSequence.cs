@@ -71,7 +71,7 @@ namespace App.Xml.Formatting.PageLayout
 
 			return DefaultMaster;
 		}
-		public override IXmlElement BindChildren(IXmlAttributeCollection attributes, System.Collections.IList childList, AppCore.Recorder validation)
+		public override IXmlElement CreateChild(IXmlAttributeCollection attributes, System.Collections.IList childList, AppCore.Recorder validation)
 		{
 			// Kept so default-master errors and layout warnings go to the same recorder.
 			recorder = validation;
@@ -138,7 +138,7 @@ namespace App.Xml.Formatting.PageLayout
 		{
 			public DefaultPageMaster(IXmlElement owner) : base(FoNames.SimplePageMaster, owner, null, owner as FoElement)
 			{
-				attributeSet = new XmlParsing.AttributeSet(FoNames.DefaultAttributes);
+				attributeSet = new XmlParsing.AttributeSet(FoNames.Namespace);
 				// Fixed name for the default master so it still carries a master-name like
 				// declared masters.
 				attributeSet[FoNames.MasterName] = new XmlParsing.Name("#default", owner.Owner2.Factory.Namespaces);

@@ -39,14 +39,14 @@ namespace App.Xml.Formatting.PageLayout
 				copy.index = index;
 				return copy;
 			}
-			public bool MoveNext(bool firstPage, bool lastPage, bool oddPage, bool blankPage)
+			public bool MoveNext(bool firstPage, bool lastPage, bool blankPage, bool oddPage)
 			{
 				while (true)
 				{
 					// Stays with the current child while it still yields pages; when it is used
 					// up, the next child is opened.
 					if (currentCursor != null)
-						if (currentCursor.MoveNext(firstPage, lastPage, oddPage, blankPage))
+						if (currentCursor.MoveNext(firstPage, lastPage, blankPage, oddPage))
 							return true;
 
 					currentCursor = null;

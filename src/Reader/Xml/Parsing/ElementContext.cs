@@ -1,0 +1,33 @@
+using System.Xml;
+using App.Core;
+using Core.Xml;
+
+namespace Reader.Xml.Parsing
+{
+	/// <summary>
+	/// The fo:root element, which is also the parsed document: it knows the parser that built the
+	/// tree and the recorder its messages go to.
+	/// </summary>
+	internal class ElementContext : FoElement, IXmlDocument
+	{
+		private Recorder recorder;
+		private FoParser parser;
+
+		public ElementContext(QualifiedName name, IXmlElement parent, IXmlLineInfo lineInfo, Recorder recorder, FoParser parser) : base(name, parent, null, lineInfo)
+		{
+			Document = this;
+			this.recorder = recorder;
+			this.parser = parser;
+		}
+
+		public global::Xml.Parsing.Elements.FactoryDefault Factory
+		{
+			get { return parser; }
+		}
+
+		public Recorder Recorder
+		{
+			get { return recorder; }
+		}
+	}
+}

@@ -1,0 +1,136 @@
+using Core.Xml;
+using Reader.Unicode;
+using Reader.Xml.Parsing.Attributes;
+using App.Xml.Formatting.PageLayout;
+
+namespace Reader.Xml.Parsing
+{
+	/// <summary>
+	/// The XSL-FO vocabulary: the element names with the parser that builds each element, and the
+	/// property names with the parser that reads each property's values (and knows whether it is
+	/// inherited and its initial value). Namespace holds the property names, Elements the element
+	/// names.
+	/// </summary>
+	internal class FoNames
+	{
+		public const string Uri = "http://www.w3.org/1999/XSL/Format";
+
+		public static readonly NameDictionary Namespace = new NameDictionary();
+		public static readonly NameDictionary Elements = new NameDictionary();
+
+		/// <summary>
+		/// Keyword codes of font-size beyond xx-small (1) to xx-large (7).
+		/// </summary>
+		public const int FontSizeSmaller = 8;
+		public const int FontSizeLarger = 9;
+
+		// Elements.
+		public static readonly QualifiedName Text = Elements["#text"];
+		public static readonly QualifiedName Root = Element("root", false, false, ElementKind.Container);
+		public static readonly QualifiedName LayoutMasterSet = Element("layout-master-set", App.Xml.Formatting.PageLayout.PageSequence.Factory);
+		public static readonly QualifiedName SimplePageMaster = Element("simple-page-master", PageMaster.Factory);
+		public static readonly QualifiedName PageSequenceMaster = Element("page-sequence-master", App.Xml.Formatting.PageLayout.PageSequenceMaster.Factory);
+		public static readonly QualifiedName SinglePageMasterReference = Element("single-page-master-reference", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RepeatablePageMasterReference = Element("repeatable-page-master-reference", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RepeatablePageMasterAlternatives = Element("repeatable-page-master-alternatives", false, false, ElementKind.Empty);
+		public static readonly QualifiedName ConditionalPageMasterReference = Element("conditional-page-master-reference", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionBody = Element("region-body", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionBefore = Element("region-before", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionAfter = Element("region-after", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionStart = Element("region-start", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionEnd = Element("region-end", false, false, ElementKind.Empty);
+		public static readonly QualifiedName RegionReferenceElement = Elements["region-name-specifier"];
+		public static readonly QualifiedName Declarations = Element("declarations", false, false, ElementKind.Empty);
+		public static readonly QualifiedName BookmarkTree = Element("bookmark-tree", false, false, ElementKind.Empty);
+		public static readonly QualifiedName PageSequenceWrapper = Element("page-sequence-wrapper", false, false, ElementKind.Container);
+		public static readonly QualifiedName PageSequence = Element("page-sequence", false, false, ElementKind.Container);
+		public static readonly QualifiedName Title = Element("title", true, false, ElementKind.Container);
+		public static readonly QualifiedName StaticContent = Element("static-content", false, false, ElementKind.Container);
+		public static readonly QualifiedName Flow = Element("flow", false, false, ElementKind.Container);
+		public static readonly QualifiedName Block = Element("block", false, true, ElementKind.Container);
+		public static readonly QualifiedName BlockContainer = Element("block-container", false, true, ElementKind.Container);
+		public static readonly QualifiedName Inline = Element("inline", true, false, ElementKind.Container);
+		public static readonly QualifiedName Wrapper = Element("wrapper", true, false, ElementKind.Container);
+		public static readonly QualifiedName BasicLink = Element("basic-link", true, false, ElementKind.Container);
+		public static readonly QualifiedName Character = Element("character", true, false, ElementKind.Text);
+		public static readonly QualifiedName PageNumber = Element("page-number", true, false, ElementKind.Text);
+		public static readonly QualifiedName Leader = Element("leader", true, false, ElementKind.Container);
+		public static readonly QualifiedName ExternalGraphic = Element("external-graphic", true, false, ElementKind.Image);
+		public static readonly QualifiedName InstreamForeignObject = Element("instream-foreign-object", true, false, ElementKind.Image);
+
+		// Properties.
+		public static readonly QualifiedName Display = Property("display", new DisplayParser());
+		public static readonly QualifiedName MasterName = Property("master-name", new NameParser(false, ""));
+		public static readonly QualifiedName MasterReference = Property("master-reference", new NameParser(false, ""));
+		public static readonly QualifiedName FlowName = Property("flow-name", new NameParser(false, ""));
+		public static readonly QualifiedName RegionName = Property("region-name", new RegionNameParser());
+		public static readonly QualifiedName RegionNameReference = Property("region-name-reference", new NameParser(false, ""));
+		public static readonly QualifiedName Id = Property("id", new NameParser(false, ""));
+		public static readonly QualifiedName RefId = Property("ref-id", new NameParser(false, ""));
+		public static readonly QualifiedName IndexKey = Property("index-key", new StringParser(false, ""));
+		public static readonly QualifiedName PageWidth = Property("page-width", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
+		public static readonly QualifiedName PageHeight = Property("page-height", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
+		public static readonly QualifiedName MarginTop = Property("margin-top", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName MarginBottom = Property("margin-bottom", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName MarginLeft = Property("margin-left", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName MarginRight = Property("margin-right", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName Extent = Property("extent", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName Precedence = Property("precedence", new KeywordParser(false, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName MaximumRepeats = Property("maximum-repeats", new LengthParser(false, "no-limit", "no-limit", 1));
+		public static readonly QualifiedName OddOrEven = Property("odd-or-even", new KeywordParser(false, "any", "any", 0, "odd", 1, "even", 2));
+		public static readonly QualifiedName PagePosition = Property("page-position", new KeywordParser(false, "any", "any", 0, "only", 1, "first", 2, "last", 3, "rest", 4));
+		public static readonly QualifiedName BlankOrNotBlank = Property("blank-or-not-blank", new KeywordParser(false, "any", "any", 0, "blank", 1, "not-blank", 2));
+		public static readonly QualifiedName FontFamily = Property("font-family", new FontFamilyParser(true, "serif"));
+		public static readonly QualifiedName FontSize = Property("font-size", new LengthParser(true, "medium", "xx-small", 1, "x-small", 2, "small", 3, "medium", 4, "large", 5, "x-large", 6, "xx-large", 7, "smaller", FontSizeSmaller, "larger", FontSizeLarger));
+		public static readonly QualifiedName FontWeight = Property("font-weight", new LengthParser(true, "normal", "normal", 1, "bold", 2, "bolder", 3, "lighter", 4));
+		public static readonly QualifiedName FontStyle = Property("font-style", new KeywordParser(true, "normal", "normal", 1, "italic", 2, "oblique", 3, "backslant", 4));
+		public static readonly QualifiedName Color = Property("color", new ColorParser(true, "black"));
+		public static readonly QualifiedName BackgroundColor = Property("background-color", new ColorParser(false, "transparent"));
+		public static readonly QualifiedName BackgroundImage = Property("background-image", new StringParser(false, "none", "none", 1));
+		public static readonly QualifiedName BackgroundRepeat = Property("background-repeat", new KeywordParser(false, "repeat", "repeat", 3, "repeat-x", 4, "repeat-y", 5, "no-repeat", 6));
+		public static readonly QualifiedName BackgroundPositionHorizontal = Property("background-position-horizontal", new LengthParser(false, "0%"));
+		public static readonly QualifiedName BackgroundPositionVertical = Property("background-position-vertical", new LengthParser(false, "0%"));
+
+		private static QualifiedName Element(string name, IElementParser parser)
+		{
+			QualifiedName result = Elements[name];
+			result.Handler = parser;
+			return result;
+		}
+
+		private static QualifiedName Element(string name, bool inline, bool block, ElementKind kind)
+		{
+			QualifiedName result = Elements[name];
+			result.Handler = new FoElementBuilder(result, inline, block, kind, null, null);
+			return result;
+		}
+
+		private static QualifiedName Property(string name, AttributeParser parser)
+		{
+			QualifiedName result = Namespace[name];
+			result.Handler = parser;
+			return result;
+		}
+
+		/// <summary>
+		/// True for the names of FO elements this parser builds.
+		/// </summary>
+		public static bool IsElement(QualifiedName name)
+		{
+			return name.Handler is IElementParser;
+		}
+
+		public static bool IsRegion(QualifiedName name)
+		{
+			return name == RegionBody || name == RegionBefore || name == RegionAfter || name == RegionStart || name == RegionEnd;
+		}
+
+		/// <summary>
+		/// True for the elements whose content may hold character data.
+		/// </summary>
+		public static bool IsTextContainer(QualifiedName name)
+		{
+			return name == Block || name == Inline || name == Wrapper || name == BasicLink || name == Title || name == Leader;
+		}
+	}
+}
