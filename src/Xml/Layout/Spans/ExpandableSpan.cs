@@ -216,11 +216,11 @@ namespace Xml.Layout.Spans
             }
         }
 
-        public override BidiDirection Bounds
+        public override BidiDirection Direction
         {
             get
             {
-                return originalRegion.Bounds;
+                return originalRegion.Direction;
             }
         }
 
