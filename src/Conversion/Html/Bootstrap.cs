@@ -15,6 +15,8 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
+            // The loader nFFFF.Invoke("b") registers, until nFFFF itself is in the build.
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
         }
     }
 }

@@ -91,7 +91,7 @@ namespace Xml.Layout.Blocks
     /// </summary>
     internal interface ISplittable : FlowNode
     {
-        void UpdatePosition(LineState line, ref LinePosition position, bool isStart, ref double value, bool atEnd, ContentContext context);
+        void UpdatePosition(LineState line, ref BreakInfo position, bool isStart, ref double value, bool atEnd, ContentContext context);
 
         void SetEdge(LineState line, bool atEnd);
 
@@ -101,9 +101,9 @@ namespace Xml.Layout.Blocks
         /// </summary>
         ISplittable Split(FlowNode first, FlowNode second, int index);
 
-        void AddLength(LengthAccumulator length);
+        void AddLength(LengthList length);
 
-        double AdjustLength(double amount, LengthAccumulator length, int level);
+        double AdjustLength(double amount, LengthList length, int level);
 
         bool IsBlank(bool strict, ExtentRange range, bool atEnd);
 
@@ -163,23 +163,6 @@ namespace Xml.Layout.Blocks
         Before = 1,
         After = 2,
         Inside = 4,
-    }
-
-    internal interface ITextNode : ISplittable, FlowNode
-    {
-        CharacterRun Characters { get; }
-
-        void SetLayoutSize(TextSpan span, double x, double y);
-
-        void MeasureBounds(Alignment alignment, ref double x, ref double y, ref double ascent, ref double descent, ref double lineHeight, double available, double baseline, int level);
-
-        void ApplyBaseline(TextSpan span, ref double x, ref double y, int start, int level, double baseline);
-
-        void Arrange(LineBox line);
-
-        ArrayList GetCharacterBoxes(bool visualOrder);
-
-        void Draw(SpanCanvas canvas, double x, double y, double width);
     }
 
     internal interface IBlockContainer : ISplittable, FlowNode

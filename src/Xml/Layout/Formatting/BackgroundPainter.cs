@@ -50,10 +50,10 @@ namespace Xml.Layout.Formatting {
 		public void PaintBackground( DoublePoint origin, FormattingContext context, FoElement element ) {
 			IColor color = Reader.Drawing.Colors.RgbColor.Transparent;
 			Image.Page image = null;
-			PropertyAttribute repeat = null;
-			PropertyAttribute horizontal = null;
-			PropertyAttribute vertical = null;
-			if ( element != null && element.Attributes != null && element.Attributes[ FoNames.BackgroundColorName ] != null ) {
+			IXmlAttribute repeat = null;
+			IXmlAttribute horizontal = null;
+			IXmlAttribute vertical = null;
+			if ( element != null && element.Attributes != null && element.Attributes[ FoNames.BackgroundColor ] != null ) {
 				ColorValue c = element[ FoNames.BackgroundColor ] as ColorValue;
 				if ( c != null ) {
 					color = new Reader.Drawing.Colors.RgbColor( c.R, c.G, c.B, c.A );
@@ -63,7 +63,7 @@ namespace Xml.Layout.Formatting {
 					XmlSource d = XmlSource.Parse( imageSource.Value, null );
 					if ( d != null ) {
 						d.Tag = element;
-						Image images = this.area.ContentElement.Parent.Document.Resources.GetImage( d, state.Document );
+						Image images = this.area.ContentElement.Parent.Document.Resources.LoadImage( d, state.Document );
 						// Only the first page of a multi-page image is used.
 						if ( images != null ) image = images[0];
 					}
@@ -101,16 +101,16 @@ namespace Xml.Layout.Formatting {
 				// Position is resolved against the free space, width minus image width. For
 				// example, 200 wide with a 50-wide image gives 150, so a percentage places the
 				// image within that range.
-				Reader.Xml.Parsing.LengthValue l = horizontal.Apply(null, context.Width - image.Origin.Width );
+				NumericAttribute l = horizontal.Apply(null, context.Width - image.Origin.Width );
 				x = l.Value;
 				if ( double.IsNaN(x) ) {
-					area.ContentElement.Parent.Document.Validation.Warnings.Add( new Warning( "Invalid background-position-horizontal value", "FO", ElementInfo.Create( element ) ) );
+					area.ContentElement.Parent.Document.Recorder.Warnings.Add( new Warning( "Invalid background-position-horizontal value", "FO", ElementInfo.Create( element ) ) );
 					// An invalid position falls back to centring: (200/2 - 50/2) = 75.
 					x = context.Width / 2 - image.Origin.Width / 2;
 				}
 				y = vertical.Apply(null, context.Height - image.Origin.Height ).Value;
 				if ( double.IsNaN(y) ) {
-					area.ContentElement.Parent.Document.Validation.Warnings.Add( new Warning( "Invalid background-position-vertical value", "FO", ElementInfo.Create( element ) ) );
+					area.ContentElement.Parent.Document.Recorder.Warnings.Add( new Warning( "Invalid background-position-vertical value", "FO", ElementInfo.Create( element ) ) );
 					y = context.Height / 2 - image.Origin.Height / 2;
 				}
 				PaintBackgroundImage( image, context.GetBounds( origin ), str, x, y );
@@ -130,11 +130,11 @@ namespace Xml.Layout.Formatting {
 			double h = image.Origin.Height;
 			x = offsetX;
 			y = offsetY;
-			area.ContentElement.BeginClip().Rectangle( bounds ).EndPath( PageOptions2.Hidden );
+			area.ContentElement.SaveState().BeginClip().Rectangle( bounds ).EndPath( PageOptions2.Hidden );
 			switch ( repeat ) {
 				case "no-repeat":
 					BoundingBox rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - y, bounds.X1 + x + w, bounds.Y2 - y );
-					image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+					image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Recorder );
 					break;
 				case "repeat-x":
 					// Tiling is used only when the image is narrower than the box. Otherwise a
@@ -142,47 +142,47 @@ namespace Xml.Layout.Formatting {
 					if ( w < bounds.Width ) {
 						// The image is painted once into a template; each tile reuses that
 						// template instead of painting the image again.
-						DocumentObject baseRV = area.Page.Document.CreateTemplate( image.Origin );
-						image.Paint( baseRV, baseRV.Bounds, baseRV.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						DocumentObject baseRV = area.Page.Document.CreatePage( image.Origin );
+						image.Paint( baseRV, baseRV.Bounds, baseRV.ActiveStyle, this.area.ContentElement.Parent.Document.Recorder );
 						// One extra tile covers the remainder. For example, 200/60 gives 3, plus 1
 						// makes 4 tiles.
 						int l = (int)( bounds.Width / w ) + 1;
 						double aa = 0;
 						for ( int i = 0; i < l; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - y, bounds.X1 + x + aa + w, bounds.Y2 - y );
-							area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							// A non-zero offset leaves a gap before the first tile, so tiles are
 							// mirrored to the left as well.
 							if ( x != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - y, bounds.X1 + x - aa + w, bounds.Y2 - y );
-								area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							}
 							aa += w;
 						}
 					} else {
 						rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - y, bounds.X1 + x + w, bounds.Y2 - y );
-						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Recorder );
 					}
 					break;
 				case "repeat-y":
 					if ( h < bounds.Height ) {
-						DocumentObject baseRV = area.Page.Document.CreateTemplate( image.Origin );
-						image.Paint( baseRV, baseRV.Bounds, baseRV.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						DocumentObject baseRV = area.Page.Document.CreatePage( image.Origin );
+						image.Paint( baseRV, baseRV.Bounds, baseRV.ActiveStyle, this.area.ContentElement.Parent.Document.Recorder );
 						int l = (int)( bounds.Height / h ) + 1;
 						double aa = 0;
 						for ( int i = 0; i < l; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - aa - y, bounds.X1 + x + w, bounds.Y2 - aa - y );
-							area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							// Same mirroring vertically, covering the area above the offset start.
 							if ( y != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h + aa - y, bounds.X1 + x + w, bounds.Y2 + aa - y );
-								area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							}
 							aa += h;
 						}
 					} else {
 						rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - y, bounds.X1 + x + w, bounds.Y2 - y );
-						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Recorder );
 					}
 					break;
 				case "repeat":
@@ -191,15 +191,15 @@ namespace Xml.Layout.Formatting {
 					int n = (int)( bounds.Width / w ) + 1;
 					int k = (int)( bounds.Height / h ) + 1;
 					if ( w < bounds.Width) {
-						DocumentObject baseRV = area.Page.Document.CreateTemplate( image.Origin );
-						image.Paint( baseRV, baseRV.Bounds, baseRV.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						DocumentObject baseRV = area.Page.Document.CreatePage( image.Origin );
+						image.Paint( baseRV, baseRV.Bounds, baseRV.ActiveStyle, this.area.ContentElement.Parent.Document.Recorder );
 						double aa = 0;
 						for ( int i = 0; i < n; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - y, bounds.X1 + x + aa + w, bounds.Y2 - y );
-							area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							if ( x != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - y, bounds.X1 + x - aa + w, bounds.Y2 - y );
-								area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 							}
 							// Rows are added only when the image is shorter than the box. The
 							// first row is drawn by the column loop, so each row loop starts one
@@ -209,10 +209,10 @@ namespace Xml.Layout.Formatting {
 								for ( int j = 0; j < k; j ++ ) {
 									bb += h;
 									rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - bb - y, bounds.X1 + x + aa + w, bounds.Y2 - bb - y );
-									area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+									area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 									if ( y != 0 ) {
 										rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h + bb - y, bounds.X1 + x + aa + w, bounds.Y2 + bb - y );
-										area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+										area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 									}
 								}
 								// Repeats the rows for the mirrored column to the left of the
@@ -221,10 +221,10 @@ namespace Xml.Layout.Formatting {
 								for ( int j = 0; j < k; j ++ ) {
 									bb += h;
 									rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - bb - y, bounds.X1 + x - aa + w, bounds.Y2 - bb - y );
-									area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+									area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 									if ( y != 0 ) {
 										rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h + bb - y, bounds.X1 + x - aa + w, bounds.Y2 + bb - y );
-										area.Page.DrawObject( baseRV, rect, area.ContentElement.GraphicsState );
+										area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
 									}
 								}
 							}
@@ -232,12 +232,12 @@ namespace Xml.Layout.Formatting {
 						}
 					} else {
 						rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - y, bounds.X1 + x + w, bounds.Y2 - y );
-						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Validation );
+						image.Paint( area.ContentElement.Parent, rect, area.ContentElement, this.area.ContentElement.Parent.Document.Recorder );
 					}
 					break;	
 			}
 			// Ends the clip opened above, which every non-placeholder path must do.
-			area.ContentElement.EndClip();
+			area.ContentElement.RestoreState();
 		}
         
     }

@@ -1,0 +1,134 @@
+using System.IO;
+using System.Xml;
+using App.Core;
+using App.Drawing.Document.Loaders;
+using App.Xml.Formatting.PageLayout;
+using Core.Xml;
+using Reader.Xml.Parsing;
+using Xunit;
+
+namespace App.Tests
+{
+	public class FoInputTests
+	{
+		private const string Head = "<?xml version=\"1.0\"?>\n<fo:root xmlns:fo=\"http://www.w3.org/1999/XSL/Format\"";
+
+		private static ElementContext Parse(string fo, Recorder recorder)
+		{
+			XmlSource source = XmlSource.Create(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(fo)), Path.GetTempPath());
+			return new FoParser(source.CreateReader(recorder), null).Parse(recorder) as ElementContext;
+		}
+
+		private static FoElement Find(FoElement element, string name)
+		{
+			if(element.Name.Name == name)
+				return element;
+			if(element.Contents != null)
+				foreach(FoElement child in element.Contents)
+				{
+					FoElement found = Find(child, name);
+					if(found != null)
+						return found;
+				}
+			return null;
+		}
+
+		[Fact]
+		public void RegistryNamesXslFoForAnFoRootOnlyAndOpenListsIt()
+		{
+			Conversion.Html.Bootstrap.Initialize();
+			string fo = Path.Combine(Path.GetTempPath(), "fo-input-root.xml");
+			string other = Path.Combine(Path.GetTempPath(), "fo-input-other.xml");
+			File.WriteAllText(fo, Head + "/>");
+			File.WriteAllText(other, "<?xml version=\"1.0\"?><root><block/></root>");
+
+			Assert.Equal("XSL-FO", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(fo)));
+			Assert.Null(ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(other)));
+			Assert.Contains("XSL-FO Documents (*.fo)|*.fo", ImageLoaderRegistry.Instance.BuildOpenFileFilter());
+		}
+
+		[Fact]
+		public void PropertiesInheritAndFontSizeAndMarginsCompute()
+		{
+			Recorder recorder = new Recorder();
+			ElementContext root = Parse(Head + " font-size=\"10pt\" font-family=\"Helvetica, 'DejaVu Sans'\">"
+				+ "<fo:layout-master-set><fo:simple-page-master master-name=\"A\" margin-top=\"10mm\" margin-left=\"1in\" margin-right=\"2.54cm\" margin-bottom=\"6pc\">"
+				+ "<fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"A\"><fo:flow flow-name=\"xsl-region-body\">"
+				+ "<fo:block font-size=\"1.5em\" color=\"#ff0000\">a<fo:inline font-size=\"50%\">b</fo:inline>"
+				+ "<fo:block font-size=\"larger\">c</fo:block></fo:block></fo:flow></fo:page-sequence></fo:root>", recorder);
+
+			FoElement block = Find(root, "block");
+			FoElement inline = Find(root, "inline");
+			Assert.Equal(15, block.GetFontSize(12), 6);
+			Assert.Equal(7.5, inline.GetFontSize(12), 6);
+			Assert.Equal(18, ((FoElement)block.Contents[2]).GetFontSize(12), 6);
+			Assert.Equal("Helvetica, DejaVu Sans", inline[FoNames.FontFamily].ToString());
+			Assert.Equal(255, ((ColorValue)inline[FoNames.Color]).R);
+			Assert.Equal(0, ((ColorValue)root[FoNames.BackgroundColor]).A);
+
+			FoElement master = Find(root, "simple-page-master");
+			Assert.Equal(28.3465, master[FoNames.MarginTop].Apply(null, 0).Measure(), 3);
+			Assert.Equal(72, master[FoNames.MarginLeft].Apply(null, 0).Measure(), 6);
+			Assert.Equal(72, master[FoNames.MarginRight].Apply(null, 0).Measure(), 6);
+			Assert.Equal(72, master[FoNames.MarginBottom].Apply(null, 0).Measure(), 6);
+			Assert.Equal(0, recorder.Warnings.Count);
+		}
+
+		[Fact]
+		public void PageSequenceMasterPicksTheMasterForEachPage()
+		{
+			Recorder recorder = new Recorder();
+			string masters = "";
+			foreach(string name in new string[] { "cover", "odd", "even", "blank" })
+				masters += "<fo:simple-page-master master-name=\"" + name + "\" page-width=\"100pt\" page-height=\"200pt\" margin-left=\"10pt\" margin-right=\"0pt\" margin-top=\"0pt\" margin-bottom=\"0pt\"><fo:region-body margin-top=\"5pt\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master>";
+			ElementContext root = Parse(Head + "><fo:layout-master-set>" + masters
+				+ "<fo:page-sequence-master master-name=\"book\">"
+				+ "<fo:single-page-master-reference master-reference=\"cover\"/>"
+				+ "<fo:repeatable-page-master-reference master-reference=\"even\" maximum-repeats=\"2\"/>"
+				+ "<fo:repeatable-page-master-alternatives>"
+				+ "<fo:conditional-page-master-reference master-reference=\"blank\" blank-or-not-blank=\"blank\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"odd\" odd-or-even=\"odd\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"even\" odd-or-even=\"even\"/>"
+				+ "</fo:repeatable-page-master-alternatives></fo:page-sequence-master></fo:layout-master-set></fo:root>", recorder);
+			PageSequence set = (PageSequence)root.Contents[0];
+			IPageMasterCursor cursor = set.FindPageSequenceChild(root.Factory.Namespaces["book"]).CreateEnumerator();
+			FoSettings settings = new FoSettings(new App.Drawing.Document.PageSettings(), new App.Drawing.Charting.FontConfiguration());
+
+			string picked = "";
+			bool[,] pages = { { true, false, false, true }, { false, false, false, false }, { false, false, false, true },
+				{ false, false, false, true }, { false, false, false, false }, { false, false, true, true }, { false, false, false, false } };
+			for(int page = 0; page < pages.GetLength(0); page++)
+			{
+				Assert.True(cursor.MoveNext(pages[page, 0], pages[page, 1], pages[page, 2], pages[page, 3]));
+				PageLayout2.SimplePageLayout layout = (PageLayout2.SimplePageLayout)cursor.Current(page + 1, null, settings, null);
+				picked += ((MasterReference)layout.OwnerMaster[FoNames.MasterName]).Key.Name + " ";
+				Assert.Equal(100, layout.OuterArea.Width, 6);
+				Assert.Equal(90, layout.InnerArea.Width, 6);
+				PageRegion before = layout.GetRegion(root.Factory.Namespaces["xsl-region-before"]);
+				Assert.Equal(20, before.RegionArea.Height, 6);
+				Assert.Equal(195, layout.GetRegion(root.Factory.Namespaces["xsl-region-body"]).RegionArea.Height, 6);
+			}
+			Assert.Equal("cover even even odd even blank even ", picked);
+			Assert.Equal(0, recorder.Warnings.Count);
+		}
+
+		[Fact]
+		public void UnknownElementAndBadValueAreWarnedAtTheirLines()
+		{
+			Recorder recorder = new Recorder();
+			ElementContext root = Parse(Head + ">\n<fo:page-sequence master-reference=\"A\">\n<fo:flow flow-name=\"xsl-region-body\">\n"
+				+ "<fo:blok>x</fo:blok>\n<fo:block font-size=\"big\" margin-top=\"3\">y</fo:block>\n</fo:flow></fo:page-sequence></fo:root>", recorder);
+
+			Assert.NotNull(Find(root, "block"));
+			Assert.Null(Find(root, "blok"));
+			Assert.Equal(12, Find(root, "block").GetFontSize(12), 6);
+			string log = "";
+			foreach(LogEntry entry in recorder.Warnings)
+				log += entry + "\n";
+			Assert.Contains("blok is not allowed in flow; skipped. <fo:blok> at line 5", log);
+			Assert.Contains("Invalid font-size value \"big\". <fo:block> at line 6", log);
+			Assert.Equal(2, recorder.Warnings.Count);
+		}
+	}
+}
