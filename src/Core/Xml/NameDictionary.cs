@@ -27,13 +27,5 @@ namespace Core.Xml
 				}
 			}
 		}
-
-		/// <summary>
-		/// True when the name has been declared or looked up before.
-		/// </summary>
-		public bool Contains( string name )
-		{
-			return names.ContainsKey( name );
-		}
 	}
 }
