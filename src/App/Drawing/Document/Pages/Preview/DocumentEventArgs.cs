@@ -39,16 +39,16 @@ namespace App.Drawing.Document.Pages.Preview
 
 
 	/// <summary>
-	/// This is not a Flags enum; Annotated is 3, the same bits as Zoomed plus Cropped, while
-	/// Highlighted and Locked are separate bits 8 and 32.
+	/// A page's orientation in the preview: the low two bits count quarter turns (Rotate270 is 3,
+	/// the bits of Rotate90 plus Rotate180), while Flip and Locked are separate bits 8 and 32.
 	/// </summary>
 	internal enum RenderFlags
 	{
 		Normal = 0,
-		Zoomed = 1,
-		Cropped = 2,
-		Annotated = 3,
-		Highlighted = 8,
+		Rotate90 = 1,
+		Rotate180 = 2,
+		Rotate270 = 3,
+		Flip = 8,
 		Locked = 32
 	}
 

@@ -7,13 +7,14 @@ using System.Reflection;
 using System.Collections;
 using App.Drawing.Document.Pages.Preview;
 using App.Core;
+using App.Drawing.Document.Surface;
 using Reader.Drawing;
 using System.Drawing.Printing;
 using Point = System.Drawing.Point;
 
 namespace App.Drawing.Document.Pages.Preview
 {
-	internal partial class PageViewer : UserControl, App.Drawing.Document.Pages.Preview.INavigationController,IMessageFilter
+	internal partial class PageViewer : UserControl, App.Drawing.Document.Pages.Preview.INavigationController,IMessageFilter,IRenderContext
 	{
 		private int spacing = 10;
 
@@ -67,6 +68,7 @@ namespace App.Drawing.Document.Pages.Preview
 		public PageViewer()
 		{
 			InitializeComponent();
+			renderContext = this;
 			this.LayoutChanged += new EventHandler(this.OnPagesLayoutChanged);
 			this.ZoomChanged += new EventHandler(this.UpdateLayout);
 			this.PageChanged += new EventHandler(this.OnPageChanged);
@@ -174,7 +176,7 @@ namespace App.Drawing.Document.Pages.Preview
 		{
 			if(documentPages == null) return;
 
-			DocumentPage page = (DocumentPage) documentPages[currentPageIndex];
+			SurfacePage page = (SurfacePage) documentPages[currentPageIndex];
 			PageView view = (PageView) pageViews[currentPageIndex];
 
 			double dx=0;
@@ -200,7 +202,7 @@ namespace App.Drawing.Document.Pages.Preview
 		{
 			if(documentPages == null) return;
 
-			DocumentPage page = (DocumentPage) documentPages[currentPageIndex];
+			SurfacePage page = (SurfacePage) documentPages[currentPageIndex];
 			PageView view = (PageView) pageViews[currentPageIndex];
 
 			if((int)view.Rotation%2 == 0)
@@ -213,7 +215,7 @@ namespace App.Drawing.Document.Pages.Preview
 		{
 			if(documentPages == null) return;
 
-			DocumentPage page = (DocumentPage) documentPages[currentPageIndex];
+			SurfacePage page = (SurfacePage) documentPages[currentPageIndex];
 			PageView view = (PageView) pageViews[currentPageIndex];
 
 
@@ -246,10 +248,20 @@ namespace App.Drawing.Document.Pages.Preview
 			{
 				documentPages = pages;
 
+				// The views of the pages shown before are taken down first.
+				foreach(PageView shown in pageViews)
+				{
+					this.Controls.Remove(shown);
+					shown.Dispose();
+				}
+				pageViews.Clear();
+				pageLocations.Clear();
+				currentPageIndex = 0;
+
 				Reset();
 
 				PageView view;
-				foreach(DocumentPage page in pages)
+				foreach(SurfacePage page in pages)
 				{
 					view = new PageView(this);
 
@@ -311,9 +323,9 @@ namespace App.Drawing.Document.Pages.Preview
 			}
 		}
 
-		public Bitmap GetThumbnail(DocumentPage page)
+		public Bitmap GetThumbnail(SurfacePage page)
 		{
-			return thumbnails[page.Key] as Bitmap;
+			return thumbnails[page.Index] as Bitmap;
 		}
 
 		public void Reset()
@@ -322,7 +334,7 @@ namespace App.Drawing.Document.Pages.Preview
 
 			PageView view = new PageView(this);
 			
-			foreach(DocumentPage pg in documentPages)
+			foreach(SurfacePage pg in documentPages)
 			{
 				double dx = pg.Bounds.Width/thumbnailSize.Width;
 				double dy = pg.Bounds.Height/thumbnailSize.Height;
@@ -331,13 +343,13 @@ namespace App.Drawing.Document.Pages.Preview
 				{
 					view.SetPage(pg , null);
 					view.SetZoom((int)(100/dy));
-					thumbnails[pg.Key] = view.RenderBitmap(true , true);
+					thumbnails[pg.Index] = view.RenderBitmap(true , true);
 				}
 				else  
 				{
 					view.SetPage(pg , null);
 					view.SetZoom((int)(100/dx));
-					thumbnails[pg.Key] = view.RenderBitmap(true , true);
+					thumbnails[pg.Index] = view.RenderBitmap(true , true);
 				}
 			}
 		}
@@ -381,13 +393,13 @@ namespace App.Drawing.Document.Pages.Preview
 				switch(value)
 				{
 				case SelectionMode.None:
-					this.Cursor = Cursors.Arrow;
+					this.Cursor = System.Windows.Forms.Cursors.Arrow;
 					break;
 				case SelectionMode.Dragging:
 					this.Cursor = PageViewer.ViewerCursors.Hand;
 					break;
 				case SelectionMode.Selecting:
-					this.Cursor = Cursors.Cross;
+					this.Cursor = System.Windows.Forms.Cursors.Cross;
 					break;
 				default:
 					break;
@@ -572,6 +584,29 @@ namespace App.Drawing.Document.Pages.Preview
 			catch
 			{
 			}
+		}
+		#endregion
+		#region links
+		Cursors IRenderContext.Cursor
+		{
+			set
+			{
+				if(value == Cursors.Hand)
+					this.Cursor = PageViewer.ViewerCursors.Hand;
+				else
+					Selection = selectionMode;
+			}
+		}
+
+		/// <summary>
+		/// A link to a URI is opened by the system; a link to an ID goes to its named position.
+		/// </summary>
+		void IRenderContext.Open(PageObject link)
+		{
+			if(link.Properties["URI"] != null)
+				SelectText((string)link.Properties["URI"]);
+			else
+				SearchText((string)link.Properties["ID"]);
 		}
 		#endregion
 
@@ -1143,7 +1178,7 @@ namespace App.Drawing.Document.Pages.Preview
 				#region calculate matrix
 				AffineTransform transform = new AffineTransform();
 
-				DocumentPage page = (DocumentPage) documentPages[pageIndex];
+				SurfacePage page = (SurfacePage) documentPages[pageIndex];
 				
 				Size paperSize = new Size(e.PageSettings.PaperSize.Width , e.PageSettings.PaperSize.Height);
 
@@ -1171,7 +1206,7 @@ namespace App.Drawing.Document.Pages.Preview
 						transform.Multiply(AffineTransform.CreateTranslation((paperSize.Width - imgW)/2.0 , 0), AffineTransform.TransformOrder.Append);
 				}
 
-				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,0,page.Bounds.Width , page.Bounds.Height)));
+				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,page.Bounds.Height,page.Bounds.Width , 0)));
 				#endregion
 				RenderOptions options = new RenderOptions();
 				options.Antialias = true;
@@ -1198,7 +1233,7 @@ namespace App.Drawing.Document.Pages.Preview
 		internal class PageView : PictureBox
 		{
 			private INavigationController controller;
-			private DocumentPage page;
+			private SurfacePage page;
 			private RenderFlags rotation;
 
 			private RotationState rotationState = new RotationState(RenderFlags.Normal);
@@ -1266,7 +1301,7 @@ namespace App.Drawing.Document.Pages.Preview
 			{
 			}
 
-			public void SetPage(DocumentPage page , IRenderContext renderContext)
+			public void SetPage(SurfacePage page , IRenderContext renderContext)
 			{
 				AffineTransform flip = new AffineTransform(1, 0, 0, -1, - page.Bounds.Left, page.Bounds.Top);
 
@@ -1280,7 +1315,7 @@ namespace App.Drawing.Document.Pages.Preview
 
 				PageObjectView objectView;
 				objectViews = new ArrayList();
-				foreach(PageObject pageObject in page.GetObjects())
+				foreach(PageObject pageObject in page.CollectPageObjects())
 				{
 					objectView = PageObjectView.Create(pageObject , renderContext , flip);
 
@@ -1363,7 +1398,7 @@ namespace App.Drawing.Document.Pages.Preview
 				options.Antialias = true;
 
 				AffineTransform transform = PageTransform.Clone();
-				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,0,page.Bounds.Width , page.Bounds.Height)));
+				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,page.Bounds.Height,page.Bounds.Width , 0)));
 
 				page.Draw(gr , transform , options);
 
@@ -1375,7 +1410,7 @@ namespace App.Drawing.Document.Pages.Preview
 			{
 				rotation = rotationState.Apply(flags);
 				
-				App.Core.Point p = new App.Core.Point(page.Bounds.Width , page.Bounds.Height);
+				DoublePoint p = new DoublePoint(page.Bounds.Width , page.Bounds.Height);
 				switch(rotation)
 				{
 				case RenderFlags.Normal:
@@ -1436,7 +1471,7 @@ namespace App.Drawing.Document.Pages.Preview
 				options.Antialias = true;
 			
 				AffineTransform transform = PageTransform.Clone();
-				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,0,page.Bounds.Width , page.Bounds.Height)));
+				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,page.Bounds.Height,page.Bounds.Width , 0)));
 
 				page.Draw(e.Graphics , transform , options);
 

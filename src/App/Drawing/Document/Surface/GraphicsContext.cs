@@ -1,0 +1,277 @@
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Drawing2D;
+using System.Drawing.Text;
+using System.IO;
+using App.Core;
+using App.Drawing.Document.Layout;
+using Drawing.Document.Elements;
+using Reader.Drawing;
+using Reader.Drawing.Colors;
+
+namespace App.Drawing.Document.Surface
+{
+	/// <summary>
+	/// One layer of a surface page or form. What is drawn is kept as a list of elements (painted
+	/// paths, images, saved states, placed forms) with the transform in force, so Draw can paint
+	/// the layer onto any Graphics, as often as the preview, the printer or an image needs it.
+	/// Text becomes glyph outlines placed with the font's own advances.
+	/// </summary>
+	internal class GraphicsContext : DrawingContext
+	{
+		/// <summary>
+		/// The installed family of each font file, by path; null for a family not installed.
+		/// </summary>
+		private static Hashtable families = new Hashtable();
+
+		private ArrayList elements = new ArrayList();
+		private GraphicsPath path = new GraphicsPath();
+		private Stack rules = new Stack();
+
+		public GraphicsContext(DocumentObject owner, PageOptions key) : base(owner, key)
+		{
+		}
+
+		/// <summary>
+		/// The rule of the innermost marked content, or null.
+		/// </summary>
+		private IVisibilityRule Rule
+		{
+			get { return rules.Count == 0 ? null : (IVisibilityRule)rules.Peek(); }
+		}
+
+		#region Path
+		public override DrawingContext MoveTo(double x, double y)
+		{
+			base.MoveTo(x, y);
+			path.StartFigure();
+			return this;
+		}
+
+		public override DrawingContext LineTo(double x, double y)
+		{
+			DoublePoint from = currentPoint;
+			base.LineTo(x, y);
+			path.AddLine((float)from.X, (float)from.Y, (float)x, (float)y);
+			return this;
+		}
+
+		public override DrawingContext AppendCubicCurve(double x1, double y1, double x2, double y2, double x3, double y3)
+		{
+			DoublePoint from = currentPoint;
+			base.AppendCubicCurve(x1, y1, x2, y2, x3, y3);
+			path.AddBezier((float)from.X, (float)from.Y, (float)x1, (float)y1, (float)x2, (float)y2, (float)x3, (float)y3);
+			return this;
+		}
+
+		public override DrawingContext ClosePath()
+		{
+			base.ClosePath();
+			path.CloseFigure();
+			return this;
+		}
+
+		/// <summary>
+		/// Keeps the path with the colours and pen of the current state, and as the clip of what
+		/// follows when the mode clips.
+		/// </summary>
+		public override DrawingContext PaintPath(PageOptions2 mode)
+		{
+			if ((mode & PageOptions2.Readonly) != 0)
+				path.CloseFigure();
+			path.FillMode = (mode & PageOptions2.Archived) != 0 ? FillMode.Alternate : FillMode.Winding;
+			GraphicsPath clip = null;
+			if ((mode & (PageOptions2.Hidden | PageOptions2.Locked)) != 0)
+			{
+				clip = (GraphicsPath)path.Clone();
+				clip.FillMode = (mode & PageOptions2.Locked) != 0 ? FillMode.Alternate : FillMode.Winding;
+			}
+			Add(path, (mode & PageOptions2.Selectable) != 0, (mode & PageOptions2.Printable) != 0, clip);
+			path = new GraphicsPath();
+			return this;
+		}
+
+		private void Add(GraphicsPath shape, bool fill, bool stroke, GraphicsPath clip)
+		{
+			if (!fill && !stroke && clip == null)
+				return;
+			Brush brush = fill ? new SolidBrush(ToColor(state.FillColor)) : null;
+			Pen pen = null;
+			if (stroke)
+			{
+				pen = new Pen(ToColor(state.StrokeColor), (float)state.LineWidth);
+				pen.StartCap = pen.EndCap = state.LineCap;
+				pen.LineJoin = state.LineJoin;
+				pen.MiterLimit = (float)state.MiterLimit;
+			}
+			elements.Add(new ShapeElement(shape, state.Transform.Clone(), brush, pen, clip, Rule));
+		}
+
+		private static Color ToColor(IColor color)
+		{
+			RgbColor rgb = color.ToRgb();
+			return Color.FromArgb((int)(color.Alpha * 255), (int)(rgb.R * 255), (int)(rgb.G * 255), (int)(rgb.B * 255));
+		}
+		#endregion
+
+		#region Graphics state
+		public override DrawingContext SaveState()
+		{
+			base.SaveState();
+			elements.Add(new StateElement(true));
+			return this;
+		}
+
+		public override DrawingContext RestoreState()
+		{
+			base.RestoreState();
+			elements.Add(new StateElement(false));
+			return this;
+		}
+		#endregion
+
+		#region Content
+		/// <summary>
+		/// The image is copied, so the caller may dispose it.
+		/// </summary>
+		public override DrawingContext DrawImage(System.Drawing.Image image, BoundingBox bounds)
+		{
+			elements.Add(new PictureElement(new Bitmap(image), bounds.Clone(), state.Transform.Clone(), Rule));
+			return this;
+		}
+
+		public override DrawingContext BeginMarkedContent(IVisibilityRule rule)
+		{
+			rules.Push(rule);
+			return this;
+		}
+
+		public override DrawingContext EndMarkedContent(IVisibilityRule rule)
+		{
+			rules.Pop();
+			return this;
+		}
+
+		/// <summary>
+		/// Draws every layer of the form with the placement in front of its own transforms.
+		/// </summary>
+		public void DrawForm(GraphicsContext form, AffineTransform placement)
+		{
+			elements.Add(new FormElement(form, placement, Rule));
+		}
+		#endregion
+
+		#region Text
+		/// <summary>
+		/// The text starts at the current point. Each glyph is an outline of the font's family,
+		/// advanced by the width the font's metrics give, so lines keep the length layout gave
+		/// them; Selectable fills the glyphs, Printable strokes them.
+		/// </summary>
+		public override DrawingContext ShowText(string text)
+		{
+			App.Drawing.Charting.IFontFace font = state.Text.Font;
+			if (font == null || text.Length == 0)
+				return this;
+			FontFamily family = GetFamily(font);
+			System.Drawing.FontStyle style = GetStyle(font, family);
+			float size = (float)state.Text.Size;
+			float ascent = size * family.GetCellAscent(style) / family.GetEmHeight(style);
+			GraphicsPath glyphs = new GraphicsPath();
+			double x = 0;
+			foreach (char c in text)
+			{
+				glyphs.AddString(c.ToString(), family, (int)style, size, new PointF((float)x, -ascent), StringFormat.GenericTypographic);
+				x += font.Metrics[font.GetGlyphIndex(c)].Width * state.Text.Size;
+			}
+			// Glyph space grows downwards from the baseline; the page's grows upwards.
+			glyphs.Transform(new Matrix((float)state.Text.Scale, 0, 0, -1, (float)currentPoint.X, (float)currentPoint.Y));
+			Add(glyphs, (state.Text.Mode & PageOptions2.Selectable) != 0, (state.Text.Mode & PageOptions2.Printable) != 0, null);
+			return this;
+		}
+
+		public override DrawingContext ShowText(ArrayList glyphs, ArrayList characters)
+		{
+			System.Text.StringBuilder text = new System.Text.StringBuilder();
+			foreach (object c in characters)
+				text.Append(System.Convert.ToChar(c));
+			return ShowText(text.ToString());
+		}
+
+		/// <summary>
+		/// A font with a file draws with the installed family the file belongs to (families of
+		/// a private collection give no metrics under Mono); a standard font, or a file whose
+		/// family is not installed, with the system's family of its kind.
+		/// </summary>
+		private static FontFamily GetFamily(App.Drawing.Charting.IFontFace font)
+		{
+			string file = font.Path;
+			if (file != null && File.Exists(file))
+			{
+				lock (families)
+				{
+					if (!families.ContainsKey(file))
+					{
+						families[file] = null;
+						using (PrivateFontCollection collection = new PrivateFontCollection())
+						{
+							collection.AddFontFile(file);
+							try
+							{
+								families[file] = new FontFamily(collection.Families[0].Name);
+							}
+							catch (System.ArgumentException)
+							{
+							}
+						}
+					}
+					if (families[file] != null)
+						return (FontFamily)families[file];
+				}
+			}
+			string name = font.PostScriptName;
+			if (name.StartsWith("Times"))
+				return FontFamily.GenericSerif;
+			if (name.StartsWith("Courier"))
+				return FontFamily.GenericMonospace;
+			return FontFamily.GenericSansSerif;
+		}
+
+		/// <summary>
+		/// The face's weight and slant, or the first style the family has when it lacks that one.
+		/// </summary>
+		private static System.Drawing.FontStyle GetStyle(App.Drawing.Charting.IFontFace font, FontFamily family)
+		{
+			System.Drawing.FontStyle style = font.IsBold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular;
+			if (font.Style == App.Drawing.Charting.FontStyle.Italic || font.Style == App.Drawing.Charting.FontStyle.BoldItalic)
+				style |= System.Drawing.FontStyle.Italic;
+			foreach (System.Drawing.FontStyle other in new System.Drawing.FontStyle[] { style, System.Drawing.FontStyle.Regular, System.Drawing.FontStyle.Bold, System.Drawing.FontStyle.Italic, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic })
+				if (family.IsStyleAvailable(other))
+					return other;
+			return style;
+		}
+		#endregion
+
+		/// <summary>
+		/// Paints the layer; transform maps the page's coordinates onto the device.
+		/// </summary>
+		public void Draw(Graphics graphics, AffineTransform transform, RenderOptions options)
+		{
+			PageAttributes attributes = new PageAttributes((double[])transform.Elements.Clone());
+			Stack states = new Stack();
+			foreach (RenderableElement element in elements)
+				if (element.Visible(options))
+					element.Draw(graphics, states, attributes, options);
+		}
+
+		protected override void Dispose(bool disposing)
+		{
+			if (!disposed && disposing)
+			{
+				foreach (RenderableElement element in elements)
+					element.Dispose();
+				elements.Clear();
+			}
+			base.Dispose(disposing);
+		}
+	}
+}

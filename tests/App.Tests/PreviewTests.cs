@@ -1,0 +1,181 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.Windows.Forms;
+using App.Core;
+using App.Drawing.Charting;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
+using App.Drawing.Document.Pages.Preview;
+using App.Drawing.Document.Surface;
+using App.Drawing.FontSettings;
+using Reader.Drawing;
+using Reader.Drawing.Colors;
+using Xunit;
+using Point = System.Drawing.Point;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// Pages drawn the way loaders draw them, through PageFactory and the page's DrawingContext,
+	/// into a DocumentFormatter: shown in the preview, printed, and written as images.
+	/// </summary>
+	public class PreviewTests
+	{
+		/// <summary>
+		/// An A4 page with a red box at the top left (a link to "target"), a blue stroked line, a
+		/// text line and a yellow image; a second page, half as big, with a black disc and the
+		/// named position "target".
+		/// </summary>
+		internal static DocumentFormatter DrawTwoPages()
+		{
+			DocumentFormatter document = new DocumentFormatter(new XpsDrawingContext((DrawingHost)null, new Recorder(), new FontTests.FontOptions()), new RenderContext());
+			PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
+
+			object first = pages.BeginPage(null);
+			DrawingContext c = pages.ContentElement;
+			c.Save().SetFillColor(new RgbColor(1, 0, 0)).AddRectangle(50, 700, 200, 100).PaintPath(PageOptions2.Selectable);
+			c.SetStrokeColor(new RgbColor(0, 0, 1)).SetLineWidth(3).MoveTo(50, 650).LineTo(300, 650).CurveTo(350, 600, 400, 700, 450, 650).PaintPath(PageOptions2.Printable).Restore();
+			bool found = false;
+			IFontFace dejaVu = FontTests.Resolve(document.Resources, "DejaVu Sans", 400, ref found);
+			dejaVu.DrawText(50, 500, c, "Preview", 40);
+			using (Bitmap bitmap = new Bitmap(4, 4))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+					g.Clear(Color.Yellow);
+				c.DrawImage(bitmap, new BoundingBox(50, 50, 150, 150));
+			}
+			pages.Output.Pages.Add(pages.CreateIdElement(new BoundingBox(50, 700, 250, 800), "target"));
+			pages.FinishPage(first);
+
+			object second = pages.BeginPage(new BoundingBox(0, 0, 300, 400));
+			pages.ContentElement.SetFillColor(new RgbColor(0, 0, 0)).AddCircle(150, 200, 50).PaintPath(PageOptions2.Selectable);
+			pages.RegisterPosition("target", new BoundingBox(10, 300, 100, 350));
+			pages.FinishPage(second);
+			document.Complete();
+			return document;
+		}
+
+		/// <summary>
+		/// The colour the screen shows at a point of the control.
+		/// </summary>
+		internal static Color ScreenAt(Control control, int x, int y)
+		{
+			for (int i = 0; i < 10; i++)
+			{
+				Application.DoEvents();
+				System.Threading.Thread.Sleep(20);
+			}
+			using (Bitmap pixel = new Bitmap(1, 1))
+			{
+				using (Graphics g = Graphics.FromImage(pixel))
+					g.CopyFromScreen(control.PointToScreen(new Point(x, y)), Point.Empty, new Size(1, 1));
+				return pixel.GetPixel(0, 0);
+			}
+		}
+
+		internal static bool IsRed(Color c) { return c.R > 200 && c.G < 60 && c.B < 60; }
+		internal static bool IsBlack(Color c) { return c.R < 60 && c.G < 60 && c.B < 60; }
+
+		/// <summary>
+		/// Pages drawn into a formatter show in the viewer on screen: at 100 % a page point maps to
+		/// a pixel 1:1 from the page's top left; zoom steps, fitting, paging and thumbnails work.
+		/// </summary>
+		[Fact]
+		public void FormattedPagesShowInThePreview()
+		{
+			using (DocumentFormatter document = DrawTwoPages())
+			using (Form form = new Form())
+			{
+				form.ClientSize = new Size(700, 600);
+				PageViewer viewer = new PageViewer();
+				viewer.Dock = DockStyle.Fill;
+				form.Controls.Add(viewer);
+				ArrayList pages = new ArrayList();
+				foreach (SurfacePage page in document.Elements)
+					pages.Add(page);
+				viewer.SetPages(pages);
+				form.Show();
+				Control first = null;
+				foreach (Control view in viewer.Controls)
+					if (view is PageViewer.PageView && view.Height == 842)
+						first = view;
+				Assert.True(IsRed(ScreenAt(first, 150, 842 - 750)));
+				Assert.Equal(Color.FromArgb(0, 0, 255), ScreenAt(first, 70, 842 - 650));
+
+				viewer.ZoomIn();
+				Assert.Equal(125, viewer.Rotation);
+				Assert.Equal(new Size(743, 1052), first.Size);
+				viewer.ZoomOut();
+				Assert.Equal(100, viewer.Rotation);
+				viewer.FitHeight();
+				Assert.Equal((viewer.Width - 20) * 100 / 595, viewer.Rotation);
+				viewer.FitWidth();
+				Assert.Equal(viewer.Height * 100 / 842, viewer.Rotation);
+				viewer.Refresh();
+				Assert.Equal(1, viewer.CurrentPage);
+				viewer.Clear();
+				Assert.Equal(0, viewer.CurrentPage);
+
+				Bitmap thumbnail = viewer.GetThumbnail((SurfacePage)pages[0]);
+				Assert.Equal(new Size(84, 119), thumbnail.Size);
+				Assert.True(IsRed(thumbnail.GetPixel(150 * 14 / 100, 92 * 14 / 100)));
+				Assert.True(IsBlack(viewer.GetThumbnail((SurfacePage)pages[1]).GetPixel(150 * 31 / 100, 200 * 31 / 100)));
+			}
+		}
+
+		/// <summary>
+		/// Save writes the pages as one TIFF, a page per document page, at the set resolution.
+		/// </summary>
+		[Fact]
+		public void SavedDocumentIsAMultiPageTiffAtTheResolution()
+		{
+			string path = Path.GetTempFileName();
+			using (DocumentFormatter document = DrawTwoPages())
+			{
+				document.Resolution = 150;
+				document.Save(path);
+			}
+			string info = PdfOutputTests.Run("tiffinfo", path);
+			Assert.True(info.StartsWith("exit 0"), info);
+			Assert.Matches("TIFF Directory at offset .*\n(.*\n)*  Image Width: 1239 Image Length: 1754\n(.*\n)*TIFF Directory at offset .*\n(.*\n)*  Image Width: 625 Image Length: 833\n", info);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(info, "Resolution: 150, 150 pixels/inch").Count);
+			Assert.Contains("Page Number: 1-2", info);
+		}
+
+		/// <summary>
+		/// A page rendered at a resolution and saved as PNG shows the page's drawing where the page
+		/// has it, scaled from points to pixels.
+		/// </summary>
+		[Fact]
+		public void PageSavedAsPngShowsThePage()
+		{
+			string path = Path.GetTempFileName();
+			using (DocumentFormatter document = DrawTwoPages())
+			using (Bitmap image = ((SurfacePage)document.Elements[1]).RenderBitmap(144))
+				image.Save(path, ImageFormat.Png);
+			using (Bitmap png = new Bitmap(path))
+			{
+				Assert.Equal(new Size(600, 800), png.Size);
+				Assert.True(IsBlack(png.GetPixel(300, 400)));
+				Assert.Equal(Color.FromArgb(255, 255, 255), png.GetPixel(300, 250));
+			}
+		}
+
+		/// <summary>
+		/// Page images are made above 10 and up to 600 dpi.
+		/// </summary>
+		[Fact]
+		public void PageImagesRefuseAResolutionOutsideTheRange()
+		{
+			using (DocumentFormatter document = DrawTwoPages())
+			{
+				SurfacePage page = (SurfacePage)document.Elements[1];
+				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(10));
+				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(601));
+			}
+		}
+	}
+}
