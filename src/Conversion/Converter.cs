@@ -386,14 +386,14 @@ namespace Conversion
 			private void OnPrintPage(object sender, PrintPageEventArgs e)
 			{
 				// currentPage is one-based and Children is zero-based.
-				PrintablePage page = writer.Renderer.Children[currentPage - 1] as PrintablePage;
+				App.Drawing.Document.Surface.SurfacePage page = writer.Renderer.Children[currentPage - 1] as App.Drawing.Document.Surface.SurfacePage;
 				// Top and bottom are passed swapped so that the page maps onto GDI+ coordinates,
 				// where y grows downward.
 				AffineTransform pageTransform = AffineTransform.BetweenRects(page.Bounds, new BoundingBox(e.PageBounds.Left, e.PageBounds.Bottom, e.PageBounds.Right, e.PageBounds.Top));
 
 				RenderOptions options = new RenderOptions();
 				options.ForPrinting = true;
-				page.Render(e.Graphics, pageTransform, options);
+				page.Draw(e.Graphics, pageTransform, options);
 
 				currentPage++;
 				// Printing stops after the last document page or after ToPage for a SomePages

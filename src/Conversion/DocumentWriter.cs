@@ -340,7 +340,7 @@ namespace Conversion {
 				g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
 				// The page draws with a clone of the transform, so changes it makes to the
 				// Graphics transform do not alter the matrix it was given.
-				p.Draw(g, (Reader.Drawing.AffineTransform)g.Transform.Clone(), new App.Drawing.Document.DrawOptions());
+				p.Draw(g, (Reader.Drawing.AffineTransform)g.Transform.Clone(), new App.Drawing.Document.RenderOptions());
 			}
 		}
 
@@ -366,7 +366,7 @@ namespace Conversion {
 			gfx.Transform = (System.Drawing.Drawing2D.Matrix)Reader.Drawing.AffineTransform.BetweenRects(p.Bounds, new App.Core.BoundingBox((double)bounds.Left, (double)bounds.Bottom, (double)bounds.Right, (double)bounds.Top));
 			gfx.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
 			gfx.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
-			p.Draw(gfx, (Reader.Drawing.AffineTransform)gfx.Transform.Clone(), new App.Drawing.Document.DrawOptions());
+			p.Draw(gfx, (Reader.Drawing.AffineTransform)gfx.Transform.Clone(), new App.Drawing.Document.RenderOptions());
 		}
         
         /// <summary>
@@ -407,11 +407,11 @@ namespace Conversion {
                     g.FillRectangle(System.Drawing.Brushes.White, 0, 0, bmp.Width, bmp.Height);
 
                     // The target box is the whole bitmap in pixels, so the page fills the image
-                    // exactly.
-                    g.Transform = (System.Drawing.Drawing2D.Matrix)Reader.Drawing.AffineTransform.BetweenRects(p.Bounds, new App.Core.BoundingBox(0, 0, (double)bmp.Width, (double)bmp.Height));
+                    // exactly; its top and bottom are swapped, as the bitmap's rows go downwards.
+                    g.Transform = (System.Drawing.Drawing2D.Matrix)Reader.Drawing.AffineTransform.BetweenRects(p.Bounds, new App.Core.BoundingBox(0, (double)bmp.Height, (double)bmp.Width, 0));
                     g.SmoothingMode = System.Drawing.Drawing2D.SmoothingMode.HighQuality;
                     g.TextRenderingHint = System.Drawing.Text.TextRenderingHint.AntiAliasGridFit;
-                    p.Draw(g, (Reader.Drawing.AffineTransform)g.Transform.Clone(), new App.Drawing.Document.DrawOptions());
+                    p.Draw(g, (Reader.Drawing.AffineTransform)g.Transform.Clone(), new App.Drawing.Document.RenderOptions());
                 }
                 
                 // The image is saved after the Graphics object is disposed, so all drawing is

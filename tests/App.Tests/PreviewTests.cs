@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.Drawing.Imaging;
+using System.Drawing.Printing;
 using System.IO;
 using System.Windows.Forms;
 using App.Core;
@@ -11,6 +12,7 @@ using App.Drawing.Document.Loaders;
 using App.Drawing.Document.Pages.Preview;
 using App.Drawing.Document.Surface;
 using App.Drawing.FontSettings;
+using App.RecentFiles;
 using Reader.Drawing;
 using Reader.Drawing.Colors;
 using Xunit;
@@ -175,6 +177,84 @@ namespace App.Tests
 				SurfacePage page = (SurfacePage)document.Elements[1];
 				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(10));
 				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(601));
+			}
+		}
+
+		static void Mouse(Control control, string name, int x, int y)
+		{
+			typeof(Control).GetMethod(name, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.NonPublic, null, new Type[] { typeof(MouseEventArgs) }, null)
+				.Invoke(control, new object[] { new MouseEventArgs(MouseButtons.Left, 1, x, y, 0) });
+		}
+
+		/// <summary>
+		/// The main window shows a formatted document in its preview pane, a thumbnail for each
+		/// page; over a link the pointer is the hand, and a click on a link to an ID scrolls the
+		/// preview to the top of its named position.
+		/// </summary>
+		[Fact]
+		public void MainWindowPreviewsADocumentAndFollowsItsLinks()
+		{
+			MainForm form = new MainForm();
+			try
+			{
+				form.Show();
+				Assert.False(form.previewContent.Visible);
+				Assert.False(form.printItem.Enabled);
+				form.ShowPreview(DrawTwoPages());
+				Assert.True(form.previewContent.Visible);
+				Assert.True(form.previewItem.Checked);
+				Assert.True(form.printItem.Enabled);
+				Assert.Equal(2, form.thumbnails.Items.Count);
+				PageViewer viewer = form.preview;
+				form.thumbnails.Items[1].Selected = true;
+				Assert.Equal(1, viewer.CurrentPage);
+				form.thumbnails.Items[0].Selected = true;
+				Assert.Equal(0, viewer.CurrentPage);
+
+				Control first = null;
+				foreach (Control view in viewer.Controls)
+					if (view is PageViewer.PageView && view.Height == 842)
+						first = view;
+				Assert.True(IsRed(ScreenAt(first, 150, 92)));
+				Mouse(first, "OnMouseMove", 150, 92);
+				Assert.Same(PageViewer.ViewerCursors.Hand, viewer.Cursor);
+				Mouse(first, "OnMouseDown", 150, 92);
+				Mouse(first, "OnMouseUp", 150, 92);
+				Assert.Equal(842 + viewer.Spacing + (400 - 350), viewer.ScrollPosition.Y);
+				Assert.Equal(1, viewer.CurrentPage);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// File › Print and Print Preview print each preview page on a sheet of its own, scaled to
+		/// the paper and centred; the print preview controller keeps the sheets as images.
+		/// </summary>
+		[Fact]
+		public void PrintPreviewShowsTheSamePages()
+		{
+			MainForm form = new MainForm();
+			try
+			{
+				form.ShowPreview(DrawTwoPages());
+				PreviewPrintController controller = new PreviewPrintController();
+				form.printDocument.PrintController = controller;
+				form.printDocument.Print();
+				PreviewPageInfo[] sheets = controller.GetPreviewPageInfo();
+				Assert.Equal(2, sheets.Length);
+				// An A4 sheet in hundredths of an inch: the A4 page fills it, the smaller page is
+				// scaled to the sheet's width and centred
+				Assert.Equal(new Size(827, 1169), sheets[0].Image.Size);
+				Assert.True(IsRed(((Bitmap)sheets[0].Image).GetPixel(150 * 1169 / 842, 92 * 1169 / 842)));
+				Assert.True(IsBlack(((Bitmap)sheets[1].Image).GetPixel(150 * 827 / 300, 200 * 827 / 300 + (1169 - 400 * 827 / 300) / 2)));
+				Assert.Equal(Color.FromArgb(255, 255, 255), ((Bitmap)sheets[1].Image).GetPixel(150 * 827 / 300, 50));
+			}
+			finally
+			{
+				form.Dispose();
 			}
 		}
 	}

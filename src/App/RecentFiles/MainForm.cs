@@ -2,6 +2,7 @@ namespace App.RecentFiles {
 	using System;
 	using System.Collections;
 	using System.Drawing;
+	using System.Drawing.Printing;
 	using System.IO;
 	using System.Windows.Forms;
 	using App.Controls.Commands;
@@ -10,6 +11,8 @@ namespace App.RecentFiles {
 	using App.Controls.Common.Registration;
 	using App.Controls.Operations;
 	using App.Designers.Layout;
+	using App.Drawing.Document.Pages.Preview;
+	using App.Drawing.Document.Surface;
 	using App.Ui.Captions;
 	using App.Ui.Controls;
 	using App.Ui.Rendering;
@@ -35,6 +38,15 @@ namespace App.RecentFiles {
 		internal SortableListView log;
 		internal Content logContent;
 		internal CommandHost messagesItem, logItem;
+		// The preview pane: the pages of a formatted document beside their thumbnails, which
+		// the print document prints
+		internal PageViewer preview;
+		internal ListView thumbnails;
+		internal Content previewContent;
+		internal CommandHost previewItem, printItem, printPreviewItem;
+		internal PrintDocument printDocument = new PrintDocument();
+		DocumentFormatter previewDocument;
+		int printedPage;
 		// Menu item of each toolbar button id, the button copies its text and state
 		CommandHost[] commands = new CommandHost[MainToolbarConfiguration.ButtonNames.Length];
 		ButtonCommand[] buttons = new ButtonCommand[MainToolbarConfiguration.ButtonNames.Length];
@@ -57,6 +69,9 @@ namespace App.RecentFiles {
 					Disabled(new CommandHost("Recent &Documents")),
 					Disabled(new CommandHost("Recent S&tylesheets")),
 					new CommandHost("-"),
+					printItem = Disabled(new CommandHost("&Print...", new EventHandler(OnPrint), Shortcut.CtrlP)),
+					printPreviewItem = Disabled(new CommandHost("Print Pre&view...", new EventHandler(OnPrintPreview))),
+					new CommandHost("-"),
 					Command(ExitId, "E&xit", Shortcut.None)),
 				Menu("&Run",
 					Disabled(new CommandHost("&Use Stylesheet")),
@@ -74,7 +89,18 @@ namespace App.RecentFiles {
 				Menu("&View",
 					toolbarItem = new CommandHost("&Toolbar", new EventHandler(OnToggleToolbar)),
 					messagesItem = new CommandHost("&Messages", new EventHandler(OnTogglePane)),
-					logItem = new CommandHost("&Log", new EventHandler(OnTogglePane))),
+					logItem = new CommandHost("&Log", new EventHandler(OnTogglePane)),
+					previewItem = new CommandHost("&Preview", new EventHandler(OnTogglePane)),
+					new CommandHost("-"),
+					new CommandHost("Zoom &In", delegate { preview.ZoomIn(); }),
+					new CommandHost("Zoom &Out", delegate { preview.ZoomOut(); }),
+					new CommandHost("&Actual Size", delegate { preview.ActualSize(); }),
+					// The viewer's FitHeight fits the page's width into the pane, FitWidth the whole
+					// page; Refresh goes to the next page, Clear to the previous one
+					new CommandHost("Fit &Width", delegate { preview.FitHeight(); }),
+					new CommandHost("Fit P&age", delegate { preview.FitWidth(); }),
+					new CommandHost("&Next Page", delegate { preview.Refresh(); }),
+					new CommandHost("P&revious Page", delegate { preview.Clear(); })),
 				Menu("&Help",
 					Disabled(new CommandHost("&Register...")))
 			});
@@ -133,14 +159,102 @@ namespace App.RecentFiles {
 			}
 			((SortableColumnHeader)log.Columns[4]).SortKind = QueueMode.Enabled;
 			logContent = dockManager.Add(log, "Log");
+			CreatePreview();
 			dockManager.ContentsChanged += new EventHandler(OnPanesChanged);
 			this.Controls.Add(dockManager);
 			dockManager.ShowContent(messages.DocumentContent);
 			dockManager.ShowContent(logContent);
 		}
 
+		/// <summary>
+		/// The preview pane, docked on the right once shown; a thumbnail clicked shows its page.
+		/// </summary>
+		void CreatePreview() {
+			preview = new PageViewer();
+			preview.Dock = DockStyle.Fill;
+			thumbnails = new ListView();
+			thumbnails.Dock = DockStyle.Left;
+			thumbnails.Width = preview.ThumbnailSize.Width + 40;
+			thumbnails.MultiSelect = false;
+			thumbnails.HideSelection = false;
+			thumbnails.LargeImageList = new ImageList();
+			thumbnails.LargeImageList.ImageSize = preview.ThumbnailSize;
+			thumbnails.LargeImageList.ColorDepth = ColorDepth.Depth24Bit;
+			thumbnails.SelectedIndexChanged += new EventHandler(OnThumbnailSelected);
+			Panel pane = new Panel();
+			pane.Controls.Add(preview);
+			pane.Controls.Add(thumbnails);
+			previewContent = dockManager.Add(pane, "Preview");
+			previewContent.Block = new ContentBlock(new Restore(new Size(520, 400)), DockingMode.DockRight, previewContent);
+			printDocument.BeginPrint += new PrintEventHandler(OnBeginPrint);
+			printDocument.PrintPage += new PrintPageEventHandler(OnPrintPage);
+		}
+
+		/// <summary>
+		/// Shows a formatted document's pages in the preview pane, with their thumbnails, and
+		/// lets them be printed; a link to an ID goes to the first position of that name. The
+		/// pane keeps the document until the next one replaces it.
+		/// </summary>
+		internal void ShowPreview(DocumentFormatter formatter) {
+			formatter.Complete();
+			ArrayList pages = new ArrayList();
+			foreach(SurfacePage page in formatter.Elements)
+				pages.Add(page);
+			Hashtable targets = new Hashtable();
+			foreach(DictionaryEntry entry in formatter.Options.GetNamedItems(formatter)) {
+				App.Drawing.Document.PagePosition[] positions = (App.Drawing.Document.PagePosition[])entry.Value;
+				if(positions.Length > 0)
+					targets[entry.Key] = positions[0];
+			}
+			preview.Annotations = targets;
+			preview.SetPages(pages);
+			thumbnails.Items.Clear();
+			thumbnails.LargeImageList.Images.Clear();
+			foreach(SurfacePage page in pages) {
+				thumbnails.LargeImageList.Images.Add(preview.GetThumbnail(page));
+				thumbnails.Items.Add(new ListViewItem((page.Index + 1).ToString(), page.Index));
+			}
+			if(previewDocument != null && previewDocument != formatter)
+				previewDocument.Dispose();
+			previewDocument = formatter;
+			printItem.Enabled = printPreviewItem.Enabled = pages.Count > 0;
+			dockManager.ShowContent(previewContent);
+		}
+
+		void OnThumbnailSelected(object sender, EventArgs e) {
+			if(thumbnails.SelectedIndices.Count > 0)
+				preview.GoToPage(thumbnails.SelectedIndices[0]);
+		}
+
+		void OnPrint(object sender, EventArgs e) {
+			using(PrintDialog dialog = new PrintDialog()) {
+				dialog.Document = printDocument;
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					printDocument.Print();
+			}
+		}
+
+		void OnPrintPreview(object sender, EventArgs e) {
+			using(PrintPreviewDialog dialog = new PrintPreviewDialog()) {
+				dialog.Document = printDocument;
+				dialog.ShowDialog(this);
+			}
+		}
+
+		void OnBeginPrint(object sender, PrintEventArgs e) {
+			printedPage = 0;
+		}
+
+		/// <summary>
+		/// One preview page on each sheet, scaled to the paper.
+		/// </summary>
+		void OnPrintPage(object sender, PrintPageEventArgs e) {
+			preview.PrintPage(printedPage++, e);
+			e.HasMorePages = printedPage < preview.PageCount;
+		}
+
 		void OnTogglePane(object sender, EventArgs e) {
-			Content content = (sender == messagesItem) ? messages.DocumentContent : logContent;
+			Content content = (sender == messagesItem) ? messages.DocumentContent : (sender == logItem) ? logContent : previewContent;
 			if(content.Visible)
 				dockManager.HideContent(content);
 			else
@@ -150,6 +264,7 @@ namespace App.RecentFiles {
 		void OnPanesChanged(object sender, EventArgs e) {
 			messagesItem.Checked = messages.DocumentContent.Visible;
 			logItem.Checked = logContent.Visible;
+			previewItem.Checked = previewContent.Visible;
 		}
 
 		/// <summary>

@@ -8,7 +8,7 @@ using App.Controls.Common.Registration;
 using App.Core;
 using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
-using App.Drawing.Document.Formatting;
+using App.Drawing.Document.Surface;
 using Conversion;
 
 namespace App.Controls.Operations

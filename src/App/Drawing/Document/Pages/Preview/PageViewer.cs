@@ -529,7 +529,7 @@ namespace App.Drawing.Document.Pages.Preview
 
 					PageView view = (PageView)pageViews[currentPageIndex];
 
-					DoublePoint dp = view.PageTransform.Transform(new DoublePoint(box.Left , box.Bottom));
+					DoublePoint dp = view.PageTransform.Transform(new DoublePoint(box.Left - position.Page.Bounds.Left , position.Page.Bounds.Top - box.Top));
 
 					ScrollPosition = new Point((int)(dp.X) , (int)(dp.Y));
 
@@ -547,7 +547,7 @@ namespace App.Drawing.Document.Pages.Preview
 
 					PageView view = (PageView)pageViews[pagesCounter];
 
-					DoublePoint dp2 = view.PageTransform.Transform(new DoublePoint(box.Left , box.Bottom));
+					DoublePoint dp2 = view.PageTransform.Transform(new DoublePoint(box.Left - position.Page.Bounds.Left , position.Page.Bounds.Top - box.Top));
 
 					Point dp = new Point((int)(dp2.X) , (int)(dp2.Y));
 
