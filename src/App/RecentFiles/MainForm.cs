@@ -53,6 +53,8 @@ namespace App.RecentFiles {
 		// The session's config file and PDF permissions, as the recent files list keeps them
 		internal Settings session = new Settings();
 		internal DocumentInfo permissions;
+		// The preferences, kept with the menu bar's state
+		internal App.Controls.Configuration.SettingsStore preferences;
 
 		public MainForm() {
 			this.Text = Application.ProductName;
@@ -85,7 +87,8 @@ namespace App.RecentFiles {
 					Command(EditConfigurationId, "Edit &Configuration...", Shortcut.None),
 					Command(PermissionsId, "&Permissions...", Shortcut.None),
 					new CommandHost("-"),
-					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar))),
+					new CommandHost("Customize &Toolbar...", new EventHandler(OnCustomizeToolbar)),
+					new CommandHost("P&references...", new EventHandler(OnPreferences))),
 				Menu("&View",
 					toolbarItem = new CommandHost("&Toolbar", new EventHandler(OnToggleToolbar)),
 					messagesItem = new CommandHost("&Messages", new EventHandler(OnTogglePane)),
@@ -102,7 +105,7 @@ namespace App.RecentFiles {
 					new CommandHost("&Next Page", delegate { preview.Refresh(); }),
 					new CommandHost("P&revious Page", delegate { preview.Clear(); })),
 				Menu("&Help",
-					Disabled(new CommandHost("&Register...")))
+					new CommandHost("&Register...", new EventHandler(OnRegister)))
 			});
 			// Exit and the two option dialogs have their jobs in the build; the others wait for the
 			// document operations
@@ -139,6 +142,9 @@ namespace App.RecentFiles {
 			if(toolbarConfiguration == null)
 				toolbarConfiguration = new MainToolbarConfiguration();
 			ApplyToolbar();
+
+			preferences = App.Controls.Configuration.SettingsStore.LoadFromFile(PreferencesFile, menuBar);
+			ApplyPreferences();
 		}
 
 		/// <summary>
@@ -276,6 +282,15 @@ namespace App.RecentFiles {
 			}
 		}
 
+		/// <summary>
+		/// Where the preferences are kept, beside the recent files list.
+		/// </summary>
+		internal static string PreferencesFile {
+			get {
+				return Path.Combine(Application.StartupPath, "preferences.xml");
+			}
+		}
+
 		static CommandHost Menu(string text, params CommandHost[] items) {
 			CommandHost menu = new CommandHost(text);
 			menu.Items.AddRange(items);
@@ -370,6 +385,37 @@ namespace App.RecentFiles {
 					session.Mode = permissions.Permissions;
 				}
 			}
+		}
+
+		/// <summary>
+		/// The licence code validates the serial number typed there; a refused one leaves the run
+		/// an evaluation run.
+		/// </summary>
+		void OnRegister(object sender, EventArgs e) {
+			using(RegistrationForm form = new RegistrationForm(typeof(MainForm).Assembly))
+				form.ShowDialog(this);
+		}
+
+		void OnPreferences(object sender, EventArgs e) {
+			using(App.Controls.Configuration.ConfigurationDialog dialog = new App.Controls.Configuration.ConfigurationDialog(new App.Controls.Configuration.ApplicationPreferences(preferences))) {
+				dialog.ApplyConfiguration += new EventHandler(OnApplyPreferences);
+				dialog.ShowDialog(this);
+			}
+		}
+
+		/// <summary>
+		/// Apply and OK: the preferences take effect and are saved with the menu bar's state.
+		/// </summary>
+		void OnApplyPreferences(object sender, EventArgs e) {
+			ApplyPreferences();
+			preferences.Schema.CaptureGroupStates(menuBar);
+			App.Controls.Configuration.SettingsStore.WriteToFile(PreferencesFile, preferences);
+		}
+
+		void ApplyPreferences() {
+			App.Controls.Configuration.ApplicationPreferences values = new App.Controls.Configuration.ApplicationPreferences(preferences);
+			session.ConfigFile = values.ConfigFile;
+			statusBar.Visible = values.ShowStatusBar;
 		}
 
 		void OnToggleToolbar(object sender, EventArgs e) {
