@@ -189,7 +189,7 @@ namespace App.Tests
 		/// <summary>
 		/// The main window shows a formatted document in its preview pane, a thumbnail for each
 		/// page; over a link the pointer is the hand, and a click on a link to an ID scrolls the
-		/// preview to the top of its named position.
+		/// preview to the top of its named position. The next document takes the pane over.
 		/// </summary>
 		[Fact]
 		public void MainWindowPreviewsADocumentAndFollowsItsLinks()
@@ -222,6 +222,19 @@ namespace App.Tests
 				Mouse(first, "OnMouseUp", 150, 92);
 				Assert.Equal(842 + viewer.Spacing + (400 - 350), viewer.ScrollPosition.Y);
 				Assert.Equal(1, viewer.CurrentPage);
+
+				// A second document replaces the first one's pages, laid out in the pane at once
+				viewer.ZoomOut();
+				viewer.ZoomOut();
+				form.ShowPreview(DrawTwoPages());
+				ArrayList views = new ArrayList();
+				foreach (Control view in viewer.Controls)
+					if (view is PageViewer.PageView)
+						views.Add(view);
+				Assert.Equal(2, views.Count);
+				Control shown = (Control)views[0];
+				Assert.Equal(new Size(297, 421), shown.Size);
+				Assert.Equal((viewer.Width - shown.Width) / 2, shown.Left);
 			}
 			finally
 			{

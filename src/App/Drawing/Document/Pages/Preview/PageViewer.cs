@@ -639,6 +639,7 @@ namespace App.Drawing.Document.Pages.Preview
 
 		private void  OnPagesLayoutChanged(object sender, System.EventArgs e)
 		{
+			UpdateLayout(sender , e);
 		}
 		#endregion
 
