@@ -63,7 +63,7 @@ namespace App.Drawing.Document.Pages.Preview
 		private ArrayList documentPages;
 		private int currentPageIndex;
 		private FitMode fitMode;
-		private Hashtable pageViewsByHandle;
+		private Hashtable pageViewsByHandle = new Hashtable();
 
 		public PageViewer()
 		{
