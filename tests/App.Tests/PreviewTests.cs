@@ -28,8 +28,8 @@ namespace App.Tests
 	{
 		/// <summary>
 		/// An A4 page with a red box at the top left (a link to "target"), a blue stroked line, a
-		/// text line and a yellow image; a second page, half as big, with a black disc and the
-		/// named position "target".
+		/// text line and a yellow image; a second page, half as big, with a black disc (a clip
+		/// filled), a green square placed from a form, and the named position "target".
 		/// </summary>
 		internal static DocumentFormatter DrawTwoPages()
 		{
@@ -53,7 +53,10 @@ namespace App.Tests
 			pages.FinishPage(first);
 
 			object second = pages.BeginPage(new BoundingBox(0, 0, 300, 400));
-			pages.ContentElement.SetFillColor(new RgbColor(0, 0, 0)).AddCircle(150, 200, 50).PaintPath(PageOptions2.Selectable);
+			pages.ContentElement.Save().Circle(150, 200, 50).PaintPath(PageOptions2.Hidden).SetFillColor(new RgbColor(0, 0, 0)).AddRectangle(0, 0, 300, 400).PaintPath(PageOptions2.Selectable).Restore();
+			DocumentObject form = document.CreatePage(new BoundingBox(0, 0, 10, 10));
+			form.Context.SetFillColor(new RgbColor(0, 0.5, 0)).AddRectangle(0, 0, 10, 10).PaintPath(PageOptions2.Selectable);
+			pages.Page.Place(form, new BoundingBox(200, 300, 280, 380), null);
 			pages.RegisterPosition("target", new BoundingBox(10, 300, 100, 350));
 			pages.FinishPage(second);
 			document.Complete();
@@ -163,6 +166,7 @@ namespace App.Tests
 				Assert.Equal(new Size(600, 800), png.Size);
 				Assert.True(IsBlack(png.GetPixel(300, 400)));
 				Assert.Equal(Color.FromArgb(255, 255, 255), png.GetPixel(300, 250));
+				Assert.Equal(Color.FromArgb(0, 127, 0), png.GetPixel(480, 120));
 			}
 		}
 
