@@ -101,13 +101,26 @@ namespace App.Model
 
 		/// <summary>
 		/// Writes the font file, with only the used glyphs' outlines when IsSubset is set. Nothing
-		/// is written when embed is false.
+		/// is written when embed is false. A font with CFF outlines is written as a CID-keyed CFF
+		/// font whose CIDs are the Unicode codes (below 0x10000) of its glyphs.
 		/// </summary>
 		public void WriteTo(Stream stream, bool embed)
 		{
 			if (!embed)
 				return;
 			FontFile file = info.TableFontTrueType();
+			if (info.TablePrefix == "OpenType")
+			{
+				SortedList glyphsByCid = new SortedList();
+				foreach (int code in info.CharacterMap.Codes)
+				{
+					int glyph = info.GetGlyphIndex(code);
+					if (code > 0 && code < 0x10000 && glyph != 0 && (!isSubset || glyphs.ContainsKey(glyph)))
+						glyphsByCid[code] = glyph;
+				}
+				new TrueTypeReader(file).Font.WriteCidFont(stream, glyphsByCid);
+				return;
+			}
 			if (isSubset)
 				file.LimitGlyphsToGlyphs(glyphs);
 			file.Save(stream);

@@ -12,6 +12,7 @@ namespace App.Model
 	{
 		private SortedList tables = new SortedList( StringComparer.Ordinal );
 		private uint version = 0x00010000;
+		private TrueTypeReader outlines;
 
 		public FontFile()
 		{
@@ -91,6 +92,46 @@ namespace App.Model
 		public int GlyphCount
 		{
 			get { return (int)StreamReader.ReadUInt16( GetTableData( "maxp" ), 4 ); }
+		}
+
+		/// <summary>
+		/// The glyph programs of the CFF outlines.
+		/// </summary>
+		public GlyphCollection Glyphs
+		{
+			get
+			{
+				if ( outlines == null )
+					outlines = new TrueTypeReader( this );
+				return outlines.Glyphs;
+			}
+		}
+
+		/// <summary>
+		/// The advance of a glyph in font units, from the hmtx table.
+		/// </summary>
+		public int GetAdvanceWidth( int glyph )
+		{
+			int metrics = (int)StreamReader.ReadUInt16( GetTableData( "hhea" ), 34 );
+			return (int)StreamReader.ReadUInt16( GetTableData( "hmtx" ), System.Math.Min( glyph, metrics - 1 )*4 );
+		}
+
+		/// <summary>
+		/// Left, bottom, right and top of a glyph in font units: from its glyf header, or by
+		/// running its CFF program. An empty glyph gives all 0.
+		/// </summary>
+		public void GetGlyphBounds( int glyph, int[] bounds )
+		{
+			byte[] glyf = GetTableData( "glyf" );
+			if ( glyf == null )
+			{
+				Glyphs.Get( glyph ).Render( new OutlineSink(), Glyphs, glyph );
+				Glyphs.Get( glyph ).CopyBoundsTo( bounds );
+				return;
+			}
+			int[] offsets = GetGlyphOffsets();
+			for ( int i = 0; i < 4; i++ )
+				bounds[i] = offsets[glyph + 1] - offsets[glyph] < 10 ? 0 : StreamReader.ReadInt16( glyf, offsets[glyph] + 2 + i*2 );
 		}
 
 		/// <summary>

@@ -6,8 +6,8 @@ using App.Drawing.Charting;
 namespace App.Model
 {
 	/// <summary>
-	/// Metrics and names of a TrueType font file, read from its head, hhea, hmtx, OS/2, post, name,
-	/// cmap and glyf tables. Glyph boxes are indexed by glyph index; values are fractions of the
+	/// Metrics and names of a TrueType or OpenType font file, read from its head, hhea, hmtx, OS/2,
+	/// post, name, cmap and glyf tables, or its CFF outlines. Glyph boxes are indexed by glyph index; values are fractions of the
 	/// em.
 	/// </summary>
 	internal class FontInfo : IFontMetrics
@@ -63,7 +63,8 @@ namespace App.Model
 			advances = new int[glyphCount];
 			for (int i = 0; i < glyphCount; i++)
 				advances[i] = (int)StreamReader.ReadUInt16(hmtx, Math.Min(i, metricCount - 1) * 4);
-			offsets = file.GetGlyphOffsets();
+			if (file.GetTableData("glyf") != null)
+				offsets = file.GetGlyphOffsets();
 			foreach (FontTable table in file.CMaps)
 			{
 				if (table.PlatformId == 3 && (table.EncodingId == 1 || table.EncodingId == 10) && (cmap == null || table.EncodingId == 10))
@@ -150,6 +151,14 @@ namespace App.Model
 				if (glyph < 0 || glyph >= advances.Length)
 					return GlyphBox.NaNValue;
 				double width = Em(advances[glyph]);
+				if (offsets == null)
+				{
+					int[] box = new int[4];
+					file.GetGlyphBounds(glyph, box);
+					if (box[0] == box[2] && box[1] == box[3])
+						return new GlyphBox(width, ascender - descender, 0, 0, 0, 0);
+					return new GlyphBox(width, ascender - descender, Em(box[0]), Em(box[1]), Em(box[2]), Em(box[3]));
+				}
 				byte[] glyf = file.GetTableData("glyf");
 				if (offsets[glyph + 1] - offsets[glyph] < 10)
 					return new GlyphBox(width, ascender - descender, 0, 0, 0, 0);

@@ -33,7 +33,7 @@ namespace App.Drawing.FontSettings
 			}
 
 			/// <summary>
-			/// The TrueType files of every folder, subfolders included. Missing folders are
+			/// The TrueType and OpenType files of every folder, subfolders included. Missing folders are
 			/// skipped.
 			/// </summary>
 			public ArrayList GetFontFiles()
@@ -45,7 +45,7 @@ namespace App.Drawing.FontSettings
 						continue;
 					foreach (string file in Directory.GetFiles(folder, "*.*", SearchOption.AllDirectories))
 					{
-						if (file.EndsWith(".ttf", StringComparison.OrdinalIgnoreCase))
+						if (file.EndsWith(".ttf", StringComparison.OrdinalIgnoreCase) || file.EndsWith(".otf", StringComparison.OrdinalIgnoreCase))
 							files.Add(file);
 					}
 				}

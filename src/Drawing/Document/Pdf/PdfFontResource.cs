@@ -12,7 +12,8 @@ namespace Drawing.Document.Pdf{
   /// Fills the font dictionaries of a PDF file once all text is written. A standard font is named
   /// only, with WinAnsiEncoding for the Latin ones. A TrueType font becomes a Type0 font over a
   /// CIDFontType2 whose CIDs are the UTF-16 codes the text is written in; it embeds the font file,
-  /// cut down to the glyphs used when it is a subset.
+  /// cut down to the glyphs used when it is a subset. A font with CFF outlines becomes a Type0 font
+  /// over a CIDFontType0 whose embedded CID-keyed CFF font takes the same CIDs.
   /// </summary>
   internal class PdfFontResource{
     private PdfRenderer renderer;
@@ -42,7 +43,8 @@ namespace Drawing.Document.Pdf{
       font["Encoding"]=PdfFactory.CreateName("Identity-H");
       PdfDictionary cidFont=PdfFactory.CreateDictionary();
       cidFont["Type"]=PdfFactory.CreateName("Font");
-      cidFont["Subtype"]=PdfFactory.CreateName("CIDFontType2");
+      bool cff=info.TablePrefix=="OpenType";
+      cidFont["Subtype"]=PdfFactory.CreateName(cff?"CIDFontType0":"CIDFontType2");
       cidFont["BaseFont"]=PdfFactory.CreateName(name);
       PdfDictionary system=PdfFactory.CreateDictionary();
       system["Registry"]=PdfFactory.CreateString("Adobe");
@@ -67,7 +69,8 @@ namespace Drawing.Document.Pdf{
         }
       cidFont["W"]=widths;
       map.Position=0;
-      cidFont["CIDToGIDMap"]=renderer.Document.Objects.Add(PdfFactory.CreateStream(map));
+      // A CFF font is written CID-keyed, its CIDs being the codes, so it needs no map.
+      if(!cff)cidFont["CIDToGIDMap"]=renderer.Document.Objects.Add(PdfFactory.CreateStream(map));
       IFontMetrics metrics=info;
       App.Core.BoundingBox box=metrics.Bounds;
       PdfDictionary descriptor=PdfFactory.CreateDictionary();
@@ -85,8 +88,14 @@ namespace Drawing.Document.Pdf{
       if(program.Length>0){
         program.Position=0;
         PdfStream file=PdfFactory.CreateStream(program);
-        file.Dictionary["Length1"]=PdfFactory.CreateInteger(program.Length);
-        descriptor["FontFile2"]=renderer.Document.Objects.Add(file);
+        if(cff){
+          file.Dictionary["Subtype"]=PdfFactory.CreateName("CIDFontType0C");
+          descriptor["FontFile3"]=renderer.Document.Objects.Add(file);
+          }
+        else{
+          file.Dictionary["Length1"]=PdfFactory.CreateInteger(program.Length);
+          descriptor["FontFile2"]=renderer.Document.Objects.Add(file);
+          }
         }
       cidFont["FontDescriptor"]=renderer.Document.Objects.Add(descriptor);
       PdfArray descendants=PdfFactory.CreateArray();
