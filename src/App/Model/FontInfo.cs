@@ -25,6 +25,10 @@ namespace App.Model
 		private ushort weightClass = 400, selection;
 		private bool isFixedPitch;
 
+		/// <summary>
+		/// A file with neither glyf nor CFF outlines (a CFF2 variable font, say) throws
+		/// InvalidDataException, so the scan of the font folders skips it.
+		/// </summary>
 		public FontInfo(string path)
 		{
 			this.path = path;
@@ -65,6 +69,8 @@ namespace App.Model
 				advances[i] = (int)StreamReader.ReadUInt16(hmtx, Math.Min(i, metricCount - 1) * 4);
 			if (file.GetTableData("glyf") != null)
 				offsets = file.GetGlyphOffsets();
+			else if (file.GetTableData("CFF ") == null)
+				throw new InvalidDataException(path + " has neither TrueType nor CFF outlines");
 			foreach (FontTable table in file.CMaps)
 			{
 				if (table.PlatformId == 3 && (table.EncodingId == 1 || table.EncodingId == 10) && (cmap == null || table.EncodingId == 10))
