@@ -125,5 +125,37 @@ namespace App.Tests
 			Assert.IsType<CffFontProgram>(program);
 			Assert.Throws<InvalidDataException>(() => program.Render(new OutlineSink(), glyphs, 0));
 		}
+
+		/// <summary>
+		/// The glyph boxes and widths run from the CFF charstrings are those of the font's AFM file,
+		/// and the OS/2 table that TableWriter works out takes its x-height and cap height from
+		/// them.
+		/// </summary>
+		[Fact]
+		public void CharstringBoxesMatchTheAfm()
+		{
+			FontFile file;
+			using (FileStream stream = File.OpenRead(NimbusSans))
+				file = new FontFile(stream);
+			Font2 font = new TrueTypeReader(file).Font;
+			AfmParser afm = new AfmParser("/usr/share/fonts/type1/urw-base35/NimbusSans-Regular.afm");
+			Assert.Equal(afm.FontBBox, font.FontBBox);
+			int[] bounds = new int[4];
+			// Straight stems, round bowls, a descender and flex-like joins.
+			foreach (char c in "HOgx;&S@")
+			{
+				long[] box = (long[])afm.CharBoxes[(long)c];
+				font.GetGlyphBounds(c, bounds);
+				// The AFM rounds the curves' extremes its own way: within a unit.
+				for (int i = 0; i < 4; i++)
+					Assert.InRange(bounds[i], box[i] - 1, box[i] + 1);
+				Assert.Equal((long)afm.CharWidths[(long)c], font.GetAdvanceWidth(font.Encoding.GetName(c)));
+			}
+			Os2Table table = TableWriter.CreateOs2Table(file);
+			font.GetGlyphBounds("x", bounds);
+			Assert.Equal(bounds[3], table.XHeight);
+			font.GetGlyphBounds("H", bounds);
+			Assert.Equal(bounds[3], table.CapHeight);
+		}
 	}
 }
