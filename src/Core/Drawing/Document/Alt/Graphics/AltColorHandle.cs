@@ -1,5 +1,6 @@
 using System;
 using App.Core;
+using Reader.Drawing;
 using Reader.Drawing.Colors; using Core.Drawing.Document.Alt.Resources;
 
 namespace  Core.Drawing.Document.Alt.Graphics
@@ -11,7 +12,8 @@ namespace  Core.Drawing.Document.Alt.Graphics
 	{
 		/// <summary>
 		/// The resource is reference counted here and released once in Dispose. A gradient is bound
-		/// to these bounds, replacing the shared resource's colour for every other user.
+		/// to these bounds, replacing the shared resource's colour until the last handle on it is
+		/// released.
 		/// </summary>
 		public static AltColorHandle Create (ColorReference reference, ResourceSet resources, BoundingBox bounds)
 		{
@@ -20,7 +22,7 @@ namespace  Core.Drawing.Document.Alt.Graphics
 
 			if ((handle.colorResource.Color as IColor).Profile.Name == "GradientCS")
 			{
-				handle.colorResource.Color = (handle.colorResource.Color as GradientBrush).Bind(bounds, GradientBrush.DefaultExtend);
+				handle.colorResource.Color = (handle.colorResource.Color as GradientBrush).Resolve(bounds, GradientBrush.DefaultMode);
 			}
 
 			return handle;
