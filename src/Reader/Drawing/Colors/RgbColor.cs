@@ -27,6 +27,14 @@ namespace Reader.Drawing.Colors
 			return new RgbColor(color.R / 255.0, color.G / 255.0, color.B / 255.0, color.A / 255.0);
 		}
 
+		public static explicit operator System.Drawing.Color(RgbColor color) {
+			return System.Drawing.Color.FromArgb(Byte(color.alpha), Byte(color.r), Byte(color.g), Byte(color.b));
+		}
+
+		private static int Byte(double value) {
+			return (int)System.Math.Round(System.Math.Max(0, System.Math.Min(1, value)) * 255);
+		}
+
 		public double R {get {return r;}}
 		public double G {get {return g;}}
 		public double B {get {return b;}}

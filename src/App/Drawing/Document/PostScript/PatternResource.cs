@@ -21,7 +21,7 @@ namespace App.Drawing.Document.PostScript
 		{
 			writer = postScriptWriter;
 			// Makes the entry for default PageOptions the current drawing target.
-			Current=this[new PageOptions()];
+			activeStyle=this[new PageOptions()];
 		}
 
 		/// <summary>
@@ -32,12 +32,12 @@ namespace App.Drawing.Document.PostScript
 			Stream result;
 			// With several entries, each one's content is wrapped in q ... Q, so graphics state
 			// changes do not carry over to the next entry.
-			if (Entries.Count>1)
+			if (layers.Count>1)
 			{
 				result=new MemoryStream();
 				byte[] buffer=new byte[2048];
 				int bytesRead;
-				foreach (ShadingEntry entry in Entries.Values)
+				foreach (ShadingEntry entry in layers.Values)
 				{
 					Stream content=entry.GetContent();
 					result.WriteByte(0x71);
@@ -53,11 +53,11 @@ namespace App.Drawing.Document.PostScript
 				}
 
 			}
-			else if (Entries.Count==1)
+			else if (layers.Count==1)
 			{
 				// A single entry's stream is returned as it is, not copied. Its position is reset
 				// to 0 below.
-				result= ((ShadingEntry)Entries.GetValueList()[0]).GetContent();
+				result= ((ShadingEntry)layers.GetValueList()[0]).GetContent();
 			}
 			else
 			{
@@ -73,7 +73,7 @@ namespace App.Drawing.Document.PostScript
 			if (resourceIndex==null)
 			{
 				resourceIndex = new System.Collections.SortedList();
-				foreach (ShadingEntry entry in Entries.Values)
+				foreach (ShadingEntry entry in layers.Values)
 				{
 					resourceIndex[entry.Options] = entry.GetName();
 				}
@@ -84,7 +84,7 @@ namespace App.Drawing.Document.PostScript
 		{
 			get {return resourceIndex;}
 		}
-		protected override DrawingContext CreateEntry(PageOptions options)
+		protected override DrawingContext CreateStyle(PageOptions options)
 		{
 			return new ShadingEntry(this, options, writer);
 		}
@@ -93,9 +93,9 @@ namespace App.Drawing.Document.PostScript
 		/// Each entry of a merged pattern is drawn into this pattern by its resource name, inside a
 		/// saved and restored graphics state, under options combined with the given ones.
 		/// </summary>
-		public override void MergeFrom(DocumentObject source, App.Core.BoundingBox bounds, PageOptions options)
+		public override void AddPosition(DocumentObject source, App.Core.BoundingBox bounds, PageOptions options)
 		{
-			base.MergeFrom(source, bounds, options);
+			base.AddPosition(source, bounds, options);
 			PatternResource pattern = source as PatternResource;
 			if (pattern != null)
 			{
@@ -105,7 +105,7 @@ namespace App.Drawing.Document.PostScript
 				{
 					name = entry.Value as string;
 					ShadingEntry shading =
-						(ShadingEntry)this[DocumentObject.Combine(this[(PageOptions)entry.Key], options)];
+						(ShadingEntry)this[DocumentObject.ResolveKey(this[(PageOptions)entry.Key], options)];
 					shading.Begin();
 					shading.SaveState();
 					shading.DrawResource(name);

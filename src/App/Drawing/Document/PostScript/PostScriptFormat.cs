@@ -48,7 +48,7 @@ namespace App.Drawing.Document.PostScript {
 			Writer = writer;
 			// Makes sure the default-options layer exists before any drawing, so mainContext is
 			// never null.
-			mainContext = this[new PageOptions()];
+			Skin = this[new PageOptions()];
 		}
 
 		internal void DrawLogo() {
@@ -73,8 +73,8 @@ namespace App.Drawing.Document.PostScript {
 				double vFactor = fontSize/100;
 				// The offsets move the glyph outline so its left edge near x=209 and its bottom
 				// near y=321 land on the page's lower-left corner once scaled.
-				double trLeft = pageBounds.Left-hFactor*209;
-				double trBottom = pageBounds.Bottom- vFactor*321;
+				double trLeft = bounds.Left-hFactor*209;
+				double trBottom = bounds.Bottom- vFactor*321;
 				font.SaveState();
 				// Every MoveTo/LineTo/CurveTo below is in the untransformed outline space; the
 				// transform applies until RestoreState.
@@ -320,20 +320,20 @@ namespace App.Drawing.Document.PostScript {
 				HyperlinkTarget link;
 				// The same affine values as the drawing transform are applied again, so the
 				// clickable area lines up with the drawn logo.
-				link = new HyperlinkTarget(Document, new AffineTransform(hFactor,0,0,vFactor,trLeft,trBottom).Transform(new BoundsTransform(textBounds)), minimal);
-				link._properties["URI"] = "http://www.vendor.example/";
-				Document.Hyperlinks.Add(link);
+				link = new HyperlinkTarget(RootState, new AffineTransform(hFactor,0,0,vFactor,trLeft,trBottom).Transform(new BoundsTransform(textBounds)), font.Level);
+				link.Attributes["URI"] = "http://www.vendor.example/";
+				RootState.Pages.Add(link);
 			}
-			// pageBounds.Width is used as an offset from Left, so proW works out to Right minus
+			// bounds.Width is used as an offset from Left, so proW works out to Right minus
 			// 122.
-			double rightMargin = pageBounds.Width;
+			double rightMargin = bounds.Width;
 			{
 				double width =  9;
 				// The link box height is the font size plus 4: 9 + 1 + 3 = 13.
 				double height = width+1+3;
 				const double sig_W = 122;
-				double proW = pageBounds.Left+rightMargin-sig_W;
-				double proH = pageBounds.Bottom+3;
+				double proW = bounds.Left+rightMargin-sig_W;
+				double proH = bounds.Bottom+3;
 				{
 					double usW = 69;
 					double usH = 66;
@@ -343,8 +343,8 @@ namespace App.Drawing.Document.PostScript {
 					double sigRight = sigLeft + usH;
 					// The underline sits 1.5 below the text baseline.
 					double sigTop = proH - 1.5;
-					double usLeft = pageBounds.Right-usW;
-					double usBottom = pageBounds.Bottom;
+					double usLeft = bounds.Right-usW;
+					double usBottom = bounds.Bottom;
 					font.SaveState();
 					{
 						IFontDescriptor fnt = new HelveticaFont();
@@ -352,21 +352,21 @@ namespace App.Drawing.Document.PostScript {
 						// The Helvetica descriptor reports size 100; the value 9 passed here is
 						// the size actually used for the text.
 						font.SetFont(
-							FontLibrary.
+							Document.
 							Resources.
-							GetShapeByChar(
+							ResolveElement(
 								fnt, 
 								97/* letter a*/, 
 								false,
 								ref resultEncodingWasChanged
 								), 
 							width);
-						font.SetTextPosition(proW, proH);
+						font.MoveTo(proW, proH);
 						font.SetFillColor((RgbColor)System.Drawing.Color.Black);
 						font.ShowText("Produced by ");
 						font.SetFillColor((RgbColor)System.Drawing.Color.FromArgb(102,0,0));
 						font.SetStrokeColor((RgbColor)System.Drawing.Color.FromArgb(102,0,0));
-						font.SetTextPosition(sigLeft,proH);
+						font.MoveTo(sigLeft,proH);
 						font.ShowText("Dalronia Xml2PDF");
 						// With a text size of 9 the line width is 0.45.
 						font.SetLineWidth(width/20);
@@ -375,9 +375,9 @@ namespace App.Drawing.Document.PostScript {
 						// the right edge, near the underlined name.
 						App.Core.BoundingBox usBounds =  new App.Core.BoundingBox(usLeft, usBottom, usLeft+usH, usBottom+height);
 						HyperlinkTarget link;
-						link = new HyperlinkTarget(Document, new BoundsTransform(usBounds), minimal);
-						link._properties["URI"] = "http://www.vendor.example/";
-						Document.Hyperlinks.Add(link);
+						link = new HyperlinkTarget(RootState, new BoundsTransform(usBounds), font.Level);
+						link.Attributes["URI"] = "http://www.vendor.example/";
+						RootState.Pages.Add(link);
 						font.RestoreState();
 					}
 				}
@@ -393,16 +393,16 @@ namespace App.Drawing.Document.PostScript {
 			// matter.
 			stream.Seek(0, System.IO.SeekOrigin.End);
 			// The page label and ordinal are both pageIndex+1, so the first page is "%%Page: 1 1".
-			string cmd = "\n\n%%Page: "+(pageIndex+1).ToString()+" "+(pageIndex+1).ToString()+
+			string cmd = "\n\n%%Page: "+(index+1).ToString()+" "+(index+1).ToString()+
 				"\n%%BeginPageSetup\n<< /PageSize ["+
-				pageBounds.Width.ToString().Replace(',','.')+" "+pageBounds.Height.ToString().Replace(',','.')+
+				bounds.Width.ToString().Replace(',','.')+" "+bounds.Height.ToString().Replace(',','.')+
 				"] >> spd"+
 				"\n/_defaultmatrix matrix currentmatrix def\n";
 			Writer.AppendGradientShadings(ref cmd);
 			Writer.AppendPatternResources(ref cmd);
 			cmd = cmd+
 				"%%EndPageSetup\n"+
-				"[1 0 0 1 "+(-pageBounds.Left).ToString().Replace(',','.')+" "+(-pageBounds.Bottom).ToString().Replace(',','.') +"] cm\n";
+				"[1 0 0 1 "+(-bounds.Left).ToString().Replace(',','.')+" "+(-bounds.Bottom).ToString().Replace(',','.') +"] cm\n";
 			byte[] bcmd = new byte[cmd.Length];
 			for(int i = 0; i < cmd.Length; i++) {
 				// Each char is cut to one byte; this holds only for characters below 256.
@@ -441,7 +441,7 @@ namespace App.Drawing.Document.PostScript {
 			stream.Write(bcmd, 0, bcmd.Length);
 		}
 
-		protected override DrawingContext CreatePage(PageOptions options) {
+		protected override DrawingContext CreateStreamWriter(PageOptions options) {
 			ShadingEntry fr = new ShadingEntry(this, options, Writer);
 			// The layer starts inside a saved graphics state, so its changes stay within that
 			// layer.
@@ -449,22 +449,22 @@ namespace App.Drawing.Document.PostScript {
 			return font;
 		}
 
-		public override void RenderPages(DocumentObject element, App.Core.BoundingBox bounds, PageOptions options) {
+		public override void RenderOverlays(DocumentObject element, App.Core.BoundingBox bounds, PageOptions options) {
 			// The base renders the element first; the raw pattern data below is written after it.
-			base.RenderPages(element, bounds, options);
+			base.RenderOverlays(element, bounds, options);
 			PatternResource ico = element as PatternResource;
 			if(ico != null) {
 				ico.BuildIndex();
 				foreach(DictionaryEntry de in ico.Index) {
 					string dt = de.Value as string;
-					// Each index entry is written raw into the layer its key resolves to under the
+					// Each index entry is a form, drawn into the layer its key resolves to under the
 					// current options.
 					ShadingEntry paintTextFont = (ShadingEntry) this[DocumentObject.ResolveKey(this[(PageOptions) de.Key], options)];
 					paintTextFont.Begin();
 					// Each raw fragment sits inside its own save/restore so it cannot change later
 					// drawing.
 					paintTextFont.SaveState();
-					paintTextFont.WriteRaw(dt);
+					paintTextFont.DrawResource(dt);
 					paintTextFont.RestoreState();
 					paintTextFont.End();
 				}

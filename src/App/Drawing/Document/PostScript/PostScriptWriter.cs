@@ -9,6 +9,7 @@ using App.Drawing.Charting;
 using Reader.Drawing.Colors;
 using App.Core;
 using App.Model;
+using StreamWriter = System.IO.StreamWriter;
 
 namespace App.Drawing.Document.PostScript
 {
@@ -124,7 +125,7 @@ namespace App.Drawing.Document.PostScript
 			// The metrics are cast to FontInfo with no check, so any other metrics type throws
 			// here.
 			App.Model.FontInfo fontInfo = (App.Model.FontInfo ) font.Metrics;
-            string fontType = fontInfo.FontType;
+            string fontType = fontInfo.TablePrefix;
             if (fontType == "OpenType")
             {
                 this.document.Log.Messages.Add(new App.Core.Error("OpenType fonts are not supported in conversion to PS", font.PostScriptName ) );
@@ -138,7 +139,7 @@ namespace App.Drawing.Document.PostScript
 			App.Model.FontFile fontFile=new App.Model.FontFile();
 			StreamWriter writer=new StreamWriter(output);
 			App.Model.FontDefinition definition = (App.Model.FontDefinition) font;
-			fontFile = ( (App.Model.FontInfo)definition.Metrics ).CreateFontFile();
+			fontFile = ( (App.Model.FontInfo)definition.Metrics ).TableFontTrueType();
 			bool isSubset = definition.IsSubset;
 			string fontName = font.PostScriptName.Replace(" ", "");
 			writer.Write( "%%BeginResource: Font ");
@@ -179,7 +180,7 @@ namespace App.Drawing.Document.PostScript
 			writer.WriteLine("/CIDSystemInfo <</Supplement 0 /Registry (Adobe) /Ordering (Identity) >>  def");
 			
 
-			App.Core.BoundingBox bound = font.Metrics.FontBox;
+			App.Core.BoundingBox bound = font.Metrics.Bounds;
 			writer.Write("/FontBBox [");
 			// Replacing ',' with '.' keeps the numbers valid PostScript when the current culture
 			// uses a decimal comma.
@@ -201,21 +202,12 @@ namespace App.Drawing.Document.PostScript
 				writer.WriteLine("/WMode 1 def");
 			}
 			writer.Write("/CIDCount ");
-			int glyphCount;
-			if (isSubset)
-			{
-				// A subset keeps only the used glyphs plus glyph 0 (.notdef). For example, 40 used
-				// glyphs give a CIDCount of 41.
-				glyphCount=definition.UsedGlyphs.Count+1;
-			}
-			else
-			{
-				glyphCount=fontFile.GlyphCount;
-			}
+			// A subset keeps every glyph index (the unused glyphs are left empty), so the CIDs run
+			// over the whole font in both cases.
+			int glyphCount=fontFile.GlyphCount;
 			writer.Write(glyphCount );
 			writer.WriteLine(" def");
-			// CIDMap 0 with GDBytes 2 makes each CID map directly to the glyph index of the same
-			// number.
+			// The CIDMap below, with GDBytes 2, maps each CID to the glyph index of the same number.
 			writer.WriteLine("/GDBytes 2 def");
 			writer.WriteLine("/Encoding 0 array def");
 			if (font.IsBold)
@@ -225,16 +217,26 @@ namespace App.Drawing.Document.PostScript
 			writer.WriteLine("/CharStrings 1 dict dup begin");
 			writer.WriteLine("/.notdef 0 def");
 			writer.WriteLine("end def");
-			writer.WriteLine("/CIDMap 0 def");
+			// The map is written out in full: an integer CIDMap is not taken as an offset by every
+			// interpreter (Ghostscript shows wrong glyphs). Each string holds 16384 CIDs.
+			writer.Write("/CIDMap [");
+			for (int cid=0;cid<glyphCount;cid++)
+			{
+				if (cid%16384==0) writer.Write("\n<");
+				writer.Write(cid.ToString("x4"));
+				if ((cid+1)%16==0) writer.WriteLine();
+				if (cid%16384==16383 || cid==glyphCount-1) writer.Write(">");
+			}
+			writer.WriteLine("] def");
 			writer.WriteLine("/sfnts [");
 			Stream fontStream = new MemoryStream();
 			if (isSubset)
 			{
-				fontFile.Subset(definition.UsedGlyphs);
+				fontFile.LimitGlyphsToGlyphs(definition.Glyphs);
 			}
   
 			fontFile.Save(fontStream);
-			App.Model.TrueTypeReader reader=new App.Model.TrueTypeReader(fontStream);
+			App.Model.FontFile reader=new App.Model.FontFile(fontStream);
 			
 			// The count is reread from the saved file, so the loca walk below matches the font
 			// after subsetting.
@@ -359,12 +361,19 @@ namespace App.Drawing.Document.PostScript
 					// is produced.
 					if ( (uint)offsets[index-1]==startOffset) index++;
 				
-					// A single table or glyph longer than maxChunk cannot be split. Its start is
-					// taken as the next chunk start without reading anything.
+					// A single table or glyph longer than maxChunk is written in strings of maxChunk
+					// bytes.
 					if ( (uint)offsets[index-1]-startOffset>maxChunk)
 					{
+						uint length=(uint)offsets[index-1]-startOffset;
+						while (length>0)
+						{
+							bytesRead=fontStream.Read(buffer,0,(int)Math.Min(length,(uint)maxChunk));
+							if (bytesRead==0) break;
+							WriteHexString(writer,buffer,bytesRead);
+							length-=(uint)bytesRead;
+						}
 						startOffset=(uint)offsets[index-1];
-						index++;
 					}
 					else
 					{
@@ -417,7 +426,24 @@ namespace App.Drawing.Document.PostScript
 			output.Seek(0, SeekOrigin.End);
 		}
 
-		
+		/// <summary>
+		/// One sfnts string: the bytes in hex, 32 to a line, with the 00 pad after an even count.
+		/// </summary>
+		private static void WriteHexString(System.IO.StreamWriter writer, byte[] buffer, int count)
+		{
+			writer.Write("<");
+			for (int j=0;j<count;j++)
+			{
+				if (buffer[j]<16) writer.Write("0");
+				writer.Write(Convert.ToString(buffer[j],16));
+				if ((j+1)%32==0)
+				{
+					writer.WriteLine();
+				}
+			}
+			writer.WriteLine(count%2==0 ? "00>" : ">");
+		}
+
 		/// <summary>
 		/// записать заголовок файла и процедуры PS в поток output
 		/// </summary>
@@ -553,32 +579,32 @@ namespace App.Drawing.Document.PostScript
 			writer.Write("<<");
 			// A RadialBounds end point gives a type 3 (radial) shading with a start radius of 0.
 			// Any other end point gives a type 2 (axial) shading.
-			if  (  paint.EndPoint  is  App.Core.RadialBounds  )
+			if  (  paint.B  is  App.Core.RadialBounds  )
 			{
 				writer.WriteLine("/ShadingType 3");
 				writer.Write("/Coords [");
-				writer.Write(paint.StartPoint.X.ToString().Replace(',','.')); 
+				writer.Write(paint.A.PosX.ToString().Replace(',','.')); 
 				writer.Write(' ');  
-				writer.Write(paint.StartPoint.Y.ToString().Replace(',','.'));
+				writer.Write(paint.A.PosY.ToString().Replace(',','.'));
 				writer.Write(" 0 ");
-				writer.Write(paint.EndPoint.X.ToString().Replace(',','.')); 
+				writer.Write(paint.B.PosX.ToString().Replace(',','.')); 
 				writer.Write(" "); 
-				writer.Write(paint.EndPoint.Y.ToString().Replace(',','.')); 
+				writer.Write(paint.B.PosY.ToString().Replace(',','.')); 
 				writer.Write(" ");  
-				writer.Write(((App.Core.RadialBounds)(paint.EndPoint)).Radius.ToString().Replace(',','.')); 
+				writer.Write(((App.Core.RadialBounds)(paint.B)).Radius.ToString().Replace(',','.')); 
 				writer.WriteLine("] ");
 			}
 			else
 			{
 				writer.WriteLine("/ShadingType 2");
 				writer.Write("/Coords [");
-				writer.Write(paint.StartPoint.X.ToString().Replace(',','.')); 
+				writer.Write(paint.A.PosX.ToString().Replace(',','.')); 
 				writer.Write(" "); 
-				writer.Write(paint.StartPoint.Y.ToString().Replace(',','.')); 
+				writer.Write(paint.A.PosY.ToString().Replace(',','.')); 
 				writer.Write(" "); 
-				writer.Write(paint.EndPoint.X.ToString().Replace(',','.')); 
+				writer.Write(paint.B.PosX.ToString().Replace(',','.')); 
 				writer.Write(" "); 
-				writer.Write(paint.EndPoint.Y.ToString().Replace(',','.'));
+				writer.Write(paint.B.PosY.ToString().Replace(',','.'));
 				writer.WriteLine("] ");
 			}
 
@@ -800,7 +826,7 @@ namespace App.Drawing.Document.PostScript
 		{
 			// Replaces the caller's colour with the brush fitted to these bounds. The lookup key
 			// has to use this fitted brush, the same one AddGradient was given.
-			color = ((Reader.Drawing.Colors.GradientBrush)color).ApplyBounds(bounds, Reader.Drawing.Colors.GradientBrush.DefaultMode);
+			color = ((Reader.Drawing.Colors.GradientBrush)color).Resolve(bounds, Reader.Drawing.Colors.GradientBrush.DefaultMode);
 			if (gradientNames[new GradientKey(color,bounds)]==null) return null;
 			return (string)gradientNames[new GradientKey(color,bounds)];
 		}

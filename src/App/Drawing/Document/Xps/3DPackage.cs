@@ -69,7 +69,7 @@ namespace App.Drawing.Document.Xps
 			if (this.path != null)
 			{
 				ZipEntry entry = new ZipEntry(this.path.Substring(1));
-				entry.Method = Level.Stored;
+				entry.Method = Level.Store;
 				outStream.PutNextEntry (entry);
 
 				MemoryStream odttf = new MemoryStream();
@@ -97,7 +97,7 @@ namespace App.Drawing.Document.Xps
 						case "OpenType":
 						{
 							#region Font Translation
-                            OpenTypeFont table = ((FontInfo)font.Metrics).TableFontOpenType();
+                            FontFile table = ((FontInfo)font.Metrics).TableFontTrueType();
                             if (((FontDefinition)font).IsSubset)
                             {
                                 table.LimitGlyphsToGlyphs(((FontDefinition)font).Glyphs);
@@ -235,7 +235,7 @@ namespace App.Drawing.Document.Xps
 			if( path != null )
 			{
 				ZipEntry entry = new ZipEntry(path.Substring(1));
-				entry.Method = Level.Stored;
+				entry.Method = Level.Store;
 				outStream.PutNextEntry (entry);
 
                 System.Drawing.Image image = this.image;
@@ -449,7 +449,7 @@ namespace App.Drawing.Document.Xps
 			// The rels part sits next to FixedDocument.fdoc under rootPath. The Substring call
 			// drops the leading '/' for the zip entry name.
 			ZipEntry entry = new ZipEntry(this.rootPath.Substring(1)+"_rels/FixedDocument.fdoc.rels");
-			entry.Method = Level.Stored;
+			entry.Method = Level.Store;
 			outStream.PutNextEntry (entry);
 
 			XmlTextWriter xmlOut = new XmlTextWriter(outStream, System.Text.Encoding.UTF8);
@@ -567,20 +567,20 @@ namespace App.Drawing.Document.Xps
 				{
 					output.WriteStartElement("LinearGradientBrush");
 					App.Core.Point point = application.Transform( Base.A );
-					output.WriteAttributeString("StartPoint", NumberFormatter.ToString(new double[] { point.X, point.Y }, fractionDigits, ","));
+					output.WriteAttributeString("StartPoint", NumberFormatter.ToString(new double[] { point.PosX, point.PosY }, fractionDigits, ","));
 					App.Core.Point focus = application.Transform( Base.B );
-					output.WriteAttributeString("EndPoint", NumberFormatter.ToString(new double[] { focus.X, focus.Y }, fractionDigits, ","));
+					output.WriteAttributeString("EndPoint", NumberFormatter.ToString(new double[] { focus.PosX, focus.PosY }, fractionDigits, ","));
 				}
 				else
 				{
 					output.WriteStartElement("RadialGradientBrush");
 					App.Core.Point origin = application.Transform ( Base.A );
-					output.WriteAttributeString("GradientOrigin", NumberFormatter.ToString(new double[] { origin.X, origin.Y }, fractionDigits, ","));
+					output.WriteAttributeString("GradientOrigin", NumberFormatter.ToString(new double[] { origin.PosX, origin.PosY }, fractionDigits, ","));
 					App.Core.Point focus = application.Transform( Base.B );
-					output.WriteAttributeString("Center", NumberFormatter.ToString(new double[] { focus.X, focus.Y }, fractionDigits, ","));
+					output.WriteAttributeString("Center", NumberFormatter.ToString(new double[] { focus.PosX, focus.PosY }, fractionDigits, ","));
 					// X and Y use the same radius, so the gradient is always circular.
-					output.WriteAttributeString("RadiusX", NumberFormatter.ToString(((RadialBounds)Base.B).Value, fractionDigits));
-					output.WriteAttributeString("RadiusY", NumberFormatter.ToString(((RadialBounds)Base.B).Value, fractionDigits));
+					output.WriteAttributeString("RadiusX", NumberFormatter.ToString(((RadialBounds)Base.B).Radius, fractionDigits));
+					output.WriteAttributeString("RadiusY", NumberFormatter.ToString(((RadialBounds)Base.B).Radius, fractionDigits));
                 }
 				output.WriteAttributeString("x:Key", path);
 				output.WriteAttributeString("MappingMode", "Absolute");
@@ -618,7 +618,7 @@ namespace App.Drawing.Document.Xps
 						output.WriteStartElement("GradientStop");
 						output.WriteAttributeString("Color", source[stop.In, application, fractionDigits, restoreState]);
 						// The offset always uses 5 fraction digits, whatever fractionDigits is.
-						output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Position, 5));
+						output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Offset, 5));
 						output.WriteEndElement();
 					}
 					else
@@ -629,14 +629,14 @@ namespace App.Drawing.Document.Xps
 						{
 							output.WriteStartElement("GradientStop");
 							output.WriteAttributeString("Color", source[stop.In, application, fractionDigits, restoreState]);
-							output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Position, 5));
+							output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Offset, 5));
 							output.WriteEndElement();
 						}
 						if (stop.Out != null)
 						{
 							output.WriteStartElement("GradientStop");
 							output.WriteAttributeString("Color", source[stop.Out, application, fractionDigits, restoreState]);
-							output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Position, 5));
+							output.WriteAttributeString("Offset", NumberFormatter.ToString(stop.Offset, 5));
 							output.WriteEndElement();
 						}
 					}
@@ -713,7 +713,7 @@ namespace App.Drawing.Document.Xps
 			output.WriteAttributeString("ViewboxUnits", "Absolute");
 			output.WriteAttributeString("ViewportUnits", "Absolute");
 			output.WriteAttributeString("x:Key", path);
-			output.WriteAttributeString("Opacity", NumberFormatter.ToString(color.A, 4));
+			output.WriteAttributeString("Opacity", NumberFormatter.ToString(color.Alpha, 4));
 			
 			// Same ordering as the gradient transform, except the pattern's own form matrix comes
 			// last instead of application.

@@ -157,7 +157,7 @@ namespace App.Drawing.Document.Xps
 							builder.Append(" ");
 							// Alpha comes first, then the components, each with 4 fraction digits,
 							// for example "ContextColor ctx 1,0.5".
-							NumberFormatter.Write(color.A, builder, 4);
+							NumberFormatter.Write(color.Alpha, builder, 4);
 							builder.Append(",");
 							NumberFormatter.Write(color.Components, builder, 4, ",");
 							return builder.ToString();
@@ -173,7 +173,7 @@ namespace App.Drawing.Document.Xps
 							builder.Append("ContextColor ");
 							builder.Append(resourceTable.cmykContext);
 							builder.Append(" ");
-							NumberFormatter.Write(color.A, builder, 4);
+							NumberFormatter.Write(color.Alpha, builder, 4);
 							builder.Append(",");
 							NumberFormatter.Write(color.Components, builder, 4, ",");
 							return builder.ToString();
@@ -332,7 +332,7 @@ namespace App.Drawing.Document.Xps
 		public void WriteRelationships(string xmlUri, ZipOutputStream outStream)
 		{
 			ZipEntry entry = new ZipEntry(xmlUri);
-			entry.Method = Level.Stored;
+			entry.Method = Level.Store;
 			outStream.PutNextEntry (entry);
 
 			XmlTextWriter xmlOut = new XmlTextWriter(outStream, System.Text.Encoding.UTF8);

@@ -25,7 +25,7 @@ namespace App.Drawing.Document.Xps {
 			Resources = new ResourceFactory(renderer.ResourceStore);
 			// Creates the default layer so that drawing has a target before any other options are
 			// used.
-			currentLayer = this[new PageOptions()];
+			Skin = this[new PageOptions()];
 		}
 		#endregion
 		#region Methods
@@ -34,11 +34,11 @@ namespace App.Drawing.Document.Xps {
 		/// </summary>
 		internal void Save(ZipOutputStream stream, ArrayList namedPositions)
 		{
-			string path = ((XpsRenderer)renderer).DocumentPath;
+			string path = ((XpsRenderer)document).DocumentPath;
 			ZipEntry ze;
 			// сохранить страницу
-			ze = new ZipEntry(path+"/Pages/"+(PageIndex+1)+".fpage");
-			ze.Level = Level.Default;
+			ze = new ZipEntry(path+"/Pages/"+(index+1)+".fpage");
+			ze.Method = Level.Deflate;
 			stream.PutNextEntry(ze);
 			// The mark must be drawn before any markup is written. It adds paths to a layer,
 			// registers resources and adds hyperlinks, and all of these are read further down:
@@ -50,9 +50,9 @@ namespace App.Drawing.Document.Xps {
 			sb.Append("<FixedPage Width=\"");
 			// Points are converted to XPS units at 96/72. For example, a 612 x 792 point page is
 			// written as 816 x 1056.
-			NumberFormatter.Write(MediaBox.Width*96.0/72.0, sb, renderer.NumberFormat);
+			NumberFormatter.Write(MediaBox.Width*96.0/72.0, sb, document.Precision);
 			sb.Append("\" Height=\"");
-			NumberFormatter.Write(MediaBox.Height*96.0/72.0, sb, renderer.NumberFormat);
+			NumberFormatter.Write(MediaBox.Height*96.0/72.0, sb, document.Precision);
 			sb.Append("\" xmlns=\"http://schemas.microsoft.com/xps/2005/06\" xmlns:x=\"http://schemas.microsoft.com/xps/2005/06/resourcedictionary-key\" xml:lang=\"und\">\r");
 			// The byte count is taken from the encoded text, not the string length, because
 			// non-ASCII characters take more than one UTF-8 byte.
@@ -81,7 +81,7 @@ namespace App.Drawing.Document.Xps {
 				sb = new StringBuilder();
 				sb.Append("<!-- z-level : ");
 				for (int i = 0; i<T.ZOrder.Count; i++) {
-					NumberFormatter.Write(T.ZOrder.GetLevel(i), sb, renderer.NumberFormat);
+					NumberFormatter.Write(T.ZOrder.GetLevel(i), sb, document.Precision);
 					sb.Append("; ");
 				}
 				// Drops the trailing "; " after the last level. When ZOrder is empty, this drops
@@ -105,8 +105,8 @@ namespace App.Drawing.Document.Xps {
 				foreach (PagePosition position in namedPositions)
 				{
 					xw.WriteStartElement("Path");
-					xw.WriteAttributeString("Data", NumberFormatter.FormatPath(toPage.Transform(position.Position), renderer.NumberFormat));
-					xw.WriteAttributeString("Name", ((XpsRenderer)renderer).GetName(position.Name));
+					xw.WriteAttributeString("Data", NumberFormatter.FormatPath(toPage.Transform(position.Position), document.Precision));
+					xw.WriteAttributeString("Name", ((XpsRenderer)document).GetName(position.Name));
 					xw.WriteEndElement();
 				}
 				xw.Flush();
@@ -120,7 +120,7 @@ namespace App.Drawing.Document.Xps {
 				// Links are resolved before sorting, so the order that Sort uses sees the resolved
 				// objects.
 				for (int i = 0; i < ann.Count; i++)
-					renderer.Links.Resolve((PageObject)ann[i]);
+					((XpsRenderer)document).Resolve((PageObject)ann[i]);
 				ann.Sort();
 				StringWriter sw = new StringWriter();
 				XmlTextWriter xw = new XmlTextWriter(sw);
@@ -132,11 +132,11 @@ namespace App.Drawing.Document.Xps {
 					// A fully transparent fill keeps the area clickable without drawing anything
 					// visible.
 					xw.WriteAttributeString("Fill", "#00000000");
-					xw.WriteAttributeString("Data", NumberFormatter.FormatPath(toPage.Transform(obj.Position), renderer.NumberFormat));
+					xw.WriteAttributeString("Data", NumberFormatter.FormatPath(toPage.Transform(obj.Position), document.Precision));
 					// An internal "ID" link takes precedence over "URI". When an object has
 					// neither, it is still written as an area with no navigation.
 					if (obj.Properties["ID"] != null)
-						xw.WriteAttributeString("FixedPage.NavigateUri", "../FixedDocument.fdoc#"+((XpsRenderer)renderer).GetName(obj.Properties["ID"] as String));
+						xw.WriteAttributeString("FixedPage.NavigateUri", "../FixedDocument.fdoc#"+((XpsRenderer)document).GetName(obj.Properties["ID"] as String));
 					else {
 						String href = obj.Properties["URI"] as String;
 						if (href!=null)
@@ -154,35 +154,35 @@ namespace App.Drawing.Document.Xps {
 				// go into a separate zip entry.
 				stream.CloseEntry();
 				// записываем связи, в том числе ссылки на документ
-				Resources.WriteRelationships(path+"/Pages/_rels/"+(PageIndex+1)+".fpage.rels", stream);
+				Resources.WriteRelationships(path+"/Pages/_rels/"+(index+1)+".fpage.rels", stream);
 			}
 			return;
 		}
 		#endregion
 		#region Overrides
-		protected override DrawingContext CreateLayer(PageOptions options)
+		protected override DrawingContext CreateStreamWriter(PageOptions options)
 		{
 			// Every layer on this page is a Form2. Save and PlaceElement cast to that type.
 			return new Form2(this, options);
 		}
 
-		public override void PlaceElement(DocumentObject element, BoundingBox bounds, PageOptions options)
+		public override void RenderOverlays(DocumentObject element, BoundingBox bounds, PageOptions options)
 		{
 			// The element is placed by combining the current layer transform with the mapping from
 			// the element's own bounds onto the target bounds.
-			AffineTransform m = currentLayer.State.Transform.Clone();
+			AffineTransform m = activeStyle.State.Transform.Clone();
 			m.Multiply(AffineTransform.BetweenRects(element.Bounds, bounds));
 			// The state stack is cloned so that later SaveState/RestoreState calls on the page do
 			// not change this recorded placement.
-			DrawnPath drawn = new DrawnPath(this, m, currentLayer.ZOrder, stateStack.Clone() as Stack);
+			DrawnPath drawn = new DrawnPath(this, m, activeStyle.Key, stateStack.Clone() as Stack);
 			element.Positions.Add(drawn);
-			drawnPaths.Add(drawn);
+			states.Add(drawn);
 
 			if (element is GroupElement)
 				foreach (Form2 O in ((GroupElement)element).Children) {
 					// Each child of a group is drawn into the layer chosen by its own key combined
 					// with the caller's options. The indexer creates the layer if it is missing.
-					Form2 target = (Form2)(this[DocumentObject.CombineKey(O, options)]);
+					Form2 target = (Form2)(this[DocumentObject.ResolveKey(O, options)]);
 					// Resources are applied before Begin so that the child's drawing can refer to
 					// them.
 					O.ApplyResources();
@@ -243,9 +243,9 @@ namespace App.Drawing.Document.Xps {
 			// This is the logo's extent in its own coordinates. It is passed through the same
 			// matrix as the drawing, so the link area lines up with the painted logo.
 			BoundingBox logoBox = new BoundingBox(213.04785, 417.52783, 453.6001, 324.50391);
-			HyperlinkTarget logoLink = new HyperlinkTarget(Owner, new AffineTransform(sx, 0.0, 0.0, sy, tx, ty).Transform(new BoundsTransform(logoBox)), topKey);
+			HyperlinkTarget logoLink = new HyperlinkTarget(RootState, new AffineTransform(sx, 0.0, 0.0, sy, tx, ty).Transform(new BoundsTransform(logoBox)), O.Level);
 			logoLink.Properties["URI"] = "http://www.vendor.example/";
-			Owner.Hyperlinks.Add(logoLink);
+			RootState.Pages.Add(logoLink);
 
 			double w=Bounds.Width;
 			double fontSize=9.0;
@@ -272,23 +272,23 @@ namespace App.Drawing.Document.Xps {
 			IFontDescriptor descriptor = new ArialFontInfo();
 			// draw text begin
 			bool found=false;
-			IFontFace face = renderer.Resources.FindFont(descriptor,97,false,ref found);
+			IFontFace face = document.Resources.ResolveElement(descriptor,97,false,ref found);
 			O.SetFont(face, fontSize);
-			O.MoveText(tx, ty);
+			O.MoveTo(tx, ty);
 			O.SetFillColor((RgbColor)System.Drawing.Color.Black);
 			O.ShowText("Produced by ");
 			O.SetFillColor((RgbColor)System.Drawing.Color.FromArgb(102,0,0));
 			O.SetStrokeColor((RgbColor)System.Drawing.Color.FromArgb(102,0,0));
-			O.MoveText(l, ty);
+			O.MoveTo(l, ty);
 			O.ShowText("Dalronia Xml2PDF");
 			// The line width is scaled to the font, so 9 / 20 = 0.45 points.
 			O.SetLineWidth(fontSize/20);
 			O.MoveTo(l,t).LineTo(r,t).Paint(PageOptions2.Printable);
 			// draw text end
 			BoundingBox linkBox = new BoundingBox(linkLeft, b, linkLeft+fh, b+bh);
-			HyperlinkTarget link = new HyperlinkTarget(Owner, new BoundsTransform(linkBox), topKey);
+			HyperlinkTarget link = new HyperlinkTarget(RootState, new BoundsTransform(linkBox), O.Level);
 			link.Properties["URI"] = "http://www.vendor.example/";
-			Owner.Hyperlinks.Add(link);
+			RootState.Pages.Add(link);
 			O.RestoreState();
 		}
 		#endregion

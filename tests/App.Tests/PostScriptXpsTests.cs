@@ -1,0 +1,112 @@
+using System.Drawing;
+using System.IO;
+using App.Core;
+using App.Drawing.Charting;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
+using App.Drawing.Document.PostScript;
+using App.Drawing.Document.Xps;
+using Drawing.Document.Pdf;
+using Reader.Drawing;
+using Reader.Drawing.Colors;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// The PostScript and XPS writers, offered next to PDF, fed through PageFactory and the pages'
+	/// DrawingContext.
+	/// </summary>
+	public class PostScriptXpsTests
+	{
+		/// <summary>
+		/// Font settings searching the DejaVu folder, with DejaVu Sans as the default family.
+		/// </summary>
+		internal static DocumentModel Create(string format)
+		{
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.Register(new PostScriptFormat());
+			DocumentPipeline.Register(new RenderStage());
+			DocumentPipeline.ReloadFilters();
+			FontTests.FontOptions options = new FontTests.FontOptions();
+			options.Fonts.FontFamily = App.Drawing.Charting.FontFamily.Create("DejaVu Sans");
+			return DocumentPipeline.Create(format, new Recorder(), options);
+		}
+
+		/// <summary>
+		/// Two pages: paths, colours, a clip, an image and text in Helvetica and DejaVu Sans.
+		/// </summary>
+		internal static void DrawTwoPages(DocumentModel document)
+		{
+			PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
+			object first = pages.BeginPage(null);
+			DrawingContext c = pages.ContentElement;
+			c.Save().SetFillColor(new RgbColor(1, 0, 0)).AddRectangle(50, 700, 200, 100).PaintPath(PageOptions2.Selectable);
+			c.SetStrokeColor(new RgbColor(0, 0, 1)).SetLineWidth(3).MoveTo(50, 650).LineTo(300, 650).CurveTo(350, 600, 400, 700, 450, 650).PaintPath(PageOptions2.Printable);
+			c.Circle(300, 400, 80).PaintPath(PageOptions2.Hidden);
+			c.SetFillColor(new RgbColor(0, 0.5, 0)).Rectangle(new BoundingBox(200, 300, 400, 500)).PaintPath(PageOptions2.Selectable).Restore();
+			// The image belongs to the document until it is saved.
+			Bitmap bitmap = new Bitmap(4, 4);
+			bitmap.SetPixel(0, 0, Color.Yellow);
+			c.DrawImage(bitmap, new BoundingBox(50, 50, 150, 150));
+			bool found = false;
+			FontTests.Resolve(document.Resources, "Helvetica", 400, ref found).DrawText(72, 250, c, "Hello (Helvetica) caf\u00e9", 20);
+			FontTests.Resolve(document.Resources, "DejaVu Sans", 400, ref found).DrawText(72, 200, c, "Gr\u00fc\u00dfe \u03a9 DejaVu", 20);
+			pages.FinishPage(first);
+			object second = pages.BeginPage(new BoundingBox(0, 0, 300, 400));
+			pages.ContentElement.SetFillColor(new RgbColor(0, 0, 0)).AddCircle(150, 200, 50).PaintPath(PageOptions2.Selectable | PageOptions2.Printable);
+			FontTests.Resolve(document.Resources, "DejaVu Sans", 400, ref found).DrawText(20, 350, pages.ContentElement, "Second page", 16);
+			pages.FinishPage(second);
+		}
+
+		[Fact]
+		public void PostScriptRendersInGhostscript()
+		{
+			string path = Path.GetTempFileName();
+			using (DocumentModel document = Create("ps"))
+			{
+				Assert.IsType<PsRenderer>(document);
+				DrawTwoPages(document);
+				document.Save(path);
+			}
+			string png = path + "-%d.png";
+			string run = PdfOutputTests.Run("gs", "-dBATCH -dNOPAUSE -r36 -sDEVICE=png16m -sOutputFile=" + png + " " + path);
+			Assert.True(run.StartsWith("exit 0"), run);
+			Assert.DoesNotContain("Error", run);
+			Assert.True(File.Exists(path + "-2.png") && !File.Exists(path + "-3.png"), run);
+			string pdf = path + ".pdf";
+			Assert.StartsWith("exit 0", PdfOutputTests.Run("gs", "-dBATCH -dNOPAUSE -sDEVICE=pdfwrite -sOutputFile=" + pdf + " " + path));
+			// The glyph-indexed DejaVu text carries no Unicode, so only its font is checked here.
+			Assert.Contains("Hello (Helvetica) caf\u00e9", PdfOutputTests.Run("pdftotext", "-enc UTF-8 " + pdf + " -"));
+			string fonts = PdfOutputTests.Run("pdffonts", pdf);
+			Assert.Matches(@"\n[A-Z]{6}\+DejaVuSans +CID TrueType +Identity-H +yes", fonts);
+			Assert.Matches(@"\n[A-Z]{6}\+Helvetica ", fonts);
+		}
+
+		[Fact]
+		public void XpsPackageConvertsToPdf()
+		{
+			string path = Path.GetTempFileName();
+			using (DocumentModel document = Create("xps"))
+			{
+				Assert.IsType<XpsRenderer>(document);
+				DrawTwoPages(document);
+				document.Save(path);
+			}
+			string list = "";
+			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(path))
+				foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry entry in zip)
+					list += entry.Name + "\n";
+			foreach (string part in new string[] {"[Content_Types].xml", "_rels/.rels", "FixedDocumentSequence.fdseq", "Documents/1/FixedDocument.fdoc", "Documents/1/Pages/1.fpage", "Documents/1/Pages/2.fpage", "Documents/1/Pages/_rels/1.fpage.rels", "Documents/1/_rels/FixedDocument.fdoc.rels", ".odttf", "Documents/1/Resources/Images/1."})
+				Assert.Contains(part, list);
+			string pdf = path + ".pdf";
+			string run = PdfOutputTests.Run("xpstopdf", path + " " + pdf);
+			Assert.True(run.StartsWith("exit 0"), run);
+			Assert.Contains("Pages:           2", PdfOutputTests.Run("pdfinfo", pdf));
+			string text = PdfOutputTests.Run("pdftotext", "-enc UTF-8 " + pdf + " -");
+			Assert.Contains("Hello (Helvetica) caf\u00e9", text);
+			Assert.Contains("Gr\u00fc\u00dfe \u03a9 DejaVu", text);
+			Assert.Contains("Second page", text);
+		}
+	}
+}
