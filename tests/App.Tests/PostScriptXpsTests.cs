@@ -52,10 +52,13 @@ namespace App.Tests
 			bool found = false;
 			FontTests.Resolve(document.Resources, "Helvetica", 400, ref found).DrawText(72, 250, c, "Hello (Helvetica) caf\u00e9", 20);
 			FontTests.Resolve(document.Resources, "DejaVu Sans", 400, ref found).DrawText(72, 200, c, "Gr\u00fc\u00dfe \u03a9 DejaVu", 20);
+			pages.Output.Pages.Add(pages.CreateUriElement(new BoundingBox(50, 700, 250, 800), "http://example.com/"));
+			pages.Output.Pages.Add(pages.CreateIdElement(new BoundingBox(50, 50, 150, 150), "target"));
 			pages.FinishPage(first);
 			object second = pages.BeginPage(new BoundingBox(0, 0, 300, 400));
 			pages.ContentElement.SetFillColor(new RgbColor(0, 0, 0)).AddCircle(150, 200, 50).PaintPath(PageOptions2.Selectable | PageOptions2.Printable);
 			FontTests.Resolve(document.Resources, "DejaVu Sans", 400, ref found).DrawText(20, 350, pages.ContentElement, "Second page", 16);
+			pages.RegisterPosition("target", new BoundingBox(10, 300, 100, 350));
 			pages.FinishPage(second);
 		}
 
@@ -81,6 +84,8 @@ namespace App.Tests
 			string fonts = PdfOutputTests.Run("pdffonts", pdf);
 			Assert.Matches(@"\n[A-Z]{6}\+DejaVuSans +CID TrueType +Identity-H +yes", fonts);
 			Assert.Matches(@"\n[A-Z]{6}\+Helvetica ", fonts);
+			Assert.Contains("http://example.com/", PdfOutputTests.Run("pdfinfo", "-url " + pdf));
+			Assert.Matches("2 \\[ XYZ +10 +350 +null +\\] \"target\"", PdfOutputTests.Run("pdfinfo", "-dests " + pdf));
 		}
 
 		[Fact]
@@ -97,6 +102,10 @@ namespace App.Tests
 			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(path))
 				foreach (ICSharpCode.SharpZipLib.Zip.ZipEntry entry in zip)
 					list += entry.Name + "\n";
+			string page = ReadPart(path, "Documents/1/Pages/1.fpage"), fixedDocument = ReadPart(path, "Documents/1/FixedDocument.fdoc");
+			Assert.Contains("FixedPage.NavigateUri=\"http://example.com/\"", page);
+			Assert.Contains("FixedPage.NavigateUri=\"../FixedDocument.fdoc#target\"", page);
+			Assert.Contains("<LinkTarget Name=\"target\"/>", fixedDocument);
 			foreach (string part in new string[] {"[Content_Types].xml", "_rels/.rels", "FixedDocumentSequence.fdseq", "Documents/1/FixedDocument.fdoc", "Documents/1/Pages/1.fpage", "Documents/1/Pages/2.fpage", "Documents/1/Pages/_rels/1.fpage.rels", "Documents/1/_rels/FixedDocument.fdoc.rels", ".odttf", "Documents/1/Resources/Images/1."})
 				Assert.Contains(part, list);
 			string pdf = path + ".pdf";
@@ -107,6 +116,32 @@ namespace App.Tests
 			Assert.Contains("Hello (Helvetica) caf\u00e9", text);
 			Assert.Contains("Gr\u00fc\u00dfe \u03a9 DejaVu", text);
 			Assert.Contains("Second page", text);
+		}
+
+		/// <summary>
+		/// A link to a name that no page holds keeps no target, so viewers are not sent nowhere.
+		/// </summary>
+		[Fact]
+		public void XpsLinkToAMissingPositionLosesItsTarget()
+		{
+			string path = Path.GetTempFileName();
+			using (DocumentModel document = Create("xps"))
+			{
+				PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 300, 400));
+				object page = pages.BeginPage(null);
+				pages.Output.Pages.Add(pages.CreateIdElement(new BoundingBox(10, 10, 50, 50), "nowhere"));
+				pages.FinishPage(page);
+				document.Save(path);
+			}
+			Assert.DoesNotContain("#nowhere", ReadPart(path, "Documents/1/Pages/1.fpage"));
+			Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + path + ".pdf"));
+		}
+
+		private static string ReadPart(string package, string name)
+		{
+			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(package))
+			using (StreamReader reader = new StreamReader(zip.GetInputStream(zip.GetEntry(name))))
+				return reader.ReadToEnd();
 		}
 	}
 }

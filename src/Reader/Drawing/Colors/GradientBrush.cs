@@ -37,7 +37,7 @@ namespace Reader.Drawing.Colors
 			internal ArrayList stops = new ArrayList();
 
 			public int ComponentCount { get { return stops.Count > 0 ? ((GradientStop)stops[0]).Out.Profile.ComponentCount : 0; } }
-			public string Name { get { return "Pattern"; } }
+			public string Name { get { return "GradientCS"; } }
 			public IList GetStops() { return stops; }
 			public IList Stops() { return stops; }
 		}

@@ -26,6 +26,7 @@ namespace App.Drawing.Document.Xps
 		private int clips;
 		private Stack savedClips = new Stack();
 		private bool finished;
+		private BoundingBox pathBounds;
 
 		public Form2(DocumentObject owner, PageOptions key) : base(owner, key)
 		{
@@ -89,6 +90,10 @@ namespace App.Drawing.Document.Xps
 
 		private void Point(double x, double y)
 		{
+			if (pathBounds == null)
+				pathBounds = new BoundingBox(x, y, x, y);
+			else
+				pathBounds = new BoundingBox(Math.Min(pathBounds.Left, x), Math.Min(pathBounds.Bottom, y), Math.Max(pathBounds.Right, x), Math.Max(pathBounds.Top, y));
 			state.Transform.Transform(ref x, ref y);
 			NumberFormatter.Write(x, data, Digits);
 			data.Append(',');
@@ -164,12 +169,19 @@ namespace App.Drawing.Document.Xps
 				clips++;
 			}
 			data.Length = 0;
+			pathBounds = null;
 			return this;
 		}
 
+		/// <summary>
+		/// A gradient is placed on the box of the path it fills. Brushes are given in drawing
+		/// coordinates with the current transform as their own.
+		/// </summary>
 		private string Color(IColor color)
 		{
-			return resources[color, state.Transform, Digits, new AffineTransform()];
+			if (color is GradientBrush)
+				color = ((GradientBrush)color).Resolve(pathBounds == null ? owner.Bounds : pathBounds, GradientBrush.DefaultMode);
+			return resources[color, new AffineTransform(), Digits, state.Transform.Invert()];
 		}
 
 		public override DrawingContext SaveState()
