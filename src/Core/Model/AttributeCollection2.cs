@@ -7,8 +7,9 @@ namespace Core.Model {
 	internal class AttributeCollection2 : System.Collections.IEnumerable {
 
 		public virtual void Add( ElementDefinition key, CssValue value ) {
-			// Hashtable.Add throws on a duplicate key, so each key can be added only once.
-			table.Add( key, value );
+			// A key added again takes the later value, as a later declaration overrides an
+			// earlier one (a longhand after its shorthand).
+			table[key] = value;
 		}
 
 		public CssValue this[ElementDefinition key] {

@@ -55,11 +55,11 @@ namespace Core.Model {
 
 		private static void Parse( XmlTokenReader param, AttributeParser parser, StyleTarget target ) {
 			// Surrounding whitespace is trimmed before the lookup, so " 1 " counts as true.
-			CssValue value = keywords[param.Value.Trim()] as CssValue;
+			CssValue value = keywords[param.CurrentValue.Trim()] as CssValue;
 			if( value == null ) {
-				AttributeParser.ReportInvalid( param, parser, target );
+				AttributeParser.ReportInvalidValue( param, parser, target );
 			} else {
-				target.Attributes.Add( param.Key, value );
+				target.Attributes.Add( param.CurrentName, value );
 			}
 		}
 

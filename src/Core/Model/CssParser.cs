@@ -1,4 +1,5 @@
 using System;
+using Publishing;
 using System.Text;
 using System.Drawing;
 using System.Collections;
@@ -212,7 +213,7 @@ namespace Core.Model
 			} while (c == '%' || Char.IsLetter(c));
 			k -= 1;
 
-			LengthUnit unit = (LengthUnit) p.Lookup(Units, i, k - i).Value;
+			LengthUnit unit = (LengthUnit) p.Lookup(Units, i, k - i).Code;
 
 			// When no unit is recognised, any letters after the number are not consumed. For
 			// example, with "3 mod 2" the "mod" is still there for ParseTerms.
@@ -239,7 +240,7 @@ namespace Core.Model
 			} while (c == '%' || Char.IsLetter(c));
 			k -= 1;
 
-			int unit = p.Lookup(units, i, k - i).Value;
+			int unit = p.Lookup(units, i, k - i).Code;
 
 			if (unit == 0)
 				k = i;
@@ -276,15 +277,15 @@ namespace Core.Model
 			return value;
 		}
 
-		private static void ApplyLength(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyLength(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			ExpressionEvaluator value = ParseLength(token.Value, ref i);
+			ExpressionEvaluator value = ParseLength(token.CurrentValue, ref i);
 
 			if (value == null)
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			else
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 		}
 
 		/// <summary>
@@ -308,28 +309,28 @@ namespace Core.Model
 				return new ValueList(values);
 		}
 
-		private static void ApplyList(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyList(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			ValueList value = ParseList(token.Value, ref i, ',');
+			ValueList value = ParseList(token.CurrentValue, ref i, ',');
 
 			if (value == null)
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			else
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 		}
 
-		private static void ApplyInteger(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyInteger(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
 			int value;
 
-			if (token.Value.ParseInteger(ref i, out value)) {
-				target.Attributes.Add(token.Key, new IntegerValue(value));
+			if (token.CurrentValue.ParseInteger(ref i, out value)) {
+				target.Attributes.Add(token.CurrentName, new IntegerValue(value));
 				return;
 			}
 
-			ErrorReporter.ReportInvalidValue(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
 		/// <summary>
@@ -352,15 +353,15 @@ namespace Core.Model
 			return new ValueList(values);
 		}
 
-		public static void ApplyLengthPair(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		public static void ApplyLengthPair(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			CssValue value = ParseLengthPair(token.Value, ref i);
+			CssValue value = ParseLengthPair(token.CurrentValue, ref i);
 
 			if (value != null)
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 			else
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
 		/// <summary>
@@ -457,7 +458,7 @@ namespace Core.Model
 		{
 			// Each known function needs an exact count of parsed-value arguments. If the count
 			// does not match, the case falls through to the generic CssFunction.Create.
-			switch (CssFunction.Registry.Keywords.Lookup(name, 0, name.Length).Value) {
+			switch (CssFunction.Registry.Keywords.Lookup(name, 0, name.Length).Code) {
 				case 1:
 					if (HasParsedValues(arguments, 2))
 						return CssFunction.Min(arguments[0] as ParsedValue, arguments[1] as ParsedValue);
@@ -563,8 +564,8 @@ namespace Core.Model
 				return null;
 			}
 
-			int index = ColorTable.Lookup(name, 0, name.Length).Value;
-			int function = CssFunction.Registry.Keywords.Lookup(name, 0, name.Length).Value;
+			int index = ColorTable.Lookup(name, 0, name.Length).Code;
+			int function = CssFunction.Registry.Keywords.Lookup(name, 0, name.Length).Code;
 			if (index == 0) {
 				// A name that is not a colour is parsed as a call only for the function codes that
 				// CreateFunction maps to Rgb and Gray. The result must evaluate to a ColorValue.
@@ -591,15 +592,15 @@ namespace Core.Model
 			return new ColorValue(Color.FromArgb(255, Color.FromArgb(index)));
 		}
 
-		private static void ApplyColor(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyColor(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			ColorValue value = ParseColor(token.Value, ref i);
+			ColorValue value = ParseColor(token.CurrentValue, ref i);
 
 			if (value != null)
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 			else
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
 		/// <summary>
@@ -674,15 +675,15 @@ namespace Core.Model
 			return new LiteralValue(s.ToString());
 		}
 
-		private static void ApplyIdentifier(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyIdentifier(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			LiteralValue value = ParseIdentifierValue(token.Value, ref i);
+			LiteralValue value = ParseIdentifierValue(token.CurrentValue, ref i);
 
 			if (value != null)
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 			else
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
 		/// <summary>
@@ -707,15 +708,15 @@ namespace Core.Model
 			return value;
 		}
 
-		private static void ApplyExpression(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyExpression(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int i = 0;
-			ParsedValue value = ParseExpression(token.Value, ref i);
+			ParsedValue value = ParseExpression(token.CurrentValue, ref i);
 
 			if (value == null)
-				ErrorReporter.ReportInvalidValue(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			else
-				target.Attributes.Add(token.Key, value);
+				target.Attributes.Add(token.CurrentName, value);
 		}
 
 		/// <summary>
@@ -967,7 +968,7 @@ namespace Core.Model
 					items[index - 1] = new BinaryExpression((ParsedValue) items[index - 1], (ParsedValue) items[index + 1], ArithmeticOperator.Divide);
 					break;
 				case "mod":
-					items[index - 1] = new BinaryExpression((ParsedValue) items[index - 1], (ParsedValue) items[index + 1], ArithmeticOperator.Modulo);
+					items[index - 1] = new BinaryExpression((ParsedValue) items[index - 1], (ParsedValue) items[index + 1], ArithmeticOperator.Remainder);
 					break;
 				default:
 					return false;
@@ -1013,7 +1014,7 @@ namespace Core.Model
 					if (index > 0) {
 						items[index - 1] = new BinaryExpression((ParsedValue) items[index - 1], (ParsedValue) items[index + 1], ArithmeticOperator.Subtract);
 					} else {
-						items[index] = new BinaryExpression(null, (ParsedValue) items[index + 1], ArithmeticOperator.Subtract);
+						items[index] = new BinaryExpression(null, (ParsedValue) items[index + 1], ArithmeticOperator.Negate);
 						items.RemoveAt(index + 1);
 						return true;
 					}
@@ -1027,27 +1028,27 @@ namespace Core.Model
 			return true;
 		}
 
-		private static void ApplyRaw(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ApplyRaw(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
-			target.Attributes.Add(token.Key, new LiteralValue(token.Value.ToString()));
+			target.Attributes.Add(token.CurrentName, new LiteralValue(token.CurrentValue.ToString()));
 		}
 
 		/// <summary>
 		/// Applies the predefined value that the trimmed text names, if any
 		/// </summary>
-		public static bool TryApplyNamed(IDictionary values, XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		public static bool TryApplyNamed(IDictionary values, XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			// The lookup key is the trimmed text, so surrounding spaces do not stop a named value
 			// from matching.
-			CssValue value = values[token.Value.Trim()] as CssValue;
+			CssValue value = values[token.CurrentValue.Trim()] as CssValue;
 			if (value == null)
 				return false;
 
-			target.Attributes.Add(token.Key, value);
+			target.Attributes.Add(token.CurrentName, value);
 			return true;
 		}
 
-		public static bool TryApplyKeyedValue(IDictionary values, CssString text, AttributeKey key, StyleTarget target)
+		public static bool TryApplyKeyedValue(IDictionary values, CssString text, ElementDefinition key, StyleTarget target)
 		{
 			CssValue value = values[text] as CssValue;
 			if (value == null)
@@ -1060,12 +1061,12 @@ namespace Core.Model
 		/// <summary>
 		/// Applies a predefined value or, failing that, a parsed expression
 		/// </summary>
-		public static bool TryApplyNamedOrExpression(IDictionary values, XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		public static bool TryApplyNamedOrExpression(IDictionary values, XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			// Named values take precedence. The trimmed text is parsed as an expression only when
 			// no named value matches.
-			CssString text = token.Value.Trim();
-			if (TryApplyKeyedValue(values, text, token.Key, target))
+			CssString text = token.CurrentValue.Trim();
+			if (TryApplyKeyedValue(values, text, token.CurrentName, target))
 				return true;
 
 			int i = 0;
@@ -1073,11 +1074,11 @@ namespace Core.Model
 			if (value == null)
 				return false;
 
-			target.Attributes.Add(token.Key, value);
+			target.Attributes.Add(token.CurrentName, value);
 			return true;
 		}
 
-		public static bool ApplyNothing(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		public static bool ApplyNothing(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			return false;
 		}

@@ -1,5 +1,6 @@
 using System.Xml;
 using App.Core;
+using Publishing;
 
 namespace Core.Model
 {
@@ -43,18 +44,22 @@ namespace Core.Model
     internal enum LengthUnit : int
     {
         None = 0,
-        Point = 1,
-        Pixel = 2,
-        Percent = 3,
-        Inch = 4,
-        Centimeter = 5,
-        Millimeter = 6,
-        Pica = 7,
-        Ex = 8,
+        Millimeter = 1,
+        Centimeter = 2,
+        Point = 3,
+        Pixel = 4,
+        Inch = 5,
+        Pica = 6,
+        Percent = 7,
+        Radian = 8,
         Degree = 9,
-        Number = 10,
+        Grad = 10,
         Em = 11,
-        Rem = 12,
+        Ex = 12,
+        Number = 13,
+        FixedPoint = 14,
+        Emu = 15,
+        Rem = 16,
     }
 
     internal enum ArithmeticOperator : int
@@ -64,6 +69,8 @@ namespace Core.Model
         Subtract = 2,
         Multiply = 3,
         Divide = 4,
+        Remainder = 5,
+        Negate = 6,
     }
 
     internal interface ParsedValue : CssValue
@@ -73,7 +80,7 @@ namespace Core.Model
         /// </summary>
         double GetLength(LengthUnit unit, IMeasureContext context);
 
-        double GetValue(out LengthUnit unit, IMeasureContext context);
+        double Evaluate(out LengthUnit unit, IMeasureContext context);
     }
 
     internal interface ILengthValue : ParsedValue, CssValue

@@ -5,6 +5,7 @@ namespace Core.Model
 	using App.Core;
 	using Reader.Collections;
 	using Conversion.Html;
+	using Publishing;
 
 	internal abstract class XmlTokenReader
 	{
@@ -56,7 +57,7 @@ namespace Core.Model
 			{
 				elements = new Hashtable();
 			}
-            return new StreamTokenReader(stream, keywords, elements);
+            return new global::Xml.HtmlReading.HtmlSourceParser(stream, keywords, elements);
 		}
 
         /// <summary>
@@ -73,7 +74,7 @@ namespace Core.Model
 			{
                 keywords = new KeywordTable();
 			}
-            return new StreamTokenReader(stream, keywords, null);
+            return new global::Xml.HtmlReading.HtmlSourceParser(stream, keywords, null);
 		}
 
         /// <summary>
@@ -114,7 +115,7 @@ namespace Core.Model
 			}
 			// The key is the sum of the two tag ids, with 0 for a missing namespace. For example,
 			// name id 7 with namespace id 3 gives key 10, the same as id 10 with no namespace.
-			ElementDefinition elementPair = elements[name.Id + (namespaceUri == null ? 0 : namespaceUri.Id)] as ElementDefinition;
+			ElementDefinition elementPair = elements[name.Code + (namespaceUri == null ? 0 : namespaceUri.Code)] as ElementDefinition;
 			if (elementPair != null)
 			{
 				return elementPair;
@@ -212,7 +213,7 @@ namespace Core.Model
 				attributePosition = 0;
                 readingAttributes = true;
 			}
-			if (!attributeText.SkipWhitespace(ref attributePosition))
+			if (!attributeText.SkipWhiteSpace(ref attributePosition))
 			{
                 // Running out of text ends the walk, and CurrentName and CurrentValue go back to
                 // the element.
@@ -227,18 +228,19 @@ namespace Core.Model
             // The attribute takes the namespace and prefix of its element.
             attributeName = GetElementDefinition(attributeText.GetTag(keywords, attributePosition, nTagOff), elementName.NamespaceURI, elementName.Prefix);
 			attributePosition += nTagOff;
-			if (attributeText.SkipWhitespace(ref attributePosition) || attributeText[attributePosition] != ':')
+			if (!attributeText.SkipWhiteSpace(ref attributePosition) || attributeText[attributePosition] != ':')
 			{
 				return NoAttribute();
 			}
 			attributePosition++;
-			// With ':' at index 5, the value starts at 6. If ';' is at 10, the length is 10 - 6 -
-			// 1 = 3, so the value covers indices 6 to 8.
-			nTagOff = attributeText.IndexOf(';', attributePosition) - attributePosition - 1;
+			// With ':' at index 5, the value starts at 6. If ';' is at 10, the length is 10 - 6 =
+			// 4, so the value covers indices 6 to 9; with no ';' the value runs to the end.
+			int end = attributeText.IndexOf(';', attributePosition);
+			nTagOff = (end < 0 ? attributeText.Length : end) - attributePosition;
             attributeValue = attributeText.Substring(attributePosition, nTagOff);
-            // Moves the cursor past the value and the two following characters. In the example
-            // that gives 6 + 3 + 2 = 11, just after the ';'.
-            attributePosition += nTagOff + 2;
+            // Moves the cursor past the value and the ';' after it. In the example that gives
+            // 6 + 4 + 1 = 11, just after the ';'.
+            attributePosition += nTagOff + 1;
 			return true;
 		}
 		#endregion

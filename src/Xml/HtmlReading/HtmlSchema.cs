@@ -3,6 +3,7 @@ namespace Xml.HtmlReading
 	using System.Collections;
 	using Reader.Collections;
 	using Core.Model;
+	using Publishing;
 
 	/// <summary>
 	/// Static model class.

@@ -24,29 +24,29 @@ namespace Core.Model.Conditions
 			key = (App.Core.CssString)"auto";
 			Keywords[key] = new KeywordValue(2, "auto");
 		}
-		private static void ParseAuto(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseAuto(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			CssValue parsed = CssValueHelpers.ParseValueOrKeyword(value, ref pos, ref length, Keywords, false);
 			if (parsed != null)
 			{
-				target.Attributes.Add(token.Key, parsed);
-				if (!value.HasMore(ref pos))
+				target.Attributes.Add(token.CurrentName, parsed);
+				if (!value.SkipWhiteSpace(ref pos))
 				{
 					return;
 				}
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		public static void ParseAutoList(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		public static void ParseAutoList(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			// "inherit" must be the whole value; it is applied to the shorthand key alone, not to
 			// the four sides.
-			if (CssValueHelpers.TryParseInherit(value, token.Key, target))
+			if (CssValueHelpers.TryParseInherit(value, token.CurrentName, target))
 			{
 				return;
 			}
@@ -54,7 +54,7 @@ namespace Core.Model.Conditions
 			int length = -1;
 			CssValue[] values = new CssValue[4];
 			int count = 0;
-			while (value.HasMore(ref pos))
+			while (value.SkipWhiteSpace(ref pos))
 			{
 				// A fifth value, or one that won't parse, is reported and stops the loop;
 				// TryAddFourSides is still called with what was gathered.
@@ -67,18 +67,18 @@ namespace Core.Model.Conditions
 						continue;
 					}
 				}
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 				break;
 			}
 			// TryAddFourSides spreads count values onto top, right, bottom and left; an empty
 			// value leaves count at 0.
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.MarginTop, MessageIds.MarginRight, MessageIds.MarginBottom, MessageIds.MarginLeft))
 			{
-				target.Attributes.Add(token.Key, new LiteralValue(value));
+				target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 			}
 			else
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 			
 		}

@@ -133,8 +133,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ReadColor(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -144,7 +144,7 @@ namespace Core.Model.Conditions
 			CssValue value = color;
 			if (color != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
@@ -179,8 +179,8 @@ namespace Core.Model.Conditions
 
 		private static void ReadImage(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -189,7 +189,7 @@ namespace Core.Model.Conditions
 			CssValue value;
 			if ((value = ReadImage(text, ref position, ref tokenLength, false)) != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
@@ -199,8 +199,8 @@ namespace Core.Model.Conditions
 
 		private static void ParseRepeat(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -212,8 +212,8 @@ namespace Core.Model.Conditions
 
 		private static void ParseAttachment(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -305,8 +305,8 @@ namespace Core.Model.Conditions
 
 		private static void ReadPosition(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -315,7 +315,7 @@ namespace Core.Model.Conditions
 			CssValue value;
 			if ((value = ReadPosition(text, ref position, ref tokenLength)) != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
@@ -332,8 +332,8 @@ namespace Core.Model.Conditions
 		{
 			int position = 0;
 			int tokenLength = -1;
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}

@@ -123,8 +123,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseWidth(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -133,7 +133,7 @@ namespace Core.Model.Conditions
 			CssValue value;
 			if ((value = CssValueHelpers.ParseValueOrKeyword(text, ref position, ref tokenLength, BorderParser.Width.keywords, false)) != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 				// A true result here means non-whitespace text remains after the width.
 				if (!text.SkipWhiteSpace(ref position))
 				{
@@ -150,8 +150,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseWidths(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -177,7 +177,7 @@ namespace Core.Model.Conditions
 			// own name.
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.BorderTopWidth, MessageIds.BorderRightWidth, MessageIds.BorderBottomWidth, MessageIds.BorderLeftWidth))
 			{
-				target.Attributes.Add(token.Name, new LiteralValue(text));
+				target.Attributes.Add(token.CurrentName, new LiteralValue(text));
 			}
 			else
 			{
@@ -190,17 +190,17 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseColor(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			if (CssValueHelpers.TryParseInherit(token.Value, token.Name, target))
+			if (CssValueHelpers.TryParseInherit(token.CurrentValue, token.CurrentName, target))
 			{
 				return;
 			}
 			CssValue value;
 			int position = 0;
-			ColorValue color = CssParser.ParseColor(token.Value, ref position);
+			ColorValue color = CssParser.ParseColor(token.CurrentValue, ref position);
 			value = color;
 			if (color != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
@@ -213,8 +213,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseColors(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -238,7 +238,7 @@ namespace Core.Model.Conditions
 			}
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.BorderTopColor, MessageIds.BorderRightColor, MessageIds.BorderBottomColor, MessageIds.BorderLeftColor))
 			{
-				target.Attributes.Add(token.Name, new LiteralValue(text));
+				target.Attributes.Add(token.CurrentName, new LiteralValue(text));
 			}
 			else
 			{
@@ -251,17 +251,17 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseStyle(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			if (CssValueHelpers.TryParseInherit(token.Value, token.Name, target))
+			if (CssValueHelpers.TryParseInherit(token.CurrentValue, token.CurrentName, target))
 			{
 				return;
 			}
 			CssValue value;
 			int position = 0;
 			int tokenLength = -1;
-			CssValueHelpers.MeasureToken(token.Value, position, ref tokenLength);
-			if ((value = CssValueHelpers.TryMatchKeyword(BorderParser.Style.keywords, token.Value, ref position, ref tokenLength)) != null)
+			CssValueHelpers.MeasureToken(token.CurrentValue, position, ref tokenLength);
+			if ((value = CssValueHelpers.TryMatchKeyword(BorderParser.Style.keywords, token.CurrentValue, ref position, ref tokenLength)) != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
@@ -274,8 +274,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void ParseStyles(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -299,7 +299,7 @@ namespace Core.Model.Conditions
 			}
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.BorderTopStyle, MessageIds.BorderRightStyle, MessageIds.BorderBottomStyle, MessageIds.BorderLeftStyle))
 			{
-				target.Attributes.Add(token.Name, new LiteralValue(text));
+				target.Attributes.Add(token.CurrentName, new LiteralValue(text));
 			}
 			else
 			{
@@ -315,8 +315,8 @@ namespace Core.Model.Conditions
 		{
 			int position = 0;
 			int tokenLength = -1;
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -368,7 +368,7 @@ namespace Core.Model.Conditions
 				color = BorderParser.Color.Default;
 			}
 			AttributeCollection2 attributes = target.Attributes;
-			ElementDefinition key = token.Name;
+			ElementDefinition key = token.CurrentName;
 			CssValue[] values = new CssValue[3];
 			values[0] = width;
 			values[1] = style;
@@ -390,8 +390,8 @@ namespace Core.Model.Conditions
 		private static void ParseLength(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
 			int position = 0;
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -402,7 +402,7 @@ namespace Core.Model.Conditions
 			}
 			else
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 		}
 

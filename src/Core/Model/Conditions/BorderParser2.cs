@@ -37,8 +37,8 @@ namespace Core.Model.Conditions {
 		private static void ThisPropFactory( XmlTokenReader param, AttributeParser parser, StyleTarget target ) {
 			// "inherit" is checked first, then named keywords such as "invert", and only then a
 			// colour literal.
-			CssString value = param.Value.Trim();
-			if( CssValueHelpers.TryParseInherit( value, param.Key, target ) ) {
+			CssString value = param.CurrentValue.Trim();
+			if( CssValueHelpers.TryParseInherit( value, param.CurrentName, target ) ) {
 				return;
 			}
 			if( CssParser.TryApplyNamed( Color.keywords, param, parser, target ) ) {
@@ -50,11 +50,11 @@ namespace Core.Model.Conditions {
 
 			CssValue cv = colorValue;
 			if( colorValue != null ) {
-				target.Attributes.Add( param.Key, cv );
+				target.Attributes.Add( param.CurrentName, cv );
 				return;
 			}
 
-			AttributeParser.ReportInvalid( param, parser, target );
+			AttributeParser.ReportInvalidValue( param, parser, target );
 		}
 
 		//**********************
@@ -65,10 +65,10 @@ namespace Core.Model.Conditions {
 			int start = 0;
 			int end = -1;
 
-			CssString value = param.Value.Trim();
+			CssString value = param.CurrentValue.Trim();
 
 			// inherit
-			if( CssValueHelpers.TryParseInherit( value, param.Key, target ) ) {
+			if( CssValueHelpers.TryParseInherit( value, param.CurrentName, target ) ) {
 				return;
 			}
 
@@ -79,7 +79,7 @@ namespace Core.Model.Conditions {
 			CssValue width = null;	 // border-width
 
 			// Tokens that fit none of the empty slots are passed over without any error.
-			while( value.GetNextSpacePos( ref start ) ) {
+			while( value.SkipWhiteSpace( ref start ) ) {
 				CssValueHelpers.MeasureToken( value, start, ref end );
 				
 				if( width == null ) {
@@ -116,7 +116,7 @@ namespace Core.Model.Conditions {
 			target.Attributes.Add( MessageIds.BorderColor, color );
 			target.Attributes.Add( MessageIds.BorderStyle, style );
 			target.Attributes.Add( MessageIds.BorderWidth, width );
-			target.Attributes.Add( param.Key, new LiteralValue( value ) );
+			target.Attributes.Add( param.CurrentName, new LiteralValue( value ) );
 		}
 
 		private static CssValue GetValue( CssString value, ref int start, ref int end ) {

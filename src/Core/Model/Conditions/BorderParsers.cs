@@ -130,7 +130,7 @@ namespace Core.Model.Conditions {
 		/// </summary>
 		private static void MeasureToken(CssString text, Int32 position, ref Int32 length) {
 			if (length < 0) {
-				length = text.n1632(position);
+				length = text.GetTokenLength(position);
 			}
 		}
 
@@ -178,7 +178,11 @@ namespace Core.Model.Conditions {
 				return result;
 			}
 
-			return CssParser.ParseExpression(text, ref position);
+			// The next token is measured afresh after a parsed length.
+			if (null != (result = CssParser.ParseExpression(text, ref position))) {
+				length = -1;
+			}
+			return result;
 		}
 		#endregion
 
@@ -188,7 +192,7 @@ namespace Core.Model.Conditions {
 		/// the generic attribute parser instead.
 		/// </summary>
 		public static void ParseAutoLength(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -196,19 +200,19 @@ namespace Core.Model.Conditions {
 			Int32 position = 0;
 			Int32 length = -1;
 
-			if (null != (result = ParseAutoValue(token.n24F1, ref position, ref length))) {
-				target.Attributes.Add(token.n24F3, result);
+			if (null != (result = ParseAutoValue(token.CurrentValue, ref position, ref length))) {
+				target.Attributes.Add(token.CurrentName, result);
 			} else {
-				AttributeParser.n24F2(token, parser, target);
+				AttributeParser.ReportInvalidValue(token, parser, target);
 			}
 		}
 
     public static void ParseAutoLengthBox(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
-      CssString value = token.n24F1;
+      CssString value = token.CurrentValue;
 
 			Int32 position = 0;
 			Int32 length = -1;
@@ -217,13 +221,13 @@ namespace Core.Model.Conditions {
 
 			// Reads values until the text runs out. On the first value that cannot be parsed, it
 			// hands off to the generic parser and stops.
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				CssValue result;
 
         if (null != (result = ParseAutoValue(value, ref position, ref length))) {
           values.Add(result);
         } else {
-				  AttributeParser.n24F2(token, parser, target);
+				  AttributeParser.ReportInvalidValue(token, parser, target);
           break;
         }
 
@@ -234,43 +238,43 @@ namespace Core.Model.Conditions {
 			// is also stored under the shorthand key.
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[0] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[0] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				// Zero values or more than four are handed to the generic parser. After an earlier
 				// parse failure this can run a second time.
 				default:
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 			}
 		}
 
     public static void ParseLength(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -279,11 +283,11 @@ namespace Core.Model.Conditions {
 			Int32 position = 0;
 
 			// No keyword table here; only an expression is accepted.
-			ParsedValue parsed = CssParser.ParseExpression(token.n24F1, ref position);
+			ParsedValue parsed = CssParser.ParseExpression(token.CurrentValue, ref position);
 			if (null != (result = parsed)) {
-				target.Attributes.Add(token.n24F3, result);
+				target.Attributes.Add(token.CurrentName, result);
 			} else {
-				AttributeParser.n24F2(token, parser, target);
+				AttributeParser.ReportInvalidValue(token, parser, target);
 			}
 		}
 
@@ -291,58 +295,58 @@ namespace Core.Model.Conditions {
 		/// Same four-side mapping as ParseAutoLengthBox, with expressions only.
 		/// </summary>
 		public static void ParseLengthBox(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
-			CssString value = token.n24F1;
+			CssString value = token.CurrentValue;
 
 			Int32 position = 0;
 
 			ArrayList values = new ArrayList();
 
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				CssValue result;
 
 				if (null != (result = CssParser.ParseExpression(value, ref position) )) {
 					values.Add(result);
 				} else {
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 				}
 			}
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[0] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[0] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 			}
 		}
@@ -358,14 +362,18 @@ namespace Core.Model.Conditions {
 				return result;
 			}
 
-			return CssParser.ParseExpression(text, ref position);
+			// The next token is measured afresh after a parsed length.
+			if (null != (result = CssParser.ParseExpression(text, ref position))) {
+				length = -1;
+			}
+			return result;
 		}
 
 		/// <summary>
 		/// A single border width: a keyword or a length.
 		/// </summary>
 		private static void ParseLineWidth(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -373,10 +381,10 @@ namespace Core.Model.Conditions {
 			Int32 position = 0;
 			Int32 length = -1;
 
-			if (null != (result = ParseLineWidthValue(token.n24F1, ref position, ref length))) {
-				target.Attributes.Add(token.n24F3, result);
+			if (null != (result = ParseLineWidthValue(token.CurrentValue, ref position, ref length))) {
+				target.Attributes.Add(token.CurrentName, result);
 			} else {
-				AttributeParser.n24F2(token, parser, target);
+				AttributeParser.ReportInvalidValue(token, parser, target);
 			}
 		}
 
@@ -385,59 +393,59 @@ namespace Core.Model.Conditions {
 		/// relies on TryMatchKeyword resetting it after each match.
 		/// </summary>
 		private static void ParseLineWidthBox(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
-			CssString value = token.n24F1;
+			CssString value = token.CurrentValue;
 
 			Int32 position = 0;
 			Int32 length = -1;
 
 			ArrayList values = new ArrayList();
 
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				CssValue result;
 
 				if (null != (result = ParseLineWidthValue(value, ref position, ref length) )) {
 					values.Add(result);
 				} else {
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 				}
 			}
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[0] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[0] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 			}
 		}
@@ -453,14 +461,17 @@ namespace Core.Model.Conditions {
 				return result;
 			}
 
-			return CssParser.ParseColor(text, ref position);
+			if (null != (result = CssParser.ParseColor(text, ref position))) {
+				length = -1;
+			}
+			return result;
 		}
 
 		/// <summary>
 		/// A single border colour.
 		/// </summary>
 		private static void ParseColor(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -468,10 +479,10 @@ namespace Core.Model.Conditions {
 			Int32 position = 0;
 			Int32 length = -1;
 
-			if (null != (result = ParseColorValue(token.n24F1, ref position, ref length))) {
-				target.Attributes.Add(token.n24F3, result);
+			if (null != (result = ParseColorValue(token.CurrentValue, ref position, ref length))) {
+				target.Attributes.Add(token.CurrentName, result);
 			} else {
-				AttributeParser.n24F2(token, parser, target);
+				AttributeParser.ReportInvalidValue(token, parser, target);
 			}
 		}
 
@@ -479,59 +490,59 @@ namespace Core.Model.Conditions {
 		/// Four-side border colour, using the same side mapping as the other Box parsers.
 		/// </summary>
 		private static void ParseColorBox(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
-			CssString value = token.n24F1;
+			CssString value = token.CurrentValue;
 
 			Int32 position = 0;
 			Int32 length = -1;
 
 			ArrayList values = new ArrayList();
 
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				CssValue result;
 
 				if (null != (result = ParseColorValue(value, ref position, ref length) )) {
 					values.Add(result);
 				} else {
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 				}
 			}
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[0] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[0] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 			}
 		}
@@ -540,7 +551,7 @@ namespace Core.Model.Conditions {
 		/// A border style accepts keywords only. Any other token goes to the generic parser.
 		/// </summary>
 		private static void ParseBorderStyle(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -548,11 +559,11 @@ namespace Core.Model.Conditions {
 			Int32 position = 0;
 			Int32 length = -1;
 
-			MeasureToken(token.n24F1, position, ref length);
-			if (null != (result = TryMatchKeyword(BorderParsers.BorderStyle.Keywords, token.n24F1, ref position, ref length))) {
-				target.Attributes.Add(token.n24F3, result);
+			MeasureToken(token.CurrentValue, position, ref length);
+			if (null != (result = TryMatchKeyword(BorderParsers.BorderStyle.Keywords, token.CurrentValue, ref position, ref length))) {
+				target.Attributes.Add(token.CurrentName, result);
 			} else {
-				AttributeParser.n24F2(token, parser, target);
+				AttributeParser.ReportInvalidValue(token, parser, target);
 			}
 		}
 
@@ -560,11 +571,11 @@ namespace Core.Model.Conditions {
 		/// Four-side border style. Each value must be one of the ten style keywords.
 		/// </summary>
 		private static void ParseBorderStyleBox(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
-			CssString value = token.n24F1;
+			CssString value = token.CurrentValue;
 
 			Int32 position = 0;
 			Int32 length = -1;
@@ -573,49 +584,49 @@ namespace Core.Model.Conditions {
 
 			// MeasureToken runs before each lookup because TryMatchKeyword needs a measured length
 			// and resets it to -1 after every match.
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				MeasureToken(value, position, ref length);
 				CssValue result;
 
-				if (null != (result = TryMatchKeyword(BorderParsers.BorderStyle.Keywords, token.n24F1, ref position, ref length) )) {
+				if (null != (result = TryMatchKeyword(BorderParsers.BorderStyle.Keywords, token.CurrentValue, ref position, ref length) )) {
 					values.Add(result);
 				} else {
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 				}
 			}
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[0] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[0] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
-					target.Attributes.Add(token.n24F3, new LiteralValue(value));
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
-					AttributeParser.n24F2(token, parser, target);
+					AttributeParser.ReportInvalidValue(token, parser, target);
 					break;
 			}
 		}
@@ -625,7 +636,7 @@ namespace Core.Model.Conditions {
 		/// first token that fits a slot that is still empty fills it.
 		/// </summary>
 		private static void ParseBorderShorthand(XmlTokenReader token, AttributeParser parser, StyleTarget target) {
-			if (TryParseInherit(token.n24F1, token.n24F3, target)) {
+			if (TryParseInherit(token.CurrentValue, token.CurrentName, target)) {
 				return;
 			}
 
@@ -633,14 +644,14 @@ namespace Core.Model.Conditions {
 			Int32 length = -1;
 
 			// Trimmed so that leading or trailing blanks do not break the token measurements.
-			CssString value = token.n24F1.Trim();
+			CssString value = token.CurrentValue.Trim();
 
 			MeasureToken(value, position, ref length);
 
 			CssValue width = null;
 			CssValue style = null;
 			CssValue color = null;
-			while (value.n14FB(ref position)) {
+			while (value.SkipWhiteSpace(ref position)) {
 				// Width is tried first, so a token that parses as both a width and a colour is
 				// taken as the width.
 				if (null == width) {
@@ -654,10 +665,14 @@ namespace Core.Model.Conditions {
 						continue;
 					}
 				}
-				// A token that fits no slot leaves color null, so a later token may still fill it.
 				if (null == color) {
-					color = ParseColorValue(value, ref position, ref length);
+					if (null != (color = ParseColorValue(value, ref position, ref length))) {
+						continue;
+					}
 				}
+				// A token that fits no slot still left makes the whole value invalid.
+				AttributeParser.ReportInvalidValue(token, parser, target);
+				return;
 			}
 
 			// Missing parts fall back to medium, none and black, always in that order. The stored
@@ -672,7 +687,13 @@ namespace Core.Model.Conditions {
 				color = new ColorValue(System.Drawing.Color.Black);
 			}
 
-			target.Attributes.Add(token.n24F3, new ValueList(new CssValue[] { width, style, color }));
+			target.Attributes.Add(token.CurrentName, new ValueList(new CssValue[] { width, style, color }));
+			// The longhands of the sides the shorthand covers.
+			foreach (ElementDefinition[] side in MessageIds.GetBorderSides(token.CurrentName)) {
+				target.Attributes.Add(side[0], width);
+				target.Attributes.Add(side[1], style);
+				target.Attributes.Add(side[2], color);
+			}
 		}
 		#endregion
 	}

@@ -37,11 +37,11 @@ namespace Core.Model.Conditions
         /// Every keyword handler follows one pattern: TryApplyNamed stores the matching
         /// KeywordValue, and the error reporter is called only when no keyword matched.
         /// </summary>
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -62,12 +62,12 @@ namespace Core.Model.Conditions
             keywords[(CssString) "none"] = new KeywordValue(2, "none");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             // A keyword is tried first. Anything else must be a list of quoted strings, and that
             // list is stored as the value; "none" and "inherit" never reach the string parser.
-            CssString value = token.Value.Trim();
-            if (CssParser.TryApplyKeyedValue(keywords, value, token.Name, target))
+            CssString value = token.CurrentValue.Trim();
+            if (CssParser.TryApplyKeyedValue(keywords, value, token.CurrentName, target))
             {
                 return;
             }
@@ -77,10 +77,10 @@ namespace Core.Model.Conditions
             ValueList list = CssParser.ParseQuotedStrings(value, ref position);
             if (list == null)
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
                 return;
             }
-            target.Attributes.Add(token.Name, list);
+            target.Attributes.Add(token.CurrentName, list);
         }
     }
     internal class LengthUnitHandler
@@ -108,10 +108,10 @@ namespace Core.Model.Conditions
             units.Add("em", 11);
             units.Add("fd", 14);
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             int position = 0;
-            CssString value = token.Value.Trim();
+            CssString value = token.CurrentValue.Trim();
             // The "" suffix is registered so a bare number with no unit still parses; it comes
             // back as LengthUnit.None and is turned into a plain number below.
             ExpressionEvaluator length = CssParser.ParseLengthWithUnits(units, value, ref position);
@@ -129,10 +129,10 @@ namespace Core.Model.Conditions
                     length.Unit = LengthUnit.Number;
                     length.Value = length.Value / 65536.0;
                 }
-                target.Attributes.Add(token.Name, length);
+                target.Attributes.Add(token.CurrentName, length);
                 return;
             }
-            ErrorReporter.ReportInvalidValue(token, reporter, target);
+            AttributeParser.ReportInvalidValue(token, reporter, target);
         }
     }
     /// <summary>
@@ -155,11 +155,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "spell-out"] = new KeywordValue(4, "spell-out");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -181,11 +181,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "always"] = new KeywordValue(3, "always");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -207,11 +207,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "continuous"] = new KeywordValue(3, "continuous");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -233,11 +233,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "none"] = new KeywordValue(3, "none");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -259,11 +259,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "fixed"] = new KeywordValue(3, "fixed");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -313,25 +313,25 @@ namespace Core.Model.Conditions
             // Inherit is code 1 in all three tables, matching the Inherit constant.
             alignKeywords[key] = justifyKeywords[key] = justifyModeKeywords[key] = new KeywordValue(1, "inherit");
         }
-        private static void ParseAlign(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void ParseAlign(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(alignKeywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
-        private static void ParseJustify(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void ParseJustify(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(justifyKeywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
-        private static void ParseJustifyMode(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void ParseJustifyMode(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(justifyModeKeywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -360,19 +360,19 @@ namespace Core.Model.Conditions
         /// Accepts "inherit", "none", or any mix of underline, overline, line-through and blink
         /// separated as ParseIdentifier allows. One unknown word rejects the whole value.
         /// </summary>
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
-            CssString value = token.Value.Trim();
+            CssString value = token.CurrentValue.Trim();
             string text;
             if ((text = value.ToString()) != null)
             {
                 switch (text)
                 {
                     case "inherit":
-                        target.Attributes.Add(token.Name, new KeywordValue(1, "inherit"));
+                        target.Attributes.Add(token.CurrentName, new KeywordValue(1, "inherit"));
                         return;
                     case "none":
-                        target.Attributes.Add(token.Name, new TextDecoration(false, false, false, false));
+                        target.Attributes.Add(token.CurrentName, new TextDecoration(false, false, false, false));
                         return;
                 }
             }
@@ -414,18 +414,18 @@ namespace Core.Model.Conditions
                             continue;
                     }
                 }
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
                 return;
             }
             // The value is stored only when every character was consumed, so trailing
             // non-identifier text makes the whole declaration invalid.
             if (position >= value.Length)
             {
-                target.Attributes.Add(token.Name, new TextDecoration(underline, overline, lineThrough, blink));
+                target.Attributes.Add(token.CurrentName, new TextDecoration(underline, overline, lineThrough, blink));
             }
             else
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
         /// <summary>
@@ -493,11 +493,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "none"] = new KeywordValue(5, "none");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -521,11 +521,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "bidi-override"] = new KeywordValue(4, "bidi-override");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -560,11 +560,11 @@ namespace Core.Model.Conditions
         /// Unlike the plain keyword handlers, vertical-align also accepts a non-keyword expression
         /// through TryApplyNamedOrExpression. The error is reported only when both forms fail.
         /// </summary>
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamedOrExpression(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -588,11 +588,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "collapse"] = new KeywordValue(4, "collapse");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -620,11 +620,11 @@ namespace Core.Model.Conditions
             keywords[(CssString) "pre-line"] = new KeywordValue(6, "pre-line");
             keywords[(CssString) "inherit"] = new KeywordValue(1, "inherit");
         }
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
             if (!CssParser.TryApplyNamed(keywords, token, reporter, target))
             {
-                ErrorReporter.ReportInvalidValue(token, reporter, target);
+                AttributeParser.ReportInvalidValue(token, reporter, target);
             }
         }
     }
@@ -645,22 +645,22 @@ namespace Core.Model.Conditions
         /// Accepts "auto", "inherit" or an integer. A length with units is not parsed here and is
         /// reported as invalid.
         /// </summary>
-        private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+        private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
         {
-            CssString value = token.Value.Trim();
-            if (CssParser.TryApplyKeyedValue(keywords, value, token.Name, target))
+            CssString value = token.CurrentValue.Trim();
+            if (CssParser.TryApplyKeyedValue(keywords, value, token.CurrentName, target))
             {
                 return;
             }
             int position = 0;
             int number;
             // The parsed integer is stored as an IntegerValue.
-            if (value.TryParseInteger(ref position, out number))
+            if (value.ParseInteger(ref position, out number))
             {
-                target.Attributes.Add(token.Name, new IntegerValue(number));
+                target.Attributes.Add(token.CurrentName, new IntegerValue(number));
                 return;
             }
-            ErrorReporter.ReportInvalidValue(token, reporter, target);
+            AttributeParser.ReportInvalidValue(token, reporter, target);
         }
     }
 }

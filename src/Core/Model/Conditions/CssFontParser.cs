@@ -255,7 +255,7 @@ namespace Core.Model.Conditions
 		/// starts fresh; on a miss pos and length are left as they were, so the caller can try
 		/// another parser at the same place.
 		/// </summary>
-		private static bool ApplyKeyword(System.Collections.IDictionary dictionary, App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target, int count)
+		private static bool ApplyKeyword(System.Collections.IDictionary dictionary, App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target, int count)
 		{
 			if (!CssParser.TryApplyKeyedValue(dictionary, value.Substring(pos, count), key, target))
 			{
@@ -270,7 +270,7 @@ namespace Core.Model.Conditions
 		/// Reads a comma-separated family list: generic keywords become their KeywordValue,
 		/// anything else becomes a literal. The whole list is stored as one ValueList under key.
 		/// </summary>
-		private static bool ParseFamilyList(App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target)
+		private static bool ParseFamilyList(App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target)
 		{
 			int start = pos;
 			
@@ -278,7 +278,7 @@ namespace Core.Model.Conditions
 			System.Collections.ArrayList families = new System.Collections.ArrayList();
 			// The flag forces one pass before any comma is needed, so "serif" parses and "a, b"
 			// loops twice.
-			while (flag || value.TrySkip(',', ref pos))
+			while (flag || value.SkipChar(',', ref pos))
 			{
 				flag = false;
 				CssValueHelpers.MeasureToken(value, pos, ref length);
@@ -308,39 +308,39 @@ namespace Core.Model.Conditions
 			return true;
 		}
 
-		private static void ParseFamilyList(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseFamilyList(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			// A value counts only if the parser succeeds and nothing but trailing content-free
 			// input is left; "italic bold" for font-style is reported.
-			if (ParseFamilyList(value, ref pos, ref length, token.Key, target) && !value.HasMore(ref pos))
+			if (ParseFamilyList(value, ref pos, ref length, token.CurrentName, target) && !value.SkipWhiteSpace(ref pos))
 			{
 				return;
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static bool ParseStyle(App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target)
+		private static bool ParseStyle(App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target)
 		{
 			CssValueHelpers.MeasureToken(value, pos, ref length);
 			return ApplyKeyword(CssFontParser.Style.Keywords, value, ref pos, ref length, key, target, length);
 		}
 
-		private static void ParseStyle(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseStyle(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
-			if (ParseStyle(value, ref pos, ref length, token.Key, target) && !value.HasMore(ref pos))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if (ParseStyle(value, ref pos, ref length, token.CurrentName, target) && !value.SkipWhiteSpace(ref pos))
 			{
 				return;
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static bool ParseWeight(App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target)
+		private static bool ParseWeight(App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target)
 		{
 			// Weights are measured as a digit run, not a word token, so "700" is matched against
 			// the table as text; a digit run not in the table, such as "750", is rejected.
@@ -348,59 +348,59 @@ namespace Core.Model.Conditions
 			return ApplyKeyword(CssFontParser.FontWeight.Keywords, value, ref pos, ref length, key, target, count);
 		}
 
-		private static void ParseWeight(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseWeight(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
-			if (ParseWeight(value, ref pos, ref length, token.Key, target) && !value.HasMore(ref pos))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if (ParseWeight(value, ref pos, ref length, token.CurrentName, target) && !value.SkipWhiteSpace(ref pos))
 			{
 				return;
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static bool ParseStretch(App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target)
+		private static bool ParseStretch(App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target)
 		{
 			CssValueHelpers.MeasureToken(value, pos, ref length);
 			return ApplyKeyword(CssFontParser.FontStretch.Keywords, value, ref pos, ref length, key, target, length);
 		}
 
-		private static void ParseStretch(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseStretch(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
-			if (ParseStretch(value, ref pos, ref length, token.Key, target) && !value.HasMore(ref pos))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if (ParseStretch(value, ref pos, ref length, token.CurrentName, target) && !value.SkipWhiteSpace(ref pos))
 			{
 				return;
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static bool ParseVariant(App.Core.CssString value, ref int pos, ref int length, AttributeKey key, StyleTarget target)
+		private static bool ParseVariant(App.Core.CssString value, ref int pos, ref int length, ElementDefinition key, StyleTarget target)
 		{
 			CssValueHelpers.MeasureToken(value, pos, ref length);
 			return ApplyKeyword(CssFontParser.FontVariant.Keywords, value, ref pos, ref length, key, target, length);
 		}
 
-		private static void ParseVariant(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseVariant(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
-			if (ParseVariant(value, ref pos, ref length, token.Key, target) && !value.HasMore(ref pos))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if (ParseVariant(value, ref pos, ref length, token.CurrentName, target) && !value.SkipWhiteSpace(ref pos))
 			{
 				return;
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static void ParseSize(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseSize(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			// The false argument, unlike the shorthand's true, presumably marks this as a
 			// standalone value rather than part of a shorthand; going by the code, the only
 			// difference is that flag.
@@ -409,64 +409,64 @@ namespace Core.Model.Conditions
 			{
 				// The attribute is added before the trailing check, so "12pt x" both stores 12pt
 				// and is reported.
-				target.Attributes.Add(token.Key, parsed);
-				if (!value.HasMore(ref pos))
+				target.Attributes.Add(token.CurrentName, parsed);
+				if (!value.SkipWhiteSpace(ref pos))
 				{
 					return;
 				}
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static void ParseLineHeight(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseLineHeight(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			CssValue parsed = CssValueHelpers.ParseValueOrKeyword(value, ref pos, ref length, CssFontParser.LineHeight.Keywords, false);
 			if (parsed != null)
 			{
-				target.Attributes.Add(token.Key, parsed);
-				if (!value.HasMore(ref pos))
+				target.Attributes.Add(token.CurrentName, parsed);
+				if (!value.SkipWhiteSpace(ref pos))
 				{
 					return;
 				}
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
-		private static void ParseNone(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseNone(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			CssValue parsed = CssValueHelpers.ParseValueOrKeyword(value, ref pos, ref length, CssFontParser.FontNoneKeyword.Keywords, false);
 			if (parsed != null)
 			{
-				target.Attributes.Add(token.Key, parsed);
-				if (!value.HasMore(ref pos))
+				target.Attributes.Add(token.CurrentName, parsed);
+				if (!value.SkipWhiteSpace(ref pos))
 				{
 					return;
 				}
 			}
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 
 		/// <summary>
 		/// Font shorthand: either one whole keyword such as "caption" or "inherit", or
 		/// style/variant/weight in any order, then size, an optional "/line-height", then the
 		/// family list. Sub-properties are written under their own keys, and the raw text is also
-		/// kept under token.Key.
+		/// kept under token.CurrentName.
 		/// </summary>
-		private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			int pos = 0;
 			int length = -1;
-			App.Core.CssString value = token.Value.Trim();
+			App.Core.CssString value = token.CurrentValue.Trim();
 			CssValueHelpers.MeasureToken(value, pos, ref length);
 			// A whole-value keyword applies only when it is the first token; no check for trailing
 			// text follows.
-			if (ApplyKeyword(Keywords, value, ref pos, ref length, token.Key, target, length))
+			if (ApplyKeyword(Keywords, value, ref pos, ref length, token.CurrentName, target, length))
 			{
 				return;
 			}
@@ -475,7 +475,7 @@ namespace Core.Model.Conditions
 			bool hasVariant = false;
 			CssValue size = null;
 			CssValue lineHeight = null;
-			while (value.HasMore(ref pos))
+			while (value.SkipWhiteSpace(ref pos))
 			{
 				// Each of style, variant and weight is tried at most once, so "italic italic 12pt
 				// serif" fails at the second italic. Once a size is found, only "/" or the family
@@ -524,8 +524,8 @@ namespace Core.Model.Conditions
 						// A "/" not followed by a valid line height stores the raw text and
 						// reports it once, then returns at once, skipping the shared report at the
 						// end.
-						target.Attributes.Add(token.Key, new LiteralValue(value));
-						ErrorReporter.ReportInvalid(token, reporter, target);
+						target.Attributes.Add(token.CurrentName, new LiteralValue(value));
+						AttributeParser.ReportInvalidValue(token, reporter, target);
 					}
 					
 					return;
@@ -535,10 +535,10 @@ namespace Core.Model.Conditions
 				// accepted here.
 				if (ParseFamilyList(value, ref pos, ref length, MessageIds.FontFamily, target))
 				{
-					target.Attributes.Add(token.Key, new LiteralValue(value));
-					if (value.HasMore(ref pos))
+					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
+					if (value.SkipWhiteSpace(ref pos))
 					{
-						ErrorReporter.ReportInvalid(token, reporter, target);
+						AttributeParser.ReportInvalidValue(token, reporter, target);
 					}
 					return;
 				}
@@ -546,8 +546,8 @@ namespace Core.Model.Conditions
 			}
 			// Reached on empty input after a failed keyword, or when no part matches. The raw text
 			// is kept and the value reported.
-			target.Attributes.Add(token.Key, new LiteralValue(value));
-			ErrorReporter.ReportInvalid(token, reporter, target);
+			target.Attributes.Add(token.CurrentName, new LiteralValue(value));
+			AttributeParser.ReportInvalidValue(token, reporter, target);
 		}
 	}
 }

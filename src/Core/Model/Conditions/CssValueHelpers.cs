@@ -28,7 +28,7 @@ namespace Core.Model.Conditions {
 
 		public static void MeasureToken(CssString text, Int32 position, ref Int32 length) {
 			if (length < 0) {
-				length = text.n1632(position);
+				length = text.GetTokenLength(position);
 			}
 		}
 
@@ -155,7 +155,7 @@ namespace Core.Model.Conditions {
     /// all sides; two for top/bottom and left/right; three for top, left/right, bottom; four for
     /// top, right, bottom, left.
     /// </summary>
-    public static Boolean TryAddFourSides(StyleTarget target, CssValue[] values, Int32 count, ElementDefinition top, ElementDefinition bottom, ElementDefinition left, ElementDefinition right) {
+    public static Boolean TryAddFourSides(StyleTarget target, CssValue[] values, Int32 count, ElementDefinition top, ElementDefinition right, ElementDefinition bottom, ElementDefinition left) {
 			Boolean added = true;
 
 			switch (count) {

@@ -10,16 +10,16 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void Parse(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
 			int position = 0;
 			int number;
-			if (text.TryParseInt(ref position, out number))
+			if (text.ParseInteger(ref position, out number))
 			{
-				target.Attributes.Add(token.Name, new IntegerValue(number));
+				target.Attributes.Add(token.CurrentName, new IntegerValue(number));
 			}
 			else
 			{

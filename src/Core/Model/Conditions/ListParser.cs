@@ -36,11 +36,11 @@ namespace Core.Model.Conditions {
 		private static void Parse( XmlTokenReader param, AttributeParser parser, StyleTarget target ) {
 			if( !CssParser.TryApplyNamed( keywords, param, parser, target ) ) {
 				ValueList list = new ValueList();
-				CssString value = param.Value;
+				CssString value = param.CurrentValue;
 				int position = 0;
 				// Each entry adds two items, the name and then an optional integer or null, so "a
 				// 2, b" gives [a, 2, b, null].
-				while( value.SkipSeparator( ',', ref position ) ) {
+				while( value.SkipChar( ',', ref position ) ) {
 					int length = value.GetTokenLength( position );
 					if( length <= 0 ) {
 						break;
@@ -48,7 +48,7 @@ namespace Core.Model.Conditions {
 					list.Add( new LiteralValue( value.Substring( position, length ) ) );
 					position += length;
 					int number;
-					if( value.TryParseInteger( ref position, out number ) ) {
+					if( value.ParseInteger( ref position, out number ) ) {
 						list.Add( new IntegerValue( number ) );
 					} else {
 						list.Add( null );
@@ -56,10 +56,10 @@ namespace Core.Model.Conditions {
 				}
 				// A value with no names at all is reported as invalid and nothing is stored.
 				if( list.Count == 0 ) {
-					AttributeParser.ReportInvalid( param, parser, target );
+					AttributeParser.ReportInvalidValue( param, parser, target );
 					return;
 				}
-				target.Attributes.Add( param.Key, list );
+				target.Attributes.Add( param.CurrentName, list );
 			}
 		}
 	}

@@ -24,12 +24,12 @@ namespace Core.Model.Conditions
 			Keywords[(App.Core.CssString)"normal"] = new KeywordValue(2, "normal");
 			Keywords[(App.Core.CssString)"inherit"] = new KeywordValue(1, "inherit");
 		}
-		private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			// Unlike TryApplyNamed, this accepts an expression as well as a keyword.
 			if(!CssParser.TryApplyNamedOrExpression(Keywords, token, reporter, target))
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 		public static readonly ParseTypes.ParseHandler Parser = Parse;

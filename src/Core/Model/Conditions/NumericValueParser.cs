@@ -10,8 +10,8 @@ namespace Core.Model.Conditions
 		/// </summary>
 		private static void Parse(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
-			CssString text = token.Value.Trim();
-			if (CssValueHelpers.TryParseInherit(text, token.Name, target))
+			CssString text = token.CurrentValue.Trim();
+			if (CssValueHelpers.TryParseInherit(text, token.CurrentName, target))
 			{
 				return;
 			}
@@ -19,7 +19,7 @@ namespace Core.Model.Conditions
 			CssValue value = CssParser.ParseExpression(text, ref position);
 			if (value != null)
 			{
-				target.Attributes.Add(token.Name, value);
+				target.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{

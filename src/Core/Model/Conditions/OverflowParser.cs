@@ -28,11 +28,11 @@ namespace Core.Model.Conditions
 			Keywords[(App.Core.CssString)"auto"] = new KeywordValue(5, "auto");
 			Keywords[(App.Core.CssString)"inherit"] = new KeywordValue(1, "inherit");
 		}
-		private static void Parse(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void Parse(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			if(!CssParser.TryApplyNamed(Keywords, token, reporter, target))
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 		public static readonly ParseTypes.ParseHandler Parser = Parse;

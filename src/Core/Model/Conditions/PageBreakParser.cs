@@ -45,19 +45,19 @@ namespace Core.Model.Conditions
 			insideKeywords[(App.Core.CssString)"inherit"] =
 			breakKeywords[(App.Core.CssString)"inherit"] = inherit;
 		}
-		private static void ParseBreak(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseBreak(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			if(!CssParser.TryApplyNamed(breakKeywords, token, reporter, target))
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 
-		private static void ParseInside(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseInside(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
 			if(!CssParser.TryApplyNamed(insideKeywords, token, reporter, target))
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 		

@@ -11,13 +11,13 @@ namespace Core.Model.Conditions
 	internal class QuadValueParser
 	{
 		/// <summary>
-		/// Applies one expression to token.Key. There is no check for trailing text, so input after
+		/// Applies one expression to token.CurrentName. There is no check for trailing text, so input after
 		/// the first expression is ignored here.
 		/// </summary>
-		private static void ParseSingle(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseSingle(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
-			App.Core.CssString value = token.Value.Trim();
-			if(CssValueHelpers.TryParseInherit(value, token.Key, target))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if(CssValueHelpers.TryParseInherit(value, token.CurrentName, target))
 			{
 				return;
 			}
@@ -27,11 +27,11 @@ namespace Core.Model.Conditions
 			result = parsed;
 			if(parsed != null)
 			{
-				target.Attributes.Add(token.Key, result);
+				target.Attributes.Add(token.CurrentName, result);
 			}
 			else
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 
@@ -39,17 +39,17 @@ namespace Core.Model.Conditions
 		/// <summary>
 		/// Padding shorthand with one to four expressions, spread the same way as the margin list.
 		/// </summary>
-		private static void ParseFour(XmlTokenReader token, ErrorReporter reporter, StyleTarget target)
+		private static void ParseFour(XmlTokenReader token, AttributeParser reporter, StyleTarget target)
 		{
-			App.Core.CssString value = token.Value.Trim();
-			if(CssValueHelpers.TryParseInherit(value, token.Key, target))
+			App.Core.CssString value = token.CurrentValue.Trim();
+			if(CssValueHelpers.TryParseInherit(value, token.CurrentName, target))
 			{
 				return;
 			}
 			int pos = 0;
 			CssValue[] values = new CssValue[4];
 			int count = 0;
-			while(value.HasMore(ref pos))
+			while(value.SkipWhiteSpace(ref pos))
 			{
 				if(count < 4)
 				{
@@ -61,16 +61,16 @@ namespace Core.Model.Conditions
 						continue;
 					}
 				}
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 				break;
 			}
 			if(CssValueHelpers.TryAddFourSides(target,  values, count, MessageIds.PaddingTop, MessageIds.PaddingRight, MessageIds.PaddingBottom, MessageIds.PaddingLeft))
 			{
-				target.Attributes.Add(token.Key, new LiteralValue(value));
+				target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 			}
 			else
 			{
-				ErrorReporter.ReportInvalid(token, reporter, target);
+				AttributeParser.ReportInvalidValue(token, reporter, target);
 			}
 		}
 	

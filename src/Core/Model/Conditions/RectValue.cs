@@ -53,7 +53,7 @@ namespace Core.Model.Conditions {
 
 		private static void Parse( XmlTokenReader param, AttributeParser parser, StyleTarget target ) {
 			if( !CssParser.TryApplyNamed( keywords, param, parser, target ) ) {
-				CssString value = param.Value;
+				CssString value = param.CurrentValue;
 				int start = 0;
 				int length = -1;
 				CssValueHelpers.MeasureToken( value, start, ref length );
@@ -68,12 +68,12 @@ namespace Core.Model.Conditions {
 						// otherwise it is reported as invalid.
 						ValueList list = CssParser.ParseList( value, ref start, ',' );
 						if( value[start] == ')' ) {
-							target.Attributes.Add( param.Key, new RectValue( ComponentCount, list ) );
+							target.Attributes.Add( param.CurrentName, new RectValue( ComponentCount, list ) );
 							return;
 						}
 					}
 				}
-				AttributeParser.ReportInvalid( param, parser, target );
+				AttributeParser.ReportInvalidValue( param, parser, target );
 			}
 		}
 

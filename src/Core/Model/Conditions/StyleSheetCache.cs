@@ -50,6 +50,13 @@ namespace Core.Model.Conditions
 		}
 
 		/// <summary>
+		/// Parses the declarations of a style attribute into the target's attributes.
+		/// </summary>
+		public void ParseStyle(CssString text, AttributeParser parser, StyleTarget target) {
+			sheetParser.ParseDeclarations(text, parser, target);
+		}
+
+		/// <summary>
 		/// Caches by exact path string, so different spellings of one file are parsed separately. A
 		/// null parse result is not cached, so that file is read again on the next call.
 		/// </summary>
@@ -58,7 +65,7 @@ namespace Core.Model.Conditions
 			RuleList result = sheets[path] as RuleList;
 			if (null == result) {
 				XmlSource source = XmlSource.Create(path);
-				StreamReader reader = new StreamReader(source.n1028(new Recorder()), Encoding.UTF8);
+				StreamReader reader = new StreamReader(source.OpenStream(new Recorder()), Encoding.UTF8);
 				result = sheetParser.Parse ((CssString)reader.ReadToEnd (), parser, scope);
 				// A null result is returned without being cached.
 				if(! object.ReferenceEquals(result,null))
@@ -106,6 +113,84 @@ namespace Core.Model.Conditions
 			RegisterHandler(702, 0, CssParser.RawHandler);
 			RegisterHandler(247, 0, CssFontParser.FamilyListParser);
 			RegisterHandler(515, 0, LengthUnitHandler.Handler);
+
+			RegisterHandler(MessageIds.Color.Id, 0, CssParser.ColorHandler);
+			RegisterHandler(MessageIds.Font.Id, 0, CssFontParser.ShorthandParser);
+			RegisterHandler(MessageIds.FontSize.Id, 0, CssFontParser.SizeParser);
+			RegisterHandler(MessageIds.FontStretch.Id, 0, CssFontParser.StretchParser);
+			RegisterHandler(MessageIds.FontStyle.Id, 0, CssFontParser.StyleParser);
+			RegisterHandler(MessageIds.FontVariant.Id, 0, CssFontParser.VariantParser);
+			RegisterHandler(MessageIds.FontWeight.Id, 0, CssFontParser.WeightParser);
+			RegisterHandler(MessageIds.LineHeight.Id, 0, CssFontParser.LineHeightParser);
+			RegisterHandler(MessageIds.Margin.Id, 0, AutoLengthParser.AutoListParser);
+			RegisterHandler(MessageIds.MarginTop.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.MarginRight.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.MarginBottom.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.MarginLeft.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Padding.Id, 0, QuadValueParser.FourValueParser);
+			RegisterHandler(MessageIds.PaddingTop.Id, 0, QuadValueParser.SingleValueParser);
+			RegisterHandler(MessageIds.PaddingRight.Id, 0, QuadValueParser.SingleValueParser);
+			RegisterHandler(MessageIds.PaddingBottom.Id, 0, QuadValueParser.SingleValueParser);
+			RegisterHandler(MessageIds.PaddingLeft.Id, 0, QuadValueParser.SingleValueParser);
+			RegisterHandler(MessageIds.Border.Id, 0, BorderParsers.BorderShorthandHandler);
+			RegisterHandler(MessageIds.BorderTop.Id, 0, BorderParsers.BorderShorthandHandler);
+			RegisterHandler(MessageIds.BorderRight.Id, 0, BorderParsers.BorderShorthandHandler);
+			RegisterHandler(MessageIds.BorderBottom.Id, 0, BorderParsers.BorderShorthandHandler);
+			RegisterHandler(MessageIds.BorderLeft.Id, 0, BorderParsers.BorderShorthandHandler);
+			RegisterHandler(MessageIds.BorderWidth.Id, 0, BorderParsers.LineWidthBoxHandler);
+			RegisterHandler(MessageIds.BorderTopWidth.Id, 0, BorderParsers.LineWidthHandler);
+			RegisterHandler(MessageIds.BorderRightWidth.Id, 0, BorderParsers.LineWidthHandler);
+			RegisterHandler(MessageIds.BorderBottomWidth.Id, 0, BorderParsers.LineWidthHandler);
+			RegisterHandler(MessageIds.BorderLeftWidth.Id, 0, BorderParsers.LineWidthHandler);
+			RegisterHandler(MessageIds.BorderStyle.Id, 0, BorderParsers.BorderStyleBoxHandler);
+			RegisterHandler(MessageIds.BorderTopStyle.Id, 0, BorderParsers.BorderStyleHandler);
+			RegisterHandler(MessageIds.BorderRightStyle.Id, 0, BorderParsers.BorderStyleHandler);
+			RegisterHandler(MessageIds.BorderBottomStyle.Id, 0, BorderParsers.BorderStyleHandler);
+			RegisterHandler(MessageIds.BorderLeftStyle.Id, 0, BorderParsers.BorderStyleHandler);
+			RegisterHandler(MessageIds.BorderColor.Id, 0, BorderParsers.ColorBoxHandler);
+			RegisterHandler(MessageIds.BorderTopColor.Id, 0, BorderParsers.ColorHandler);
+			RegisterHandler(MessageIds.BorderRightColor.Id, 0, BorderParsers.ColorHandler);
+			RegisterHandler(MessageIds.BorderBottomColor.Id, 0, BorderParsers.ColorHandler);
+			RegisterHandler(MessageIds.BorderLeftColor.Id, 0, BorderParsers.ColorHandler);
+			RegisterHandler(MessageIds.BorderCollapse.Id, 0, BorderParser.CollapseParser);
+			RegisterHandler(MessageIds.BorderSpacing.Id, 0, CssParser.ApplyLengthPair);
+			RegisterHandler(MessageIds.Background.Id, 0, BackgroundParser.ShorthandParser);
+			RegisterHandler(MessageIds.BackgroundAttachment.Id, 0, BackgroundParser.AttachmentParserDelegate);
+			RegisterHandler(MessageIds.BackgroundColor.Id, 0, BackgroundParser.ImageReader);
+			RegisterHandler(MessageIds.BackgroundImage.Id, 0, BackgroundParser.ImageUrlReader);
+			RegisterHandler(MessageIds.BackgroundPosition.Id, 0, BackgroundParser.PositionReader);
+			RegisterHandler(MessageIds.BackgroundRepeat.Id, 0, BackgroundParser.RepeatParserDelegate);
+			RegisterHandler(MessageIds.Width.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Height.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Top.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Right.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Bottom.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Left.Id, 0, AutoLengthParser.AutoParser);
+			RegisterHandler(MessageIds.Position.Id, 0, PositionHandler.Handler);
+			RegisterHandler(MessageIds.Float.Id, 0, FloatHandler.Handler);
+			RegisterHandler(MessageIds.Clear.Id, 0, ClearParser.Parser);
+			RegisterHandler(MessageIds.Clip.Id, 0, RectValue.Handler);
+			RegisterHandler(MessageIds.Overflow.Id, 0, OverflowParser.Parser);
+			RegisterHandler(MessageIds.ZIndex.Id, 0, AutoLengthHandler.Handler);
+			RegisterHandler(MessageIds.Visibility.Id, 0, VisibilityHandler.Handler);
+			RegisterHandler(MessageIds.TextAlign.Id, 0, TextAlignHandler.AlignHandler);
+			RegisterHandler(MessageIds.TextDecoration.Id, 0, TextDecoration.Handler);
+			RegisterHandler(MessageIds.TextTransform.Id, 0, TextTransformHandler.Handler);
+			RegisterHandler(MessageIds.VerticalAlign.Id, 0, VerticalAlignHandler.Handler);
+			RegisterHandler(MessageIds.WhiteSpace.Id, 0, WhiteSpaceHandler.Handler);
+			RegisterHandler(MessageIds.UnicodeBidi.Id, 0, UnicodeBidiHandler.Handler);
+			RegisterHandler(MessageIds.CounterReset.Id, 0, ListParser.Handler);
+			RegisterHandler(MessageIds.CounterIncrement.Id, 0, ListParser.Handler);
+			RegisterHandler(MessageIds.ListStyle.Id, 0, CssParser.RawHandler);
+			RegisterHandler(MessageIds.ListStyleType.Id, 0, CssParser.IdentifierHandler);
+			RegisterHandler(MessageIds.ListStylePosition.Id, 0, CssParser.IdentifierHandler);
+			RegisterHandler(MessageIds.PageBreakBefore.Id, 0, PageBreakParser.BreakParser);
+			RegisterHandler(MessageIds.PageBreakAfter.Id, 0, PageBreakParser.BreakParser);
+			RegisterHandler(MessageIds.PageBreakInside.Id, 0, PageBreakParser.InsideParser);
+			RegisterHandler(MessageIds.Orphans.Id, 0, IntegerParser.Parser);
+			RegisterHandler(MessageIds.Widows.Id, 0, IntegerParser.Parser);
+			RegisterHandler(MessageIds.CaptionSide.Id, 0, CaptionSideParser.Parser);
+			RegisterHandler(MessageIds.TableLayout.Id, 0, TableLayoutHandler.Handler);
 		} // Load
 
 		/// <summary>
