@@ -571,8 +571,10 @@ namespace Core.Model
 				// CreateFunction maps to Rgb and Gray. The result must evaluate to a ColorValue.
 				if ((function == 4 || function == 5) && p[k] == '(') {
 					ArrayList arguments = ParseArguments(p, ref k);
-					if (arguments == null)
+					if (arguments == null) {
+						k = i;
 						return null;
+					}
 
 					CssFunction result = CreateFunction(name, arguments);
 					if (result != null)

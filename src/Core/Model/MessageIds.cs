@@ -88,6 +88,7 @@ namespace Core.Model
 		public static readonly ElementDefinition Overflow = Define("overflow", 458);
 		public static readonly ElementDefinition ZIndex = Define("z-index", 459);
 		public static readonly ElementDefinition Visibility = Define("visibility", 460);
+		public static readonly ElementDefinition Display = Define("display", 461);
 
 		public static readonly ElementDefinition TextAlign = Define("text-align", 600);
 		public static readonly ElementDefinition TextDecoration = Define("text-decoration", 601);

@@ -372,12 +372,13 @@ namespace Core.Model.Conditions
 				{
 					continue;
 				}
-				// If the position parse fails, nothing moves position forward, so the loop's
-				// progress depends on SkipWhiteSpace.
-				if (positionValue == null)
+				if (positionValue == null && (positionValue = ReadPosition(text, ref position, ref tokenLength)) != null)
 				{
-					positionValue = ReadPosition(text, ref position, ref tokenLength);
+					continue;
 				}
+				// A token that fits no part still left makes the whole value invalid.
+				AttributeParser.ReportInvalidValue(token, parser, target);
+				return;
 			}
 			if (image == null)
 			{

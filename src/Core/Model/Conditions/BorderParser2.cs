@@ -19,10 +19,8 @@ namespace Core.Model.Conditions {
 		static BorderParser2() {
 
 			ColorHandler = new ParserBase.ParseHandler( ThisPropFactory );
-			// WidthHandler gets BorderParser.StyleParser and StyleHandler gets WidthParser, the
-			// reverse of what the names say.
-			WidthHandler = BorderParser.StyleParser;
-			StyleHandler = BorderParser.WidthParser;
+			WidthHandler = BorderParser.WidthParser;
+			StyleHandler = BorderParser.StyleParser;
 			ShorthandHandler = new ParserBase.ParseHandler( Parse );
 
 			// Color

@@ -173,6 +173,7 @@ namespace Core.Model.Conditions
 			RegisterHandler(MessageIds.Overflow.Id, 0, OverflowParser.Parser);
 			RegisterHandler(MessageIds.ZIndex.Id, 0, AutoLengthHandler.Handler);
 			RegisterHandler(MessageIds.Visibility.Id, 0, VisibilityHandler.Handler);
+			RegisterHandler(MessageIds.Display.Id, 0, CssParser.IdentifierHandler);
 			RegisterHandler(MessageIds.TextAlign.Id, 0, TextAlignHandler.AlignHandler);
 			RegisterHandler(MessageIds.TextDecoration.Id, 0, TextDecoration.Handler);
 			RegisterHandler(MessageIds.TextTransform.Id, 0, TextTransformHandler.Handler);

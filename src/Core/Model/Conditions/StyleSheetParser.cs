@@ -117,6 +117,12 @@ namespace Core.Model.Conditions
 				{
 					declaration = declaration.Substring(0, important).Trim();
 				}
+				// The value goes to its handler without the blanks around it.
+				int colon = declaration.IndexOf(':');
+				if (colon > 0)
+				{
+					declaration = declaration.Substring(0, colon).Trim() + ":" + declaration.Substring(colon + 1).Trim();
+				}
 				reader.SetText((CssString)declaration);
 				if (!reader.FirstAttribute() || reader.CurrentValue.Trim().Length == 0)
 				{
