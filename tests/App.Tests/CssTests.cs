@@ -3,6 +3,7 @@ using System.Collections;
 using System.Drawing;
 using System.IO;
 using System.Text;
+using System.Xml;
 using App.Core;
 using Core.Model;
 using Core.Model.Conditions;
@@ -39,24 +40,6 @@ namespace App.Tests
 			}
 		}
 
-		private static string Shape(ModelElement node)
-		{
-			if (node.IsText)
-			{
-				return node.Text.Trim();
-			}
-			StringBuilder sb = new StringBuilder(node.LocalName).Append('(');
-			foreach (ModelElement child in node.Children)
-			{
-				string inner = Shape(child);
-				if (inner.Length != 0)
-				{
-					sb.Append(inner).Append(' ');
-				}
-			}
-			return sb.ToString().TrimEnd() + ")";
-		}
-
 		[Fact]
 		public void StyleSheetsCascadeOntoTheHtmlReadByTheReader()
 		{
@@ -65,7 +48,7 @@ namespace App.Tests
 			File.WriteAllText(Path.Combine(folder, "site.css"), "div p { color: #00f; margin: 1pt 2pt 3pt 4pt }\n.note { border: 2px solid red }");
 			string html = "<html><head><link rel=\"stylesheet\" href=\"site.css\">"
 				+ "<style>p { font: bold italic 14pt/18pt Arial, sans-serif; color: green } #lead { font-size: 150% }</style></head>"
-				+ "<body><p id=\"lead\">One</p><div><p class=\"note\" style=\"margin-left: 1in\">Two <b>bold</b></p></div></body></html>";
+				+ "<body><p id=\"lead\">One</p><div><p class=\"note\" style=\"margin-left: 1in + 36pt; margin-bottom: -(1pt + 2pt)\">Two <b>bold</b></p></div></body></html>";
 			Recorder recorder = new Recorder();
 			AttributeParser document = Read(html, folder, recorder);
 			ModelElement root = (ModelElement)document.Root;
@@ -82,8 +65,8 @@ namespace App.Tests
 			Assert.Equal(Color.Blue.ToArgb(), note.GetColor(MessageIds.Color).ToArgb());
 			Assert.Equal(1, note.GetLength(MessageIds.MarginTop, LengthUnit.Point), 6);
 			Assert.Equal(2, note.GetLength(MessageIds.MarginRight, LengthUnit.Point), 6);
-			Assert.Equal(3, note.GetLength(MessageIds.MarginBottom, LengthUnit.Point), 6);
-			Assert.Equal(72, note.GetLength(MessageIds.MarginLeft, LengthUnit.Point), 6);
+			Assert.Equal(-3, note.GetLength(MessageIds.MarginBottom, LengthUnit.Point), 6);
+			Assert.Equal(108, note.GetLength(MessageIds.MarginLeft, LengthUnit.Point), 6);
 			Assert.Equal(1.5, note.GetLength(MessageIds.BorderLeftWidth, LengthUnit.Point), 6);
 			Assert.Equal("solid", note.GetValue(MessageIds.BorderTopStyle).ToString());
 			Assert.Equal(Color.Red.ToArgb(), note.GetColor(MessageIds.BorderBottomColor).ToArgb());
@@ -122,8 +105,14 @@ namespace App.Tests
 			string html = "<!DOCTYPE html><title>T</title><p>one<p>two<ul><li>a<li>b <i>c</ul><p>x<div>y</div>"
 				+ "<table><tr><td>1<td>2<tr><td>3</table>z &amp; &lt;w&gt;<br>";
 			AttributeParser document = Read(html, null, null);
+			StringWriter text = new StringWriter();
+			using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
+			{
+				document.Root.WriteTo(writer);
+			}
 
-			Assert.Equal("html(title(T) p(one) p(two) ul(li(a) li(b i(c))) p(x) div(y) table(tr(td(1) td(2)) tr(td(3))) z & <w> br())", Shape((ModelElement)document.Root));
+			Assert.Equal("<html><title>T</title><p>one</p><p>two</p><ul><li>a</li><li>b <i>c</i></li></ul><p>x</p><div>y</div>"
+				+ "<table><tr><td>1</td><td>2</td></tr><tr><td>3</td></tr></table>z &amp; &lt;w&gt;<br /></html>", text.ToString());
 		}
 	}
 }

@@ -99,32 +99,43 @@ namespace App.Core
 		}
 
 		/// <summary>
-		/// Reads an optionally signed decimal number. The cursor stays put when there is none.
+		/// Skips white space and a sign; gives where the number starts.
 		/// </summary>
-		public bool ParseNumber(ref int position, out double number)
+		private int StartNumber(ref int k)
 		{
-			number = 0;
-			int k = position;
 			SkipWhiteSpace(ref k);
 			int start = k;
 			if (this[k] == '+' || this[k] == '-')
 			{
 				k++;
 			}
+			return start;
+		}
+
+		private int SkipDigits(ref int k)
+		{
 			int digits = 0;
 			while (char.IsDigit(this[k]))
 			{
 				k++;
 				digits++;
 			}
+			return digits;
+		}
+
+		/// <summary>
+		/// Reads an optionally signed decimal number. The cursor stays put when there is none.
+		/// </summary>
+		public bool ParseNumber(ref int position, out double number)
+		{
+			number = 0;
+			int k = position;
+			int start = StartNumber(ref k);
+			int digits = SkipDigits(ref k);
 			if (this[k] == '.' && char.IsDigit(this[k + 1]))
 			{
 				k++;
-				while (char.IsDigit(this[k]))
-				{
-					k++;
-					digits++;
-				}
+				digits += SkipDigits(ref k);
 			}
 			if (digits == 0)
 			{
@@ -139,21 +150,8 @@ namespace App.Core
 		{
 			number = 0;
 			int k = position;
-			SkipWhiteSpace(ref k);
-			int start = k;
-			if (this[k] == '+' || this[k] == '-')
-			{
-				k++;
-			}
-			if (!char.IsDigit(this[k]))
-			{
-				return false;
-			}
-			while (char.IsDigit(this[k]))
-			{
-				k++;
-			}
-			if (!int.TryParse(text.Substring(start, k - start), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out number))
+			int start = StartNumber(ref k);
+			if (SkipDigits(ref k) == 0 || !int.TryParse(text.Substring(start, k - start), System.Globalization.NumberStyles.AllowLeadingSign, System.Globalization.CultureInfo.InvariantCulture, out number))
 			{
 				return false;
 			}
