@@ -103,7 +103,7 @@ namespace App.Tests
 		public void UnclosedParagraphsAndItemsAreClosedByTheReadersRules()
 		{
 			string html = "<!DOCTYPE html><title>T</title><p>one<p>two<ul><li>a<li>b <i>c</ul><p>x<div>y</div>"
-				+ "<table><tr><td>1<td>2<tr><td>3</table>z &amp; &lt;w&gt;<br>";
+				+ "<table><tr><td>1<td>2<tr><td>3</table>z &amp; &lt;w&gt;&nbsp;&#169;<br>";
 			AttributeParser document = Read(html, null, null);
 			StringWriter text = new StringWriter();
 			using (XmlWriter writer = XmlWriter.Create(text, new XmlWriterSettings { OmitXmlDeclaration = true }))
@@ -112,7 +112,7 @@ namespace App.Tests
 			}
 
 			Assert.Equal("<html><title>T</title><p>one</p><p>two</p><ul><li>a</li><li>b <i>c</i></li></ul><p>x</p><div>y</div>"
-				+ "<table><tr><td>1</td><td>2</td></tr><tr><td>3</td></tr></table>z &amp; &lt;w&gt;<br /></html>", text.ToString());
+				+ "<table><tr><td>1</td><td>2</td></tr><tr><td>3</td></tr></table>z &amp; &lt;w&gt;\u00A0\u00A9<br /></html>", text.ToString());
 		}
 	}
 }

@@ -99,8 +99,8 @@ namespace Xml.HtmlReading
             currentChar = '\0';
             #region entities = new Hashtable(157);
 			// Maps each entity name to exactly one char. Lookups are case-sensitive, so "Alpha"
-			// and "alpha" are different keys, and a name missing from this table is reported as
-			// unknown.
+			// and "alpha" are different keys, and a name missing from this table is decoded as HTML
+			// defines it, or else reported as unknown.
 			entities = new Hashtable(157);
 			entities["fnof"] = 'ƒ';
 			entities["Alpha"] = 'Α';
@@ -953,6 +953,14 @@ namespace Xml.HtmlReading
 				if (tmp!=null)
 				{
 					value = (char) tmp;
+					return true;
+				}
+				// Character references (&#169; &#xA9;) and the Latin-1 names (&nbsp; &eacute;)
+				// the table does not hold are decoded as HTML defines them.
+				string decoded = System.Net.WebUtility.HtmlDecode("&" + entityName + ";");
+				if (decoded.Length == 1)
+				{
+					value = decoded[0];
 					return true;
 				}
 			}
