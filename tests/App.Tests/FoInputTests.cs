@@ -54,8 +54,8 @@ namespace App.Tests
 			ElementContext root = Parse(Head + " font-size=\"10pt\" font-family=\"Helvetica, 'DejaVu Sans'\">"
 				+ "<fo:layout-master-set><fo:simple-page-master master-name=\"A\" margin-top=\"10mm\" margin-left=\"1in\" margin-right=\"2.54cm\" margin-bottom=\"6pc\">"
 				+ "<fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
-				+ "<fo:page-sequence master-reference=\"A\"><fo:flow flow-name=\"xsl-region-body\">"
-				+ "<fo:block font-size=\"1.5em\" color=\"#ff0000\">a<fo:inline font-size=\"50%\">b</fo:inline>"
+				+ "<fo:page-sequence master-reference=\"A\"><fo:flow flow-name=\"xsl-region-body\" text-align=\"justify\">"
+				+ "<fo:block font-size=\"1.5em\" color=\"#ff0000\" padding=\"1pt 2pt\" border=\"0.5pt solid rgb(0, 0, 255)\" border-left-width=\"3pt\" space-before=\"6pt\">a<fo:inline font-size=\"50%\">b</fo:inline>"
 				+ "<fo:block font-size=\"larger\">c</fo:block></fo:block></fo:flow></fo:page-sequence></fo:root>", recorder);
 
 			FoElement block = Find(root, "block");
@@ -66,13 +66,23 @@ namespace App.Tests
 			Assert.Equal("Helvetica, DejaVu Sans", inline[FoNames.FontFamily].ToString());
 			Assert.Equal(255, ((ColorValue)inline[FoNames.Color]).R);
 			Assert.Equal(0, ((ColorValue)root[FoNames.BackgroundColor]).A);
+			FoElement nested = (FoElement)block.Contents[2];
+			Assert.Equal(4, nested[FoNames.TextAlign].Type);
+			Assert.Equal(6, block[FoNames.SpaceBefore].Apply(null, 0).Measure(), 6);
+			Assert.Equal(0, nested[FoNames.SpaceBefore].Apply(null, 0).Measure(), 6);
+			Assert.Equal(2, block[FoNames.PaddingLeft].Apply(null, 0).Measure(), 6);
+			Assert.Equal(1, block[FoNames.PaddingBottom].Apply(null, 0).Measure(), 6);
+			Assert.Equal(3, block[FoNames.BorderLeftWidth].Apply(null, 0).Measure(), 6);
+			Assert.Equal(0.5, block[FoNames.BorderTopWidth].Apply(null, 0).Measure(), 6);
+			Assert.Equal(4, block[FoNames.BorderRightStyle].Type);
+			Assert.Equal(255, ((ColorValue)block[FoNames.BorderBottomColor]).B);
 
 			FoElement master = Find(root, "simple-page-master");
 			Assert.Equal(28.3465, master[FoNames.MarginTop].Apply(null, 0).Measure(), 3);
 			Assert.Equal(72, master[FoNames.MarginLeft].Apply(null, 0).Measure(), 6);
 			Assert.Equal(72, master[FoNames.MarginRight].Apply(null, 0).Measure(), 6);
 			Assert.Equal(72, master[FoNames.MarginBottom].Apply(null, 0).Measure(), 6);
-			Assert.Equal(0, recorder.Warnings.Count);
+			Assert.Empty(recorder.Warnings);
 		}
 
 		[Fact]
@@ -110,7 +120,7 @@ namespace App.Tests
 				Assert.Equal(195, layout.GetRegion(root.Factory.Namespaces["xsl-region-body"]).RegionArea.Height, 6);
 			}
 			Assert.Equal("cover even even odd even blank even ", picked);
-			Assert.Equal(0, recorder.Warnings.Count);
+			Assert.Empty(recorder.Warnings);
 		}
 
 		[Fact]

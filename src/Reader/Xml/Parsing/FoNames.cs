@@ -91,6 +91,70 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName BackgroundPositionHorizontal = Property("background-position-horizontal", new LengthParser(false, "0%"));
 		public static readonly QualifiedName BackgroundPositionVertical = Property("background-position-vertical", new LengthParser(false, "0%"));
 
+		public static readonly QualifiedName Margin = Property("margin", new BoxShorthandParser(new LengthParser(false, "0pt"), MarginTop, MarginRight, MarginBottom, MarginLeft));
+		public static readonly QualifiedName SpaceBefore = Property("space-before", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName SpaceAfter = Property("space-after", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName StartIndent = Property("start-indent", new LengthParser(true, "0pt"));
+		public static readonly QualifiedName EndIndent = Property("end-indent", new LengthParser(true, "0pt"));
+		public static readonly QualifiedName PaddingTop = Property("padding-top", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName PaddingBottom = Property("padding-bottom", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName PaddingLeft = Property("padding-left", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName PaddingRight = Property("padding-right", new LengthParser(false, "0pt"));
+		public static readonly QualifiedName Padding = Property("padding", new BoxShorthandParser(new LengthParser(false, "0pt"), PaddingTop, PaddingRight, PaddingBottom, PaddingLeft));
+		public static readonly QualifiedName BorderTopWidth = Property("border-top-width", BorderWidthParser());
+		public static readonly QualifiedName BorderBottomWidth = Property("border-bottom-width", BorderWidthParser());
+		public static readonly QualifiedName BorderLeftWidth = Property("border-left-width", BorderWidthParser());
+		public static readonly QualifiedName BorderRightWidth = Property("border-right-width", BorderWidthParser());
+		public static readonly QualifiedName BorderTopStyle = Property("border-top-style", BorderStyleParser());
+		public static readonly QualifiedName BorderBottomStyle = Property("border-bottom-style", BorderStyleParser());
+		public static readonly QualifiedName BorderLeftStyle = Property("border-left-style", BorderStyleParser());
+		public static readonly QualifiedName BorderRightStyle = Property("border-right-style", BorderStyleParser());
+		public static readonly QualifiedName BorderTopColor = Property("border-top-color", new ColorParser(false, "black"));
+		public static readonly QualifiedName BorderBottomColor = Property("border-bottom-color", new ColorParser(false, "black"));
+		public static readonly QualifiedName BorderLeftColor = Property("border-left-color", new ColorParser(false, "black"));
+		public static readonly QualifiedName BorderRightColor = Property("border-right-color", new ColorParser(false, "black"));
+		public static readonly QualifiedName BorderWidth = Property("border-width", new BoxShorthandParser(BorderWidthParser(), BorderTopWidth, BorderRightWidth, BorderBottomWidth, BorderLeftWidth));
+		public static readonly QualifiedName BorderStyle = Property("border-style", new BoxShorthandParser(BorderStyleParser(), BorderTopStyle, BorderRightStyle, BorderBottomStyle, BorderLeftStyle));
+		public static readonly QualifiedName BorderColor = Property("border-color", new BoxShorthandParser(new ColorParser(false, "black"), BorderTopColor, BorderRightColor, BorderBottomColor, BorderLeftColor));
+		public static readonly QualifiedName Border = Property("border", BorderParser(
+			new QualifiedName[] { BorderTopWidth, BorderRightWidth, BorderBottomWidth, BorderLeftWidth },
+			new QualifiedName[] { BorderTopStyle, BorderRightStyle, BorderBottomStyle, BorderLeftStyle },
+			new QualifiedName[] { BorderTopColor, BorderRightColor, BorderBottomColor, BorderLeftColor }));
+		public static readonly QualifiedName BorderTop = Property("border-top", BorderParser(new QualifiedName[] { BorderTopWidth }, new QualifiedName[] { BorderTopStyle }, new QualifiedName[] { BorderTopColor }));
+		public static readonly QualifiedName BorderBottom = Property("border-bottom", BorderParser(new QualifiedName[] { BorderBottomWidth }, new QualifiedName[] { BorderBottomStyle }, new QualifiedName[] { BorderBottomColor }));
+		public static readonly QualifiedName BorderLeft = Property("border-left", BorderParser(new QualifiedName[] { BorderLeftWidth }, new QualifiedName[] { BorderLeftStyle }, new QualifiedName[] { BorderLeftColor }));
+		public static readonly QualifiedName BorderRight = Property("border-right", BorderParser(new QualifiedName[] { BorderRightWidth }, new QualifiedName[] { BorderRightStyle }, new QualifiedName[] { BorderRightColor }));
+		public static readonly QualifiedName TextAlign = Property("text-align", new KeywordParser(true, "start", "start", 1, "center", 2, "end", 3, "justify", 4, "left", 5, "right", 6, "inside", 7, "outside", 8));
+		public static readonly QualifiedName TextAlignLast = Property("text-align-last", new KeywordParser(true, "relative", "relative", 0, "start", 1, "center", 2, "end", 3, "justify", 4, "left", 5, "right", 6, "inside", 7, "outside", 8));
+		public static readonly QualifiedName TextIndent = Property("text-indent", new LengthParser(true, "0pt"));
+		public static readonly QualifiedName LineHeight = Property("line-height", new LengthParser(true, "normal", "normal", 1));
+		public static readonly QualifiedName LetterSpacing = Property("letter-spacing", new LengthParser(true, "normal", "normal", 1));
+		public static readonly QualifiedName WordSpacing = Property("word-spacing", new LengthParser(true, "normal", "normal", 1));
+		public static readonly QualifiedName BaselineShift = Property("baseline-shift", new LengthParser(false, "baseline", "baseline", 1, "sub", 2, "super", 3));
+		public static readonly QualifiedName BreakBefore = Property("break-before", new KeywordParser(false, "auto", "auto", 0, "column", 1, "page", 2, "even-page", 3, "odd-page", 4));
+		public static readonly QualifiedName BreakAfter = Property("break-after", new KeywordParser(false, "auto", "auto", 0, "column", 1, "page", 2, "even-page", 3, "odd-page", 4));
+		public static readonly QualifiedName KeepWithNext = Property("keep-with-next", new LengthParser(false, "auto", "auto", 0, "always", 1));
+		public static readonly QualifiedName KeepWithPrevious = Property("keep-with-previous", new LengthParser(false, "auto", "auto", 0, "always", 1));
+		public static readonly QualifiedName KeepTogether = Property("keep-together", new LengthParser(true, "auto", "auto", 0, "always", 1));
+		public static readonly QualifiedName Language = Property("language", new StringParser(true, "none", "none", 1));
+		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName InitialPageNumber = Property("initial-page-number", new LengthParser(false, "auto", "auto", 1, "auto-odd", 2, "auto-even", 3));
+
+		private static AttributeParser BorderWidthParser()
+		{
+			return new LengthParser(false, "medium", "thin", 1, "medium", 2, "thick", 3);
+		}
+
+		private static AttributeParser BorderStyleParser()
+		{
+			return new KeywordParser(false, "none", "none", 0, "hidden", 1, "dotted", 2, "dashed", 3, "solid", 4, "double", 5, "groove", 6, "ridge", 7, "inset", 8, "outset", 9);
+		}
+
+		private static AttributeParser BorderParser(QualifiedName[] widths, QualifiedName[] styles, QualifiedName[] colors)
+		{
+			return new BorderShorthandParser(BorderWidthParser(), BorderStyleParser(), new ColorParser(false, "black"), widths, styles, colors);
+		}
+
 		private static QualifiedName Element(string name, IElementParser parser)
 		{
 			QualifiedName result = Elements[name];

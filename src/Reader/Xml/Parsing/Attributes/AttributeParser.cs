@@ -54,13 +54,23 @@ namespace Reader.Xml.Parsing.Attributes
 			IXmlAttribute result = ParseValue(value, parser.Namespaces);
 			if(result == null)
 				parser.OnAttribute(ElementInfo.Create(owner), "Invalid " + name.Name + " value \"" + value + "\".");
+			else
+				Expand(result, attributes);
 			return result;
+		}
+
+		/// <summary>
+		/// A shorthand gives its parts to the properties it stands for; a property the element
+		/// sets itself keeps its own value.
+		/// </summary>
+		protected virtual void Expand(IXmlAttribute value, IXmlAttributeCollection attributes)
+		{
 		}
 
 		/// <summary>
 		/// The value the text stands for, or null when it is not a value of this property.
 		/// </summary>
-		protected abstract IXmlAttribute ParseValue(string value, NameDictionary names);
+		protected internal abstract IXmlAttribute ParseValue(string value, NameDictionary names);
 
 		/// <summary>
 		/// The keyword value for the text, or null when the property has no such keyword.

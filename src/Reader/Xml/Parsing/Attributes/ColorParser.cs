@@ -29,7 +29,7 @@ namespace Reader.Xml.Parsing.Attributes
 		{
 		}
 
-		protected override IXmlAttribute ParseValue(string value, NameDictionary dictionary)
+		protected internal override IXmlAttribute ParseValue(string value, NameDictionary dictionary)
 		{
 			string text = value.ToLower(CultureInfo.InvariantCulture);
 			if(text == "transparent")

@@ -12,7 +12,7 @@ namespace Reader.Xml.Parsing.Attributes
 		{
 		}
 
-		protected override IXmlAttribute ParseValue(string value, NameDictionary names)
+		protected internal override IXmlAttribute ParseValue(string value, NameDictionary names)
 		{
 			return new MasterReference(value, names);
 		}
