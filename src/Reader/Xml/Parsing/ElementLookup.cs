@@ -37,6 +37,9 @@ namespace Reader.Xml.Parsing
 					AddModel(FoNames.PageSequence, FoNames.Title, FoNames.StaticContent, FoNames.Flow);
 				}
 			}
+			// Foreign content (what instream-foreign-object holds) passes as it is.
+			if(parent == FoNames.InstreamForeignObject || !FoNames.IsElement(parent))
+				return child == FoNames.Text ? Filter.Text : Filter.Entity;
 			if(child == FoNames.Text)
 			{
 				if(FoNames.IsTextContainer(parent))

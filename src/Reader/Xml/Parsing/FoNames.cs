@@ -18,6 +18,9 @@ namespace Reader.Xml.Parsing
 		public static readonly NameDictionary Namespace = new NameDictionary();
 		public static readonly NameDictionary Elements = new NameDictionary();
 
+		private static readonly System.Collections.ArrayList textContainers = new System.Collections.ArrayList(new string[] {
+			"bookmark-title", "marker", "bidi-override", "multi-case", "folio-prefix", "folio-suffix", "index-page-number-prefix", "index-page-number-suffix" });
+
 		/// <summary>
 		/// Keyword codes of font-size beyond xx-small (1) to xx-large (7).
 		/// </summary>
@@ -140,6 +143,24 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
 		public static readonly QualifiedName InitialPageNumber = Property("initial-page-number", new LengthParser(false, "auto", "auto", 1, "auto-odd", 2, "auto-even", 3));
 
+		/// <summary>
+		/// The other XSL 1.1 elements, which no code names: block-level, inline-level and the rest.
+		/// </summary>
+		static FoNames()
+		{
+			Register(false, true, ElementKind.Container, "inline-container", "table-and-caption", "table", "table-caption", "list-block", "list-item", "list-item-label", "list-item-body", "footnote-body", "float");
+			Register(false, false, ElementKind.Container, "table-header", "table-footer", "table-body", "table-row", "table-cell", "marker", "bookmark", "multi-switch", "multi-case", "multi-properties", "flow-map", "flow-assignment", "flow-source-list", "flow-target-list");
+			Register(true, false, ElementKind.Container, "bidi-override", "footnote", "multi-toggle", "bookmark-title", "folio-prefix", "folio-suffix", "index-page-number-prefix", "index-page-number-suffix", "index-key-reference", "index-page-citation-list");
+			Register(true, false, ElementKind.Text, "page-number-citation", "page-number-citation-last", "scaling-value-citation", "retrieve-marker", "retrieve-table-marker", "initial-property-set");
+			Register(false, false, ElementKind.Empty, "color-profile", "table-column", "multi-property-set", "change-bar-begin", "change-bar-end", "index-range-begin", "index-range-end", "index-page-citation-list-separator", "index-page-citation-range-separator", "flow-name-specifier");
+		}
+
+		private static void Register(bool inline, bool block, ElementKind kind, params string[] names)
+		{
+			foreach(string name in names)
+				Element(name, inline, block, kind);
+		}
+
 		private static AttributeParser BorderWidthParser()
 		{
 			return new LengthParser(false, "medium", "thin", 1, "medium", 2, "thick", 3);
@@ -194,7 +215,8 @@ namespace Reader.Xml.Parsing
 		/// </summary>
 		public static bool IsTextContainer(QualifiedName name)
 		{
-			return name == Block || name == Inline || name == Wrapper || name == BasicLink || name == Title || name == Leader;
+			return name == Block || name == Inline || name == Wrapper || name == BasicLink || name == Title || name == Leader
+				|| textContainers.Contains(name.Name);
 		}
 	}
 }

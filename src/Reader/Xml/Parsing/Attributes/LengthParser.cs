@@ -1,4 +1,5 @@
 using System;
+using System.Collections;
 using System.Globalization;
 using Core.Xml;
 
@@ -25,7 +26,31 @@ namespace Reader.Xml.Parsing.Attributes
 			IXmlAttribute keyword = ParseKeyword(value);
 			if(keyword != null)
 				return keyword;
+			int open = value.IndexOf('(');
+			if(open > 0 && value.EndsWith(")"))
+				return ParseFunction(value.Substring(0, open).Trim(), value.Substring(open + 1, value.Length - open - 2), names);
 			return ParseLength(value);
+		}
+
+		/// <summary>
+		/// A function call: its arguments are lengths or numbers where they read as such, and
+		/// names otherwise.
+		/// </summary>
+		private static IXmlAttribute ParseFunction(string function, string text, NameDictionary names)
+		{
+			if(function.Length == 0)
+				return null;
+			ArrayList arguments = new ArrayList();
+			if(text.Trim().Length > 0)
+			{
+				foreach(string part in text.Split(','))
+				{
+					string argument = part.Trim();
+					IXmlAttribute length = ParseLength(argument);
+					arguments.Add(length != null ? length : (IXmlAttribute)new global::Xml.Parsing.Name(argument, names));
+				}
+			}
+			return new FunctionValue(names[function], (IXmlAttribute[])arguments.ToArray(typeof(IXmlAttribute)));
 		}
 
 		/// <summary>
