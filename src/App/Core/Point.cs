@@ -5,9 +5,9 @@ namespace App.Core {
     ///<summary>The point primitive</summary>
     internal class Point {
         ///<summary>The x coordinate of a point</summary>
-        protected double X;
+        protected internal double X;
         ///<summary>The y coordinate of a point</summary>
-        protected double Y;
+        protected internal double Y;
 
         ///<summary>Initializes a new instance of Point with specified x and y coordinates</summary>
         ///<param name="x">X coordinate</param>

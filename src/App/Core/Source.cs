@@ -585,6 +585,19 @@ namespace App.Core
 			return null;
 		}
 
+		/// <summary>
+		/// The whole document as text (its encoding found from its byte order mark, else UTF-8),
+		/// or null when it cannot be opened.
+		/// </summary>
+		public string ReadText(Recorder recorder)
+		{
+			System.IO.Stream result = OpenStream(recorder);
+			if (result == null)
+				return null;
+			using (System.IO.StreamReader reader = new System.IO.StreamReader(result, System.Text.Encoding.UTF8, true))
+				return reader.ReadToEnd();
+		}
+
 		public System.Xml.XmlReader CreateReader(Recorder recorder)
 		{
 			return CreateReader(new SilentXmlResolver(),new System.Security.Policy.Evidence(),recorder);

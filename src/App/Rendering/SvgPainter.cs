@@ -569,7 +569,7 @@ namespace App.Rendering
 			}
 			// The box is built from the extreme edges found; bottom keeps the smallest value and
 			// top the largest.
-			return new BoundingBox(left, top, right, bottom);
+			return new BoundingBox(left, bottom, right, top);
 		}
 
 		/// <summary>

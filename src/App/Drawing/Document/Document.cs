@@ -50,6 +50,11 @@ namespace App.Drawing.Document
 		/// Marked is 1 + 2 + 8 = 11, so testing it with HasFlag needs all three bits set.
 		/// </summary>
 		Marked = Printable | Selectable | Hidden,
+
+		FillAndStroke = Printable | Selectable,
+		EvenOddFillAndStroke = Printable | Selectable | Archived,
+		ClipNonZero = Hidden,
+		ClipEvenOdd = Locked,
 	}
 
 	/// <summary>

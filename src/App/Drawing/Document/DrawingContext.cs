@@ -286,6 +286,14 @@ namespace App.Drawing.Document
 			state.MiterLimit = limit;
 			return this;
 		}
+
+		/// <summary>
+		/// The dash lengths, then the phase as the last value; a phase alone draws solid lines.
+		/// </summary>
+		public virtual DrawingContext SetDash(params double[] dashes)
+		{
+			return this;
+		}
 		#endregion
 
 		#region Content
@@ -293,6 +301,26 @@ namespace App.Drawing.Document
 		/// Draws the image into the box, which is given in the current coordinates.
 		/// </summary>
 		public virtual DrawingContext DrawImage(System.Drawing.Image image, BoundingBox bounds)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// Draws the region's document object into the region's box.
+		/// </summary>
+		public DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region)
+		{
+			Save();
+			Concat(AffineTransform.BetweenRects(region.Document.Bounds, region.Region));
+			DrawForm(region.Document);
+			return Restore();
+		}
+
+		/// <summary>
+		/// Draws a form of the document (made by DocumentModel.CreatePage) in the current
+		/// transform, its box where it was made.
+		/// </summary>
+		public virtual DrawingContext DrawForm(DocumentObject form)
 		{
 			return this;
 		}
@@ -349,6 +377,11 @@ namespace App.Drawing.Document
 		{
 			state.Text.Scale = scale;
 			return this;
+		}
+
+		public DrawingContext SetTextRenderMode(PageOptions2 mode)
+		{
+			return SetRenderMode(mode);
 		}
 
 		public DrawingContext ConcatTransform(AffineTransform matrix)

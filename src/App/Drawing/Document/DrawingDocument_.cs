@@ -121,6 +121,16 @@ namespace App.Drawing.Document
 					throw new System.ObjectDisposedException("ArtDoc");
 				return null;
 			}
+			/// <summary>
+			/// The drawing mode the content being drawn asks for (8 while an SVG drawing is painted,
+			/// 0 otherwise); who paints sets it and puts the old value back.
+			/// </summary>
+			public int RenderMode
+			{
+				get {return renderMode;}
+				set {renderMode = value;}
+			}
+			protected int renderMode;
 			public int Precision
 			{
 				get {return precision;}
@@ -518,6 +528,19 @@ namespace App.Drawing.Document
 				states.Add(clipItem);
 			}
 			public void Place(DocumentObject target, App.Core.BoundingBox rect, PageOptions key) { AddPosition(target, rect, key); }
+			/// <summary>
+			/// Draws the form into rect on the active context, in its current transform (the one
+			/// given); the placing transform stays inside a saved state.
+			/// </summary>
+			public void DrawForm(DocumentObject form, App.Core.BoundingBox rect, Reader.Drawing.AffineTransform transform)
+			{
+				if (form.Bounds.Width == 0 || form.Bounds.Height == 0)
+					return;
+				activeStyle.Save();
+				activeStyle.Concat(Reader.Drawing.AffineTransform.BetweenRects(form.Bounds, rect));
+				activeStyle.DrawForm(form);
+				activeStyle.Restore();
+			}
 			public void SetBackground(DocumentObject target, App.Core.BoundingBox rect, PageOptions key) { AddPosition(target, rect, key); }
 			public virtual int Index
 			{

@@ -267,6 +267,13 @@ internal class PdfPageRenderer:LayeredPage{
         }
       System.Collections.IList stops=source.GetStops();
       shd["ColorSpace"]=(PdfItem)PdfFactory.CreateName(((GradientBrush.GradientStop)stops[0]).Out.Profile.Name);
+      // A padded gradient goes on with its end colours before its start and after its end.
+      if(source.Spread==GradientBrush.SpreadMode.Pad){
+        PdfArray extend=PdfFactory.CreateArray();
+        extend.Add(PdfFactory.CreateBoolean(true));
+        extend.Add(PdfFactory.CreateBoolean(true));
+        shd["Extend"]=(PdfItem)extend;
+        }
 
       PdfDictionary f0=PdfFactory.CreateDictionary();
       f0["FunctionType"]=(PdfItem)PdfFactory.CreateInteger((long)3);

@@ -37,6 +37,17 @@ namespace Drawing.Document.Pdf{
         used[entry.Key]=renderer.Document.Objects.Add(form);
         }
       }
+    private PdfReference reference;
+    /// <summary>
+    /// The form XObject of all layers, made the first time it is asked for; what is drawn on
+    /// the form after that is not in it.
+    /// </summary>
+    public PdfReference Reference{
+      get{
+        if(reference==null)reference=renderer.Document.Objects.Add(CreateStream());
+        return reference;
+        }
+      }
     /// <summary>
     /// All layers in key order as one form stream, for patterns and masks.
     /// </summary>

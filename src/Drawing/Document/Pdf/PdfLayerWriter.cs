@@ -95,7 +95,23 @@ namespace Drawing.Document.Pdf{
       base.SetFillColor(color);
       return WriteColor(color,false);
       }
+    /// <summary>
+    /// A gradient is a shading pattern; PDF places patterns in the default space of the page or
+    /// form, so its transform is followed by the current one.
+    /// </summary>
     private DrawingContext WriteColor(IColor color,bool stroke){
+      GradientBrush gradient=color as GradientBrush;
+      if(gradient!=null){
+        GradientBrush.GradientPaint paint=(GradientBrush.GradientPaint)gradient.Profile;
+        GradientBrush placed=new GradientBrush(paint.A,paint.B,paint.GetStops(),false);
+        GradientBrush.GradientPaint placedPaint=(GradientBrush.GradientPaint)placed.Profile;
+        placedPaint.Spread=paint.Spread;
+        placedPaint.Transform=AffineTransform.Multiply(paint.Transform,State.Transform);
+        IColor shading=placed;
+        string name=resources.GetShadingName(ref shading,null);
+        content.Append(stroke?"/Pattern CS /":"/Pattern cs /").Append(name).Append(stroke?" SCN\n":" scn\n");
+        return this;
+        }
       double[] c=color.Components;
       switch(c.Length){
         case 1:return Op(stroke?"G":"g",c);
@@ -116,6 +132,23 @@ namespace Drawing.Document.Pdf{
     public override DrawingContext SetLineJoin(System.Drawing.Drawing2D.LineJoin join){
       base.SetLineJoin(join);
       return Op("j",join==System.Drawing.Drawing2D.LineJoin.Round?1:join==System.Drawing.Drawing2D.LineJoin.Bevel?2:0);
+      }
+    public override DrawingContext SetDash(params double[] dashes){
+      content.Append('[');
+      for(int i=0;i<dashes.Length-1;i++)
+        content.Append(Format(dashes[i])).Append(i<dashes.Length-2?" ":"");
+      content.Append("] ");
+      return Op("d",dashes.Length>0?dashes[dashes.Length-1]:0);
+      }
+    /// <summary>
+    /// The form goes out once as a form XObject of all its layers, named in this layer's
+    /// resources.
+    /// </summary>
+    public override DrawingContext DrawForm(DocumentObject form){
+      PdfFormCanvas canvas=form as PdfFormCanvas;
+      if(canvas==null)return this;
+      DrawForm(resources.GetXObjectName(canvas.Reference));
+      return this;
       }
     public override DrawingContext SetMiterLimit(double limit){
       base.SetMiterLimit(limit);

@@ -1,0 +1,9 @@
+namespace App.Rendering
+{
+	/// <summary>
+	/// A tspan element.
+	/// </summary>
+	internal class SvgTSpanElement : SvgTextPositioning
+	{
+	}
+}
