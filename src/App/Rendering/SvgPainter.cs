@@ -13,6 +13,7 @@ namespace App.Rendering
     using Toolkit.Drawing.Images;
     using Reader.Drawing.Colors;
     using App.Drawing.Charting;
+    using Xml.Layout.Spans;
 
 	internal class SvgPainter
 	{
@@ -799,7 +800,7 @@ namespace App.Rendering
 				if ( paint.FillRule.Value == 0)
 					mode |= PageOptions2.Selectable;
 				else
-					mode |= PageOptions2.Readonly;
+					mode |= PageOptions2.Selectable | PageOptions2.Archived;
 			}
 			page.ContentElement.DrawPath(mode);
 		}
