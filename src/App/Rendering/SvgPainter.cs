@@ -70,7 +70,7 @@ namespace App.Rendering
 
 		private bool inClipPath = false;
 		private int glyphIndex = 0;
-		private GlyphRun glyphs;
+		private CharacterBuffer glyphs;
         Recorder resolver = null;
         NumberFormatInfo numberFormat = new NumberFormatInfo();
         private bool paintText = true;
@@ -1473,7 +1473,7 @@ namespace App.Rendering
                 writer.Begin(BidiDirection.LeftToRight, 
                     new DoublePoint(0,0));
 
-                GlyphRun.Glyph glyph = glyphs[i + glyphIndex];
+                CharacterBuffer.Glyph glyph = glyphs[i + glyphIndex];
 				if ( glyph.IsVisible())
 					writer.Append(
 						glyph.CharCode,
@@ -1513,7 +1513,7 @@ namespace App.Rendering
 			index = glyphIndex;			
 			while(index < glyphIndex + text.CDATA.Length )
 			{
-				GlyphRun.Glyph glyph = glyphs[index];
+				CharacterBuffer.Glyph glyph = glyphs[index];
 
 				double glyphHeight 
 					= glyph.Font.Metrics.Bounds.Height * glyph.Size;
@@ -1568,7 +1568,7 @@ namespace App.Rendering
 			int visibleIndex = 0;
 			while(index < glyphIndex + text.CDATA.Length)
 			{
-				GlyphRun.Glyph glyph = glyphs[index];
+				CharacterBuffer.Glyph glyph = glyphs[index];
 				if ( glyph.IsVisible())
 				{
                     DoublePoint center = writer.Center;
@@ -1733,7 +1733,7 @@ namespace App.Rendering
 			TextElementList elements = new TextElementList();
 			elements.Add(text);
 
-            GlyphRun run = new GlyphRun(elements, null, drawingContext, BidiDirection.LeftToRight,
+            CharacterBuffer run = new CharacterBuffer(elements, null, drawingContext, BidiDirection.LeftToRight,
                 SvgTextElement.DefaultLayout, text.Font.Size.ToDouble(emSize, exSize, 0 ));
 
 			glyphs = run;

@@ -7,6 +7,11 @@ namespace App.Rendering
 	/// </summary>
 	internal class SvgTextElement : SvgTextPositioning
 	{
+		/// <summary>
+		/// The glyph orientation text is set with: upright (no quarter turns).
+		/// </summary>
+		public const int DefaultLayout = 0;
+
 		public override int Type
 		{
 			get { return 5; }

@@ -379,6 +379,22 @@ namespace App.Drawing.Document
 			return this;
 		}
 
+		/// <summary>
+		/// The extra gap after each space of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetWordSpacing(double spacing)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// The extra gap after each character of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetCharacterSpacing(double spacing)
+		{
+			return this;
+		}
+
 		public DrawingContext SetTextRenderMode(PageOptions2 mode)
 		{
 			return SetRenderMode(mode);

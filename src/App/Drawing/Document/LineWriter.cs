@@ -5,6 +5,7 @@ using Reader.Drawing;
 using Core.Drawing.Document.Alt;
 using Core.Drawing.Document.Alt.Graphics;
 using App.Drawing.Charting;
+using Xml.Layout.Spans;
 
 using GraphicsBuffer = Core.Drawing.Document.Alt.Graphics.GraphicsBlock.GraphicsBuffer;
 using Cursor = Core.Drawing.Document.Alt.Graphics.GraphicsBlock.GraphicsBuffer.Cursor;
@@ -26,9 +27,9 @@ namespace App.Drawing.Document {
 		/// </summary>
 		public static LineWriter Create(DrawingContext canvas, 
 			ExtentRange wordSpacing, ExtentRange letterSpacing, double spaceWidth, double fontSize) {
-			if((wordSpacing == null || wordSpacing.n160C || ExtentRange.n160F(wordSpacing)) 
-				&& (letterSpacing.n160C || ExtentRange.n160F(letterSpacing) 
-				|| letterSpacing.Maximum == 0 && letterSpacing.n1609 == 0 
+			if((wordSpacing == null || IsFixed(wordSpacing)) 
+				&& (IsFixed(letterSpacing) 
+				|| letterSpacing.Maximum == 0 && letterSpacing.Optimum == 0 
 				&& letterSpacing.Minimum == 0)) {
 				// The space glyph already adds its own width, so only the extra beyond it is kept.
 				// For example, word spacing of 5.0 with a space width of 3.0 gives 2.0. A null
@@ -46,6 +47,12 @@ namespace App.Drawing.Document {
 			} else {
 				return new JustifiedLineWriter(canvas, wordSpacing, letterSpacing, fontSize, spaceWidth);
 			}
+		}
+		/// <summary>
+		/// A range of one length: the gap needs no working out.
+		/// </summary>
+		private static bool IsFixed(ExtentRange range) {
+			return range.Minimum == range.Optimum && range.Optimum == range.Maximum;
 		}
 		public LineWriter(DrawingContext canvas) {
 			this.canvas = canvas;
@@ -109,8 +116,8 @@ namespace App.Drawing.Document {
 			public override void Begin(BidiDirection direction, DoublePoint start) {
 				this.direction = direction;
 				center = start;
-				canvas.n11BF(wordSpacing);
-				canvas.n11BE(letterSpacing);
+				canvas.SetWordSpacing(wordSpacing);
+				canvas.SetCharacterSpacing(letterSpacing);
 			}
 			public override void Append(int character, int index, byte rotation, IFontFace source, double scale, double offset, double spacing) {
 				// When the glyph cannot merge, the pending run is drawn and emptied before this
@@ -133,18 +140,18 @@ namespace App.Drawing.Document {
 				// Nothing is drawn until a real glyph has been appended, or when the last glyph
 				// has index 65535.
 				if(current.Source == null || current.Index == 65535) return;
-				BidiDirection rotated = BidiDirection.n16AB(direction, 
+				BidiDirection rotated = BidiDirection.Rotate(direction, 
 					current.Rotation * 90);
 				// When positionEach is true, every glyph is placed and drawn on its own. When it
 				// is false, the whole run goes out as one ShowText call at origin.
 				bool positionEach;
 				if(current.Source.IsBold) {
-					positionEach = rotated.n1697 != Alignment2.n1686;
+					positionEach = rotated.Kind != Alignment2.End;
 				} else {
-					positionEach = rotated.n1697 != Alignment2.n1684;
+					positionEach = rotated.Kind != Alignment2.Start;
 				}
-				DoublePoint origin = center - rotated.n1693 * current.Spacing;
-				DoublePoint step = rotated.n1694;
+				DoublePoint origin = center - rotated.BlockAxis * current.Spacing;
+				DoublePoint step = rotated.InlineAxis;
 				double advance = 0;
 				// A rotated run is drawn under a rotation about the current center, in quarter
 				// turns. The state is restored after the advance is applied.
@@ -152,7 +159,7 @@ namespace App.Drawing.Document {
 					canvas.SaveState();
 					canvas.SetTransform(AffineTransform.CreateRotationAbout(
 						current.Rotation * Math.PI / 2, 
-						center. n033A, center.n033B));
+						center.X, center.Y));
 				}
 				if(positionEach) {
 					ArrayList glyphs = new ArrayList(), characters = new ArrayList();
@@ -164,49 +171,49 @@ namespace App.Drawing.Document {
 						LineItem item = items[i];
 						if(item.Source != null && item.Index != 65535) {
 							DoublePoint position;
-							switch(rotated.n1697) {
-							case Alignment2.n1684:
-							case Alignment2.n1686:
+							switch(rotated.Kind) {
+							case Alignment2.Start:
+							case Alignment2.End:
 								position = origin + step * advance;
 								break;
 							// For alignments other than the two start cases, the glyph is placed
 							// by its far edge, so its width and offset are added to the advance.
 							default:
 								position = origin + step * (advance 
-									+ item.Width(rotated.n0AE3) 
+									+ item.Width(rotated.IsVertical) 
 									+ item.Offset * item.Scale);
 								break;
 							}
-							if(rotated.n0AE3 && !current.Source.IsBold) {
+							if(rotated.IsVertical && !current.Source.IsBold) {
 								GlyphBox box = current.Source.Metrics[item.Index];
-								position.n033B -= box.HalfHeightTop * item.Scale;
-								position.n033A -= box.HalfWidthLeft * item.Scale;
+								position.Y -= box.HalfHeightTop * item.Scale;
+								position.X -= box.HalfWidthLeft * item.Scale;
 							}
-							if(rotated.n16B1 && current.Source.IsBold) {
+							if(rotated.IsHorizontal && current.Source.IsBold) {
 								GlyphBox box = current.Source.Metrics[item.Index];
-								position.n033B += box.HalfHeightTop * item.Scale;
-								position.n033A += box.HalfWidthLeft * item.Scale;
+								position.Y += box.HalfHeightTop * item.Scale;
+								position.X += box.HalfWidthLeft * item.Scale;
 							}
 							glyphs[0] = item.Source.GetGlyphIndex(item.Index);
 							characters[0] = item.Character;
 							// Bitmap fonts draw themselves unless the document reports otherwise.
 							// Every other font goes through the canvas font and text operators.
 							if(item.Source.HasBitmaps 
-								&& !canvas.Parent.Document.n02EB(item.Source)) {
+								&& !canvas.Parent.Document.IsSupported(item.Source)) {
 								item.Source.DrawText(
-									position.n033A, 
-									position.n033B, canvas, glyphs, characters, current.Scale);
+									position.X, 
+									position.Y, canvas, glyphs, characters, current.Scale);
 							} else {
-								canvas.n03B9(current.Source, current.Scale);
-								canvas.n03BA(position.n033A, position.n033B);
+								canvas.SetFont(current.Source, current.Scale);
+								canvas.MoveTo(position.X, position.Y);
 								canvas.ShowText(glyphs, characters);
 							}
 							// Only space characters get the word gap on top of letter spacing.
 							if(item.Character != 32) {
-								advance += letterSpacing + item.Width(direction.n0AE3);
+								advance += letterSpacing + item.Width(direction.IsVertical);
 							} else {
 								advance += letterSpacing + wordSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							}
 						}
 					}
@@ -219,26 +226,26 @@ namespace App.Drawing.Document {
 							characters.Add(item.Character);
 							if(item.Character != 32) {
 								advance += letterSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							} else {
 								advance += wordSpacing + letterSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							}
 						}
 					}
-					if(current.Source.HasBitmaps && !canvas.Parent.Document.n02EB(
+					if(current.Source.HasBitmaps && !canvas.Parent.Document.IsSupported(
 						current.Source)) {
-						current.Source.DrawText(origin.n033A, origin.n033B, canvas, 
+						current.Source.DrawText(origin.X, origin.Y, canvas, 
 							glyphs, characters, current.Scale);
 					} else {
-						canvas.n03BA(origin.n033A, origin.n033B);
-						canvas.n03B9(current.Source, current.Scale);
+						canvas.MoveTo(origin.X, origin.Y);
+						canvas.SetFont(current.Source, current.Scale);
 						canvas.ShowText(glyphs, characters);
 					}
 				}
 				// The pen moves along the unrotated line direction by the whole run's advance, so
 				// the next run starts after this one.
-				center += direction.n1694 * advance;
+				center += direction.InlineAxis * advance;
 				if(current.Rotation != 0) {
 					canvas.RestoreState();
 				}
@@ -313,12 +320,12 @@ namespace App.Drawing.Document {
 				// different direction flag.
 				if(character != 32) {
 					advance += letterSpacing + scale 
-						* ((direction.n16B1 ^ rotation % 2 == 0 
+						* ((direction.IsHorizontal ^ rotation % 2 == 0 
 						? source.Metrics[index].Height 
 						: source.Metrics[index].Width) - offset);
 				} else {
 					advance += letterSpacing + wordSpacing + scale 
-						* ((direction.n16B1 ^ rotation % 2 == 0 
+						* ((direction.IsHorizontal ^ rotation % 2 == 0 
 						? source.Metrics[index].Height 
 						: source.Metrics[index].Width) - offset);
 				}
@@ -327,13 +334,13 @@ namespace App.Drawing.Document {
 			/// This runs even when nothing was appended, so an empty block can be added.
 			/// </summary>
 			public override void Flush() {
-				center += direction.n1694 * advance;
+				center += direction.InlineAxis * advance;
 				advance = 0;
 				// The font is reset and the text position is moved to the new center after the
 				// block's advance.
-				canvas.n03B9(null, 1);
-				canvas.n03BA(center.n033A, center.n033B);
-				builder.currentState.n1104.Add(GraphicsBlock.Create(builder.n0317, 
+				canvas.SetFont(null, 1);
+				canvas.MoveTo(center.X, center.Y);
+				builder.currentState.Elements.Add(GraphicsBlock.Create(builder.Owner, 
 					builder.resources, buffer, rotation, direction));
 				buffer = new GraphicsBuffer(1);
 				cursor = new Cursor(buffer);
@@ -366,9 +373,9 @@ namespace App.Drawing.Document {
 					this.spaceWidth = spaceWidth;
 					// letterGap is the combined letter range. defaultWordGap is the
 					// space-plus-letters combination with the two letter gaps around it removed.
-					letterGap = ExtentRange.n161D(letterSpacing, letterSpacing, false)
+					letterGap = ExtentRange.Combine(letterSpacing, letterSpacing, false)
 						.ToDouble(fontSize);
-					defaultWordGap = ExtentRange.n161D(false, letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing)
+					defaultWordGap = ExtentRange.Combine(false, letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing)
 						.ToDouble(fontSize) - 2 * letterGap;
 					wordSpacingMatchesSpace = wordSpacing.ToDouble(this.fontSize) == spaceWidth;
 				}
@@ -383,11 +390,11 @@ namespace App.Drawing.Document {
 				public override void Begin(BidiDirection direction, DoublePoint start) {
 					this.direction = direction;
 					center = start;
-					canvas.n11BE(letterGap);
-					canvas.n11BF(defaultWordGap - spaceWidth);
+					canvas.SetCharacterSpacing(letterGap);
+					canvas.SetWordSpacing(defaultWordGap - spaceWidth);
 					// spaceRun counts the consecutive spaces, starting at 1 for the first.
 					spaceRun = 1;
-					accumulatedSpacing = ExtentRange.n161D(false, letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing);
+					accumulatedSpacing = ExtentRange.Combine(false, letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing);
 					wordGap = accumulatedSpacing.ToDouble(fontSize) - 2 * letterGap - spaceWidth;
 				}
 				private bool CanMerge(IFontFace source, byte rotation, double scale, double spacing, int character) {
@@ -416,16 +423,16 @@ namespace App.Drawing.Document {
 							if(current.Character == 32) {
 								spaceRun++;
 								wordGap = accumulatedSpacing.ToDouble(fontSize);
-								accumulatedSpacing = ExtentRange.n161D(false, accumulatedSpacing, letterSpacing, 
+								accumulatedSpacing = ExtentRange.Combine(false, accumulatedSpacing, letterSpacing, 
 									wordSpacing, letterSpacing);
 								wordGap = accumulatedSpacing.ToDouble(fontSize) - wordGap 
 									- spaceWidth - letterGap;
-								canvas.n11BF(wordGap);
+								canvas.SetWordSpacing(wordGap);
 							}
 						} else if(current.Character == 32) {
 							if(spaceRun != 1) {
-								canvas.n11BF(defaultWordGap - spaceWidth);
-								accumulatedSpacing = ExtentRange.n161D(false, 
+								canvas.SetWordSpacing(defaultWordGap - spaceWidth);
+								accumulatedSpacing = ExtentRange.Combine(false, 
 									letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing);
 								wordGap = accumulatedSpacing.ToDouble(fontSize) 
 									- 2 * letterGap - spaceWidth;
@@ -449,22 +456,22 @@ namespace App.Drawing.Document {
 					if(current.Source == null 
 						|| current.Character == 65535) return;
 					IFontFace font = current.Source;
-					BidiDirection rotated = BidiDirection.n16AB(direction, 
+					BidiDirection rotated = BidiDirection.Rotate(direction, 
 						current.Rotation * 90);
 					bool positionEach;
 					if(font.IsBold) {
-						positionEach = rotated.n1698 != Alignment2.n1686;
+						positionEach = rotated.Kind != Alignment2.End;
 					} else {
-						positionEach = rotated.n1697 != Alignment2.n1684;
+						positionEach = rotated.Kind != Alignment2.Start;
 					}
-					DoublePoint origin = center - rotated.n1693 * current.Spacing;
-					DoublePoint step = rotated.n1694;
+					DoublePoint origin = center - rotated.BlockAxis * current.Spacing;
+					DoublePoint step = rotated.InlineAxis;
 					double advance = 0;
 					if(current.Rotation != 0) {
 						canvas.SaveState();
 						canvas.SetTransform(AffineTransform.CreateRotationAbout(
 							current.Rotation * Math.PI / 2, 
-							center. n033A, center.n033B));
+							center.X, center.Y));
 					}
 					if(positionEach) {
 						ArrayList glyphs = new ArrayList();
@@ -476,46 +483,46 @@ namespace App.Drawing.Document {
 							LineItem item = items[i];
 							if(item.Source != null && item.Index != 65535) {
 								DoublePoint position;
-								switch(rotated.n1697) {
-								case Alignment2.n1684:
-								case Alignment2.n1686:
+								switch(rotated.Kind) {
+								case Alignment2.Start:
+								case Alignment2.End:
 									position = origin + step * advance;
 									break;
 								default:
 									position = origin + step * (advance 
-										+ item.Width(rotated.n0AE3) 
+										+ item.Width(rotated.IsVertical) 
 										+ item.Offset * item.Scale);
 									break;
 								}
-								if(rotated.n0AE3 && !font.IsBold) {
+								if(rotated.IsVertical && !font.IsBold) {
 									GlyphBox box = font.Metrics[item.Index];
-									position.n033B -= box.HalfHeightTop * item.Scale;
-									position.n033A -= box.HalfWidthLeft * item.Scale;
+									position.Y -= box.HalfHeightTop * item.Scale;
+									position.X -= box.HalfWidthLeft * item.Scale;
 								}
-								if(rotated.n16B1 && font.IsBold) {
+								if(rotated.IsHorizontal && font.IsBold) {
 									GlyphBox box = font.Metrics[item.Index];
-									position.n033B += box.HalfHeightTop * item.Scale;
-									position.n033A += box.HalfWidthLeft * item.Scale;
+									position.Y += box.HalfHeightTop * item.Scale;
+									position.X += box.HalfWidthLeft * item.Scale;
 								}
 								glyphs[0] = item.Source.GetGlyphIndex(item.Index);
 								characters[0] = item.Character;
 								if(font.HasBitmaps 
-									&& !canvas.Parent.Document.n02EB(item.Source)) {
+									&& !canvas.Parent.Document.IsSupported(item.Source)) {
 									font.DrawText(
-										position.n033A, 
-										position.n033B, canvas, glyphs, characters, current.Scale);
+										position.X, 
+										position.Y, canvas, glyphs, characters, current.Scale);
 								} else {
-									canvas.n03B9(font, current.Scale);
-									canvas.n03BA(position.n033A, position.n033B);
+									canvas.SetFont(font, current.Scale);
+									canvas.MoveTo(position.X, position.Y);
 									canvas.ShowText(glyphs, characters);
 								}
 								if(item.Character != 32) {
 									// Here the widths and gaps use the rotated direction, while
 									// the buffered writer uses the unrotated one.
-									advance += letterGap + item.Width(rotated.n0AE3);
+									advance += letterGap + item.Width(rotated.IsVertical);
 								} else {
 									advance += wordGap + letterGap 
-										+ item.Width(rotated.n0AE3);
+										+ item.Width(rotated.IsVertical);
 								}
 							}
 						}
@@ -528,23 +535,23 @@ namespace App.Drawing.Document {
 								glyphs.Add(item.Source.GetGlyphIndex(item.Index));
 								characters.Add(item.Character);
 								if(item.Character != 32) {
-									advance += letterGap + item.Width(rotated.n0AE3);
+									advance += letterGap + item.Width(rotated.IsVertical);
 								} else {
 									advance += wordGap + letterGap 
-										+ item.Width(rotated.n0AE3);
+										+ item.Width(rotated.IsVertical);
 								}
 							}
 						}
-						if(font.HasBitmaps && !canvas.Parent.Document.n02EB(font)) {
-							font.DrawText(origin.n033A, origin.n033B, canvas, 
+						if(font.HasBitmaps && !canvas.Parent.Document.IsSupported(font)) {
+							font.DrawText(origin.X, origin.Y, canvas, 
 								glyphs, characters, current.Scale);
 						} else {
-							canvas.n03B9(font, current.Scale);
-							canvas.n03BA(origin.n033A, origin.n033B);
+							canvas.SetFont(font, current.Scale);
+							canvas.MoveTo(origin.X, origin.Y);
 							canvas.ShowText(glyphs, characters);
 						}
 					}
-					center += direction.n1694 * advance;
+					center += direction.InlineAxis * advance;
 					if(current.Rotation != 0) {
 						canvas.RestoreState();
 					}

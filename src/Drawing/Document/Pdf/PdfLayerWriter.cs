@@ -133,6 +133,12 @@ namespace Drawing.Document.Pdf{
       base.SetLineJoin(join);
       return Op("j",join==System.Drawing.Drawing2D.LineJoin.Round?1:join==System.Drawing.Drawing2D.LineJoin.Bevel?2:0);
       }
+    public override DrawingContext SetWordSpacing(double spacing){
+      return Op("Tw",spacing);
+      }
+    public override DrawingContext SetCharacterSpacing(double spacing){
+      return Op("Tc",spacing);
+      }
     public override DrawingContext SetDash(params double[] dashes){
       content.Append('[');
       for(int i=0;i<dashes.Length-1;i++)

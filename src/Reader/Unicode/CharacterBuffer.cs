@@ -1,0 +1,148 @@
+using System.Collections;
+using App.Core;
+using App.Drawing.Charting;
+using App.Rendering;
+using Reader.Drawing;
+
+namespace Reader.Unicode
+{
+	/// <summary>
+	/// The glyphs of a run of text, one for each character, in document order: for SVG, the
+	/// characters of the text elements given and of their tspan and textPath children, each
+	/// in the font its element asks for (the family list with the generic families, the "font"
+	/// settings' family where none is given, bold from weight 600 on, italic or oblique),
+	/// resolved through the document's fonts.
+	/// </summary>
+	internal class CharacterBuffer
+	{
+		private ArrayList glyphs = new ArrayList();
+		private XpsDrawingContext resources;
+		private BidiDirection direction;
+		private byte rotation;
+
+		/// <summary>
+		/// layout is the glyph orientation in quarter turns; fontSize the size of the first
+		/// element, which em and ex of its children refer to.
+		/// </summary>
+		public CharacterBuffer(TextElementList elements, object parent, XpsDrawingContext resources, BidiDirection direction, int layout, double fontSize)
+		{
+			this.resources = resources;
+			this.direction = direction;
+			rotation = (byte)(layout & 3);
+			foreach (SvgTextPositioning element in elements)
+				Add(element, fontSize, true);
+		}
+
+		public Glyph this[int index]
+		{
+			get { return index < glyphs.Count ? (Glyph)glyphs[index] : Glyph.Empty; }
+		}
+
+		public int Count
+		{
+			get { return glyphs.Count; }
+		}
+
+		public BidiDirection Direction
+		{
+			get { return direction; }
+		}
+
+		private void Add(SvgTextPositioning element, double parentSize, bool first)
+		{
+			SvgFontAttribute font = element.Font;
+			double size = first ? parentSize : font.Size.ToDouble(parentSize, parentSize / 2, parentSize);
+			IFontFace face = null;
+			foreach (object child in element.Children)
+			{
+				SvgCharacterData data = child as SvgCharacterData;
+				if (data != null)
+				{
+					foreach (char c in data.CDATA)
+					{
+						if (face == null)
+							face = Resolve(element, font, c);
+						glyphs.Add(new Glyph(c, face == null ? 0 : face.GetGlyphIndex(c), rotation, face, size));
+					}
+				}
+				else if (child is SvgTextPositioning)
+					Add((SvgTextPositioning)child, size, false);
+			}
+		}
+
+		private IFontFace Resolve(SvgNode element, SvgFontAttribute font, char sample)
+		{
+			ArrayList families = new ArrayList();
+			if (font.Family != null)
+			{
+				foreach (string name in font.Family.Split(','))
+				{
+					FontFamily family = FontFamily.Create(name.Trim().Trim('\'', '"'));
+					if (family != null)
+						families.Add(family);
+				}
+			}
+			if (families.Count == 0 && element.OwnerRoot != null && element.OwnerRoot.Options != null)
+			{
+				FontConfiguration settings = element.OwnerRoot.Options.GetChild("font") as FontConfiguration;
+				if (settings != null && settings.FontFamily != null)
+					families.Add(settings.FontFamily);
+			}
+			if (families.Count == 0)
+				families.Add(FontFamily.Create("serif"));
+			IFontDescriptor request = new FontInstance((FontFamily[])families.ToArray(typeof(FontFamily)), font.IsItalic ? FontStyle.Italic : FontStyle.Normal, (ushort)(font.IsBold ? 700 : 400), 100f);
+			bool found = false;
+			return resources == null ? null : resources.ResolveElement(request, sample, false, ref found);
+		}
+
+		/// <summary>
+		/// One character: its code, the font's glyph for it, its orientation (Level, in quarter
+		/// turns), font and size, and Scale, the part of the advance taken off (none here).
+		/// </summary>
+		internal class Glyph
+		{
+			public static readonly Glyph Empty = new Glyph(0, 0, 0, null, 0);
+
+			private int charCode;
+			private int glyphIndex;
+			private byte level;
+			private IFontFace font;
+			private double size;
+
+			public Glyph(int charCode, int glyphIndex, byte level, IFontFace font, double size)
+			{
+				this.charCode = charCode;
+				this.glyphIndex = glyphIndex;
+				this.level = level;
+				this.font = font;
+				this.size = size;
+			}
+
+			public int CharCode { get { return charCode; } }
+			public int GlyphIndex { get { return glyphIndex; } }
+			public byte Level { get { return level; } }
+			public IFontFace Font { get { return font; } }
+			public double Size { get { return size; } }
+			public double Scale { get { return 0; } }
+
+			/// <summary>
+			/// The advance: the glyph's width (its height when set vertically) at its size.
+			/// </summary>
+			public double Width(bool vertical)
+			{
+				if (font == null)
+					return 0;
+				GlyphBox box = font.Metrics[glyphIndex];
+				return size * ((vertical ^ level % 2 == 1 ? box.Height : box.Width) - Scale);
+			}
+
+			/// <summary>
+			/// Control characters show nothing.
+			/// </summary>
+			public bool IsVisible()
+			{
+				return font != null && !char.IsControl((char)charCode);
+			}
+		}
+	}
+}
