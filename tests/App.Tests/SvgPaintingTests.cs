@@ -121,5 +121,37 @@ namespace App.Tests
 			using (Bitmap page = new Bitmap(pdf + ".png"))
 				Near(0, 0, 255, PixelAt(page, 250, 150));
 		}
+
+		[Fact]
+		public void SvgImageOfAnotherDocumentIsDrawnInItsBox()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			string svg = Path.Combine(folder, "picture.svg");
+			File.WriteAllText(svg, "<svg xmlns='http://www.w3.org/2000/svg' width='100' height='50'><rect width='100' height='50' fill='red'/>"
+				+ "<circle cx='25' cy='25' r='20' fill='blue'/></svg>");
+			global::Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.Combine(folder, "page.pdf");
+			Recorder recorder = new Recorder();
+			using (DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			{
+				PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 400, 300));
+				object page = pages.BeginPage(null);
+				App.Drawing.Document.Image picture = document.Resources.LoadImage(XmlSource.Create(svg), document);
+				((App.Drawing.Document.Image.Page)picture.Children[0]).Paint(pages.ContentElement.Parent, new BoundingBox(100, 100, 300, 200), pages.ContentElement, recorder);
+				pages.FinishPage(page);
+				document.Save(pdf);
+			}
+			Assert.Equal(0, recorder.Warnings.Count);
+			PdfOutputTests.Run("pdftoppm", "-png -r 72 -singlefile " + pdf + " " + pdf);
+			using (Bitmap page = new Bitmap(pdf + ".png"))
+			{
+				Near(0, 0, 255, PixelAt(page, 150, 150));
+				Near(255, 0, 0, PixelAt(page, 250, 120));
+				Near(255, 255, 255, PixelAt(page, 50, 50));
+			}
+		}
 }
 }

@@ -1168,7 +1168,7 @@ namespace App.Rendering
 			if ( !path.Markers.Start.IsNone )
 				PaintMarker(path.Markers.Start.Value, 
 					builder.Points[0] as App.Core.Point, 
-					builder.Points[0] as App.Core.Point, null, 0,
+					builder.Points[builder.Points.Count > 1 ? 1 : 0] as App.Core.Point, null, 0,
 					path.Color.StrokeWidth.GetValue());
 
 			if ( !path.Markers.End.IsNone )

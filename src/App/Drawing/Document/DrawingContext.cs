@@ -306,14 +306,13 @@ namespace App.Drawing.Document
 		}
 
 		/// <summary>
-		/// Draws the region's document object into the region's box.
+		/// Masks what is drawn after it (until the state is restored) by the luminance of the
+		/// region's document object, in the current transform and no further than the region's
+		/// box. An output without masks draws everything unmasked.
 		/// </summary>
-		public DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region)
+		public virtual DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region)
 		{
-			Save();
-			Concat(AffineTransform.BetweenRects(region.Document.Bounds, region.Region));
-			DrawForm(region.Document);
-			return Restore();
+			return this;
 		}
 
 		/// <summary>

@@ -446,6 +446,33 @@ internal class PdfPageRenderer:LayeredPage{
         }
       return name;
       }
+    /// <summary>
+    /// A graphics state whose soft mask is the luminance of the form, which becomes a
+    /// transparency group.
+    /// </summary>
+    public string GetMaskStateName(PdfReference form){
+      PdfDictionary dict=null;
+      PdfItem temp=resources["ExtGState"];
+      if(temp!=null)dict=temp.Value as PdfDictionary;
+      if(dict==null){
+        resources["ExtGState"]=(PdfItem)(dict=PdfFactory.CreateDictionary());
+        }
+      PdfDictionary group=PdfFactory.CreateDictionary();
+      group["S"]=(PdfItem)PdfFactory.CreateName("Transparency");
+      group["CS"]=(PdfItem)PdfFactory.CreateName("DeviceRGB");
+      ((PdfStream)form.Resolve()).Dictionary["Group"]=(PdfItem)group;
+      PdfDictionary mask=PdfFactory.CreateDictionary();
+      mask["Type"]=(PdfItem)PdfFactory.CreateName("Mask");
+      mask["S"]=(PdfItem)PdfFactory.CreateName("Luminosity");
+      mask["G"]=(PdfItem)form;
+      PdfDictionary state=PdfFactory.CreateDictionary();
+      state["Type"]=(PdfItem)PdfFactory.CreateName("ExtGState");
+      state["SMask"]=(PdfItem)mask;
+      int index=0;
+      while(dict.ContainsKey("GS_mask"+index))index++;
+      dict["GS_mask"+index]=(PdfItem)state;
+      return "GS_mask"+index;
+      }
     public string GetPropertiesName(IVisibilityRule value){
       return GetName(value,"oc","Properties");
       }

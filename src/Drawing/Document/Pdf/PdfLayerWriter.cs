@@ -87,19 +87,36 @@ namespace Drawing.Document.Pdf{
       base.SetTransform(matrix);
       return Op("cm",matrix.Elements);
       }
+    /// <summary>
+    /// A colour whose alpha differs from the one before also sets the opacity.
+    /// </summary>
     public override DrawingContext SetStrokeColor(IColor color){
+      double alpha=State.StrokeColor==null?1:State.StrokeColor.Alpha;
       base.SetStrokeColor(color);
+      WriteAlpha(color,alpha,true);
       return WriteColor(color,true);
       }
     public override DrawingContext SetFillColor(IColor color){
+      double alpha=State.FillColor==null?1:State.FillColor.Alpha;
       base.SetFillColor(color);
+      WriteAlpha(color,alpha,false);
       return WriteColor(color,false);
+      }
+    private void WriteAlpha(IColor color,double before,bool stroke){
+      if(color.Alpha!=before)
+        content.Append('/').Append(resources.GetAlphaStateName(color.Alpha,!stroke)).Append(" gs\n");
       }
     /// <summary>
     /// A gradient is a shading pattern; PDF places patterns in the default space of the page or
     /// form, so its transform is followed by the current one.
     /// </summary>
     private DrawingContext WriteColor(IColor color,bool stroke){
+      Reader.Drawing.Colors.PatternColorSpace pattern=color as Reader.Drawing.Colors.PatternColorSpace;
+      if(pattern!=null){
+        string tile=resources.GetPatternName((Reader.Drawing.Colors.PatternColorSpace.PatternKind)pattern.Profile);
+        content.Append(stroke?"/Pattern CS /":"/Pattern cs /").Append(tile).Append(stroke?" SCN\n":" scn\n");
+        return this;
+        }
       GradientBrush gradient=color as GradientBrush;
       if(gradient!=null){
         GradientBrush.GradientPaint paint=(GradientBrush.GradientPaint)gradient.Profile;
@@ -132,6 +149,15 @@ namespace Drawing.Document.Pdf{
     public override DrawingContext SetLineJoin(System.Drawing.Drawing2D.LineJoin join){
       base.SetLineJoin(join);
       return Op("j",join==System.Drawing.Drawing2D.LineJoin.Round?1:join==System.Drawing.Drawing2D.LineJoin.Bevel?2:0);
+      }
+    /// <summary>
+    /// A soft mask: the luminance of the region's form, a transparency group.
+    /// </summary>
+    public override DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region){
+      PdfFormCanvas canvas=region.Document as PdfFormCanvas;
+      if(canvas==null)return this;
+      content.Append('/').Append(resources.GetMaskStateName(canvas.Reference)).Append(" gs\n");
+      return this;
       }
     public override DrawingContext SetWordSpacing(double spacing){
       return Op("Tw",spacing);
