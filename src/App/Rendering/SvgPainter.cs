@@ -271,8 +271,8 @@ namespace App.Rendering
 			height = heightAttribute.Value;
 
 			// In object-bounding-box units the values are fractions of the bounds (percentages are
-			// divided by 100 first), offset by the bounds origin. For example 0.5 across bounds of
-			// width 200 at Left 10 gives 110.
+			// divided by 100 first), the position offset by the bounds origin. For example x 0.5
+			// across bounds of width 200 at Left 10 gives 110, width 0.5 gives 100.
 			if (patternUnits.Value == 1)
 			{
 				if (xAttribute.IsPercentage)
@@ -283,10 +283,10 @@ namespace App.Rendering
 				y = y* bounds.Height + bounds.Bottom;
 				if (widthAttribute.IsPercentage)
 					width /= 100;
-				width = width * bounds.Width + bounds.Left;
+				width = width * bounds.Width;
 				if (heightAttribute.IsPercentage)
 					height /= 100;
-				height = height* bounds.Height + bounds.Bottom;
+				height = height* bounds.Height;
 			}
 			else
 			{
@@ -336,7 +336,8 @@ namespace App.Rendering
 				if ( patternTransform != null )
 					transform.Multiply(patternTransform.Matrix);
 
-				bounds = new BoundingBox(x, y, x + width, y + height);
+				// The tile is in pattern space, which the transform moves to x, y.
+				bounds = new BoundingBox(0, 0, width, height);
 				SvgTile tile = new SvgTile(root, pattern, page.ContentElement.Parent.Document, bounds, transform, baseUri);
                 tile.ContentTransform = contentTransform;
                 return new PatternColorSpace(new PatternColorSpace.PatternKind(tile.Page, transform), opacity);
