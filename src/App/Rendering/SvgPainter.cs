@@ -13,6 +13,7 @@ namespace App.Rendering
     using Toolkit.Drawing.Images;
     using Reader.Drawing.Colors;
     using App.Drawing.Charting;
+    using Xml.Layout.Spans;
 
 	internal class SvgPainter
 	{
@@ -69,7 +70,7 @@ namespace App.Rendering
 
 		private bool inClipPath = false;
 		private int glyphIndex = 0;
-		private GlyphRun glyphs;
+		private CharacterBuffer glyphs;
         Recorder resolver = null;
         NumberFormatInfo numberFormat = new NumberFormatInfo();
         private bool paintText = true;
@@ -270,8 +271,8 @@ namespace App.Rendering
 			height = heightAttribute.Value;
 
 			// In object-bounding-box units the values are fractions of the bounds (percentages are
-			// divided by 100 first), offset by the bounds origin. For example 0.5 across bounds of
-			// width 200 at Left 10 gives 110.
+			// divided by 100 first), the position offset by the bounds origin. For example x 0.5
+			// across bounds of width 200 at Left 10 gives 110, width 0.5 gives 100.
 			if (patternUnits.Value == 1)
 			{
 				if (xAttribute.IsPercentage)
@@ -282,10 +283,10 @@ namespace App.Rendering
 				y = y* bounds.Height + bounds.Bottom;
 				if (widthAttribute.IsPercentage)
 					width /= 100;
-				width = width * bounds.Width + bounds.Left;
+				width = width * bounds.Width;
 				if (heightAttribute.IsPercentage)
 					height /= 100;
-				height = height* bounds.Height + bounds.Bottom;
+				height = height* bounds.Height;
 			}
 			else
 			{
@@ -335,7 +336,8 @@ namespace App.Rendering
 				if ( patternTransform != null )
 					transform.Multiply(patternTransform.Matrix);
 
-				bounds = new BoundingBox(x, y, x + width, y + height);
+				// The tile is in pattern space, which the transform moves to x, y.
+				bounds = new BoundingBox(0, 0, width, height);
 				SvgTile tile = new SvgTile(root, pattern, page.ContentElement.Parent.Document, bounds, transform, baseUri);
                 tile.ContentTransform = contentTransform;
                 return new PatternColorSpace(new PatternColorSpace.PatternKind(tile.Page, transform), opacity);
@@ -569,7 +571,7 @@ namespace App.Rendering
 			}
 			// The box is built from the extreme edges found; bottom keeps the smallest value and
 			// top the largest.
-			return new BoundingBox(left, top, right, bottom);
+			return new BoundingBox(left, bottom, right, top);
 		}
 
 		/// <summary>
@@ -799,7 +801,7 @@ namespace App.Rendering
 				if ( paint.FillRule.Value == 0)
 					mode |= PageOptions2.Selectable;
 				else
-					mode |= PageOptions2.Readonly;
+					mode |= PageOptions2.Selectable | PageOptions2.Archived;
 			}
 			page.ContentElement.DrawPath(mode);
 		}
@@ -1167,7 +1169,7 @@ namespace App.Rendering
 			if ( !path.Markers.Start.IsNone )
 				PaintMarker(path.Markers.Start.Value, 
 					builder.Points[0] as App.Core.Point, 
-					builder.Points[0] as App.Core.Point, null, 0,
+					builder.Points[builder.Points.Count > 1 ? 1 : 0] as App.Core.Point, null, 0,
 					path.Color.StrokeWidth.GetValue());
 
 			if ( !path.Markers.End.IsNone )
@@ -1472,7 +1474,7 @@ namespace App.Rendering
                 writer.Begin(BidiDirection.LeftToRight, 
                     new DoublePoint(0,0));
 
-                GlyphRun.Glyph glyph = glyphs[i + glyphIndex];
+                CharacterBuffer.Glyph glyph = glyphs[i + glyphIndex];
 				if ( glyph.IsVisible())
 					writer.Append(
 						glyph.CharCode,
@@ -1512,7 +1514,7 @@ namespace App.Rendering
 			index = glyphIndex;			
 			while(index < glyphIndex + text.CDATA.Length )
 			{
-				GlyphRun.Glyph glyph = glyphs[index];
+				CharacterBuffer.Glyph glyph = glyphs[index];
 
 				double glyphHeight 
 					= glyph.Font.Metrics.Bounds.Height * glyph.Size;
@@ -1567,7 +1569,7 @@ namespace App.Rendering
 			int visibleIndex = 0;
 			while(index < glyphIndex + text.CDATA.Length)
 			{
-				GlyphRun.Glyph glyph = glyphs[index];
+				CharacterBuffer.Glyph glyph = glyphs[index];
 				if ( glyph.IsVisible())
 				{
                     DoublePoint center = writer.Center;
@@ -1732,7 +1734,7 @@ namespace App.Rendering
 			TextElementList elements = new TextElementList();
 			elements.Add(text);
 
-            GlyphRun run = new GlyphRun(elements, null, drawingContext, BidiDirection.LeftToRight,
+            CharacterBuffer run = new CharacterBuffer(elements, null, drawingContext, BidiDirection.LeftToRight,
                 SvgTextElement.DefaultLayout, text.Font.Size.ToDouble(emSize, exSize, 0 ));
 
 			glyphs = run;
