@@ -1,6 +1,7 @@
 using System.IO;
 using System.Xml;
 using App.Core;
+using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
@@ -64,7 +65,7 @@ namespace App.Tests
 			Assert.Equal(7.5, inline.GetFontSize(12), 6);
 			Assert.Equal(18, ((FoElement)block.Contents[2]).GetFontSize(12), 6);
 			Assert.Equal("Helvetica, DejaVu Sans", inline[FoNames.FontFamily].ToString());
-			Assert.Equal(255, ((ColorValue)inline[FoNames.Color]).R);
+			Assert.Equal(1, ((ColorValue)inline[FoNames.Color]).R);
 			Assert.Equal(0, ((ColorValue)root[FoNames.BackgroundColor]).A);
 			FoElement nested = (FoElement)block.Contents[2];
 			Assert.Equal(4, nested[FoNames.TextAlign].Type);
@@ -75,7 +76,7 @@ namespace App.Tests
 			Assert.Equal(3, block[FoNames.BorderLeftWidth].Apply(null, 0).Measure(), 6);
 			Assert.Equal(0.5, block[FoNames.BorderTopWidth].Apply(null, 0).Measure(), 6);
 			Assert.Equal(4, block[FoNames.BorderRightStyle].Type);
-			Assert.Equal(255, ((ColorValue)block[FoNames.BorderBottomColor]).B);
+			Assert.Equal(1, ((ColorValue)block[FoNames.BorderBottomColor]).B);
 
 			FoElement master = Find(root, "simple-page-master");
 			Assert.Equal(28.3465, master[FoNames.MarginTop].Apply(null, 0).Measure(), 3);
@@ -133,12 +134,56 @@ namespace App.Tests
 			Assert.NotNull(Find(root, "block"));
 			Assert.Null(Find(root, "blok"));
 			Assert.Equal(12, Find(root, "block").GetFontSize(12), 6);
-			string log = "";
-			foreach(LogEntry entry in recorder.Warnings)
-				log += entry + "\n";
+			string log = LogText(recorder);
 			Assert.Contains("blok is not allowed in flow; skipped. <fo:blok> at line 5", log);
 			Assert.Contains("Invalid font-size value \"big\". <fo:block> at line 6", log);
 			Assert.Equal(2, recorder.Warnings.Count);
+		}
+
+		[Fact]
+		public void FoDocumentPlacedAndSavedGivesTheMastersPagesAndBlockAreas()
+		{
+			string path = Path.Combine(Path.GetTempPath(), "fo-input-blocks.fo");
+			File.WriteAllText(path, Head + "><fo:layout-master-set>"
+				+ "<fo:simple-page-master master-name=\"p\" page-width=\"300pt\" page-height=\"400pt\" margin=\"20pt\">"
+				+ "<fo:region-body margin-top=\"30pt\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
+				+ "<fo:block background-color=\"#cccccc\" padding=\"5pt\"/></fo:static-content><fo:flow flow-name=\"xsl-region-body\">"
+				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
+				+ "<fo:block break-before=\"page\" background-color=\"#00ff00\" padding=\"100pt\"/>"
+				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/></fo:flow></fo:page-sequence></fo:root>");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			Recorder recorder = new Recorder();
+			string pdf = Path.GetTempFileName();
+			using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			{
+				Assert.Equal(3, document.Place(XmlSource.Create(path), new PageFactory(document, null)).Children.Count);
+				document.Save(pdf);
+			}
+
+			string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 3 " + pdf);
+			Assert.Contains("Pages:           3", info);
+			Assert.Matches("Page +3 size: +300 x 400 pts", info);
+			string plain = pdf + ".qdf";
+			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
+			string text = File.ReadAllText(plain);
+			// The bordered block at the top of the body (y 350 down), the header band in the
+			// region-before, and the block after the page break on the next page.
+			Assert.Contains("1 1 0 rg\n20 306 260 44 re\nf", text);
+			Assert.Contains("1 0 0 rg\n20 348 260 2 re\nf", text);
+			Assert.Contains("0.8 0.8 0.8 rg\n20 370 260 10 re\nf", text);
+			Assert.Contains("0 1 0 rg\n20 150 260 200 re\nf", text);
+			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
+		}
+
+		private static string LogText(Recorder recorder)
+		{
+			string log = "";
+			foreach(LogEntry entry in recorder.Warnings)
+				log += entry + "\n";
+			return log;
 		}
 	}
 }

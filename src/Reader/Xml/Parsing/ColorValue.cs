@@ -3,16 +3,16 @@ using Core.Xml;
 namespace Reader.Xml.Parsing
 {
 	/// <summary>
-	/// A colour property value (type -3): red, green, blue and alpha as bytes.
+	/// A colour property value (type -3): red, green, blue and alpha, each from 0 to 1.
 	/// </summary>
 	internal class ColorValue : IXmlAttribute
 	{
-		private byte r;
-		private byte g;
-		private byte b;
-		private byte a;
+		private double r;
+		private double g;
+		private double b;
+		private double a;
 
-		public ColorValue(byte r, byte g, byte b, byte a)
+		public ColorValue(double r, double g, double b, double a)
 		{
 			this.r = r;
 			this.g = g;
@@ -20,22 +20,22 @@ namespace Reader.Xml.Parsing
 			this.a = a;
 		}
 
-		public byte R
+		public double R
 		{
 			get { return r; }
 		}
 
-		public byte G
+		public double G
 		{
 			get { return g; }
 		}
 
-		public byte B
+		public double B
 		{
 			get { return b; }
 		}
 
-		public byte A
+		public double A
 		{
 			get { return a; }
 		}
@@ -77,7 +77,12 @@ namespace Reader.Xml.Parsing
 
 		public override string ToString()
 		{
-			return "#" + r.ToString("x2") + g.ToString("x2") + b.ToString("x2");
+			return "#" + Hex(r) + Hex(g) + Hex(b);
+		}
+
+		private static string Hex(double component)
+		{
+			return ((int)System.Math.Round(component * 255)).ToString("x2");
 		}
 	}
 }

@@ -2,6 +2,7 @@ using System;
 using System.Xml;
 using Core.Xml;
 using Reader.Xml.Parsing.Attributes;
+using Xml.Layout.Blocks;
 
 namespace Reader.Xml.Parsing
 {
@@ -31,6 +32,16 @@ namespace Reader.Xml.Parsing
 					return parentElement[name];
 				return parser.GetInitial(this);
 			}
+		}
+
+		/// <summary>
+		/// A position at the start of the element's content, made by the element's parser; null
+		/// for an element no parser builds.
+		/// </summary>
+		public BlockObject CreatePosition(ContentContext context, BlockObject parent)
+		{
+			IElementParser builder = name.Handler as IElementParser;
+			return builder == null ? null : builder.Finish(this, parent, context);
 		}
 
 		/// <summary>

@@ -2,6 +2,7 @@ using Core.Xml;
 using Reader.Unicode;
 using Reader.Xml.Parsing.Attributes;
 using App.Xml.Formatting.PageLayout;
+using Xml.Layout.Blocks;
 
 namespace Reader.Xml.Parsing
 {
@@ -48,10 +49,10 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName PageSequenceWrapper = Element("page-sequence-wrapper", false, false, ElementKind.Container);
 		public static readonly QualifiedName PageSequence = Element("page-sequence", false, false, ElementKind.Container);
 		public static readonly QualifiedName Title = Element("title", true, false, ElementKind.Container);
-		public static readonly QualifiedName StaticContent = Element("static-content", false, false, ElementKind.Container);
-		public static readonly QualifiedName Flow = Element("flow", false, false, ElementKind.Container);
-		public static readonly QualifiedName Block = Element("block", false, true, ElementKind.Container);
-		public static readonly QualifiedName BlockContainer = Element("block-container", false, true, ElementKind.Container);
+		public static readonly QualifiedName StaticContent = Element("static-content", new FoElementBuilder(Elements["static-content"], false, false, ElementKind.Container, FlowObject.Create, null));
+		public static readonly QualifiedName Flow = Element("flow", new FoElementBuilder(Elements["flow"], false, false, ElementKind.Container, FlowObject.Create, null));
+		public static readonly QualifiedName Block = Element("block", new FoElementBuilder(Elements["block"], false, true, ElementKind.Container, FlowObject.Create, null));
+		public static readonly QualifiedName BlockContainer = Element("block-container", new FoElementBuilder(Elements["block-container"], false, true, ElementKind.Container, FlowObject.Create, null));
 		public static readonly QualifiedName Inline = Element("inline", true, false, ElementKind.Container);
 		public static readonly QualifiedName Wrapper = Element("wrapper", true, false, ElementKind.Container);
 		public static readonly QualifiedName BasicLink = Element("basic-link", true, false, ElementKind.Container);

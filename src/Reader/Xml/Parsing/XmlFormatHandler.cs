@@ -11,8 +11,8 @@ using Core.Xml;
 namespace Reader.Xml.Parsing
 {
 	/// <summary>
-	/// The XSL-FO input: a document whose root is fo:root, or a file named *.fo. Open parses it
-	/// into the FO tree with FoParser.
+	/// The XSL-FO input: a document whose root is fo:root, or a file named *.fo. Open formats it
+	/// into pages.
 	/// </summary>
 	internal class XmlFormatHandler : IDocumentHandler
 	{
@@ -74,24 +74,11 @@ namespace Reader.Xml.Parsing
 		}
 
 		/// <summary>
-		/// Parses the source into its FO tree, messages going to the recorder. The tree is laid
-		/// out into pages by the FO formatter; until that is part of the program the result holds
-		/// no pages and is null.
+		/// Parses the source and formats it into pages made through page.
 		/// </summary>
 		public IDocumentItem Open(XmlSource source, DocumentModel document, Recorder recorder, ConfigNode config, PageBase page)
 		{
-			XmlReader reader = source.CreateReader(recorder);
-			if(reader == null)
-				return null;
-			try
-			{
-				new FoParser(reader, null).Parse(recorder);
-			}
-			finally
-			{
-				reader.Close();
-			}
-			return null;
+			return new App.Xml.Formatting.PageLayout.FormattingState(source, document, page);
 		}
 
 		public bool SupportsPreview

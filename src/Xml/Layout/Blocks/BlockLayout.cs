@@ -1,5 +1,5 @@
 using System;
-using Xml.Layout.Formatting;
+using App.Xml.Formatting.PageLayout;
 
 namespace Xml.Layout.Blocks
 {

@@ -1,14 +1,21 @@
 using System;
-using Xml.Layout.Formatting;
+using App.Xml.Formatting.PageLayout;
 
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// The state content is formatted in: the formatting of the document it belongs to.
+	/// The room content is formatted in: the inline-progression-dimension it may take (Width),
+	/// the block-progression-dimension left in the region (Available), and whether the region
+	/// already holds content on this page (then content that does not fit waits for the next
+	/// page; without it, content is placed even when it overflows, so formatting always moves
+	/// on).
 	/// </summary>
 	internal class ContentContext
 	{
 		private FormattingState state;
+		private double width;
+		private double available;
+		private bool hasContent;
 
 		public ContentContext(FormattingState state)
 		{
@@ -18,6 +25,24 @@ namespace Xml.Layout.Blocks
 		public FormattingState State
 		{
 			get { return state; }
+		}
+
+		public double Width
+		{
+			get { return width; }
+			set { width = value; }
+		}
+
+		public double Available
+		{
+			get { return available; }
+			set { available = value; }
+		}
+
+		public bool HasContent
+		{
+			get { return hasContent; }
+			set { hasContent = value; }
 		}
 	}
 }

@@ -13,6 +13,7 @@ namespace Xml.Layout.Blocks
 	{
 		private FoElement element;
 		private int index;
+		private BlockObject content;
 
 		public ElementLayout(FoElement element)
 		{
@@ -36,6 +37,29 @@ namespace Xml.Layout.Blocks
 		public void Reset()
 		{
 			index = 0;
+			content = null;
+		}
+
+		/// <summary>
+		/// The index of the child in the element's contents.
+		/// </summary>
+		public int Index
+		{
+			get { return index; }
+		}
+
+		/// <summary>
+		/// The position inside the current child where formatting goes on, or null to start the
+		/// child from its beginning.
+		/// </summary>
+		public BlockObject Content
+		{
+			get { return content; }
+		}
+
+		public void SetContent(BlockObject position, FoElement child)
+		{
+			content = position;
 		}
 
 		/// <summary>
@@ -44,6 +68,7 @@ namespace Xml.Layout.Blocks
 		public BlockObject Next(ContentContext context)
 		{
 			index++;
+			content = null;
 			return IsValid() ? this : null;
 		}
 
@@ -58,6 +83,8 @@ namespace Xml.Layout.Blocks
 		public BlockObject Clone(BlockObject parent)
 		{
 			ElementLayout copy = (ElementLayout)MemberwiseClone();
+			if(content != null)
+				copy.content = content.Clone(copy);
 			return copy;
 		}
 
@@ -69,6 +96,7 @@ namespace Xml.Layout.Blocks
 		public void SkipToEnd()
 		{
 			index = Count;
+			content = null;
 		}
 
 		public bool IsComplete
@@ -85,6 +113,7 @@ namespace Xml.Layout.Blocks
 		{
 			this.element = element;
 			index = 0;
+			content = null;
 		}
 	}
 }

@@ -43,7 +43,7 @@ namespace Reader.Xml.Parsing.Attributes
 				string[] parts = text.Substring(4, text.Length - 5).Split(',');
 				if(parts.Length != 3)
 					return null;
-				byte[] rgb = new byte[3];
+				double[] rgb = new double[3];
 				for(int i = 0; i < 3; i++)
 				{
 					string part = parts[i].Trim();
@@ -53,9 +53,9 @@ namespace Reader.Xml.Parsing.Attributes
 						return null;
 					if(percent)
 						number = number * 255 / 100;
-					rgb[i] = (byte)Math.Max(0, Math.Min(255, Math.Round(number)));
+					rgb[i] = Math.Max(0, Math.Min(255, number)) / 255;
 				}
-				return new ColorValue(rgb[0], rgb[1], rgb[2], 255);
+				return new ColorValue(rgb[0], rgb[1], rgb[2], 1);
 			}
 			return null;
 		}
@@ -67,7 +67,7 @@ namespace Reader.Xml.Parsing.Attributes
 			int rgb;
 			if(digits.Length != 6 || !int.TryParse(digits, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out rgb))
 				return null;
-			return new ColorValue((byte)(rgb >> 16), (byte)(rgb >> 8), (byte)rgb, 255);
+			return new ColorValue(((rgb >> 16) & 255) / 255.0, ((rgb >> 8) & 255) / 255.0, (rgb & 255) / 255.0, 1);
 		}
 	}
 }

@@ -1,0 +1,219 @@
+using System;
+using System.Collections;
+using System.Xml;
+using App.Core;
+using App.Drawing.Document;
+using App.Drawing.Document.Layout;
+using App.Drawing.Document.Loaders;
+using Core.Xml;
+using Reader.Xml.Parsing;
+using Xml.Layout.Blocks;
+using Xml.Layout.Formatting;
+using Xml.Layout.Spans;
+
+namespace App.Xml.Formatting.PageLayout
+{
+	/// <summary>
+	/// An XSL-FO document formatted into pages: made from the source, it parses it and lays each
+	/// page-sequence out page by page. The page master of each page comes from the sequence's
+	/// master; the flow goes into the region its flow-name names and goes on on the next page
+	/// until it is laid out, and each static-content is laid out anew in its region on every page.
+	/// Messages go to the document's recorder.
+	/// </summary>
+	internal class FormattingState : IDocumentItem
+	{
+		private XmlSource source;
+		private DocumentModel document;
+		private Recorder log;
+		private FoSettings settings;
+		private string name = "";
+		private ArrayList pages = new ArrayList();
+		private Hashtable properties = new Hashtable();
+		private Hashtable cache = new Hashtable();
+		private ArrayList history = new ArrayList();
+		private OutlineTree layout = new OutlineTree();
+		private Hashtable warned = new Hashtable();
+		private int pageNumber = 1;
+
+		public FormattingState(XmlSource source, DocumentModel document, PageBase page)
+		{
+			this.source = source;
+			this.document = document;
+			log = document.Recorder;
+			settings = document.Config == null ? null : document.Config.GetChild("fo") as FoSettings;
+			if(settings == null)
+				settings = new FoSettings(new PageSettings(), new App.Drawing.Charting.FontConfiguration());
+			XmlReader reader = source.CreateReader(log);
+			ElementContext root = null;
+			if(reader != null)
+			{
+				try
+				{
+					root = new FoParser(reader, null).Parse(log) as ElementContext;
+				}
+				finally
+				{
+					reader.Close();
+				}
+			}
+			if(root != null)
+				Format(root, page);
+		}
+
+		public Recorder Log
+		{
+			get { return log; }
+		}
+
+		/// <summary>
+		/// The number of the page being laid out.
+		/// </summary>
+		public int PageNumber
+		{
+			get { return pageNumber; }
+		}
+
+		/// <summary>
+		/// Records a warning about what the formatter cannot do, once for each message.
+		/// </summary>
+		public void Warn(string message, FoElement element)
+		{
+			if(warned.ContainsKey(message))
+				return;
+			warned[message] = true;
+			log.Warnings.Add(new Warning(message, "FO", ElementInfo.Create(element)));
+		}
+
+		private void Format(ElementContext root, PageBase page)
+		{
+			PageSequence masters = null;
+			foreach(FoElement child in root.Contents)
+			{
+				if(child is PageSequence)
+					masters = (PageSequence)child;
+			}
+			foreach(FoElement child in root.Contents)
+			{
+				if(child.Name != FoNames.PageSequence)
+					continue;
+				if(masters == null)
+				{
+					log.Errors.Add(new Error("No layout-master-set for the page-sequence.", "FO", ElementInfo.Create(child)));
+					return;
+				}
+				FormatSequence(child, masters, page);
+			}
+		}
+
+		private void FormatSequence(FoElement sequence, PageSequence masters, PageBase page)
+		{
+			MasterReference reference = sequence[FoNames.MasterReference] as MasterReference;
+			IPageMasterCursor cursor = masters.FindPageSequenceChild(reference.Key).CreateEnumerator();
+			NumericAttribute initial = sequence[FoNames.InitialPageNumber] as NumericAttribute;
+			if(initial != null && !double.IsNaN(initial.Measure()))
+				pageNumber = (int)initial.Measure();
+			FoElement flow = null;
+			ArrayList statics = new ArrayList();
+			foreach(FoElement child in sequence.Contents)
+			{
+				if(child.Name == FoNames.Flow)
+					flow = child;
+				else if(child.Name == FoNames.StaticContent)
+					statics.Add(child);
+			}
+			ContentContext context = new ContentContext(this);
+			BlockObject position = flow == null ? null : flow.CreatePosition(context, null);
+			bool first = true;
+			while(true)
+			{
+				if(!cursor.MoveNext(first, false, false, pageNumber % 2 == 1))
+				{
+					Warn("The page-sequence-master has no page master for page " + pageNumber + ".", sequence);
+					return;
+				}
+				PageLayout2 pageLayout = cursor.Current(pageNumber, null, settings, sequence);
+				FormattingContext outer = pageLayout.OuterArea;
+				object state = page.BeginPage(new BoundingBox(0, 0, outer.Width, outer.Height));
+				pages.Add(page.Page);
+				// The page's layout origin is its top-left corner.
+				DoublePoint origin = new DoublePoint(0, outer.Height);
+				bool done = flow == null || FormatRegion(flow, position, pageLayout, page, origin);
+				foreach(FoElement content in statics)
+					FormatRegion(content, content.CreatePosition(context, null), pageLayout, page, origin);
+				page.FinishPage(state);
+				pageNumber++;
+				first = false;
+				if(done)
+					return;
+			}
+		}
+
+		/// <summary>
+		/// Lays the content out from position in the region its flow-name names and paints it;
+		/// true when it is laid out to its end (or has no region, which is reported).
+		/// </summary>
+		private bool FormatRegion(FoElement content, BlockObject position, PageLayout2 pageLayout, PageBase page, DoublePoint origin)
+		{
+			MasterReference flowName = content[FoNames.FlowName] as MasterReference;
+			PageRegion region = pageLayout.GetRegion(flowName.Key);
+			IElementParser builder = content.Name.Handler as IElementParser;
+			if(region == null || builder == null)
+			{
+				Warn("No region is named " + flowName + "; its content is left out.", content);
+				return true;
+			}
+			FormattingContext area = region.RegionArea;
+			ContentContext context = new ContentContext(this);
+			context.Width = area.InlineProgressionDimension;
+			context.Available = area.BlockProgressionDimension;
+			FlowNode node = builder.Assemble(content, null, context);
+			FormatResult result = node.Format(context, position);
+			node.Process(new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top));
+			return result.Status == FormatStatus.Complete;
+		}
+
+		public DocumentModel Document
+		{
+			get { return document; }
+		}
+
+		public XmlSource Owner
+		{
+			get { return source; }
+		}
+
+		public string Name
+		{
+			get { return name; }
+			set { name = value; }
+		}
+
+		/// <summary>
+		/// The pages laid out.
+		/// </summary>
+		public IList Children
+		{
+			get { return pages; }
+		}
+
+		public IDictionary Properties
+		{
+			get { return properties; }
+		}
+
+		public Hashtable Cache
+		{
+			get { return cache; }
+		}
+
+		public ArrayList History
+		{
+			get { return history; }
+		}
+
+		public OutlineTree Layout
+		{
+			get { return layout; }
+		}
+	}
+}

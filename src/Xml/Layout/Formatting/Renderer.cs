@@ -1,0 +1,48 @@
+using System;
+using App.Core;
+using App.Drawing.Document.Loaders;
+using App.Xml.Formatting.PageLayout;
+using Core.Xml;
+using Xml.Layout.Blocks;
+
+namespace Xml.Layout.Formatting
+{
+	/// <summary>
+	/// The visitor that paints laid-out areas on the current page: each node, as it is entered,
+	/// paints its background and borders through the background painter.
+	/// </summary>
+	internal class Renderer : ILayoutVisitor
+	{
+		private ILayoutVisitor next;
+		private BackgroundPainter painter;
+
+		public Renderer(PageBase area, FormattingState state)
+		{
+			painter = new BackgroundPainter(area, state);
+		}
+
+		public ILayoutVisitor Next
+		{
+			get { return next; }
+			set { next = value; }
+		}
+
+		public PageBase Area
+		{
+			get { return painter.Area; }
+		}
+
+		public void Enter(FlowNode node, DoublePoint origin)
+		{
+			node.ProcessAttributes(painter, origin);
+		}
+
+		public void Leave(FlowNode node, DoublePoint origin)
+		{
+		}
+
+		public void Complete(IXmlDocument document)
+		{
+		}
+	}
+}
