@@ -150,8 +150,9 @@ namespace App.Tests
 				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
 				+ "<fo:block background-color=\"#cccccc\" padding=\"5pt\"/></fo:static-content><fo:flow flow-name=\"xsl-region-body\">"
 				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
-				+ "<fo:block break-before=\"page\" background-color=\"#00ff00\" padding=\"100pt\"/>"
-				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/></fo:flow></fo:page-sequence></fo:root>");
+				+ "<fo:block break-before=\"page\" space-before=\"30pt\" background-color=\"#00ff00\" padding=\"100pt\"/>"
+				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/><fo:block keep-with-next=\"always\" background-color=\"red\" padding=\"40pt\"/>"
+				+ "<fo:block padding=\"60pt\"/></fo:flow></fo:page-sequence></fo:root>");
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
@@ -159,22 +160,24 @@ namespace App.Tests
 			string pdf = Path.GetTempFileName();
 			using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
 			{
-				Assert.Equal(3, document.Place(XmlSource.Create(path), new PageFactory(document, null)).Children.Count);
+				Assert.Equal(4, document.Place(XmlSource.Create(path), new PageFactory(document, null)).Children.Count);
 				document.Save(pdf);
 			}
 
-			string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 3 " + pdf);
-			Assert.Contains("Pages:           3", info);
-			Assert.Matches("Page +3 size: +300 x 400 pts", info);
+			string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 4 " + pdf);
+			Assert.Contains("Pages:           4", info);
+			Assert.Matches("Page +4 size: +300 x 400 pts", info);
 			string plain = pdf + ".qdf";
 			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
 			string text = File.ReadAllText(plain);
 			// The bordered block at the top of the body (y 350 down), the header band in the
-			// region-before, and the block after the page break on the next page.
+			// region-before, the block after the page break on the next page (its space before
+			// left out at the top), and the block kept with the next one on the last page.
 			Assert.Contains("1 1 0 rg\n20 306 260 44 re\nf", text);
 			Assert.Contains("1 0 0 rg\n20 348 260 2 re\nf", text);
 			Assert.Contains("0.8 0.8 0.8 rg\n20 370 260 10 re\nf", text);
 			Assert.Contains("0 1 0 rg\n20 150 260 200 re\nf", text);
+			Assert.Contains("1 0 0 rg\n20 270 260 80 re\nf", text);
 			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
 		}
 

@@ -111,6 +111,41 @@ namespace Xml.Layout.Blocks
 			return length;
 		}
 
+		/// <summary>
+		/// A keep of always or of a strength.
+		/// </summary>
+		private static bool Keeps(IXmlAttribute value)
+		{
+			return value != null && (value.Type == 1 || value is NumericAttribute);
+		}
+
+		/// <summary>
+		/// True unless the child keeps with the next block (or the next keeps with it) and the
+		/// next block's first area does not fit in the room left.
+		/// </summary>
+		private bool FitsWithNext(ContentContext context, ElementLayout at, FoElement child, double room, double width)
+		{
+			for(int index = at.Index + 1; index < element.Contents.Count; index++)
+			{
+				FoElement next = (FoElement)element.Contents[index];
+				IElementParser builder = next.Name.Handler as IElementParser;
+				if(builder == null || builder.IsInline(next))
+					continue;
+				if(!Keeps(child[FoNames.KeepWithNext]) && !Keeps(next[FoNames.KeepWithPrevious]) || BreaksPage(next[FoNames.BreakBefore]))
+					return true;
+				FlowNode node = builder.Assemble(next, this, context);
+				if(node == null)
+					return true;
+				ContentContext nextContext = new ContentContext(context.State);
+				nextContext.Width = width;
+				nextContext.Available = room;
+				nextContext.HasContent = true;
+				node.Format(nextContext, next.CreatePosition(nextContext, at));
+				return node.Box.BlockProgressionDimension <= room;
+			}
+			return true;
+		}
+
 		private static bool BreaksPage(IXmlAttribute value)
 		{
 			// page, even-page and odd-page.
@@ -123,7 +158,9 @@ namespace Xml.Layout.Blocks
 			FormattingState state = context.State;
 			children.Clear();
 			offsets.Clear();
-			usedSpaceBefore = at == null || at.Index == 0 && at.Content == null ? spaceBefore : 0;
+			// Space before is conditional: it is left out at the top of a region and where the
+			// area goes on from an earlier page.
+			usedSpaceBefore = context.HasContent && (at == null || at.Index == 0 && at.Content == null) ? spaceBefore : 0;
 			double width = context.Width;
 			double contentWidth = width - startIndent - endIndent - borders[StartSide] - borders[EndSide] - padding[StartSide] - padding[EndSide];
 			double top = usedSpaceBefore + borders[Before] + padding[Before];
@@ -159,14 +196,18 @@ namespace Xml.Layout.Blocks
 					at.Next(context);
 					continue;
 				}
-				BlockObject childPosition = fresh ? child.CreatePosition(context, at) : at.Content;
+				// The child is laid out from a copy of its position, kept only once the child is
+				// placed.
+				BlockObject childPosition = fresh ? child.CreatePosition(context, at) : at.Content.Clone(at);
 				ContentContext childContext = new ContentContext(state);
 				childContext.Width = contentWidth;
 				childContext.Available = context.Available - top - y - bottom;
 				childContext.HasContent = placed || context.HasContent;
 				FormatResult result = node.Format(childContext, childPosition);
 				double height = node.Box.BlockProgressionDimension;
-				if(height > childContext.Available && childContext.HasContent)
+				if(childContext.HasContent && (height > childContext.Available
+					|| result.Status != FormatStatus.Complete && Keeps(child[FoNames.KeepTogether])
+					|| result.Status == FormatStatus.Complete && !FitsWithNext(context, at, child, childContext.Available - height, contentWidth)))
 				{
 					// The child waits for the next page, from where it stood.
 					status = FormatStatus.Break;
