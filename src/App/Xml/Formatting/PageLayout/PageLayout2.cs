@@ -101,13 +101,13 @@ namespace App.Xml.Formatting.PageLayout
 				}
 				else if (pageSize != null)
 				{
-					width = new LengthValue(pageSize.Width, LengthValue.LengthKind.Millimeter);
-					height = new LengthValue(pageSize.Height, LengthValue.LengthKind.Millimeter);
+					width = new LengthValue(pageSize.Width, LengthValue.LengthKind.Point);
+					height = new LengthValue(pageSize.Height, LengthValue.LengthKind.Point);
 				}
 				else if (settings != null)
 				{
-					width = new LengthValue(settings.Page.Width, LengthValue.LengthKind.Millimeter);
-					height = new LengthValue(settings.Page.Height, LengthValue.LengthKind.Millimeter);
+					width = new LengthValue(settings.Page.Width, LengthValue.LengthKind.Point);
+					height = new LengthValue(settings.Page.Height, LengthValue.LengthKind.Point);
 				}
 				else
 				{
@@ -325,7 +325,7 @@ namespace App.Xml.Formatting.PageLayout
 						return presetLength;
 
 					// Settings must not be null here, or this throws.
-					length = new LengthValue(horizontal ? settings.Page.Width : settings.Page.Height, LengthValue.LengthKind.Millimeter);
+					length = new LengthValue(horizontal ? settings.Page.Width : settings.Page.Height, LengthValue.LengthKind.Point);
 					double settingsLength = length.Apply(holder, double.NaN).Measure();
 					if (!double.IsNaN(settingsLength) && settingsLength > 0d)
 						return settingsLength;
