@@ -182,6 +182,37 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void BreakToAnOddPageLeavesABlankPageOfTheBlankMaster()
+		{
+			string masters = "";
+			string[] names = { "odd", "even", "blank" };
+			for(int i = 0; i < names.Length; i++)
+				masters += "<fo:simple-page-master master-name=\"" + names[i] + "\" page-width=\"" + new int[] { 100, 150, 50 }[i] + "pt\" page-height=\"100pt\"><fo:region-body/></fo:simple-page-master>";
+			string path = Path.Combine(Path.GetTempPath(), "fo-input-blank.fo");
+			File.WriteAllText(path, Head + "><fo:layout-master-set>" + masters + "<fo:page-sequence-master master-name=\"m\"><fo:repeatable-page-master-alternatives>"
+				+ "<fo:conditional-page-master-reference master-reference=\"blank\" blank-or-not-blank=\"blank\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"odd\" odd-or-even=\"odd\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"even\" odd-or-even=\"even\"/>"
+				+ "</fo:repeatable-page-master-alternatives></fo:page-sequence-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"m\"><fo:flow flow-name=\"xsl-region-body\"><fo:block padding=\"10pt\"/>"
+				+ "<fo:block break-before=\"odd-page\" padding=\"10pt\"/></fo:flow></fo:page-sequence></fo:root>");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.GetTempFileName();
+			using(DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(path), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+			string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 3 " + pdf);
+			Assert.Contains("Pages:           3", info);
+			Assert.Matches("Page +1 size: +100 x 100 pts", info);
+			Assert.Matches("Page +2 size: +50 x 100 pts", info);
+			Assert.Matches("Page +3 size: +100 x 100 pts", info);
+		}
+
+		[Fact]
 		public void UnknownMasterGivesThePageOfTheSettingsAndAWarning()
 		{
 			string path = Path.Combine(Path.GetTempPath(), "fo-input-nomaster.fo");

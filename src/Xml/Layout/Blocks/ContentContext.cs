@@ -16,6 +16,7 @@ namespace Xml.Layout.Blocks
 		private double width;
 		private double available;
 		private bool hasContent;
+		private int requiredPage;
 
 		public ContentContext(FormattingState state)
 		{
@@ -43,6 +44,16 @@ namespace Xml.Layout.Blocks
 		{
 			get { return hasContent; }
 			set { hasContent = value; }
+		}
+
+		/// <summary>
+		/// After a forced page break, the page the content goes on on: 3 an even page, 4 an odd
+		/// page (the break-before and break-after codes), anything else the next page.
+		/// </summary>
+		public int RequiredPage
+		{
+			get { return requiredPage; }
+			set { requiredPage = value; }
 		}
 	}
 }

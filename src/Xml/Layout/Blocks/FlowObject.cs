@@ -186,6 +186,7 @@ namespace Xml.Layout.Blocks
 				bool fresh = at.Content == null;
 				if(fresh && BreaksPage(child[FoNames.BreakBefore]) && (placed || context.HasContent))
 				{
+					context.RequiredPage = child[FoNames.BreakBefore].Type;
 					status = FormatStatus.ForcedBreak;
 					break;
 				}
@@ -220,12 +221,14 @@ namespace Xml.Layout.Blocks
 				if(result.Status != FormatStatus.Complete)
 				{
 					at.SetContent(childPosition, child);
+					context.RequiredPage = childContext.RequiredPage;
 					status = result.Status;
 					break;
 				}
 				at.Next(context);
 				if(BreaksPage(child[FoNames.BreakAfter]) && at.IsValid())
 				{
+					context.RequiredPage = child[FoNames.BreakAfter].Type;
 					status = FormatStatus.ForcedBreak;
 					break;
 				}

@@ -124,9 +124,13 @@ namespace App.Xml.Formatting.PageLayout
 			ContentContext context = new ContentContext(this);
 			BlockObject position = flow == null ? null : flow.CreatePosition(context, null);
 			bool first = true;
+			int requiredPage = 0;
 			while(true)
 			{
-				if(!cursor.MoveNext(first, false, false, pageNumber % 2 == 1))
+				// A break to an odd or even page that lands on the other kind leaves a blank
+				// page between.
+				bool blank = requiredPage == 3 && pageNumber % 2 == 1 || requiredPage == 4 && pageNumber % 2 == 0;
+				if(!cursor.MoveNext(first, false, blank, pageNumber % 2 == 1))
 				{
 					Warn("The page-sequence-master has no page master for page " + pageNumber + ".", sequence);
 					return;
@@ -137,7 +141,15 @@ namespace App.Xml.Formatting.PageLayout
 				pages.Add(page.Page);
 				// The page's layout origin is its top-left corner.
 				DoublePoint origin = new DoublePoint(0, outer.Height);
-				bool done = flow == null || FormatRegion(flow, position, pageLayout, page, origin);
+				bool done = true;
+				if(blank)
+					done = false;
+				else if(flow != null)
+				{
+					ContentContext body = FormatRegion(flow, position, pageLayout, page, origin);
+					done = body == null;
+					requiredPage = body == null ? 0 : body.RequiredPage;
+				}
 				foreach(FoElement content in statics)
 					FormatRegion(content, content.CreatePosition(context, null), pageLayout, page, origin);
 				page.FinishPage(state);
@@ -149,10 +161,11 @@ namespace App.Xml.Formatting.PageLayout
 		}
 
 		/// <summary>
-		/// Lays the content out from position in the region its flow-name names and paints it;
-		/// true when it is laid out to its end (or has no region, which is reported).
+		/// Lays the content out from position in the region its flow-name names and paints it.
+		/// Null when it is laid out to its end (or has no region, which is reported); else the
+		/// context it stopped in.
 		/// </summary>
-		private bool FormatRegion(FoElement content, BlockObject position, PageLayout2 pageLayout, PageBase page, DoublePoint origin)
+		private ContentContext FormatRegion(FoElement content, BlockObject position, PageLayout2 pageLayout, PageBase page, DoublePoint origin)
 		{
 			MasterReference flowName = content[FoNames.FlowName] as MasterReference;
 			PageRegion region = pageLayout.GetRegion(flowName.Key);
@@ -160,7 +173,7 @@ namespace App.Xml.Formatting.PageLayout
 			if(region == null || builder == null)
 			{
 				Warn("No region is named " + flowName + "; its content is left out.", content);
-				return true;
+				return null;
 			}
 			FormattingContext area = region.RegionArea;
 			ContentContext context = new ContentContext(this);
@@ -169,7 +182,7 @@ namespace App.Xml.Formatting.PageLayout
 			FlowNode node = builder.Assemble(content, null, context);
 			FormatResult result = node.Format(context, position);
 			node.Process(new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top));
-			return result.Status == FormatStatus.Complete;
+			return result.Status == FormatStatus.Complete ? null : context;
 		}
 
 		public DocumentModel Document
