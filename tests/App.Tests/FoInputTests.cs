@@ -146,7 +146,7 @@ namespace App.Tests
 			string path = Path.Combine(Path.GetTempPath(), "fo-input-blocks.fo");
 			File.WriteAllText(path, Head + "><fo:layout-master-set>"
 				+ "<fo:simple-page-master master-name=\"p\" page-width=\"300pt\" page-height=\"400pt\" margin=\"20pt\">"
-				+ "<fo:region-body margin-top=\"30pt\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:region-body margin-top=\"30pt\" column-count=\"2\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
 				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
 				+ "<fo:block background-color=\"#cccccc\" padding=\"5pt\"/></fo:static-content><fo:flow flow-name=\"xsl-region-body\">"
 				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
@@ -179,6 +179,7 @@ namespace App.Tests
 			Assert.Contains("0 1 0 rg\n20 150 260 200 re\nf", text);
 			Assert.Contains("1 0 0 rg\n20 270 260 80 re\nf", text);
 			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
+			Assert.Contains("Column-count is not honoured", LogText(recorder));
 		}
 
 		[Fact]

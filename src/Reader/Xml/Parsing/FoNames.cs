@@ -142,6 +142,9 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName KeepTogether = Property("keep-together", new LengthParser(true, "auto", "auto", 0, "always", 1));
 		public static readonly QualifiedName Language = Property("language", new StringParser(true, "none", "none", 1));
 		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName WritingMode = Property("writing-mode", new KeywordParser(true, "lr-tb", "lr-tb", 1, "rl-tb", 2, "tb-rl", 3, "tb-lr", 4, "bt-lr", 5, "bt-rl", 6, "lr-bt", 7, "rl-bt", 8, "lr", 1, "rl", 2, "tb", 3));
+		public static readonly QualifiedName ReferenceOrientation = Property("reference-orientation", new LengthParser(true, "0"));
+		public static readonly QualifiedName ColumnCount = Property("column-count", new LengthParser(false, "1"));
 		public static readonly QualifiedName InitialPageNumber = Property("initial-page-number", new LengthParser(false, "auto", "auto", 1, "auto-odd", 2, "auto-even", 3));
 
 		/// <summary>

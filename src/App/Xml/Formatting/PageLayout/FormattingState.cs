@@ -175,6 +175,13 @@ namespace App.Xml.Formatting.PageLayout
 				Warn("No region is named " + flowName + "; its content is left out.", content);
 				return null;
 			}
+			FoElement source = region.SourceElement;
+			if(source[FoNames.WritingMode].Type != 1)
+				Warn("Writing mode " + source[FoNames.WritingMode] + " is not honoured; regions are laid out lr-tb.", source);
+			if(source[FoNames.ReferenceOrientation].Apply(null, 0).Measure() != 0)
+				Warn("Reference-orientation is not honoured; regions are laid out upright.", source);
+			if(source[FoNames.ColumnCount].Apply(null, 0).Measure() > 1)
+				Warn("Column-count is not honoured; the region is laid out in one column.", source);
 			FormattingContext area = region.RegionArea;
 			ContentContext context = new ContentContext(this);
 			context.Width = area.InlineProgressionDimension;
