@@ -152,7 +152,9 @@ namespace App.Tests
 				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
 				+ "<fo:block break-before=\"page\" space-before=\"30pt\" background-color=\"#00ff00\" padding=\"100pt\"/>"
 				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/><fo:block keep-with-next=\"always\" background-color=\"red\" padding=\"40pt\"/>"
-				+ "<fo:block padding=\"60pt\"/></fo:flow></fo:page-sequence></fo:root>");
+				+ "<fo:block padding=\"60pt\"/><fo:block background-image=\"fo-input-tile.png\" background-repeat=\"no-repeat\" padding=\"20pt\"/></fo:flow></fo:page-sequence></fo:root>");
+			using(System.Drawing.Bitmap tile = new System.Drawing.Bitmap(8, 8))
+				tile.Save(Path.Combine(Path.GetTempPath(), "fo-input-tile.png"), System.Drawing.Imaging.ImageFormat.Png);
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
@@ -178,6 +180,9 @@ namespace App.Tests
 			Assert.Contains("0.8 0.8 0.8 rg\n20 370 260 10 re\nf", text);
 			Assert.Contains("0 1 0 rg\n20 150 260 200 re\nf", text);
 			Assert.Contains("1 0 0 rg\n20 270 260 80 re\nf", text);
+			// The image beside the document, in the top-left corner of its block (an 8 pixel
+			// image at 96 dpi is 6 points).
+			Assert.Contains("6 0 0 6 20 144 cm\n/form0 Do", text);
 			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
 			Assert.Contains("Column-count is not honoured", LogText(recorder));
 		}

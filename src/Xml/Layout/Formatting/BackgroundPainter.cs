@@ -43,9 +43,8 @@ namespace Xml.Layout.Formatting {
 		}
 
 		/// <summary>
-		/// The fill is drawn before the image so the image lies on top. With no element or no
-		/// background colour attribute, nothing is drawn, because the colour stays transparent and
-		/// no image is loaded.
+		/// The fill is drawn before the image so the image lies on top. With no element, or one
+		/// that gives neither a background colour nor a background image, nothing is drawn.
 		/// </summary>
 		public void PaintBackground( DoublePoint origin, FormattingContext context, FoElement element ) {
 			IColor color = Reader.Drawing.Colors.RgbColor.Transparent;
@@ -53,14 +52,14 @@ namespace Xml.Layout.Formatting {
 			IXmlAttribute repeat = null;
 			IXmlAttribute horizontal = null;
 			IXmlAttribute vertical = null;
-			if ( element != null && element.Attributes != null && element.Attributes[ FoNames.BackgroundColor ] != null ) {
+			if ( element != null && element.Attributes != null && ( element.Attributes[ FoNames.BackgroundColor ] != null || element.Attributes[ FoNames.BackgroundImage ] != null ) ) {
 				ColorValue c = element[ FoNames.BackgroundColor ] as ColorValue;
 				if ( c != null ) {
 					color = new Reader.Drawing.Colors.RgbColor( c.R, c.G, c.B, c.A );
 				}
 				StringProperty imageSource = element[ FoNames.BackgroundImage ] as StringProperty;
 				if ( imageSource != null ) {
-					XmlSource d = XmlSource.Parse( imageSource.Value, null );
+					XmlSource d = XmlSource.Parse( imageSource.Value, imageReference );
 					if ( d != null ) {
 						d.Tag = element;
 						Image images = this.area.ContentElement.Parent.Document.Resources.LoadImage( d, state.Document );
@@ -150,12 +149,12 @@ namespace Xml.Layout.Formatting {
 						double aa = 0;
 						for ( int i = 0; i < l; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - y, bounds.X1 + x + aa + w, bounds.Y2 - y );
-							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+							area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							// A non-zero offset leaves a gap before the first tile, so tiles are
 							// mirrored to the left as well.
 							if ( x != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - y, bounds.X1 + x - aa + w, bounds.Y2 - y );
-								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+								area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							}
 							aa += w;
 						}
@@ -172,11 +171,11 @@ namespace Xml.Layout.Formatting {
 						double aa = 0;
 						for ( int i = 0; i < l; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h - aa - y, bounds.X1 + x + w, bounds.Y2 - aa - y );
-							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+							area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							// Same mirroring vertically, covering the area above the offset start.
 							if ( y != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x, bounds.Y2 - h + aa - y, bounds.X1 + x + w, bounds.Y2 + aa - y );
-								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+								area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							}
 							aa += h;
 						}
@@ -196,10 +195,10 @@ namespace Xml.Layout.Formatting {
 						double aa = 0;
 						for ( int i = 0; i < n; i ++ ) {
 							rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - y, bounds.X1 + x + aa + w, bounds.Y2 - y );
-							area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+							area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							if ( x != 0 ) {
 								rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - y, bounds.X1 + x - aa + w, bounds.Y2 - y );
-								area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+								area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 							}
 							// Rows are added only when the image is shorter than the box. The
 							// first row is drawn by the column loop, so each row loop starts one
@@ -209,10 +208,10 @@ namespace Xml.Layout.Formatting {
 								for ( int j = 0; j < k; j ++ ) {
 									bb += h;
 									rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h - bb - y, bounds.X1 + x + aa + w, bounds.Y2 - bb - y );
-									area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+									area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 									if ( y != 0 ) {
 										rect = new BoundingBox( bounds.X1 + x + aa, bounds.Y2 - h + bb - y, bounds.X1 + x + aa + w, bounds.Y2 + bb - y );
-										area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+										area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 									}
 								}
 								// Repeats the rows for the mirrored column to the left of the
@@ -221,10 +220,10 @@ namespace Xml.Layout.Formatting {
 								for ( int j = 0; j < k; j ++ ) {
 									bb += h;
 									rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h - bb - y, bounds.X1 + x - aa + w, bounds.Y2 - bb - y );
-									area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+									area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 									if ( y != 0 ) {
 										rect = new BoundingBox( bounds.X1 + x - aa, bounds.Y2 - h + bb - y, bounds.X1 + x - aa + w, bounds.Y2 + bb - y );
-										area.Page.AddPosition( baseRV, rect, area.ContentElement.Key );
+										area.Page.DrawForm( baseRV, rect, area.ContentElement.CurrentTransform );
 									}
 								}
 							}

@@ -19,6 +19,8 @@ namespace Xml.Layout.Formatting
 		public Renderer(PageBase area, FormattingState state)
 		{
 			painter = new BackgroundPainter(area, state);
+			// Relative image references resolve against the FO document.
+			painter.SetImageReference(state.Owner);
 		}
 
 		public ILayoutVisitor Next
