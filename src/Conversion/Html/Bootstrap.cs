@@ -15,6 +15,8 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
         }
     }
 }

@@ -83,11 +83,11 @@ namespace App.Drawing.Document.Loaders
 		public bool SupportsPreview {
 			get { return true; }
 		}
-		public System.Drawing.Image CreateThumbnail(App.Core.XmlSource container,
+		public App.Drawing.Document.Image CreateThumbnail(App.Core.XmlSource container,
 			DocumentModel model) {
 			// Any failure yields no thumbnail instead of an exception.
 			try {
-				System.IO.Stream wmf = Decompress(container.OpenStream(model.Location));
+				System.IO.Stream wmf = Decompress(container.OpenStream(model.Recorder));
 				return new App.Drawing.Document.Loaders.Images.PreviewImage(model, new App.Core.XmlSource.DocumentStream(
 					wmf, true, container.ParentSource, container.Text));
 			}

@@ -27,7 +27,7 @@ internal class nFFFF
 				App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Rendering.MathMlHandler());
 				return null;
 			case "g":
-				App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.DocumentFormatHandler());
+				App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
 				return null;
 			case "h":
 				App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());

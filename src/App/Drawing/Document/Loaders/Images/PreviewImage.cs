@@ -97,9 +97,19 @@ namespace App.Drawing.Document.Loaders.Images
 
                 public bool SupportsPreview { get { return true; } }
 
+                /// <summary>
+                /// Null when the data is no picture, so the registry goes on to the next loader.
+                /// </summary>
                 public Image CreateThumbnail( XmlSource source, DocumentModel document )
                 {
-                    return new PreviewImage( document, source );
+                    try
+                    {
+                        return new PreviewImage( document, source );
+                    }
+                    catch ( System.ArgumentException )
+                    {
+                        return null;
+                    }
                 }
 
                 public IDictionary Metadata { get { return metadata; } }

@@ -1,0 +1,162 @@
+using System;
+using System.Collections;
+using System.Drawing;
+using System.Drawing.Imaging;
+using System.IO;
+using System.IO.Compression;
+using System.Text;
+using App.Core;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
+using App.Drawing.Document.Loaders.Images;
+using Drawing.Document.Pdf;
+using Reader.Drawing;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// Images loaded through the registry as Bootstrap fills it, and drawn on a PDF page as the
+	/// layout code places them.
+	/// </summary>
+	public class ImageLoaderTests
+	{
+		static string dir = Path.Combine(Path.GetTempPath(), "imageloader-" + Guid.NewGuid().ToString("N"));
+
+		static ImageLoaderTests()
+		{
+			Directory.CreateDirectory(dir);
+		}
+
+		/// <summary>
+		/// Loads each file and draws it at its own size down the page; returns the PDF path.
+		/// </summary>
+		static string DrawImages(ArrayList warnings, out ArrayList images, params string[] files)
+		{
+			global::Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			Recorder recorder = new Recorder();
+			recorder.Warnings.ReportAdded += delegate(string message, string source, string data, double level) { warnings.Add(message); };
+			DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions());
+			PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
+			object page = pages.BeginPage(null);
+			DrawingContext c = pages.ContentElement;
+			images = new ArrayList();
+			double top = 800;
+			foreach (string file in files)
+			{
+				App.Drawing.Document.Image image = ImageLoaderRegistry.Instance.LoadImage(XmlSource.Create(file), document);
+				images.Add(image);
+				App.Drawing.Document.Image.Page first = image[0];
+				double w = first.Origin.Width, h = first.Origin.Height;
+				c.Save().Concat(new AffineTransform(1, 0, 0, -1, 50, top));
+				first.Paint(c.Parent, new BoundingBox(0, 0, w, h), c, recorder);
+				c.Restore();
+				top -= h + 20;
+			}
+			pages.FinishPage(page);
+			string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".pdf");
+			document.Save(path);
+			return path;
+		}
+
+		static void WriteInt(Stream s, int value)
+		{
+			s.Write(BitConverter.GetBytes(value), 0, 4);
+		}
+
+		/// <summary>
+		/// A DOS-EPS file: the 30-byte binary header, the PostScript section and a TIFF preview.
+		/// </summary>
+		internal static string DosEps()
+		{
+			byte[] ps = Encoding.ASCII.GetBytes("%!PS-Adobe-3.0 EPSF-3.0\n%%BoundingBox: 0 0 144 72\n%%EndComments\n0 0 1 setrgbcolor 0 0 144 72 rectfill\n");
+			MemoryStream tiff = new MemoryStream();
+			using (Bitmap bitmap = new Bitmap(40, 20))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+					g.Clear(Color.Blue);
+				bitmap.Save(tiff, ImageFormat.Tiff);
+			}
+			string path = Path.Combine(dir, "preview.eps");
+			using (FileStream fs = File.Create(path))
+			{
+				fs.Write(new byte[] { 0xC5, 0xD0, 0xD3, 0xC6 }, 0, 4);
+				WriteInt(fs, 30);
+				WriteInt(fs, ps.Length);
+				WriteInt(fs, 0);
+				WriteInt(fs, 0);
+				WriteInt(fs, 30 + ps.Length);
+				WriteInt(fs, (int)tiff.Length);
+				fs.Write(new byte[] { 0xFF, 0xFF }, 0, 2);
+				fs.Write(ps, 0, ps.Length);
+				tiff.WriteTo(fs);
+			}
+			return path;
+		}
+
+		/// <summary>
+		/// A placeable WMF of 2 by 1 inches (96 units an inch), a green rectangle, gzip-compressed.
+		/// </summary>
+		internal static string Wmz()
+		{
+			short[] words = {
+				// placeable header: key, handle, box 0 0 192 96, 96 units an inch, reserved, checksum
+				unchecked((short)0xCDD7), unchecked((short)0x9AC6), 0, 0, 0, 192, 96, 96, 0, 0, 0,
+				// header: type, size, version, file size (words), objects, largest record, members
+				1, 9, 0x300, 28, 0, 1, 7, 0, 0,
+				7, 0, 0x02FC, 0, unchecked((short)0xFF00), 0, 0,
+				4, 0, 0x012D, 0,
+				7, 0, 0x041B, 96, 192, 0, 0,
+				3, 0, 0 };
+			short sum = 0;
+			for (int i = 0; i < 10; i++)
+				sum ^= words[i];
+			words[10] = sum;
+			string path = Path.Combine(dir, "picture.wmz");
+			using (FileStream fs = File.Create(path))
+			using (GZipStream gz = new GZipStream(fs, CompressionMode.Compress))
+				foreach (short w in words)
+					gz.Write(BitConverter.GetBytes(w), 0, 2);
+			return path;
+		}
+
+		[Fact]
+		public void DosEpsIsDrawnByItsTiffPreviewAtItsBoundingBox()
+		{
+			ArrayList warnings = new ArrayList(), images;
+			string pdf = DrawImages(warnings, out images, DosEps());
+			Assert.IsType<PreviewImage>(images[0]);
+			Assert.Equal(144, ((App.Drawing.Document.Image)images[0])[0].Origin.Width);
+			Assert.Equal(72, ((App.Drawing.Document.Image)images[0])[0].Origin.Height);
+			string list = PdfOutputTests.Run("pdfimages", "-list " + pdf);
+			Assert.Matches("\\s40\\s+20\\s+rgb", list);
+			Assert.Empty(warnings);
+		}
+
+		[Fact]
+		public void WmzIsUnpackedAndDrawn()
+		{
+			ArrayList warnings = new ArrayList(), images;
+			string pdf = DrawImages(warnings, out images, Wmz());
+			Assert.IsType<PreviewImage>(images[0]);
+			Assert.Equal(144, Math.Round(((App.Drawing.Document.Image)images[0])[0].Origin.Width));
+			Assert.Contains("image", PdfOutputTests.Run("pdfimages", "-list " + pdf));
+			Assert.Empty(warnings);
+		}
+
+		[Fact]
+		public void PostScriptWithoutPreviewAndMissingFileGivePlaceholderAndWarning()
+		{
+			string ps = Path.Combine(dir, "plain.ps");
+			File.WriteAllText(ps, "%!PS-Adobe-3.0\n%%BoundingBox: 0 0 100 100\n%%EndComments\nshowpage\n");
+			ArrayList warnings = new ArrayList(), images;
+			DrawImages(warnings, out images, ps, Path.Combine(dir, "missing.png"));
+			Assert.IsType<PlaceholderImage>(images[0]);
+			Assert.IsType<PlaceholderImage>(images[1]);
+			Assert.Contains("Cannot open image. File is incorrect or has unsupported format.", (string[])warnings.ToArray(typeof(string)));
+			Assert.Contains("File missing.png not found.", (string[])warnings.ToArray(typeof(string)));
+		}
+	}
+}
