@@ -17,7 +17,7 @@ namespace App.Tests
 {
 	/// <summary>
 	/// Images loaded through the registry as Bootstrap fills it, and drawn on a PDF page as the
-	/// layout code places them.
+	/// layout code places them (BackgroundPainter: a box in page coordinates, y up).
 	/// </summary>
 	public class ImageLoaderTests
 	{
@@ -50,9 +50,7 @@ namespace App.Tests
 				images.Add(image);
 				App.Drawing.Document.Image.Page first = image[0];
 				double w = first.Origin.Width, h = first.Origin.Height;
-				c.Save().Concat(new AffineTransform(1, 0, 0, -1, 50, top));
-				first.Paint(c.Parent, new BoundingBox(0, 0, w, h), c, recorder);
-				c.Restore();
+				first.Paint(c.Parent, new BoundingBox(50, top - h, 50 + w, top), c, recorder);
 				top -= h + 20;
 			}
 			pages.FinishPage(page);
@@ -76,7 +74,10 @@ namespace App.Tests
 			using (Bitmap bitmap = new Bitmap(40, 20))
 			{
 				using (Graphics g = Graphics.FromImage(bitmap))
+				{
 					g.Clear(Color.Blue);
+					g.FillRectangle(Brushes.Red, 0, 0, 40, 10);
+				}
 				bitmap.Save(tiff, ImageFormat.Tiff);
 			}
 			string path = Path.Combine(dir, "preview.eps");
