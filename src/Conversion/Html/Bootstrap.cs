@@ -15,6 +15,9 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
+            // The loader nFFFF.Invoke("b") registers, until nFFFF itself is in the build.
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
+            // The loaders of nFFFF.Invoke("g") and ("h").
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
         }
