@@ -123,6 +123,56 @@ namespace App.Tests
 			return path;
 		}
 
+		/// <summary>
+		/// A group of 300 by 200 points with a coordinate space of 3000 by 2000: a rect, an oval,
+		/// a shape of a shape type whose adjust value its path reads, a path with fill and stroke
+		/// colours, and a group with its own coordinate space.
+		/// </summary>
+		internal static string Vml()
+		{
+			string path = Path.Combine(dir, "drawing.vml");
+			File.WriteAllText(path, @"<v:group xmlns:v=""urn:schemas-microsoft-com:vml"" style=""width:300pt;height:200pt"" coordsize=""3000,2000"">
+  <v:rect style=""position:absolute;left:100;top:100;width:800;height:600"" fillcolor=""red"" strokecolor=""blue"" strokeweight=""2pt""/>
+  <v:oval style=""position:absolute;left:1000;top:100;width:800;height:600"" fillcolor=""#00ff00"" stroked=""f""/>
+  <v:shapetype id=""tri"" coordsize=""21600,21600"" adj=""10800"" path=""m@0,0l21600,21600,0,21600xe"">
+    <v:formulas><v:f eqn=""val #0""/></v:formulas>
+  </v:shapetype>
+  <v:shape type=""#tri"" adj=""21600"" style=""position:absolute;left:1900;top:100;width:1000;height:800"" fillcolor=""yellow""/>
+  <v:shape path=""m0,0l1000,500,0,1000xe"" style=""position:absolute;left:100;top:1000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt""/>
+  <v:group style=""position:absolute;left:1000;top:1000;width:1000;height:900"" coordsize=""100,100"">
+    <v:rect style=""position:absolute;left:0;top:0;width:50;height:50"" fillcolor=""aqua"" stroked=""f""/>
+    <v:rect style=""position:absolute;left:50;top:50;width:50;height:50"" fillcolor=""black"" stroked=""f""/>
+  </v:group>
+</v:group>");
+			return path;
+		}
+
+		[Fact]
+		public void VmlShapesAreDrawnInTheirColours()
+		{
+			ArrayList warnings = new ArrayList(), images;
+			string pdf = DrawImages(warnings, out images, Vml());
+			Assert.Equal("VmlDocumentImage", images[0].GetType().Name);
+			Assert.Equal(300, ((App.Drawing.Document.Image)images[0])[0].Origin.Width);
+			Assert.Equal(200, ((App.Drawing.Document.Image)images[0])[0].Origin.Height);
+			Assert.Empty(warnings);
+			string png = pdf + "-page";
+			PdfOutputTests.Run("pdftoppm", "-r 72 -png -singlefile " + pdf + " " + png);
+			using (Bitmap page = new Bitmap(png + ".png"))
+			{
+				// The drawing's top left corner is at 50, 42 from the page's top left.
+				Assert.Equal(Color.FromArgb(255, 0, 0), page.GetPixel(100, 82));
+				Assert.Equal(Color.FromArgb(0, 0, 255), page.GetPixel(60, 82));
+				Assert.Equal(Color.FromArgb(0, 255, 0), page.GetPixel(190, 82));
+				// The adjust value puts the triangle's tip over its right corner.
+				Assert.Equal(Color.FromArgb(255, 255, 0), page.GetPixel(330, 122));
+				Assert.Equal(Color.FromArgb(255, 255, 255), page.GetPixel(250, 62));
+				Assert.Equal(Color.FromArgb(255, 0, 255), page.GetPixel(80, 182));
+				Assert.Equal(Color.FromArgb(0, 255, 255), page.GetPixel(175, 164));
+				Assert.Equal(Color.FromArgb(0, 0, 0), page.GetPixel(225, 209));
+			}
+		}
+
 		[Fact]
 		public void DosEpsIsDrawnByItsTiffPreviewAtItsBoundingBox()
 		{

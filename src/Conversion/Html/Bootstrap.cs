@@ -20,6 +20,7 @@ namespace Conversion.Html
             // The loaders of nFFFF.Invoke("g") and ("h").
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Drawing.Document.Vml.VmlFormatHandler());
         }
     }
 }

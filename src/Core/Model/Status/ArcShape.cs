@@ -10,24 +10,23 @@ namespace Core.Model.Status
 		{
 			base.Bind();
 			if (Attributes.Contains(AttributeNames.Start))
-				start = ((LengthValue) Attributes[AttributeNames.Start]).Value;
+				start = ((ExpressionEvaluator) Attributes[AttributeNames.Start]).Value;
 			if (Attributes.Contains(AttributeNames.End))
-				end = ((LengthValue) Attributes[AttributeNames.End]).Value;
+				end = ((ExpressionEvaluator) Attributes[AttributeNames.End]).Value;
 		}
 
 		private double start = 0;
 		private double end = 90;
-		public ArcShape(AttributeName name, ElementNode parent, ParseContext context):base(name, parent, context)
+		public ArcShape(ElementDefinition name, StyleTarget parent, AttributeParser context):base(name, parent, context)
 		{
 		}
 
-		public override void BuildPath()
+		public override void PrepareLayer()
 		{
 			ArrayList arg = new ArrayList();
-			// Angles are turned into radians in place, so calling BuildPath twice without a new
-			// Bind converts them again.
-			start = start/180*Math.PI;
-			end = end/180*Math.PI;
+			// The angles in radians; the fields keep their degrees for the next render.
+			double start = this.start/180*Math.PI;
+			double end = this.end/180*Math.PI;
 			// tmp and tmp2 come from the smaller and larger angle, so swapped start and end give
 			// the same pair of arc points.
 			double tmp = -Math.Min(start - Math.PI/2, end - Math.PI/2)+Math.PI;

@@ -8,6 +8,6 @@ namespace Core.Model.Status
         private GuideList() : base() 
         {
         }
-        public GuideList(AttributeName name, ElementNode node, ParseContext context) : base(name, node, context) { }
+        public GuideList(ElementDefinition name, StyleTarget node, AttributeParser context) : base(name, node, context) { }
     }
 }

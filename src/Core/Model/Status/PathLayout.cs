@@ -4,7 +4,7 @@ namespace Core.Model.Status
 {
     internal class PathLayout : PathShapeBase
     {
-        public PathLayout(AttributeName attributeName, ElementNode elementNode, ParseContext parseContext)
+        public PathLayout(ElementDefinition attributeName, StyleTarget elementNode, AttributeParser parseContext)
             : base(attributeName, elementNode, parseContext)
         {
         }
@@ -17,8 +17,8 @@ namespace Core.Model.Status
         {
             System.Collections.ArrayList temp = new ArrayList();
 
-            double _Breite = Size.GetWidth();
-            double _Hoehe = Size.GetHeight();
+            double _Breite = Size.MeasureX();
+            double _Hoehe = Size.MeasureY();
 
             // Figur zusammen stellen
             temp.Add(new PathSegment(new Coordinate(0.0), PathCommand.MoveTo));
@@ -42,7 +42,7 @@ namespace Core.Model.Status
             temp.Add(new PathSegment(null, PathCommand.End));
 
             // assign
-            Path.Value = new VmlPath(temp);
+            Path.Data = new VmlPath(temp);
         }
     }
 } // ns

@@ -2,7 +2,7 @@ namespace Core.Model.Status {
     class PathShapeBase : PresetShape {
         public virtual void PrepareLayer() {
         }
-        public PathShapeBase(AttributeName name, ElementNode node, ParseContext context) : base(name, node, context) {
+        public PathShapeBase(ElementDefinition name, StyleTarget node, AttributeParser context) : base(name, node, context) {
         }
         public override void Render(App.Drawing.Document.DrawingContext drawingContext) {
             // Runs before base drawing so overriding shapes can set up their layer first.

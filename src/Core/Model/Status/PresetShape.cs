@@ -7,10 +7,11 @@ using Reader.Drawing;
 using App.Core;
 using App.Drawing.Document;
 using Vml.Drawing;
+using Publishing;
 
 namespace Core.Model.Status
 {
-	internal class PresetShape : DrawingElement, IShapeContext
+	internal class PresetShape : DrawingElement, IMeasureContext
 	{
 		public const int Val = 2;
 		public const int Sum = 3;
@@ -35,23 +36,23 @@ namespace Core.Model.Status
 		private ArrayList adjustValues;
 		private CoordinatePair size;
 		private CoordinatePair offset;
-		internal LengthValue LeftLength;
-		internal LengthValue TopLength;
+		internal ExpressionEvaluator LeftLength;
+		internal ExpressionEvaluator TopLength;
 		internal bool Filled;
 		internal bool Stroked;
-		internal LengthValue PointX;
-		internal LengthValue PointY;
-		internal LengthValue InsetLength;
+		internal ExpressionEvaluator PointX;
+		internal ExpressionEvaluator PointY;
+		internal ExpressionEvaluator InsetLength;
 		private PresetShape template;
 		private PageOptions2 artwork;
 		private double scale;
 
-		public static readonly Handlers.ParseHandler AdjustHandler;
-		public static readonly Handlers.ParseHandler PositionHandler;
-		public static readonly Handlers.ParseHandler SizeHandler;
-		public static readonly Handlers.ParseHandler StrokedHandler;
-		public static readonly Handlers.ParseHandler FilledHandler;
-		public static readonly Handlers.ParseHandler GuideHandler;
+		public static readonly ParserBase.ParseHandler AdjustHandler;
+		public static readonly ParserBase.ParseHandler PositionHandler;
+		public static readonly ParserBase.ParseHandler SizeHandler;
+		public static readonly ParserBase.ParseHandler StrokedHandler;
+		public static readonly ParserBase.ParseHandler FilledHandler;
+		public static readonly ParserBase.ParseHandler GuideHandler;
 
 		private PathStyle path;
 		private FillStyle fill;
@@ -67,13 +68,13 @@ namespace Core.Model.Status
 
 		static PresetShape()
 		{
-			AdjustHandler = new Handlers.ParseHandler(ParseAdjust);
-			PositionHandler = new Handlers.ParseHandler(ParsePosition);
-			SizeHandler = new Handlers.ParseHandler(ParseSize);
-			StrokedHandler = new Handlers.ParseHandler(ParseStrokedFlag);
-			FilledHandler = new Handlers.ParseHandler(ParseFilledFlag);
-			GuideHandler = new Handlers.ParseHandler(ParseGuide);
-			functionNames = new KeywordTable(Ellipse, KeywordTable.DefaultFlags);
+			AdjustHandler = new ParserBase.ParseHandler(ParseAdjust);
+			PositionHandler = new ParserBase.ParseHandler(ParsePosition);
+			SizeHandler = new ParserBase.ParseHandler(ParseSize);
+			StrokedHandler = new ParserBase.ParseHandler(ParseStrokedFlag);
+			FilledHandler = new ParserBase.ParseHandler(ParseFilledFlag);
+			GuideHandler = new ParserBase.ParseHandler(ParseGuide);
+			functionNames = new KeywordTable(Ellipse);
 			functionNames.Add("val", Val);
 			functionNames.Add("sum", Sum);
 			functionNames.Add("product", Product);
@@ -101,16 +102,16 @@ namespace Core.Model.Status
 		public double DefaultWidth = 100d;
 		public double DefaultHeight = 100d;
 
-		public PresetShape(AttributeName name, ElementNode parent, ParseContext context) : base(name, parent, context)
+		public PresetShape(ElementDefinition name, StyleTarget parent, AttributeParser context) : base(name, parent, context)
 		{
-			LeftLength = new LengthValue(0d, LengthUnit.None);
-			TopLength = new LengthValue(0d, LengthUnit.None);
+			LeftLength = new ExpressionEvaluator(0d, LengthUnit.None);
+			TopLength = new ExpressionEvaluator(0d, LengthUnit.None);
 			Filled = true;
 			Stroked = true;
-			PointX = new LengthValue(0d, LengthUnit.None);
-			PointY = new LengthValue(0d, LengthUnit.None);
+			PointX = new ExpressionEvaluator(0d, LengthUnit.None);
+			PointY = new ExpressionEvaluator(0d, LengthUnit.None);
 			Adjust = new ArrayList();
-			InsetLength = new LengthValue(0.75, LengthUnit.Point);
+			InsetLength = new ExpressionEvaluator(0.75, LengthUnit.Point);
 		}
 
 		public PresetShape()
@@ -135,9 +136,9 @@ namespace Core.Model.Status
 			}
 			// The rotated corners are re-boxed, so for a nonzero angle the result is the
 			// axis-aligned box around the turned shape and can be larger than the input.
-			bounds.CopyFrom(rotation.Transform(new BoundsTransform(bounds)).GetBounds());
+			bounds.CopyFrom(rotation.Transform(new BoundsTransform(bounds)).Bounds);
 			// Defaults change only for a positive extent; they feed the point-to-None factor in
-			// GetConversionFactor.
+			// GetFactor.
 			if (bounds.Width > 0d)
 			{
 				DefaultWidth = bounds.Width;
@@ -148,7 +149,7 @@ namespace Core.Model.Status
 			}
 		}
 
-		private static void ParseAdjust(ParseToken token, ParseContext context, ElementNode node)
+		private static void ParseAdjust(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			PresetShape shape;
 			int pos = 0;
@@ -158,18 +159,18 @@ namespace Core.Model.Status
 			{
 				node = node.Parent;
 			}
-			CssString text = token.Value;
+			CssString text = token.CurrentValue;
 			ArrayList values = new ArrayList();
 			bool first = true;
 			// Reads one value before the first comma test, so "5" gives one entry and "5,,7" gives
 			// three, with the empty slot stored as unitless zero.
-			while (first || text.Skip(',', ref pos))
+			while (first || text.SkipChar(',', ref pos))
 			{
 				first = false;
-				LengthValue value = LengthParser.ParseLength(token.Value, ref pos);
+				ExpressionEvaluator value = CssParser.ParseLength(token.CurrentValue, ref pos);
 				if (value == null)
 				{
-					value = new LengthValue(0d, LengthUnit.None);
+					value = new ExpressionEvaluator(0d, LengthUnit.None);
 				}
 				values.Add(value);
 			}
@@ -177,7 +178,7 @@ namespace Core.Model.Status
 			// the shape keeps its earlier adjust values.
 			if (pos != text.Length)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
 			// Reachable only if the loop added nothing; a null list makes the Adjust getter fall
@@ -190,81 +191,81 @@ namespace Core.Model.Status
 			shape.Adjust = values;
 			// The attribute is stored on the node the token came from, which may be a child of the
 			// shape that received the values.
-			node.Attributes.Add(token.Name, new AdjustList(shape.Adjust));
+			node.Attributes.Add(token.CurrentName, new AdjustList(shape.Adjust));
 		}
 
-		private static void ParsePosition(ParseToken token, ParseContext context, ElementNode node)
+		private static void ParsePosition(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			int pos = 0;
 			PresetShape shape = node as PresetShape;
 			// Left and top are parsed from the same position, so the second length starts where
 			// the first ended, as in "10pt 20pt".
-			shape.LeftLength = LengthParser.ParseLength(token.Value, ref pos);
+			shape.LeftLength = CssParser.ParseLength(token.CurrentValue, ref pos);
 			if (shape.LeftLength == null)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
-			shape.TopLength = LengthParser.ParseLength(token.Value, ref pos);
+			shape.TopLength = CssParser.ParseLength(token.CurrentValue, ref pos);
 			if (shape.TopLength == null)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
-			node.Attributes.Add(token.Name, new CoordinatePair(shape.LeftLength, shape.TopLength));
+			node.Attributes.Add(token.CurrentName, new CoordinatePair(shape.LeftLength, shape.TopLength));
 		}
 
-		private static void ParseSize(ParseToken token, ParseContext context, ElementNode node)
+		private static void ParseSize(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			int pos = 0;
 			// Unlike ParsePosition, the shape field is left untouched when the pair is invalid.
-			CoordinatePair pair = CoordinatePair.ParsePair(token.Value, ref pos);
+			CoordinatePair pair = CoordinatePair.ParsePair(token.CurrentValue, ref pos);
 			if (pair == null)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
 			((PresetShape)node).size = pair;
-			node.Attributes.Add(token.Name, pair);
+			node.Attributes.Add(token.CurrentName, pair);
 		}
 
-		private static void ParseStrokedFlag(ParseToken token, ParseContext context, ElementNode node)
+		private static void ParseStrokedFlag(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			int pos = 0;
 			// The out argument writes the flag straight into the shape even before the result is
 			// checked.
-			if (BooleanLookup.Parse(token.Value, ref pos, out ((PresetShape)node).Stroked))
+			if (BooleanLookup.Parse(token.CurrentValue, ref pos, out ((PresetShape)node).Stroked))
 			{
 				if (((PresetShape)node).Stroked)
 				{
 					// The 2/3 ids pair with the "true"/"false" text; keep them matched with
 					// ParseFilledFlag.
-					node.Attributes.Add(token.Name, new BoolToken(2, "true"));
+					node.Attributes.Add(token.CurrentName, new KeywordValue(2, "true"));
 					return;
 				}
-				node.Attributes.Add(token.Name, new BoolToken(3, "false"));
+				node.Attributes.Add(token.CurrentName, new KeywordValue(3, "false"));
 				return;
 			}
-			ParseContext.ReportInvalidValue(token, context, node);
+			AttributeParser.ReportInvalidValue(token, context, node);
 		}
 
-		public static void ParseFilledFlag(ParseToken token, ParseContext context, ElementNode node)
+		public static void ParseFilledFlag(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			int pos = 0;
-			if (BooleanLookup.Parse(token.Value, ref pos, out ((PresetShape)node).Filled))
+			if (BooleanLookup.Parse(token.CurrentValue, ref pos, out ((PresetShape)node).Filled))
 			{
 				if (((PresetShape)node).Filled)
 				{
-					node.Attributes.Add(token.Name, new BoolToken(2, "true"));
+					node.Attributes.Add(token.CurrentName, new KeywordValue(2, "true"));
 					return;
 				}
-				node.Attributes.Add(token.Name, new BoolToken(3, "false"));
+				node.Attributes.Add(token.CurrentName, new KeywordValue(3, "false"));
 				return;
 			}
-			ParseContext.ReportInvalidValue(token, context, node);
+			AttributeParser.ReportInvalidValue(token, context, node);
 		}
 
-		private static PresetShape FindOwner(ElementNode node)
+		private static PresetShape FindOwner(StyleTarget node)
 		{
 			PresetShape shape;
 			while ((shape = node as PresetShape) == null)
@@ -274,39 +275,39 @@ namespace Core.Model.Status
 			return shape;
 		}
 
-		private static void ParseGuide(ParseToken token, ParseContext context, ElementNode node)
+		private static void ParseGuide(XmlTokenReader token, AttributeParser context, StyleTarget node)
 		{
 			int pos = 0;
 			PresetShape shape = FindOwner(node);
-			shape.PointX = LengthParser.ParseLength(token.Value, ref pos);
+			shape.PointX = CssParser.ParseLength(token.CurrentValue, ref pos);
 			if (shape.PointX == null)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
-			shape.PointY = LengthParser.ParseLength(token.Value, ref pos);
+			shape.PointY = CssParser.ParseLength(token.CurrentValue, ref pos);
 			if (shape.PointY == null)
 			{
-				ParseContext.ReportInvalidValue(token, context, node);
+				AttributeParser.ReportInvalidValue(token, context, node);
 				return;
 			}
-			shape.Attributes.Add(token.Name, new CoordinatePair(shape.PointX, shape.PointY));
+			shape.Attributes.Add(token.CurrentName, new CoordinatePair(shape.PointX, shape.PointY));
 		}
 
-		public static void ParseInset(XmlReader reader, ParseContext context, ElementNode node, AttributeName name)
+		public static void ParseInset(XmlReader reader, AttributeParser context, StyleTarget node, ElementDefinition name)
 		{
 			int pos = 0;
-			LengthValue inset = LengthParser.ParseLength((CssString)reader.Value, ref pos);
+			ExpressionEvaluator inset = CssParser.ParseLength((CssString)reader.Value, ref pos);
 			if (inset == null)
 			{
-				ParseContext.ReportInvalidValue(reader.Value, name, reader);
+				context.Warn("Invalid value of attribute '" + name + "':", reader.Value);
 				return;
 			}
 			(node as PresetShape).InsetLength = inset;
 			node.Attributes.Add(name, inset);
 		}
 
-		public static PresetShape FindShape(ElementNode node)
+		public static PresetShape FindShape(StyleTarget node)
 		{
 			PresetShape shape = null;
 			// Unlike FindOwner, this stops at the root and returns null when no PresetShape
@@ -334,11 +335,11 @@ namespace Core.Model.Status
 		public void Add(CssString formula)
 		{
 			int pos = 0;
-			StringBuilder name = LengthParser.ParseIdentifier(formula, ref pos);
+			StringBuilder name = CssParser.ParseIdentifier(formula, ref pos);
 			int function;
 			// Id 0 means the name is not in functionNames, and such a formula is dropped without a
 			// report.
-			if ((function = functionNames.Lookup(name, 0, name.Length).Id) == 0)
+			if ((function = functionNames.Lookup(name, 0, name.Length).Code) == 0)
 			{
 				return;
 			}
@@ -436,7 +437,7 @@ namespace Core.Model.Status
 				}
 				// The first ancestor named Group is cached; a shape outside any group keeps
 				// searching on every call and yields null.
-				for (ElementNode node = Parent; node != null; node = node.Parent)
+				for (StyleTarget node = Parent; node != null; node = node.Parent)
 				{
 					if (ReferenceEquals(node.Name, AttributeNames.Group))
 					{
@@ -612,7 +613,7 @@ namespace Core.Model.Status
 			// style elements, which replace the defaults made above.
 			foreach (DictionaryEntry entry in Attributes)
 			{
-				switch (((AttributeName)entry.Key).Id)
+				switch (((ElementDefinition)entry.Key).Id)
 				{
 					case 106:
 						identifier = (ShapeIdentifier)entry.Value;
@@ -684,7 +685,7 @@ namespace Core.Model.Status
 			}
 			foreach (DictionaryEntry entry in Attributes)
 			{
-				switch (((AttributeName)entry.Key).Id)
+				switch (((ElementDefinition)entry.Key).Id)
 				{
 					case 106:
 						identifier = (ShapeIdentifier)entry.Value;
@@ -730,9 +731,9 @@ namespace Core.Model.Status
 		{
 			get
 			{
-				if (Style.GetValue(AttributeNames.Left) != null && ((LengthValue)Style.GetValue(AttributeNames.Left)).Unit == LengthUnit.None)
+				if (Style.GetValue(AttributeNames.Left) != null && ((ILengthValue)Style.GetValue(AttributeNames.Left)).Unit == LengthUnit.None)
 				{
-					return ((LengthValue)Style.GetValue(AttributeNames.Left)).Value;
+					return ((ILengthValue)Style.GetValue(AttributeNames.Left)).Number;
 				}
 				return double.NaN;
 			}
@@ -742,9 +743,9 @@ namespace Core.Model.Status
 		{
 			get
 			{
-				if (Style.GetValue(AttributeNames.Top) != null && ((LengthValue)Style.GetValue(AttributeNames.Top)).Unit == LengthUnit.None)
+				if (Style.GetValue(AttributeNames.Top) != null && ((ILengthValue)Style.GetValue(AttributeNames.Top)).Unit == LengthUnit.None)
 				{
-					return ((LengthValue)Style.GetValue(AttributeNames.Top)).Value;
+					return ((ILengthValue)Style.GetValue(AttributeNames.Top)).Number;
 				}
 				return double.NaN;
 			}
@@ -756,9 +757,9 @@ namespace Core.Model.Status
 			{
 				// Width and height are used only when unitless and the group is not default;
 				// otherwise NaN makes ComputeBounds fall back to the group's box.
-				if (Style.GetValue(AttributeNames.Width) != null && ((LengthValue)Style.GetValue(AttributeNames.Width)).Unit == LengthUnit.None && !GroupParent.Default)
+				if (Style.GetValue(AttributeNames.Width) != null && ((ILengthValue)Style.GetValue(AttributeNames.Width)).Unit == LengthUnit.None && !GroupParent.Default)
 				{
-					return ((LengthValue)Style.GetValue(AttributeNames.Width)).Value;
+					return ((ILengthValue)Style.GetValue(AttributeNames.Width)).Number;
 				}
 				return double.NaN;
 			}
@@ -768,9 +769,9 @@ namespace Core.Model.Status
 		{
 			get
 			{
-				if (Style.GetValue(AttributeNames.Height) != null && ((LengthValue)Style.GetValue(AttributeNames.Height)).Unit == LengthUnit.None && !GroupParent.Default)
+				if (Style.GetValue(AttributeNames.Height) != null && ((ILengthValue)Style.GetValue(AttributeNames.Height)).Unit == LengthUnit.None && !GroupParent.Default)
 				{
-					return ((LengthValue)Style.GetValue(AttributeNames.Height)).Value;
+					return ((ILengthValue)Style.GetValue(AttributeNames.Height)).Number;
 				}
 				return double.NaN;
 			}
@@ -825,9 +826,9 @@ namespace Core.Model.Status
 			{
 				throw new ArgumentNullException("element");
 			}
-			if (element.Attributes[(AttributeName)entry.Key] == null)
+			if (element.Attributes[(ElementDefinition)entry.Key] == null)
 			{
-				element.AddAttribute((AttributeName)entry.Key, (AttributeValue)entry.Value);
+				element.AddAttribute((ElementDefinition)entry.Key, (CssValue)entry.Value);
 			}
 		}
 
@@ -855,7 +856,7 @@ namespace Core.Model.Status
 			context.RestoreState();
 		}
 
-		public double GetConversionFactor(LengthUnit from, LengthUnit to)
+		public double GetFactor(LengthUnit from, LengthUnit to)
 		{
 			if (from == LengthUnit.None)
 			{
@@ -865,7 +866,7 @@ namespace Core.Model.Status
 						return 1d;
 					case LengthUnit.Em:
 					case LengthUnit.Ex:
-						return LengthValue.GetConversionFactor(LengthUnit.Pixel, to, null);
+						return ExpressionEvaluator.Multiply(LengthUnit.Pixel, to, null);
 					case LengthUnit.Point:
 						return 1d;
 				}
@@ -878,7 +879,7 @@ namespace Core.Model.Status
 						return 1d;
 					case LengthUnit.Em:
 					case LengthUnit.Ex:
-						return LengthValue.GetConversionFactor(from, LengthUnit.Pixel, null);
+						return ExpressionEvaluator.Multiply(from, LengthUnit.Pixel, null);
 					case LengthUnit.Point:
 						// Points map to shape units by coordinate width over drawn width: size
 						// 1000 over 100 pt wide gives 10 units per point.
@@ -890,18 +891,18 @@ namespace Core.Model.Status
 					case LengthUnit.Emu:
 						// Physical units go to points first, then through the same width ratio;
 						// height is not used, so the Y axis shares the X scale.
-						return LengthValue.GetConversionFactor(from, LengthUnit.Point, null) * size.X.GetLength(LengthUnit.None, this) / DefaultWidth;
+						return ExpressionEvaluator.Multiply(from, LengthUnit.Point, null) * size.X.GetLength(LengthUnit.None, this) / DefaultWidth;
 				}
 			}
-			return LengthValue.GetConversionFactor(from, to, null);
+			return ExpressionEvaluator.Multiply(from, to, null);
 		}
 
-		public double GetConversionFactor(LengthUnit left, LengthUnit right, ArithmeticOperator operation, out LengthUnit to)
+		public double GetFactor(LengthUnit left, LengthUnit right, ArithmeticOperator operation, out LengthUnit to)
 		{
-			return LengthValue.GetConversionFactor(left, right, operation, out to, null);
+			return ExpressionEvaluator.Multiply(left, right, operation, out to, null);
 		}
 
-		public AttributeValue ResolveValue(AttributeValue[] arguments, Tag name)
+		public CssValue Evaluate(CssValue[] arguments, Tag name)
 		{
 			return null;
 		}

@@ -27,7 +27,7 @@ namespace Core.Model.Status
 		private CoordinatePair P3 = new CoordinatePair(new Coordinate(20), new Coordinate(0));
 		private CoordinatePair P4 = new CoordinatePair(new Coordinate(30), new Coordinate(20));
 
-		public QuadShape(AttributeName name, ElementNode parent, ParseContext context):base(name,parent,context)
+		public QuadShape(ElementDefinition name, StyleTarget parent, AttributeParser context):base(name,parent,context)
 		{
 		}
 
@@ -35,7 +35,7 @@ namespace Core.Model.Status
 		/// Curve order is P1 start, then P3 and P4 as control points and P2 as end point, not the
 		/// numeric order.
 		/// </summary>
-		public override void BuildPath()
+		public override void PrepareLayer()
 		{
 			ArrayList arg = new ArrayList();
 			// Each coordinate is its own segment; only the first of a group carries the command,

@@ -39,14 +39,14 @@ namespace Core.Model.Status
 		static void ParseAttribute(XmlTokenReader token, AttributeParser parser, StyleTarget element)
 		{
 			int index = 0;
-			VmlPath value = Parse(token.Value, element, ref index);
+			VmlPath value = Parse(token.CurrentValue, element, ref index);
 			if(value != null)
 			{
-				element.Attributes.Add(token.Name, value);
+				element.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 		#endregion
@@ -63,14 +63,14 @@ namespace Core.Model.Status
 			bool closed = false;
 			int startIndex = index;
 			ArrayList list = new ArrayList();
-			text.SkipWhitespace(ref index);
+			text.SkipWhiteSpace(ref index);
 			while(index < text.Length)
 			{
 				// An unknown letter, or a two-letter command whose second letter is missing or
 				// unknown, comes back as PathCommand.None and falls to the default case, which
 				// fails the whole path.
 				PathCommand code = ReadCommand(text, ref index);
-				text.SkipWhitespace(ref index);
+				text.SkipWhiteSpace(ref index);
 				ParsedValue len;
 				switch(code)
 				{
@@ -81,7 +81,7 @@ namespace Core.Model.Status
 						if(len != null)
 							list.Add(new PathSegment(len, code));
 						else if(text[index] == ',')
-							list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), code));
+							list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), code));
 						else
 						{
 							failed = true; break;
@@ -93,7 +93,7 @@ namespace Core.Model.Status
 						if(len != null)
 							list.Add(new PathSegment(len, PathCommand.None));
 						else if(text[index] == ',' || Char.IsLetter(text[index]))
-							list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+							list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 						else
 							failed = true;
 						break;
@@ -103,7 +103,7 @@ namespace Core.Model.Status
 						if(len != null)
 							list.Add(new PathSegment(len, code));
 						else if(text[index] == ',')
-							list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), code));
+							list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), code));
 						else
 						{
 							failed = true; break;
@@ -113,7 +113,7 @@ namespace Core.Model.Status
 						if(len != null)
 							list.Add(new PathSegment(len, PathCommand.None));
 						else if(text[index] == ',')
-							list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+							list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 						else
 						{
 							failed = true; break;
@@ -127,7 +127,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, code));
 							else if(text[index] == ',')
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else
 							{
 								// A letter ends the argument list only after at least one full
@@ -142,9 +142,9 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, PathCommand.None));
 							else if(text[index] == ',')
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else if(Char.IsLetter(text[index]))
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else
 								failed = true;
 							text.SkipChar(',',ref index);
@@ -168,7 +168,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, code));
 							else if(text[index] == ',')
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), code));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), code));
 							else
 							{
 								if(!(Char.IsLetter(text[index]) && closed))
@@ -180,7 +180,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, PathCommand.None));
 							else if(text[index] == ',' || Char.IsLetter(text[index]))
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else
 								failed = true;
 							text.SkipChar(',',ref index);
@@ -221,7 +221,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, code));
 							else if(text[index] == ',')
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), code));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), code));
 							else
 							{
 								if(!(Char.IsLetter(text[index]) && closed))
@@ -235,7 +235,7 @@ namespace Core.Model.Status
 								if(len != null)
 									list.Add(new PathSegment(len, PathCommand.None));
 								else if(text[index] == ',')
-									list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+									list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 								else
 									failed = true;
 							}
@@ -244,7 +244,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, PathCommand.None));
 							else if(text[index] == ',' || Char.IsLetter(text[index]))
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else
 								failed = true;
 
@@ -265,7 +265,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, code));
 							else if(text[index] == ',')
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), code));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), code));
 							else
 							{
 								if(!(Char.IsLetter(text[index]) && closed))
@@ -279,7 +279,7 @@ namespace Core.Model.Status
 								if(len != null)
 									list.Add(new PathSegment(len, PathCommand.None));
 								else if(text[index] == ',')
-									list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+									list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 								else
 									failed = true;
 							}
@@ -288,7 +288,7 @@ namespace Core.Model.Status
 							if(len != null)
 								list.Add(new PathSegment(len, PathCommand.None));
 							else if(text[index] == ',' || Char.IsLetter(text[index]))
-								list.Add(new PathSegment(new LengthValue(0, LengthUnit.None), PathCommand.None));
+								list.Add(new PathSegment(new ExpressionEvaluator(0, LengthUnit.None), PathCommand.None));
 							else
 								failed = true;
 							text.SkipChar(',',ref index);
@@ -307,7 +307,7 @@ namespace Core.Model.Status
 					index = startIndex;
 					return null;
 				}
-				text.SkipWhitespace(ref index);
+				text.SkipWhiteSpace(ref index);
 				// closed is per command, so the next command needs its own first group before a
 				// letter may end it.
 				closed = false;
@@ -526,7 +526,7 @@ namespace Core.Model.Status
 		public static CoordinatePair ParsePair(CssString text, ref int index)
 		{
 			int startIndex = index;
-			LengthValue x, y;
+			ExpressionEvaluator x, y;
 			x = CssParser.ParseLength(text, ref index);
 			if(x == null)
 			{
@@ -548,14 +548,14 @@ namespace Core.Model.Status
 		static void ParsePair(XmlTokenReader token, AttributeParser parser, StyleTarget element)
 		{
 			int index = 0;
-			CoordinatePair value = CoordinatePair.ParsePair(token.Value, ref index);
+			CoordinatePair value = CoordinatePair.ParsePair(token.CurrentValue, ref index);
 			if(value != null)
 			{
-				element.Attributes.Add(token.Name, value);
+				element.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 
@@ -569,20 +569,20 @@ namespace Core.Model.Status
 			PresetShape.FindShape(element);
 			ParsedValue x, y;
 			int index = 0;
-			x = ArgumentReader.ReadArgument(token.Value, ref index);
+			x = ArgumentReader.ReadArgument(token.CurrentValue, ref index);
 			if(x == null)
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 				return;
 			}
-			token.Value.SkipChar(',',ref index);
-			y = ArgumentReader.ReadArgument(token.Value, ref index);
+			token.CurrentValue.SkipChar(',',ref index);
+			y = ArgumentReader.ReadArgument(token.CurrentValue, ref index);
 			if(y == null)
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 				return;
 			}
-			element.Attributes.Add(token.Name, new CoordinatePair(x,y));
+			element.Attributes.Add(token.CurrentName, new CoordinatePair(x,y));
 		}
 
 		/// <summary>
@@ -602,14 +602,14 @@ namespace Core.Model.Status
 		static void ParsePairs(XmlTokenReader token, AttributeParser parser, StyleTarget element) 
 		{
 			int index = 0;
-			ValueList value = ParsePairs(token.Value, ref index);
+			ValueList value = ParsePairs(token.CurrentValue, ref index);
 			if(value != null)
 			{
-				element.Attributes.Add(token.Name, value);
+				element.Attributes.Add(token.CurrentName, value);
 			}
 			else
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 		#endregion
@@ -665,7 +665,7 @@ namespace Core.Model.Status
 		{
 			if(!CssParser.TryApplyNamed(keywords, token, parser, element))
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 
@@ -745,7 +745,7 @@ namespace Core.Model.Status
 		{
 			if(!CssParser.TryApplyNamed(keywords, token, parser, element))
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 	}
@@ -776,7 +776,7 @@ namespace Core.Model.Status
 		{
 			if(!CssParser.TryApplyNamed(keywords, token, parser, element))
 			{
-				AttributeParser.ReportInvalid(token, parser, element);
+				AttributeParser.ReportInvalidValue(token, parser, element);
 			}
 		}
 	}

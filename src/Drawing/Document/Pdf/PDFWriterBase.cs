@@ -98,8 +98,13 @@ internal class PdfPageRenderer:LayeredPage{
           PdfLayerWriter value=(PdfLayerWriter)this[DocumentObject.GetIndex(this[(PageOptions)entry.Key],layer)];
           // The writer's Save and Restore around the form call keep the form's graphics state from
           // leaking into later content.
+          // The placement's transform went to the active layer; a form drawn into another layer
+          // takes it along.
+          DrawingContext placed=ActiveStyle;
           value.Begin();
           value.Save();
+          if(value!=placed)
+            value.SetTransform(placed.CurrentStyle.Transform);
           value.DrawForm(name);
           value.Restore();
           value.End();

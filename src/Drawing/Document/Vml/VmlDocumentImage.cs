@@ -43,14 +43,14 @@ namespace Drawing.Document.Vml
 			{
 				bounds.Top = bounds.Bottom + 100;
 			}
-			content = Document.CreateContent(bounds);
-			content.BeginPage(page);
+			content = Document.CreatePage(bounds);
+			content.PushState(page);
 			root.Bounds = bounds;
 			root.Resources = Document.Resources;
-			root.Render(content.Canvas);
+			root.Render(content.ActiveStyle);
 			// Reset runs after Render, so Bounds and Resources are set again on each page read.
 			root.Reset();
-			content.EndPage(page);
+			content.PopState(page);
 		}
 	}
 }

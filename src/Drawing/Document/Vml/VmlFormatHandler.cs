@@ -133,7 +133,7 @@ namespace Drawing.Document.Vml
 		{
 			try
 			{
-				AttributeParser parser = m_serializer.Parse(source.CreateReader(document.Context));
+				AttributeParser parser = m_serializer.Parse(source.CreateReader(document.Recorder));
 				// The style cascade is reset before each parse because one instance is shared by
 				// all calls on this handler.
 				m_mimeXmlParser.Reset(new RuleList(),AttributeNames.Table);
