@@ -124,24 +124,24 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// A group of 300 by 200 points with a coordinate space of 3000 by 2000: a rect, an oval,
-		/// a shape of a shape type whose adjust value its path reads, a path with fill and stroke
-		/// colours, and a group with its own coordinate space.
+		/// A group of 300 by 200 points with a coordinate space of 3000 by 2000 from 1000,1000: a
+		/// rect, an oval, a shape of a shape type whose adjust value its path reads, a path with
+		/// fill and stroke colours, and a group with its own coordinate space.
 		/// </summary>
 		internal static string Vml()
 		{
 			string path = Path.Combine(dir, "drawing.vml");
-			File.WriteAllText(path, @"<v:group xmlns:v=""urn:schemas-microsoft-com:vml"" style=""width:300pt;height:200pt"" coordsize=""3000,2000"">
-  <v:rect style=""position:absolute;left:100;top:100;width:800;height:600"" fillcolor=""red"" strokecolor=""blue"" strokeweight=""2pt""/>
-  <v:oval style=""position:absolute;left:1000;top:100;width:800;height:600"" fillcolor=""#00ff00"" stroked=""f""/>
+			File.WriteAllText(path, @"<v:group xmlns:v=""urn:schemas-microsoft-com:vml"" style=""width:300pt;height:200pt"" coordorigin=""1000,1000"" coordsize=""3000,2000"">
+  <v:rect style=""position:absolute;left:1100;top:1100;width:800;height:600"" fillcolor=""red"" strokecolor=""blue"" strokeweight=""2pt""/>
+  <v:oval style=""position:absolute;left:2000;top:1100;width:800;height:600"" fillcolor=""#00ff00"" stroked=""f""/>
   <v:shapetype id=""tri"" coordsize=""21600,21600"" adj=""10800"" path=""m@0,0l21600,21600,0,21600xe"">
     <v:formulas><v:f eqn=""val #0""/></v:formulas>
   </v:shapetype>
-  <v:shape type=""#tri"" adj=""21600"" style=""position:absolute;left:1900;top:100;width:1000;height:800"" fillcolor=""yellow""/>
-  <v:shape path=""m0,0l1000,500,0,1000xe"" style=""position:absolute;left:100;top:1000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt""/>
-  <v:group style=""position:absolute;left:1000;top:1000;width:1000;height:900"" coordsize=""100,100"">
-    <v:rect style=""position:absolute;left:0;top:0;width:50;height:50"" fillcolor=""aqua"" stroked=""f""/>
-    <v:rect style=""position:absolute;left:50;top:50;width:50;height:50"" fillcolor=""black"" stroked=""f""/>
+  <v:shape type=""#tri"" adj=""21600"" style=""position:absolute;left:2900;top:1100;width:1000;height:800"" fillcolor=""yellow""/>
+  <v:shape path=""m0,0l1000,500,0,1000xe"" style=""position:absolute;left:1100;top:2000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt""/>
+  <v:group style=""position:absolute;left:2000;top:2000;width:1000;height:900"" coordorigin=""100,100"" coordsize=""100,100"">
+    <v:rect style=""position:absolute;left:100;top:100;width:50;height:50"" fillcolor=""aqua"" stroked=""f""/>
+    <v:rect style=""position:absolute;left:150;top:150;width:50;height:50"" fillcolor=""black"" stroked=""f""/>
   </v:group>
 </v:group>");
 			return path;

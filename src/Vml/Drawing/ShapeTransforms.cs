@@ -47,8 +47,9 @@ namespace Vml.Drawing
 				k2 = 1000/bounds.Height;
 			}
 		
-			// Moves the origin to the flipped y axis. This uses k2 before it is checked for zero.
-			y1 =(k2)*bounds.Height- y1;
+			// Moves the origin to the flipped y axis: the origin's y goes to the top of the bounds.
+			// This uses k2 before it is checked for zero.
+			y1 =(k2)*bounds.Height+ y1;
 			// A zero scale is replaced by 1 so that 1/k1 and 1/k2 stay finite.
 			if(k1 == 0)
 				k1 = 1;

@@ -807,10 +807,8 @@ namespace Core.Model.Status
 			}
 			// Source is the coordinate space: with offset (0,0) and size (1000,1000) it is the box
 			// 0,0 to 1000,1000.
-			BoundingBox source = new BoundingBox(-Offset.MeasureX(), Offset.MeasureY(), Size.MeasureX() - Offset.MeasureX(), Size.MeasureY() + Offset.MeasureY());
-			// The target is moved up by twice the group's Y offset, cancelling the group offset
-			// that the group transform applies again.
-			BoundingBox target = new BoundingBox(left, top - 2d * GroupParent.Offset.MeasureY(), left + width, top + height - 2d * GroupParent.Offset.MeasureY());
+			BoundingBox source = new BoundingBox(Offset.MeasureX(), Offset.MeasureY(), Size.MeasureX() + Offset.MeasureX(), Size.MeasureY() + Offset.MeasureY());
+			BoundingBox target = new BoundingBox(left, top, left + width, top + height);
 			// A missing width or height maps the coordinate space onto the whole group box instead
 			// of onto left, top, width, height.
 			if (width == -1d || height == -1d)

@@ -30,7 +30,7 @@ namespace Core.Model.Status
 			Register("id", ShapeIdentifier.Handler);
 			Register("type", CssParser.RawHandler);
 			Register("adj", PresetShape.AdjustHandler);
-			Register("coordorigin", PresetShape.PositionHandler);
+			Register("coordorigin", CoordinatePair.PairHandler);
 			Register("coordsize", PresetShape.SizeHandler);
 			Register("filled", PresetShape.FilledHandler);
 			Register("stroked", PresetShape.StrokedHandler);
