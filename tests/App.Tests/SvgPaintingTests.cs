@@ -1,8 +1,10 @@
 using System.Drawing;
 using System.IO;
+using System.Xml;
 using App.Core;
 using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
+using Core.Drawing.Document.Alt;
 using Drawing.Document.Pdf;
 using Xunit;
 
@@ -110,6 +112,48 @@ namespace App.Tests
 			}
 		}
 	
+		/// <summary>
+		/// On the Alt output the text goes through the line writer's glyph records: the words
+		/// stand in the XML in their colours and sizes, and in the Alt PDF.
+		/// </summary>
+		[Fact]
+		public void SvgTextIsWrittenByTheAltWriters()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			string source = Path.Combine(folder, "text.svg");
+			File.WriteAllText(source, "<svg xmlns='http://www.w3.org/2000/svg' width='400' height='300'><text x='10' y='250' font-family='DejaVu Sans' font-size='20' letter-spacing='2'>Hello <tspan fill='red' font-size='30'>SVG</tspan></text></svg>");
+			global::Conversion.Html.Bootstrap.Initialize();
+			string loader = ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(source));
+			Assert.Equal("SVG", loader);
+			DocumentPipeline.Register(new AltDocumentFactory());
+			DocumentPipeline.ReloadFilters();
+			global::Core.Legacy.ConversionOptions options = new global::Core.Legacy.ConversionOptions();
+			App.Drawing.FontSettings.FontFolders.FolderList folders = new App.Drawing.FontSettings.FontFolders.FolderList();
+			folders.Add(Path.GetDirectoryName(FontTests.DejaVuSans));
+			options.FontOptions.Folders = folders;
+			string xml = Path.Combine(folder, "text.xml"), pdf = Path.Combine(folder, "text.pdf");
+			foreach (string output in new string[] { xml, pdf })
+				using (AltDocument document = (AltDocument)DocumentPipeline.Create("alt", new Recorder(), options))
+				{
+					Assert.NotNull(document.Place(XmlSource.Create(source), new PageFactory(document, null), loader));
+					if (output == pdf)
+						document.SetWriter("pdf");
+					document.Save(output);
+				}
+			XmlDocument alt = new XmlDocument();
+			alt.Load(xml);
+			XmlNode hello = alt.SelectSingleNode("//text[@size='20']"), svg = alt.SelectSingleNode("//text[@size='30']");
+			Assert.Equal("Hello ", hello.InnerText);
+			Assert.Equal("2 2 2 2 2 2", hello.Attributes["spacing"].Value);
+			Assert.Equal("SVG", svg.InnerText);
+			Assert.Equal("#ff0000", svg.Attributes["fill"].Value);
+			// The tspan goes on after "Hello " and its letter spacing, 10 + 57.05 + 6 * 2.
+			Assert.Matches("^1 0 0 -1 79\\.05\\d* 250$", svg.ParentNode.Attributes["matrix"].Value);
+			Assert.StartsWith("exit 0", PdfOutputTests.Run("qpdf", "--check " + pdf));
+			Assert.Contains("Hello SVG", PdfOutputTests.Run("pdftotext", pdf + " -"));
+		}
+
 		[Fact]
 		public void BrokenPathAndUnknownElementWarnAndTheRestIsDrawn()
 		{

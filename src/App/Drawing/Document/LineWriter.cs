@@ -38,7 +38,7 @@ namespace App.Drawing.Document {
 					- spaceWidth;
 				double letterSpace = letterSpacing.ToDouble(fontSize);
 				if(canvas is AltGraphicsBuilder) {
-					return new GraphicsLineWriter(canvas as AltGraphicsBuilder, letterSpace, wordSpace);
+					return new GraphicsLineWriter(canvas as AltGraphicsBuilder, letterSpace * 2, wordSpace);
 				} else {
 					// Letter spacing is passed to this writer doubled. A zero word gap is what
 					// lets spaces merge into a run, as CanMerge shows.

@@ -301,6 +301,10 @@ namespace Core.Drawing.Document.Alt
 			xml.WriteAttributeString ("size", Format (text.Size));
 			if (text.Scale != 1)
 				xml.WriteAttributeString ("scale", Format (text.Scale));
+			if (text.Rotation != 0)
+				xml.WriteAttributeString ("rotate", (text.Rotation * 90).ToString (CultureInfo.InvariantCulture));
+			if (text.Spacing != null)
+				xml.WriteAttributeString ("spacing", Format (text.Spacing));
 			if (text.Fill != null)
 				xml.WriteAttributeString ("fill", FormatColor (text.Fill.Color));
 			if (text.Stroke != null)

@@ -688,10 +688,19 @@ namespace Core.Drawing.Document.Alt
 				WriteFill (text.Fill.Color);
 			if (stroke)
 				WriteColor (text.Stroke.Color, true);
-			content.Write (text.Origin.X);
-			content.WriteSpace ();
-			content.Write (text.Origin.Y);
-			Op (" Td");
+			if (text.Rotation != 0)
+			{
+				double cos = Math.Round (Math.Cos (text.Rotation * Math.PI / 2)), sin = Math.Round (Math.Sin (text.Rotation * Math.PI / 2));
+				content.Write (new AffineTransform (cos, sin, -sin, cos, text.Origin.X, text.Origin.Y));
+				Op (" Tm");
+			}
+			else
+			{
+				content.Write (text.Origin.X);
+				content.WriteSpace ();
+				content.Write (text.Origin.Y);
+				Op (" Td");
+			}
 
 			IFontFace face = text.Face is DecoratedFont ? ((DecoratedFont) text.Face).Parent : text.Face;
 			bool winAnsi = !(face is PdfFont) || (int) ((PdfFont) face).Name < 12;
@@ -699,11 +708,24 @@ namespace Core.Drawing.Document.Alt
 			if (!winAnsi)
 				for (int i = 0; i < codes.Length; i++)
 					codes[i] = (byte) text.Text[i];
+			// The room after a glyph moves the next one on, in thousandths of the size.
+			if (text.Spacing != null)
+				content.Write ('[');
 			content.Write ('(');
-			foreach (byte b in codes)
-				WriteStringByte (content, b);
+			for (int i = 0; i < codes.Length; i++)
+			{
+				WriteStringByte (content, codes[i]);
+				if (text.Spacing != null && i < codes.Length - 1 && text.Spacing[i] != 0)
+				{
+					content.Write (')');
+					content.WriteSpace ();
+					content.Write (-text.Spacing[i] * 1000 / text.Size);
+					content.WriteSpace ();
+					content.Write ('(');
+				}
+			}
 			content.Write (')');
-			Op (" Tj");
+			Op (text.Spacing != null ? "] TJ" : " Tj");
 			Op ("ET");
 			Op ("Q");
 		}
