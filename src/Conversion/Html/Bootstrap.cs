@@ -15,6 +15,7 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Rendering.MathMlHandler());
         }
     }
 }

@@ -22,6 +22,12 @@ namespace Core.Xml
 					{
 						result = new QualifiedName( name );
 						names[name] = result;
+						int dot = name.IndexOf( '.' );
+						if( dot > 0 && dot < name.Length - 1 )
+						{
+							result.ContainerName = this[name.Substring( 0, dot )];
+							result.MemberName = this[name.Substring( dot + 1 )];
+						}
 					}
 					return result;
 				}

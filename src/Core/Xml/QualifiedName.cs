@@ -11,6 +11,8 @@ namespace Core.Xml
 	{
 		private string name;
 		private object handler;
+		private QualifiedName containerName;
+		private QualifiedName memberName;
 
 		public QualifiedName( string name )
 		{
@@ -26,6 +28,22 @@ namespace Core.Xml
 		{
 			get { return handler; }
 			set { handler = value; }
+		}
+
+		/// <summary>
+		/// For a member of a compound name such as "space-before.minimum", the compound
+		/// ("space-before") and the member ("minimum") of the same dictionary; null otherwise.
+		/// </summary>
+		public QualifiedName ContainerName
+		{
+			get { return containerName; }
+			set { containerName = value; }
+		}
+
+		public QualifiedName MemberName
+		{
+			get { return memberName; }
+			set { memberName = value; }
 		}
 
 		public override string ToString()

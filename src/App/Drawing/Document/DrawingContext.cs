@@ -286,6 +286,14 @@ namespace App.Drawing.Document
 			state.MiterLimit = limit;
 			return this;
 		}
+
+		/// <summary>
+		/// The dash lengths, then the phase as the last value; a phase alone draws solid lines.
+		/// </summary>
+		public virtual DrawingContext SetDash(params double[] dashes)
+		{
+			return this;
+		}
 		#endregion
 
 		#region Content

@@ -18,7 +18,7 @@ namespace App.Drawing.Rendering
 		// CellBox::initializator                               
 		///////////////////////////////////////////////////
 
-		public CellBox(LayoutBox Parent, TableCell Source):base(Parent, Source)
+		public CellBox(LayoutBox Parent, MathRow Source):base(Parent, Source)
 		{
 		}
 
@@ -29,7 +29,7 @@ namespace App.Drawing.Rendering
 
 		protected override void Format(XpsDrawingContext context)
 		{
-			TableCell CellSource = this.Element as TableCell;
+			MathRow CellSource = this.Element as MathRow;
 
 			// Negative infinity lets the first child set both extents.
 			this.Ascent = this.Descent = double.NegativeInfinity;
@@ -41,7 +41,7 @@ namespace App.Drawing.Rendering
 		
 			for (int index = 0; index < CellSource.Contents.Count; index++)
 			{
-				MathNode element = CellSource.Contents[index] as MathNode;
+				ElementBase element = CellSource.Contents[index] as ElementBase;
 
 				LayoutBox child = this.FormatChild(element, context);
 

@@ -32,7 +32,7 @@ namespace App.Drawing.Rendering
 			Ascent = Descent = double.NegativeInfinity;
 			LayoutBox childBox;
 			if ( spec.Contents.Count > 0 )
-				foreach ( MathNode child in spec.Contents )
+				foreach ( ElementBase child in spec.Contents )
 				{
 					childBox = FormatChild( child, context );
 					if ( childBox != null )
@@ -50,7 +50,7 @@ namespace App.Drawing.Rendering
 				Font = Children[0].Font;
 			if ( Font == null )
 			{
-				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontSize, Element.FontStyle, Element.FontFamily, Element.Context.Resources );
+				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontWeight, Element.FontStyle, Element.FontFamily, Element.Parser.Root );
 				bool exact = true;
 				Font = context.ResolveElement( fontSpec, 49, false, ref exact );
 			}
@@ -172,15 +172,15 @@ namespace App.Drawing.Rendering
 				double endX = ( AbsoluteX - Start );
 				double endY = ( baseY - AbsoluteY - Descent );
 				page.ContentElement.CurveTo( control1X, control1Y, control2X, control2Y, endX, endY );
-				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).PaintPath( PageOptions2.Printable );
 			}
 			if ( spec.Notation.Circle )
-				page.ContentElement.Circle( AbsoluteX + Width / 2, baseY - AbsoluteY - Descent + Height / 2, circleRadius ).Render( PageOptions2.Printable );
+				page.ContentElement.Circle( AbsoluteX + Width / 2, baseY - AbsoluteY - Descent + Height / 2, circleRadius ).PaintPath( PageOptions2.Printable );
 			if ( spec.Notation.Actuarial )
-				page.ContentElement.MoveTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).PaintPath( PageOptions2.Printable );
 			if ( spec.Notation.Box || spec.Notation.RoundedBox )
 			{
-				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).PaintPath( PageOptions2.Printable );
 			}
 			else
 			{
@@ -193,12 +193,12 @@ namespace App.Drawing.Rendering
 				if ( spec.Notation.Bottom )
 					page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY - Descent );
 				// All requested sides are stroked together in one render.
-				page.ContentElement.Render( PageOptions2.Printable );
+				page.ContentElement.PaintPath( PageOptions2.Printable );
 			}
 			if ( spec.Notation.UpDiagonalStrike )
-				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY - Descent ).LineTo( AbsoluteX + End, baseY - AbsoluteY + Ascent ).PaintPath( PageOptions2.Printable );
 			if ( spec.Notation.DownDiagonalStrike )
-				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + End, baseY - AbsoluteY - Descent ).PaintPath( PageOptions2.Printable );
 			if ( spec.Notation.HorizontalStrike )
 			{
 				double strikeY;
@@ -208,10 +208,10 @@ namespace App.Drawing.Rendering
 					strikeY = Height / 2 - Descent;
 				else
 					strikeY = Ascent - Height / 2;
-				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + strikeY ).LineTo( AbsoluteX + End, baseY - AbsoluteY + strikeY ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start, baseY - AbsoluteY + strikeY ).LineTo( AbsoluteX + End, baseY - AbsoluteY + strikeY ).PaintPath( PageOptions2.Printable );
 			}
 			if ( spec.Notation.VerticalStrike )
-				page.ContentElement.MoveTo( AbsoluteX - Start + Width / 2, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + Width / 2, baseY - AbsoluteY - Descent ).Render( PageOptions2.Printable );
+				page.ContentElement.MoveTo( AbsoluteX - Start + Width / 2, baseY - AbsoluteY + Ascent ).LineTo( AbsoluteX + Width / 2, baseY - AbsoluteY - Descent ).PaintPath( PageOptions2.Printable );
 			if ( spec.Notation.Radical )
 			{
 				double x = AbsoluteX;
@@ -223,7 +223,7 @@ namespace App.Drawing.Rendering
 				DrawingContext ascender = descender.LineTo( x = x + Height / 4, y = baseY - AbsoluteY + Ascent - 0.5 * lineWidth );
 				double barEnd = ( AbsoluteX + End - 0.5 * lineWidth );
 				x = barEnd;
-				ascender.LineTo( barEnd, y ).LineTo( x, y - radicalGap ).Render( PageOptions2.Printable );
+				ascender.LineTo( barEnd, y ).LineTo( x, y - radicalGap ).PaintPath( PageOptions2.Printable );
 			}
 		}
 	}

@@ -47,7 +47,7 @@ namespace App.Drawing.Rendering
 			Font = numerator.Font;
 			if ( Font == null )
 			{
-				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontSize, Element.FontStyle, Element.FontFamily, Element.Context.Resources );
+				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontWeight, Element.FontStyle, Element.FontFamily, Element.Parser.Root );
 				bool exact = true;
 				Font = context.ResolveElement( fontSpec, 49, false, ref exact );
 			}
@@ -60,9 +60,9 @@ namespace App.Drawing.Rendering
 			// 2.5.
 			if ( Font.HasCharacter( 45, true ) )
 			{
-				glyph = (int)Font.CharacterMap[45];
+				glyph = Font.GetGlyphIndex(45);
 				glyphTop = Font.Metrics[glyph].Top;
-				glyphHeight = Font.Metrics[glyph].Height;
+				glyphHeight = Font.Metrics[glyph].Top + Font.Metrics[glyph].Bottom;
 				axisShift = size * ( glyphTop - glyphHeight / 2 );
 			}
 			else
@@ -149,7 +149,7 @@ namespace App.Drawing.Rendering
 					page.ContentElement.MoveTo( AbsoluteX + bevelStartX, baseY - AbsoluteY - Descent - axisShift );
 					page.ContentElement.LineTo( AbsoluteX + bevelEndX, baseY - AbsoluteY + Ascent - axisShift );
 				}
-				page.ContentElement.Render( PageOptions2.Printable );
+				page.ContentElement.PaintPath( PageOptions2.Printable );
 			}
 		}
 
@@ -161,10 +161,10 @@ namespace App.Drawing.Rendering
 		{
 			if ( this.Element == null )
 				return;
-			IColor color = this.Element.HighlightColor.Resolve( page.Resources );
+			IColor color = this.Element.BackgroundColor.Resolve( page.Resources );
 			page.ContentElement.SetFillColor( color );
 			page.ContentElement.Rectangle( new BoundingBox( AbsoluteX, baseY - AbsoluteY - Descent - axisShift, AbsoluteX + End - sidePadding, baseY - AbsoluteY + Ascent - axisShift ) );
-			page.ContentElement.Render( PageOptions2.Selectable );
+			page.ContentElement.PaintPath( PageOptions2.Selectable );
 		}
 	}
 }

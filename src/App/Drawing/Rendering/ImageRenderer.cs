@@ -9,7 +9,10 @@ namespace App.Drawing.Rendering
 		private ChartPainter painter;
 		public ImageRenderer(App.Core.XmlSource source, App.Drawing.Document.DocumentModel model, Reader.Drawing.XpsDrawingContext context):base(model, source)
 		{
-			MathMlParser parser=new MathMlParser(source, (object)context.Root, model.Log);
+			MathMlParser parser=new MathMlParser(source, (object)context.Resources.GetChild("mathml"), model.Recorder);
+			// A document that could not be read leaves the parser nothing to lay out.
+			if(parser.Contents.Count==0)
+				throw MathMlError.Create(source);
 			painter=new ChartPainter(parser);
 			// Format must run before any page is built, because the page box later uses
 			// painter.Width and painter.Height.
@@ -18,23 +21,23 @@ namespace App.Drawing.Rendering
 			App.Drawing.Document.Image.Page firstPage=new App.Drawing.Document.Image.Page(this, 0);
 			pages.Add((object)firstPage);
 		}
-		protected override void ReadPageGeometry(out App.Drawing.Document.DocumentObject documentObject, out App.Core.BoundingBox bounds, out Reader.Drawing.AffineTransform transform, out App.Drawing.Document.PageOptions options, out App.Drawing.Document.Layout.IVisibilityRule visibility, App.Drawing.Document.Image.Page page)
+		protected override void ReadPageGeometry(out App.Drawing.Document.DocumentObject documentObject, out App.Core.BoundingBox bounds, out App.Drawing.Document.PageAttributes transform, out App.Drawing.Document.PageOptions options, out App.Drawing.Document.Layout.IVisibilityRule visibility, App.Drawing.Document.Image.Page page)
 		{
 			// The page box starts at the origin and takes the painter's size, so a zero-sized
 			// result gives an empty page.
-			documentObject=Document.CreateObject(new App.Core.BoundingBox(0d, 0d, painter.Width, painter.Height));
-			bounds=documentObject.Origin;
-			transform=new Reader.Drawing.AffineTransform();
+			documentObject=Document.CreatePage(new App.Core.BoundingBox(0d, 0d, painter.Width, painter.Height));
+			bounds=documentObject.Bounds;
+			transform=new App.Drawing.Document.PageAttributes();
 			visibility=null;
 			options=new App.Drawing.Document.PageOptions();
 			// The page must be open before the colour is set and painting starts, and it is closed
 			// only after Paint returns.
-			documentObject.OpenPage(page);
-			documentObject.Graphics.SetColor((Reader.Drawing.Colors.RgbColor)System.Drawing.Color.Black);
+			documentObject.PushState(page);
+			documentObject.Context.SetColor((Reader.Drawing.Colors.RgbColor)System.Drawing.Color.Black);
 			ImageRenderer.RenderSurface surface=new ImageRenderer.RenderSurface(documentObject, bounds);
 			surface.BeginPage(bounds);
 			painter.Paint(surface);
-			documentObject.ClosePage(page);
+			documentObject.PopState(page);
 		}
 		public double GetWidth(bool display)
 		{

@@ -48,8 +48,8 @@ namespace App.Drawing.Rendering
 			this.Font = base_box.Font;
 			if (this.Font == null)
 			{
-				MathFontSpec sharedState = new MathFontSpec(this.Element.MathVariant, this.Element.MathSize,
-					this.Element.FontStyle, this.Element.FontFamily, this.Element.Owner.Resources);
+				MathFontSpec sharedState = new MathFontSpec(this.Element.MathVariant, this.Element.FontWeight,
+					this.Element.FontStyle, this.Element.FontFamily, this.Element.Parser.Root);
 				bool resolved = true;
 				this.Font = context.ResolveElement(sharedState, 49, false, ref resolved);
 			}
@@ -98,12 +98,12 @@ namespace App.Drawing.Rendering
 				{
 					if (((SymbolElement)over_box).Text[0] == 175 || ((SymbolElement)over_box).Text[0] == 818)	// '¯' o U+0332
 					{
-						em_size_scale_f = font_size * Font.Metrics.GetEmRatio() / 15;
+						em_size_scale_f = font_size * Font.Metrics.EmScale() / 15;
 
 						Ascent += em_size_scale_f - over_box.Height;
 
 						has_overline = true;
-						((SymbolElement)over_box).Text.Remove(0, ((SymbolElement)over_box).Text.Length);
+						((SymbolElement)over_box).Text = ((SymbolElement)over_box).Text.Remove(0, ((SymbolElement)over_box).Text.Length);
 					}
 				}
 
@@ -111,12 +111,12 @@ namespace App.Drawing.Rendering
 				{
 					if (((SymbolElement)under_box).Text[0] == 175 || ((SymbolElement)under_box).Text[0] == 818)	// '¯' o U+0332
 					{
-						em_size_scale_f = font_size * Font.Metrics.GetEmRatio() / 15;
+						em_size_scale_f = font_size * Font.Metrics.EmScale() / 15;
 
-						Ascent += em_size_scale_f - under_box.Height;
+						Descent += em_size_scale_f - under_box.Height;
 
 						this.has_underline = true;
-						((SymbolElement)under_box).Text.Remove(0, ((SymbolElement)under_box).Text.Length);
+						((SymbolElement)under_box).Text = ((SymbolElement)under_box).Text.Remove(0, ((SymbolElement)under_box).Text.Length);
 					}
 				}
 			}
@@ -136,18 +136,18 @@ namespace App.Drawing.Rendering
 			// edge, in the script's own colour.
 			if (this.has_overline)
 			{
-				page.ContentElement.SetStrokeColor(source.Overscript.MathColor.Resolve(page.Resources));
+				page.ContentElement.SetStrokeColor(source.Overscript.Color.Resolve(page.Resources));
 				page.ContentElement.SetLineWidth(this.em_size_scale_f);
-				page.ContentElement.MoveTo(this.PositionX - this.Start, origin - this.PositionY + this.Ascent - this.em_size_scale_f);
-				page.ContentElement.LineTo(this.PositionX + this.End, origin - this.PositionY + this.Ascent - this.em_size_scale_f);
+				page.ContentElement.MoveTo(this.AbsoluteX - this.Start, origin - this.AbsoluteY + this.Ascent - this.em_size_scale_f);
+				page.ContentElement.LineTo(this.AbsoluteX + this.End, origin - this.AbsoluteY + this.Ascent - this.em_size_scale_f);
 				page.ContentElement.Stroke(PageOptions2.Printable);
 			}
 			if (this.has_underline)
 			{
-				page.ContentElement.SetStrokeColor(source.Underscript.MathColor.Resolve(page.Resources));
+				page.ContentElement.SetStrokeColor(source.Underscript.Color.Resolve(page.Resources));
 				page.ContentElement.SetLineWidth(this.em_size_scale_f);
-				page.ContentElement.MoveTo(this.PositionX - this.Start, origin - this.PositionY - this.Descent + this.em_size_scale_f);
-				page.ContentElement.LineTo(this.PositionX + this.End, origin - this.PositionY - this.Descent + this.em_size_scale_f);
+				page.ContentElement.MoveTo(this.AbsoluteX - this.Start, origin - this.AbsoluteY - this.Descent + this.em_size_scale_f);
+				page.ContentElement.LineTo(this.AbsoluteX + this.End, origin - this.AbsoluteY - this.Descent + this.em_size_scale_f);
 				page.ContentElement.Stroke(PageOptions2.Printable);
 			}
 		}

@@ -25,7 +25,7 @@ namespace App.Drawing.Rendering
             mimeTypes["image/mathml+xml"] = true;
             mimeTypes["image/math"] = true;
             mimeTypes["xml/math"] = true;
-            extensions = new String[] { ".mtml" };
+            extensions = new String[] { ".mml" };
 		}
 
 		public string Name

@@ -26,7 +26,7 @@ namespace App.Drawing.Rendering
 		{
 		}
 
-		public MathMlParser(XmlSource source, object settings, Recorder recorder) : this(source.OpenStream(recorder), settings, recorder, source.RootElement as IXmlElement)
+		public MathMlParser(XmlSource source, object settings, Recorder recorder) : this(source.OpenStream(recorder), settings, recorder, source.Tag as IXmlElement)
 		{
 		}
 
@@ -58,6 +58,8 @@ namespace App.Drawing.Rendering
 			catch(XmlException e)
 			{
 				CurrentStream = null;
+				// What was read of a document that is not well-formed is dropped with it.
+				Children.Clear();
 				Log.Messages.Add(new App.Core.Error("Parsing failed: incorrect XML file " + e.Message, "Dalronia.Xml", ErrorContext.Create(this)));
 			}
 			catch(Exception e)
@@ -184,9 +186,9 @@ namespace App.Drawing.Rendering
 		/// Resolves an attribute; a member name is looked up inside its container attribute, and
 		/// with inherit set the search climbs parents before falling back to defaultValue.
 		/// </summary>
-		public static AttributeValue Get(IXmlElement element, AttributeName name, bool inherit, AttributeValue defaultValue)
+		public static IXmlAttribute Get(IXmlElement element, QualifiedName name, bool inherit, IXmlAttribute defaultValue)
 		{
-			AttributeValue value = null;
+			IXmlAttribute value = null;
 
 			if(name.MemberName != null)
 			{
@@ -211,7 +213,7 @@ namespace App.Drawing.Rendering
 			}
 
 			// A value of type 0 defers to the parent's value.
-			if(value != null && value.Type == 0)
+			if(value != null && value.Type == 0 && element.Parent != null)
 			{
 				value = Get(element.Parent, name, inherit, defaultValue);
 			}
@@ -255,9 +257,9 @@ namespace App.Drawing.Rendering
 
 			if(element != null)
 			{
-				NumericAttribute sizeAttribute = (NumericAttribute)element.Attributes[element.Attributes.Names["font-size"]];
+				NumericAttribute sizeAttribute = element.Attributes[element.Attributes.Names["font-size"]] as NumericAttribute;
 
-				double size = sizeAttribute.Measure();
+				double size = sizeAttribute == null ? double.NaN : sizeAttribute.Measure();
 
 				// A NaN size leaves the font size unset.
 				if(!double.IsNaN(size))
@@ -266,10 +268,10 @@ namespace App.Drawing.Rendering
 				}
 
 				// Style, weight and family inherit from ancestors; colour defaults to black.
-				FontState.FontStyle = new FontStyle2(this, Get(element, element.Attributes.Names["font-style"], true, new XmlEnum(16)));
-				FontState.FontWeight = new FontWeight(this, Get(element, element.Attributes.Names["font-weight"], true, new XmlEnum(16)));
-				FontState.FontFamily = new FontFamilyAttr(this, Get(element, element.Attributes.Names["font-family"], true, new XmlEnum(16)) as FontFamilyValue);
-				FontState.Color = new ColorAttr(this, Get(element, element.Attributes.Names["color"], true, new RgbColor(0.0, 0.0, 0.0)));
+				FontState.FontStyle = new FontStyle2(this, Get(element, element.Attributes.Names["font-style"], true, null));
+				FontState.FontWeight = new FontWeight(this, Get(element, element.Attributes.Names["font-weight"], true, null));
+				FontState.FontFamily = new FontFamilyAttr(this, Get(element, element.Attributes.Names["font-family"], true, null));
+				FontState.Color = new ColorAttr(this, Get(element, element.Attributes.Names["color"], true, null));
 			}
 		}
 

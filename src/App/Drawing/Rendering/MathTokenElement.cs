@@ -162,7 +162,7 @@ namespace App.Drawing.Rendering
 							while(text.Length > 0 && (index = text.IndexOfAny(reader.spaceCharacters)) != -1)
 							{
 								accumulatedText += text.Substring(0, index + 1);
-								string entityName = reader.GetEntityName(text[index]);
+								string entityName = reader.GetSpaceWidth(text[index]);
 
 								if(entityName != null)
 								{
@@ -181,7 +181,7 @@ namespace App.Drawing.Rendering
 						}
 						if(reader.NodeType == XmlNodeType.EntityReference)
 						{
-							string entityText = reader.ReadEntityText();
+							string entityText = reader.ResolveEntityValue();
 
 							// An unknown entity expands to nothing; it is warned about and adds no
 							// text.
@@ -197,7 +197,7 @@ namespace App.Drawing.Rendering
 								// where that character will be appended.
 								if(normalized.Length == 1)
 								{
-									string entityName = reader.GetEntityName(reader.Name);
+									string entityName = reader.GetSpaceWidth(reader.Name);
 
 									if(entityName != null)
 									{

@@ -85,8 +85,8 @@ namespace App.Drawing.Rendering
 						{
 							if (double.IsNegativeInfinity(this.Height))
 							{
-								this.Ascent += RowMetricSeparatorSource.Bounds.Height / 2;
-								this.Descent += RowMetricSeparatorSource.Bounds.Height / 2;
+								this.Ascent = RowMetricSeparatorSource.Bounds.Height / 2;
+								this.Descent = RowMetricSeparatorSource.Bounds.Height / 2;
 							}
 							else
 							{

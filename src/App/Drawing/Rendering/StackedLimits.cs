@@ -21,7 +21,7 @@ namespace App.Drawing.Rendering
 				Font = baseBox.Font;
 			if ( Font == null )
 			{
-				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontSize, Element.FontStyle, Element.FontFamily, Element.Context.Resources );
+				MathFontSpec fontSpec = new MathFontSpec( Element.MathVariant, Element.FontWeight, Element.FontStyle, Element.FontFamily, Element.Parser.Root );
 				bool exact = true;
 				Font = context.ResolveElement( fontSpec, 49, false, ref exact );
 			}
@@ -33,8 +33,8 @@ namespace App.Drawing.Rendering
 			{
 				LayoutBox sub;
 				LayoutBox sup;
-				sub = FormatChild( spec.PreScripts[index] as MathNode, context );
-				sup = FormatChild( spec.PreScripts[index + 1] as MathNode, context );
+				sub = FormatChild( spec.PreScripts[index] as ElementBase, context );
+				sup = FormatChild( spec.PreScripts[index + 1] as ElementBase, context );
 				double columnWidth = Math.Max( sub.Width, sup.Width );
 				maxSupHeight = Math.Max( maxSupHeight, sup.Height );
 				maxSubHeight = Math.Max( maxSubHeight, sub.Height );
@@ -53,8 +53,8 @@ namespace App.Drawing.Rendering
 			{
 				LayoutBox sub;
 				LayoutBox sup;
-				sub = FormatChild( spec.PostScripts[index] as MathNode, context );
-				sup = FormatChild( spec.PostScripts[index + 1] as MathNode, context );
+				sub = FormatChild( spec.PostScripts[index] as ElementBase, context );
+				sup = FormatChild( spec.PostScripts[index + 1] as ElementBase, context );
 				double columnWidth = Math.Max( sub.Width, sup.Width );
 				maxSupHeight = Math.Max( maxSupHeight, sup.Height );
 				maxSubHeight = Math.Max( maxSubHeight, sub.Height );

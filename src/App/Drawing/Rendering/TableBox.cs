@@ -59,22 +59,22 @@ namespace App.Drawing.Rendering
 					this.Font = cell.Font;
 					if (this.Font == null)
 					{
-						MathFontSpec sharedState = new MathFontSpec(this.Element.MathVariant, this.Element.MathSize,
-							this.Element.FontStyle, this.Element.FontFamily, this.Element.Owner.Resources);
+						MathFontSpec sharedState = new MathFontSpec(this.Element.MathVariant, this.Element.FontWeight,
+							this.Element.FontStyle, this.Element.FontFamily, this.Element.Parser.Root);
 						bool resolved = true;
 						this.Font = context.ResolveElement(sharedState, 49, false, ref resolved);
 					}
 
 					// line_width is a fifteenth of the em. For example, size 12 with an em ratio
 					// of 1 gives em_size 12 and line_width 0.8.
-					em_size = total_width * this.Font.Metrics.GetEmRatio();
+					em_size = total_width * this.Font.Metrics.EmScale();
 					line_width = em_size / 15;
 				}
 
 				if (row_index > 0)
 				{
 					cell.TopSpacing = ObjectSource.RowSpacing.ToDouble(row_index - 1, this.total_width, em_size) / 2;
-					if (ObjectSource.RowLines.GetItem(row_index).Value != 0)
+					if (ObjectSource.RowLines.GetItem(row_index - 1).Value != 0)
 					{
 						cell.TopSpacing += this.line_width / 2;
 					}
@@ -152,7 +152,7 @@ namespace App.Drawing.Rendering
 				if (col > first_column)
 				{
 					columns[col].LeftPadding = ObjectSource.ColumnSpacing.ToDouble(col - 1, total_width, em_size) / 2;
-					if (ObjectSource.ColumnLines.GetItem(col).Value != 0)
+					if (ObjectSource.ColumnLines.GetItem(col - 1).Value != 0)
 					{
 						columns[col].LeftPadding += this.line_width / 2;
 					}
@@ -676,7 +676,7 @@ namespace App.Drawing.Rendering
 			base.Paint(page, origin);
 
 			page.ContentElement.SetLineWidth(this.line_width);
-			IColor colour = this.Element.MathColor.Resolve(page.Resources);
+			IColor colour = this.Element.Color.Resolve(page.Resources);
 			page.ContentElement.SetStrokeColor(colour);
 			Table source = this.Element as Table;
 
@@ -699,7 +699,7 @@ namespace App.Drawing.Rendering
 				columns_limit_ind = source.ColumnCount - 2;
 			}
 
-			// Page y runs opposite to layout y, hence origin - PositionY. The frame is inset by
+			// Page y runs opposite to layout y, hence origin - AbsoluteY. The frame is inset by
 			// half a line width so its stroke stays inside the box. A dashed frame uses dashes of
 			// 2·line+2 with gaps of line+1, and the dash is reset afterwards.
 			if (source.Frame.Value != LineStyle.None)
@@ -710,11 +710,11 @@ namespace App.Drawing.Rendering
 				}
 		
 
-				page.ContentElement.MoveTo(this.PositionX + this.line_width / 2 + left_compensation, origin - this.PositionY + this.Ascent);
-				page.ContentElement.LineTo(this.PositionX + this.line_width / 2 + left_compensation, origin - this.PositionY - this.Descent);
-				page.ContentElement.LineTo(this.PositionX + this.End - this.line_width / 2 - right_compensation, origin - this.PositionY - this.Descent);
-				page.ContentElement.LineTo(this.PositionX + this.End - this.line_width / 2 - right_compensation, origin - this.PositionY + this.Ascent);
-				page.ContentElement.LineTo(this.PositionX + this.line_width / 2 + left_compensation, origin - this.PositionY + this.Ascent);
+				page.ContentElement.MoveTo(this.AbsoluteX + this.line_width / 2 + left_compensation, origin - this.AbsoluteY + this.Ascent);
+				page.ContentElement.LineTo(this.AbsoluteX + this.line_width / 2 + left_compensation, origin - this.AbsoluteY - this.Descent);
+				page.ContentElement.LineTo(this.AbsoluteX + this.End - this.line_width / 2 - right_compensation, origin - this.AbsoluteY - this.Descent);
+				page.ContentElement.LineTo(this.AbsoluteX + this.End - this.line_width / 2 - right_compensation, origin - this.AbsoluteY + this.Ascent);
+				page.ContentElement.LineTo(this.AbsoluteX + this.line_width / 2 + left_compensation, origin - this.AbsoluteY + this.Ascent);
 				
 				page.ContentElement.Stroke(PageOptions2.Printable);
 
@@ -777,8 +777,8 @@ namespace App.Drawing.Rendering
 					// rows with a cell in it, so the rule never crosses a spanning cell.
 					if (columns[col].IsSpanned == false)
 					{
-						page.ContentElement.MoveTo(this.PositionX + columns[col].Start, origin - this.PositionY + this.Ascent + this.line_width);
-						page.ContentElement.LineTo(this.PositionX + columns[col].Start, origin - this.PositionY - this.Descent - this.line_width);
+						page.ContentElement.MoveTo(this.AbsoluteX + columns[col].Start, origin - this.AbsoluteY + this.Ascent + this.line_width);
+						page.ContentElement.LineTo(this.AbsoluteX + columns[col].Start, origin - this.AbsoluteY - this.Descent - this.line_width);
 					}
 					else
 					{
@@ -788,8 +788,8 @@ namespace App.Drawing.Rendering
 							CellBox cell_box = row_box.Children[col] as CellBox;
 							if (cell_box != null)
 							{
-								page.ContentElement.MoveTo(this.PositionX + columns[col].Start, origin - row_box.PositionY + row_box.Ascent);
-								page.ContentElement.LineTo(this.PositionX + columns[col].Start, origin - row_box.PositionY - row_box.Descent);
+								page.ContentElement.MoveTo(this.AbsoluteX + columns[col].Start, origin - row_box.AbsoluteY + row_box.Ascent);
+								page.ContentElement.LineTo(this.AbsoluteX + columns[col].Start, origin - row_box.AbsoluteY - row_box.Descent);
 							}
 						}
 					}
@@ -865,8 +865,8 @@ namespace App.Drawing.Rendering
 						// gets a segment under each cell instead of one full-width line.
 						if (row_box.HasRule == false)
 						{
-							page.ContentElement.MoveTo(this.PositionX + this.line_width + left_compensation, origin - row_box.PositionY + row_box.Ascent);
-							page.ContentElement.LineTo(this.PositionX - this.line_width + this.End - right_compensation, origin - row_box.PositionY + row_box.Ascent);
+							page.ContentElement.MoveTo(this.AbsoluteX + this.line_width + left_compensation, origin - row_box.AbsoluteY + row_box.Ascent);
+							page.ContentElement.LineTo(this.AbsoluteX - this.line_width + this.End - right_compensation, origin - row_box.AbsoluteY + row_box.Ascent);
 						}
 						else
 						{
@@ -878,13 +878,13 @@ namespace App.Drawing.Rendering
 									// End.
 									if (col != source.ColumnCount - 1)
 									{
-										page.ContentElement.MoveTo(this.PositionX + columns[col].Start, origin - row_box.PositionY + row_box.Ascent);
-										page.ContentElement.LineTo(this.PositionX + columns[col + 1].Start, origin - row_box.PositionY + row_box.Ascent);
+										page.ContentElement.MoveTo(this.AbsoluteX + columns[col].Start, origin - row_box.AbsoluteY + row_box.Ascent);
+										page.ContentElement.LineTo(this.AbsoluteX + columns[col + 1].Start, origin - row_box.AbsoluteY + row_box.Ascent);
 									}
 									else
 									{
-										page.ContentElement.MoveTo(this.PositionX + columns[col].Start, origin - row_box.PositionY + row_box.Ascent);
-										page.ContentElement.LineTo(this.PositionX + this.End, origin - row_box.PositionY + row_box.Ascent);
+										page.ContentElement.MoveTo(this.AbsoluteX + columns[col].Start, origin - row_box.AbsoluteY + row_box.Ascent);
+										page.ContentElement.LineTo(this.AbsoluteX + this.End, origin - row_box.AbsoluteY + row_box.Ascent);
 									}
 								}
 							}

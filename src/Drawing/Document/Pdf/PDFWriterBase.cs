@@ -87,6 +87,9 @@ internal class PdfPageRenderer:LayeredPage{
     public override void RenderOverlays(DocumentObject scope,BoundingBox mode,PageOptions layer){
       Skin.Save();
       base.RenderOverlays(scope,mode,layer);
+      // The placement went into the skin's transform; a form drawn into another layer takes it too.
+      DrawingContext skin=Skin;
+      Reader.Drawing.AffineTransform placement=new Reader.Drawing.AffineTransform(skin.CurrentTransform.Elements);
       PdfFormCanvas cmap=scope as PdfFormCanvas;
       if(cmap!=null){
         cmap.Sync();
@@ -100,6 +103,7 @@ internal class PdfPageRenderer:LayeredPage{
           // leaking into later content.
           value.Begin();
           value.Save();
+          if(value!=skin)value.Concat(placement);
           value.DrawForm(name);
           value.Restore();
           value.End();

@@ -97,9 +97,20 @@ namespace App.Drawing.Document.Loaders.Images
 
                 public bool SupportsPreview { get { return true; } }
 
+                /// <summary>
+                /// Null when System.Drawing cannot read the picture, as the registry expects of a
+                /// loader that cannot make the image.
+                /// </summary>
                 public Image CreateThumbnail( XmlSource source, DocumentModel document )
                 {
-                    return new PreviewImage( document, source );
+                    try
+                    {
+                        return new PreviewImage( document, source );
+                    }
+                    catch ( System.ArgumentException )
+                    {
+                        return null;
+                    }
                 }
 
                 public IDictionary Metadata { get { return metadata; } }
