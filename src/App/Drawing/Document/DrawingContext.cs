@@ -305,6 +305,25 @@ namespace App.Drawing.Document
 			return this;
 		}
 
+		/// <summary>
+		/// Masks what is drawn after it (until the state is restored) by the luminance of the
+		/// region's document object, in the current transform and no further than the region's
+		/// box. An output without masks draws everything unmasked.
+		/// </summary>
+		public virtual DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// Draws a form of the document (made by DocumentModel.CreatePage) in the current
+		/// transform, its box where it was made.
+		/// </summary>
+		public virtual DrawingContext DrawForm(DocumentObject form)
+		{
+			return this;
+		}
+
 		public virtual DrawingContext BeginMarkedContent(IVisibilityRule rule)
 		{
 			return this;
@@ -357,6 +376,27 @@ namespace App.Drawing.Document
 		{
 			state.Text.Scale = scale;
 			return this;
+		}
+
+		/// <summary>
+		/// The extra gap after each space of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetWordSpacing(double spacing)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// The extra gap after each character of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetCharacterSpacing(double spacing)
+		{
+			return this;
+		}
+
+		public DrawingContext SetTextRenderMode(PageOptions2 mode)
+		{
+			return SetRenderMode(mode);
 		}
 
 		public DrawingContext ConcatTransform(AffineTransform matrix)

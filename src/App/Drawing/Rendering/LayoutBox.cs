@@ -22,7 +22,7 @@ namespace App.Drawing.Rendering
 		private ElementBase element;
 		private List<LayoutBox> children = new List<LayoutBox>();
 		private IFontFace font;
-		private Xml.Layout.Spans.LayoutBox extent = Xml.Layout.Spans.LayoutBox.CreateEmpty();
+		private global::Xml.Layout.Spans.LayoutBox extent = global::Xml.Layout.Spans.LayoutBox.CreateEmpty();
 		private double offsetX;
 		private double offsetY;
 		private double baselineOffset;
@@ -169,6 +169,9 @@ namespace App.Drawing.Rendering
 		/// </summary>
 		public virtual void Paint(PageBase page, double baseY)
 		{
+			// mphantom takes its room and draws nothing.
+			if(element != null && element.Name == "mphantom")
+				return;
 			if(element != null && element.BackgroundColor.IsSet)
 				PaintHighlight(page, baseY);
 			foreach(LayoutBox child in children)

@@ -16,7 +16,7 @@ namespace App.Drawing.Rendering
 
 		public LimitsModel(MathMlParser parser, MathMlEntityReader reader) : base(parser, reader)
 		{
-			GetPart(0);
+			ElementBase baseElement = GetPart(0);
 			switch(Name)
 			{
 				case "munder":
@@ -33,7 +33,7 @@ namespace App.Drawing.Rendering
 					break;
 			}
 			Nodes.Clear();
-			Nodes.Add(Base);
+			Nodes.Add(baseElement);
 			Nodes.Add(underscript);
 			Nodes.Add(overscript);
 		}
