@@ -19,7 +19,7 @@ namespace App.Tests
 	{
 		private const string Formula =
 			"<math xmlns='http://www.w3.org/1998/Math/MathML' display='block'><mstyle mathsize='24pt'><mrow>" +
-			"<mi>x</mi><mo>=</mo><mfrac><mrow><mn>1</mn><mo>+</mo><mi>a</mi></mrow><mn>2</mn></mfrac>" +
+			"<mi>x</mi><mo>=</mo><mn>3</mn><mo>&times;</mo><mfrac><mrow><mn>1</mn><mo>+</mo><mi>a</mi></mrow><mn>2</mn></mfrac>" +
 			"<mo>+</mo><msqrt><mi>b</mi><mo>+</mo><mn>7</mn></msqrt><mo>+</mo><mroot><mi>c</mi><mn>3</mn></mroot>" +
 			"<mo>+</mo><msubsup><mi>y</mi><mn>5</mn><mn>6</mn></msubsup>" +
 			"<munder><mo>lim</mo><mi>n</mi></munder><mfenced><mfrac><mi>p</mi><mi>q</mi></mfrac></mfenced>" +
@@ -87,7 +87,7 @@ namespace App.Tests
 			Assert.IsType<ImageRenderer>(image);
 			Assert.True(PdfOutputTests.Run("qpdf", "--check " + path).StartsWith("exit 0"));
 			string text = PdfOutputTests.Run("pdftotext", "-layout " + path + " -");
-			foreach (string item in new string[] { "x=", "1 + a", "2", "b + 7", "c", "y", "5", "6", "p", "q", "z", "v", "11 12", "21 22" })
+			foreach (string item in new string[] { "x=3\u00d7", "1 + a", "2", "b + 7", "c", "y", "5", "6", "p", "q", "z", "v", "11 12", "21 22" })
 				Assert.True(text.Contains(item), item + " not in " + text);
 
 			// The fraction's bar lies between numerator and denominator, the radical's bar over its
