@@ -23,7 +23,7 @@ namespace App.Tests
 			"<mo>+</mo><msqrt><mi>b</mi><mo>+</mo><mn>7</mn></msqrt><mo>+</mo><mroot><mi>c</mi><mn>3</mn></mroot>" +
 			"<mo>+</mo><msubsup><mi>y</mi><mn>5</mn><mn>6</mn></msubsup>" +
 			"<munder><mo>lim</mo><mi>n</mi></munder><mfenced><mfrac><mi>p</mi><mi>q</mi></mfrac></mfenced>" +
-			"<menclose notation='box'><mi>z</mi></menclose><mstyle mathvariant='bold' mathcolor='red'><mi>v</mi></mstyle>" +
+			"<menclose notation='box'><mfoo>?</mfoo><mi>z</mi></menclose><mstyle mathvariant='bold' mathcolor='red'><mi>v</mi></mstyle>" +
 			"<mtable frame='solid'><mtr><mtd><mn>11</mn></mtd><mtd><mn>12</mn></mtd></mtr><mtr><mtd><mn>21</mn></mtd><mtd><mn>22</mn></mtd></mtr></mtable>" +
 			"</mrow></mstyle></math>";
 
@@ -85,6 +85,9 @@ namespace App.Tests
 			Recorder recorder;
 			string path = Draw(Formula, out image, out recorder);
 			Assert.IsType<ImageRenderer>(image);
+			StringWriter log = new StringWriter();
+			recorder.Messages.WriteTo(log);
+			Assert.Contains("Unknown element (mfoo)", log.ToString());
 			Assert.True(PdfOutputTests.Run("qpdf", "--check " + path).StartsWith("exit 0"));
 			string text = PdfOutputTests.Run("pdftotext", "-layout " + path + " -");
 			foreach (string item in new string[] { "x=3\u00d7", "1 + a", "2", "b + 7", "c", "y", "5", "6", "p", "q", "z", "v", "11 12", "21 22" })

@@ -102,12 +102,26 @@ namespace App.Drawing.Rendering
 					return new RuleElement(parser, reader);
 				case "annotation":
 				case "annotation-xml":
-					reader.Skip();
+					SkipElement(reader);
 					return null;
 			}
 			parser.Log.Warnings.Add(new App.Core.Warning("Unknown element (" + reader.LocalName + ")", "Dalronia.MathML", ErrorContext.Create(parser)));
-			reader.Skip();
+			SkipElement(reader);
 			return null;
+		}
+
+		/// <summary>
+		/// Reads past the element's content, leaving the reader on its end tag as the elements
+		/// read leave it.
+		/// </summary>
+		private static void SkipElement(MathMlEntityReader reader)
+		{
+			if(reader.IsEmptyElement)
+				return;
+			int depth = reader.Depth;
+			while(reader.Read() && (reader.NodeType != XmlNodeType.EndElement || reader.Depth != depth))
+			{
+			}
 		}
 
 		protected virtual void Init()
