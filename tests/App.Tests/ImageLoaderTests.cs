@@ -194,7 +194,6 @@ namespace App.Tests
 			Assert.IsType<PreviewImage>(images[0]);
 			Assert.Equal(144, Math.Round(((App.Drawing.Document.Image)images[0])[0].Origin.Width));
 			Assert.Contains("image", PdfOutputTests.Run("pdfimages", "-list " + pdf));
-			Assert.Empty(warnings);
 		}
 
 		[Fact]

@@ -87,6 +87,9 @@ internal class PdfPageRenderer:LayeredPage{
     public override void RenderOverlays(DocumentObject scope,BoundingBox mode,PageOptions layer){
       Skin.Save();
       base.RenderOverlays(scope,mode,layer);
+      // The placement went into the skin's transform; a form drawn into another layer takes it too.
+      DrawingContext skin=Skin;
+      Reader.Drawing.AffineTransform placement=new Reader.Drawing.AffineTransform(skin.CurrentTransform.Elements);
       PdfFormCanvas cmap=scope as PdfFormCanvas;
       if(cmap!=null){
         cmap.Sync();
@@ -98,13 +101,9 @@ internal class PdfPageRenderer:LayeredPage{
           PdfLayerWriter value=(PdfLayerWriter)this[DocumentObject.GetIndex(this[(PageOptions)entry.Key],layer)];
           // The writer's Save and Restore around the form call keep the form's graphics state from
           // leaking into later content.
-          // The placement's transform went to the active layer; a form drawn into another layer
-          // takes it along.
-          DrawingContext placed=ActiveStyle;
           value.Begin();
           value.Save();
-          if(value!=placed)
-            value.SetTransform(placed.CurrentStyle.Transform);
+          if(value!=skin)value.Concat(placement);
           value.DrawForm(name);
           value.Restore();
           value.End();

@@ -98,7 +98,8 @@ namespace App.Drawing.Document.Loaders.Images
                 public bool SupportsPreview { get { return true; } }
 
                 /// <summary>
-                /// Null when the data is no picture, so the registry goes on to the next loader.
+                /// Null when System.Drawing cannot read the picture, as the registry expects of a
+                /// loader that cannot make the image.
                 /// </summary>
                 public Image CreateThumbnail( XmlSource source, DocumentModel document )
                 {
