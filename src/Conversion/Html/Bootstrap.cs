@@ -15,8 +15,13 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
-            // The loader nFFFF.Invoke("b") registers, until nFFFF itself is in the build.
+            // The loaders of nFFFF's letters, until nFFFF itself is in the build.
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Rendering.RenderingFormatHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Rendering.MathMlHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Drawing.Document.Vml.VmlFormatHandler());
         }
     }
 }
