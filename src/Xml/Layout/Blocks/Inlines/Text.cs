@@ -18,7 +18,7 @@ using Reader.Unicode;
 
 namespace Xml.Layout.Blocks.Inlines
 {
-	internal class Text : InlineArea, ISplittable, FlowNode
+	internal class Text : ITextNode, ISplittable, FlowNode
 	{
 		#region class RunCollection
 
@@ -209,7 +209,7 @@ namespace Xml.Layout.Blocks.Inlines
 
 			public static BlockObject Factory(FoElement owner, BlockObject previous, ContentContext context)
 			{
-				if(previous != null && previous.IsContainer)
+				if(previous != null && previous.IsComplete)
 				{
 					return new AdapterPosition(previous.Element, previous as ElementLayout, context);
 				}
@@ -242,7 +242,7 @@ namespace Xml.Layout.Blocks.Inlines
 				}
 			}
 
-			public bool IsContainer
+			public bool IsComplete
 			{
 				get
 				{
@@ -390,7 +390,7 @@ namespace Xml.Layout.Blocks.Inlines
 				}
 			}
 
-			public PlacementKind Placement
+			public INodeTraits Traits
 			{
 				get
 				{
@@ -398,7 +398,7 @@ namespace Xml.Layout.Blocks.Inlines
 				}
 			}
 
-			public QualifiedName Kind
+			public QualifiedName Name
 			{
 				get
 				{
@@ -414,21 +414,21 @@ namespace Xml.Layout.Blocks.Inlines
 				}
 			}
 
-			public bool BreaksBefore
+			public bool IsAnonymous
 			{
 				get
 				{
 					return false;
 				}
 			}
-			public bool BreaksAfter
+			public bool IsFinal
 			{
 				get
 				{
 					return false;
 				}
 			}
-			public bool IsContainer
+			public bool IsComplete
 			{
 				get
 				{
@@ -522,7 +522,7 @@ namespace Xml.Layout.Blocks.Inlines
 				throw new NotSupportedException();
 			}
 
-			void FlowNode.Process(FlowVisitor visitor, DoublePoint origin)
+			void FlowNode.Process(ILayoutVisitor visitor, DoublePoint origin)
 			{
 				throw new NotSupportedException();
 			}
@@ -532,7 +532,7 @@ namespace Xml.Layout.Blocks.Inlines
 				throw new NotSupportedException();
 			}
 
-			void FlowNode.Clear2(ClearContext painter, DoublePoint origin)
+			void FlowNode.Clear2(ClearancePainter painter, DoublePoint origin)
 			{
 				throw new NotSupportedException();
 			}
@@ -1578,7 +1578,7 @@ namespace Xml.Layout.Blocks.Inlines
 			}
 		}
 
-		public PlacementKind Placement
+		public INodeTraits Traits
 		{
 			get
 			{
@@ -1586,7 +1586,7 @@ namespace Xml.Layout.Blocks.Inlines
 			}
 		}
 
-		public QualifiedName Kind
+		public QualifiedName Name
 		{
 			get
 			{
@@ -1602,21 +1602,21 @@ namespace Xml.Layout.Blocks.Inlines
 			}
 		}
 
-		public bool BreaksBefore
+		public bool IsAnonymous
 		{
 			get
 			{
 				return false;
 			}
 		}
-		public bool BreaksAfter
+		public bool IsFinal
 		{
 			get
 			{
 				return false;
 			}
 		}
-		public bool IsContainer
+		public bool IsComplete
 		{
 			get
 			{
@@ -1794,10 +1794,10 @@ namespace Xml.Layout.Blocks.Inlines
 			return retVal;
 		}
 
-		public void Process(FlowVisitor visitor, DoublePoint origin)
+		public void Process(ILayoutVisitor visitor, DoublePoint origin)
 		{
 			origin += (this.offset - this.parent.Box.Start) * this.parent.Direction.InlineAxis;
-			visitor.Visit(this, origin);
+			visitor.Enter(this, origin);
 		}
 
 		public void ProcessAttributes(BackgroundPainter painter, DoublePoint origin)
@@ -1915,7 +1915,7 @@ namespace Xml.Layout.Blocks.Inlines
 			return false;
 		}
 
-		public void Clear2(ClearContext painter, DoublePoint origin)
+		public void Clear2(ClearancePainter painter, DoublePoint origin)
 		{
 		}
 
