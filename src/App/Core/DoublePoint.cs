@@ -25,6 +25,10 @@ namespace App.Core {
 			return new DoublePoint(point.X * factor, point.Y * factor);
 		}
 
+		public static DoublePoint operator *(double factor, DoublePoint point) {
+			return point * factor;
+		}
+
 		public override string ToString() {
 			return X + " " + Y;
 		}

@@ -3,6 +3,7 @@ using App.Core;
 using App.Drawing.Charting;
 using App.Rendering;
 using Reader.Drawing;
+using Xml.Layout.Blocks;
 
 namespace Reader.Unicode
 {
@@ -41,6 +42,33 @@ namespace Reader.Unicode
 		public int Count
 		{
 			get { return glyphs.Count; }
+		}
+
+		/// <summary>
+		/// Marks the hyphenation points of the characters from start to end: the places after a
+		/// soft hyphen (U+00AD), where a break shows a hyphen.
+		/// </summary>
+		public void Hyphenate(int start, int end)
+		{
+			for (int i = start; i < end && i + 1 < glyphs.Count; i++)
+			{
+				if (this[i].CharCode == 0xAD && this[i + 1].Break.Flags == 0)
+					this[i + 1].Break.Flags = 2;
+			}
+		}
+
+		/// <summary>
+		/// The hyphen shown at the end of a line broken at the given glyph, in its font and size.
+		/// </summary>
+		public Glyph CreateHyphen(Glyph glyph, XpsDrawingContext resources, string language)
+		{
+			IFontFace font = glyph.Font;
+			return new Glyph('-', font == null ? 0 : font.GetGlyphIndex('-'), glyph.Level, font, glyph.Size);
+		}
+
+		public Glyph CreateHyphen(int index, XpsDrawingContext resources, string language)
+		{
+			return CreateHyphen(this[index], resources, language);
 		}
 
 		public BidiDirection Direction
@@ -103,6 +131,12 @@ namespace Reader.Unicode
 		{
 			public static readonly Glyph Empty = new Glyph(0, 0, 0, null, 0);
 
+			/// <summary>
+			/// The break opportunity before the glyph: Flags 0 none, 1 allowed, 2 a hyphenation
+			/// point, 3 forced.
+			/// </summary>
+			public BreakInfo Break;
+
 			private int charCode;
 			private int glyphIndex;
 			private byte level;
@@ -134,6 +168,46 @@ namespace Reader.Unicode
 					return 0;
 				GlyphBox box = font.Metrics[glyphIndex];
 				return size * ((vertical ^ level % 2 == 1 ? box.Height : box.Width) - Scale);
+			}
+
+			/// <summary>
+			/// A break before this glyph shows a hyphen at the end of the line.
+			/// </summary>
+			public bool NeedsHyphen
+			{
+				get { return Break.Flags == 2; }
+			}
+
+			/// <summary>
+			/// True when a line may break before this glyph: always at a forced break; at an
+			/// allowed break (penalty 0) and, when hyphenating, at a hyphenation point (penalty
+			/// 50) when the penalty is within the limit.
+			/// </summary>
+			public bool IsBreakOpportunity(float limit, bool hyphenate)
+			{
+				switch (Break.Flags)
+				{
+					case 3: return true;
+					case 1: return 0 <= limit;
+					case 2: return hyphenate && 50 <= limit;
+					default: return false;
+				}
+			}
+
+			/// <summary>
+			/// The baseline the glyph's font aligns on in the writing mode.
+			/// </summary>
+			public FontAnchor GetBaseline(Axis axis, BidiDirection direction)
+			{
+				return font == null ? FontAnchor.Baseline : font.Metrics.ResolveAnchor(axis, direction.IsVertical);
+			}
+
+			/// <summary>
+			/// Where the anchor lies in the glyph's font, at its size.
+			/// </summary>
+			public double GetBaselineOffset(FontAnchor anchor, Axis axis, BidiDirection direction)
+			{
+				return font == null ? 0 : font.Metrics.MeasureAnchor(anchor, axis, direction.IsVertical) * size;
 			}
 
 			/// <summary>

@@ -324,6 +324,42 @@ namespace App.Drawing.Document
 			return this;
 		}
 
+		/// <summary>
+		/// Opens the run of an element's text on the current line, from start to end along the
+		/// line with the spaces kept at either edge, for output that records where text is
+		/// (selection, structure); drawing outputs take no note of it.
+		/// </summary>
+		public virtual void BeginElement(object element, double start, double startSpace, double end, double endSpace, double lineHeight, bool selectable, bool rightToLeft)
+		{
+		}
+
+		/// <summary>
+		/// A word of the open run, from start to end along the line.
+		/// </summary>
+		public virtual void AddWord(double start, double end)
+		{
+		}
+
+		public virtual void EndElement(object element)
+		{
+		}
+
+		/// <summary>
+		/// True for output whose text is selectable by itself, so it needs no words recorded.
+		/// </summary>
+		public virtual bool IsSelectable
+		{
+			get { return false; }
+		}
+
+		/// <summary>
+		/// True for output that shows nothing.
+		/// </summary>
+		public virtual bool IsHidden
+		{
+			get { return false; }
+		}
+
 		public virtual DrawingContext BeginMarkedContent(IVisibilityRule rule)
 		{
 			return this;

@@ -40,6 +40,14 @@ namespace Reader.Xml.Parsing
 			get { return a; }
 		}
 
+		/// <summary>
+		/// The colour to paint with in the document.
+		/// </summary>
+		public Reader.Drawing.Colors.IColor Create(Reader.Drawing.XpsDrawingContext resources)
+		{
+			return new Reader.Drawing.Colors.RgbColor(r, g, b, a);
+		}
+
 		public int Type
 		{
 			get { return -3; }

@@ -12,6 +12,7 @@ namespace Reader.Xml.Parsing
 	{
 		private Recorder recorder;
 		private FoParser parser;
+		private Reader.Drawing.XpsDrawingContext resources;
 
 		public ElementContext(QualifiedName name, IXmlElement parent, IXmlLineInfo lineInfo, Recorder recorder, FoParser parser) : base(name, parent, null, lineInfo)
 		{
@@ -23,6 +24,15 @@ namespace Reader.Xml.Parsing
 		public global::Xml.Parsing.Elements.FactoryDefault Factory
 		{
 			get { return parser; }
+		}
+
+		/// <summary>
+		/// The resources of the document the tree is formatted into, where fonts are found.
+		/// </summary>
+		public Reader.Drawing.XpsDrawingContext Resources
+		{
+			get { return resources; }
+			set { resources = value; }
 		}
 
 		public Recorder Recorder

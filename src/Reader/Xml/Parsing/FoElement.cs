@@ -3,6 +3,7 @@ using System.Xml;
 using Core.Xml;
 using Reader.Xml.Parsing.Attributes;
 using Xml.Layout.Blocks;
+using App.Drawing.Charting;
 
 namespace Reader.Xml.Parsing
 {
@@ -13,8 +14,99 @@ namespace Reader.Xml.Parsing
 	/// </summary>
 	internal class FoElement : global::Xml.Parsing.Element
 	{
+		private int startIndex;
+		private int endIndex = -1;
+		private IFontFace style;
+
 		public FoElement(QualifiedName name, IXmlElement parent, ElementContext context, IXmlLineInfo lineInfo) : base(name, parent, context, lineInfo)
 		{
+		}
+
+		/// <summary>
+		/// The index of the element's first character in the character buffer of its block.
+		/// </summary>
+		public int StartIndex
+		{
+			get { return startIndex; }
+			set { startIndex = value; }
+		}
+
+		/// <summary>
+		/// The index of the element's last character in the buffer (StartIndex - 1 for none).
+		/// </summary>
+		public int EndIndex
+		{
+			get { return endIndex; }
+			set { endIndex = value; }
+		}
+
+		/// <summary>
+		/// The language hyphenation follows, or null for none.
+		/// </summary>
+		public string Language
+		{
+			get
+			{
+				StringProperty language = this[FoNames.Language] as StringProperty;
+				return language == null ? null : language.Value;
+			}
+		}
+
+		/// <summary>
+		/// The inline progression a bidi-override forces, as a writing-mode kind: 1
+		/// left-to-right, 2 right-to-left; 5 when the element forces none.
+		/// </summary>
+		public int BidiOverride
+		{
+			get
+			{
+				IXmlAttribute bidi = attributeSet == null ? null : attributeSet[FoNames.UnicodeBidi];
+				if(bidi == null || bidi.Type != 3)
+					return 5;
+				return this[FoNames.Direction].Type == 2 ? 2 : 1;
+			}
+		}
+
+		/// <summary>
+		/// The font of the element's text: its font-family list (the first family the document's
+		/// fonts have), font-style and font-weight, resolved through the resources of the
+		/// document being formatted.
+		/// </summary>
+		public IFontFace Style
+		{
+			get
+			{
+				if(style == null)
+				{
+					ElementContext root = Owner2 as ElementContext;
+					if(root == null || root.Resources == null)
+						return null;
+					System.Collections.ArrayList families = new System.Collections.ArrayList();
+					FontFamilyValue list = this[FoNames.FontFamily] as FontFamilyValue;
+					if(list != null)
+					{
+						foreach(IXmlAttribute item in list.Items)
+						{
+							FontFamily family = FontFamily.Create(item.ToString());
+							if(family != null)
+								families.Add(family);
+						}
+					}
+					if(families.Count == 0)
+						families.Add(FontFamily.Create("serif"));
+					int fontStyle = this[FoNames.FontStyle].Type;
+					IXmlAttribute weight = this[FoNames.FontWeight];
+					ushort fontWeight = 400;
+					if(weight.Type == 2 || weight.Type == 3)
+						fontWeight = 700;
+					else if(weight is NumericAttribute)
+						fontWeight = (ushort)System.Math.Max(100, System.Math.Min(900, ((NumericAttribute)weight).Value));
+					IFontDescriptor request = new FontInstance((FontFamily[])families.ToArray(typeof(FontFamily)), fontStyle == 2 || fontStyle == 3 ? FontStyle.Italic : FontStyle.Normal, fontWeight, 100f);
+					bool found = false;
+					style = root.Resources.ResolveElement(request, 'a', false, ref found);
+				}
+				return style;
+			}
 		}
 
 		public IXmlAttribute this[QualifiedName name]

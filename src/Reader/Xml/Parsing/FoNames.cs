@@ -49,8 +49,8 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName PageSequenceWrapper = Element("page-sequence-wrapper", false, false, ElementKind.Container);
 		public static readonly QualifiedName PageSequence = Element("page-sequence", false, false, ElementKind.Container);
 		public static readonly QualifiedName Title = Element("title", true, false, ElementKind.Container);
-		public static readonly QualifiedName StaticContent = Element("static-content", new FoElementBuilder(Elements["static-content"], false, false, ElementKind.Container, FlowObject.Create, null));
-		public static readonly QualifiedName Flow = Element("flow", new FoElementBuilder(Elements["flow"], false, false, ElementKind.Container, FlowObject.Create, null));
+		public static readonly QualifiedName StaticContent = Element("static-content", new FoElementBuilder(Elements["static-content"], false, false, ElementKind.Container, FlowRoot.Create, null));
+		public static readonly QualifiedName Flow = Element("flow", new FoElementBuilder(Elements["flow"], false, false, ElementKind.Container, FlowRoot.Create, null));
 		public static readonly QualifiedName Block = Element("block", new FoElementBuilder(Elements["block"], false, true, ElementKind.Container, FlowObject.Create, null));
 		public static readonly QualifiedName BlockContainer = Element("block-container", new FoElementBuilder(Elements["block-container"], false, true, ElementKind.Container, FlowObject.Create, null));
 		public static readonly QualifiedName Inline = Element("inline", true, false, ElementKind.Container);
@@ -142,6 +142,9 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName KeepTogether = Property("keep-together", new LengthParser(true, "auto", "auto", 0, "always", 1));
 		public static readonly QualifiedName Language = Property("language", new StringParser(true, "none", "none", 1));
 		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName Direction = Property("direction", new KeywordParser(true, "ltr", "ltr", 1, "rtl", 2));
+		public static readonly QualifiedName UnicodeBidi = Property("unicode-bidi", new KeywordParser(false, "normal", "normal", 1, "embed", 2, "bidi-override", 3));
+		public static readonly QualifiedName TextShadow = Property("text-shadow", new TextShadowParser());
 		public static readonly QualifiedName WritingMode = Property("writing-mode", new KeywordParser(true, "lr-tb", "lr-tb", 1, "rl-tb", 2, "tb-rl", 3, "tb-lr", 4, "bt-lr", 5, "bt-rl", 6, "lr-bt", 7, "rl-bt", 8, "lr", 1, "rl", 2, "tb", 3));
 		public static readonly QualifiedName ReferenceOrientation = Property("reference-orientation", new LengthParser(true, "0"));
 		public static readonly QualifiedName ColumnCount = Property("column-count", new LengthParser(false, "1"));

@@ -1,5 +1,6 @@
 using System;
 using App.Xml.Formatting.PageLayout;
+using Reader.Unicode;
 
 namespace Xml.Layout.Blocks
 {
@@ -17,6 +18,16 @@ namespace Xml.Layout.Blocks
 		private double available;
 		private bool hasContent;
 		private int requiredPage;
+		private CharacterBuffer characters;
+		private BreakList breaks;
+		private BreakInfo nextBreak;
+		private LineState current;
+		private LineState lineStart;
+		private LineState lineEnd;
+		private LineState pendingSpace;
+		private bool hyphenate;
+		private bool measuring;
+		private bool hasLineContent;
 
 		public ContentContext(FormattingState state)
 		{
@@ -44,6 +55,87 @@ namespace Xml.Layout.Blocks
 		{
 			get { return hasContent; }
 			set { hasContent = value; }
+		}
+
+		/// <summary>
+		/// The characters of the block being laid out, with the text nodes' ranges in it.
+		/// </summary>
+		public CharacterBuffer Characters
+		{
+			get { return characters; }
+			set { characters = value; }
+		}
+
+		/// <summary>
+		/// The break points of the line being filled.
+		/// </summary>
+		public BreakList Breaks
+		{
+			get { return breaks; }
+			set { breaks = value; }
+		}
+
+		/// <summary>
+		/// The break before the next node of the line.
+		/// </summary>
+		public BreakInfo Break
+		{
+			get { return nextBreak; }
+			set { nextBreak = value; }
+		}
+
+		/// <summary>
+		/// The line as far as it is filled: where the next node starts.
+		/// </summary>
+		public LineState Current
+		{
+			get { return current; }
+			set { current = value; }
+		}
+
+		public LineState LineStart
+		{
+			get { return lineStart; }
+			set { lineStart = value; }
+		}
+
+		public LineState LineEnd
+		{
+			get { return lineEnd; }
+			set { lineEnd = value; }
+		}
+
+		/// <summary>
+		/// The space waiting before the next node.
+		/// </summary>
+		public LineState PendingSpace
+		{
+			get { return pendingSpace; }
+			set { pendingSpace = value; }
+		}
+
+		public bool Hyphenate
+		{
+			get { return hyphenate; }
+			set { hyphenate = value; }
+		}
+
+		/// <summary>
+		/// True while content is measured rather than laid out.
+		/// </summary>
+		public bool IsMeasuring
+		{
+			get { return measuring; }
+			set { measuring = value; }
+		}
+
+		/// <summary>
+		/// True once the line holds content.
+		/// </summary>
+		public bool HasLineContent
+		{
+			get { return hasLineContent; }
+			set { hasLineContent = value; }
 		}
 
 		/// <summary>

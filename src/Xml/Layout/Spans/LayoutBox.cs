@@ -1,5 +1,6 @@
 using System;
 using App.Core;
+using Xml.Layout.Blocks;
 
 namespace Xml.Layout.Spans
 {
@@ -27,6 +28,23 @@ namespace Xml.Layout.Spans
 		public static LayoutBox CreateEmpty()
 		{
 			return new LayoutBox(new FormattingContext(), null);
+		}
+
+		/// <summary>
+		/// A box for a node that writes against its parent's direction: its StartBox is the box
+		/// read under the parent's writing mode.
+		/// </summary>
+		public static LayoutBox Create(FlowNode node, FormattingContext box)
+		{
+			return new LayoutBox(box == null ? FormattingContext.Create(node.Direction, 0, 0, 0, 0) : box, node.Parent == null ? null : node.Parent.Direction);
+		}
+
+		/// <summary>
+		/// Takes the node's new box.
+		/// </summary>
+		public void SetBox(FormattingContext box, FlowNode node)
+		{
+			this.box = box;
 		}
 
 		public FormattingContext Box

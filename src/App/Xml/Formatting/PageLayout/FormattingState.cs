@@ -34,6 +34,7 @@ namespace App.Xml.Formatting.PageLayout
 		private OutlineTree layout = new OutlineTree();
 		private Hashtable warned = new Hashtable();
 		private int pageNumber = 1;
+		private Hashtable ids = new Hashtable();
 
 		public FormattingState(XmlSource source, DocumentModel document, PageBase page)
 		{
@@ -57,12 +58,44 @@ namespace App.Xml.Formatting.PageLayout
 				}
 			}
 			if(root != null)
+			{
+				root.Resources = document.Resources;
 				Format(root, page);
+			}
 		}
 
 		public Recorder Log
 		{
 			get { return log; }
+		}
+
+		/// <summary>
+		/// The resources of the document, where fonts and images are found.
+		/// </summary>
+		public Reader.Drawing.XpsDrawingContext Resources
+		{
+			get { return document.Resources; }
+		}
+
+		public FoSettings Settings
+		{
+			get { return settings; }
+		}
+
+		/// <summary>
+		/// Counts one more piece of content laid out to its end in the progress of the run.
+		/// </summary>
+		public void Complete()
+		{
+			log.StepProgress(1);
+		}
+
+		/// <summary>
+		/// The page each flowed element with an id is on, by id.
+		/// </summary>
+		public Hashtable Ids
+		{
+			get { return ids; }
 		}
 
 		/// <summary>

@@ -12,7 +12,6 @@ using App.Drawing.Document.Loaders;
 using App.Drawing.Charting;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
-using Xml.Formatting.Index;
 using Xml.Layout.Formatting.Debug;
 using Reader.Unicode;
 
@@ -63,7 +62,7 @@ namespace Xml.Layout.Blocks.Inlines
 					{
 						if(this.index <= this.endIndex)
 						{
-							return this.characters.Items[this.index];
+							return this.characters[this.index];
 						}
 						return trailingRun;
 					}
@@ -158,12 +157,12 @@ namespace Xml.Layout.Blocks.Inlines
 					int count = 0;
 					for(int i = this.startIndex; i <= this.endIndex; i++)
 					{
-						if(this.characters[i].GlyphId != 65535)
+						if(this.characters[i].GlyphIndex != 65535)
 						{
 							count++;
 						}
 					}
-					if(this.trailingRun != null && this.trailingRun.GlyphId != 65535)
+					if(this.trailingRun != null && this.trailingRun.GlyphIndex != 65535)
 					{
 						count++;
 					}
@@ -740,7 +739,7 @@ namespace Xml.Layout.Blocks.Inlines
 			{
 				if(glyph.IsVisible())
 				{
-					if(glyph.Code == 32)
+					if(glyph.CharCode == 32)
 					{
 						this.AddWordSpace(glyph);
 						this.spaceCount++;
@@ -938,7 +937,7 @@ namespace Xml.Layout.Blocks.Inlines
 				int end = this.element.EndIndex + 2;
 				for(; index < end; index++)
 				{
-					CharacterBuffer.Glyph glyph = context.Characters.Get(index);
+					CharacterBuffer.Glyph glyph = context.Characters[index];
 					// A break at the very first character is skipped so every line takes at least
 					// one character from this position.
 					if(glyph.IsBreakOpportunity(limit, hyphenate) && index > position.Index)
@@ -976,7 +975,7 @@ namespace Xml.Layout.Blocks.Inlines
 									limit = float.PositiveInfinity;
 									for(; index < end; index++)
 									{
-										glyph = context.Characters.Get(index);
+										glyph = context.Characters[index];
 										if(glyph.IsBreakOpportunity(limit, hyphenate) && index > lastBreak)
 										{
 											builder.SetCursorPosition(cursorBreak, startState);
@@ -1002,7 +1001,7 @@ namespace Xml.Layout.Blocks.Inlines
 								}
 								// A hyphenated word break gets a hyphen glyph as the trailing run,
 								// which the enumerator yields after the last character.
-								if(context.Characters.Get(lastBreak).NeedsHyphen)
+								if(context.Characters[lastBreak].NeedsHyphen)
 								{
 									this.runs.trailingRun = context.Characters.CreateHyphen(lastBreak, this.layout.Context2.Resources, this.element.Language);
 								}
@@ -1074,7 +1073,7 @@ namespace Xml.Layout.Blocks.Inlines
 					endBreak.Previous = this;
 					endBreak.Next = null;
 				}
-				endBreak.Info = context.Characters.Get(index).Break;
+				endBreak.Info = context.Characters[index].Break;
 			}
 		}
 
@@ -1086,23 +1085,23 @@ namespace Xml.Layout.Blocks.Inlines
 			foreach(CharacterBuffer.Glyph glyph in this.runs)
 			{
 				builder.Add(glyph);
-				if(glyph.Code != 32)
+				if(glyph.CharCode != 32)
 				{
-					GlyphBox box = glyph.Font.Metrics[glyph.GlyphId];
+					GlyphBox box = glyph.Font.Metrics[glyph.GlyphIndex];
 					// Glyph boxes are rotated by quarter turns; the negated angle matches what
 					// MeasureBounds uses.
-					FormattingContext halfBox = FormattingContext.Create(box.HalfWidthLeft * glyph.Size, box.HalfWidthRight * glyph.Size, box.HalfHeightBottom * glyph.Size, box.HalfHeightTop * glyph.Size, this.direction).Clone(this.direction, 90 * -glyph.Rotation);
-					FontAnchor anchor = glyph.GetBaseline(Axis.Primary, this.direction);
-					double shift = this.baselines[anchor] - glyph.GetBaselineOffset(this.baselines.Dominant, Axis.Primary, this.direction);
+					FormattingContext halfBox = FormattingContext.Create(box.HalfWidthLeft * glyph.Size, box.HalfWidthRight * glyph.Size, box.HalfHeightBottom * glyph.Size, box.HalfHeightTop * glyph.Size, this.direction).Clone(this.direction, 90 * -glyph.Level);
+					FontAnchor anchor = glyph.GetBaseline(Axis.Default, this.direction);
+					double shift = this.baselines[anchor] - glyph.GetBaselineOffset(this.baselines.Dominant, Axis.Default, this.direction);
 					DoublePoint point = origin + this.direction.InlineAxis * (-halfBox.End + builder.GetOffset(state, this.adjustment)) - this.direction.BlockAxis * shift;
-					FormattingContext glyphBox = FormattingContext.Create(box.Left * glyph.Size, box.Right * glyph.Size, box.Bottom * glyph.Size, box.Top * glyph.Size, this.direction).Clone(this.direction, 90 * -glyph.Rotation);
+					FormattingContext glyphBox = FormattingContext.Create(box.Left * glyph.Size, box.Right * glyph.Size, box.Bottom * glyph.Size, box.Top * glyph.Size, this.direction).Clone(this.direction, 90 * -glyph.Level);
 					if(glyphBoxes)
 					{
-						page.ContentElement.DrawRectangle(halfBox.ToRectangle(point));
+						page.ContentElement.Rectangle(halfBox.GetBounds(point)).PaintPath(PageOptions2.Printable);
 					}
 					else
 					{
-						page.ContentElement.DrawRectangle(glyphBox.ToRectangle(point));
+						page.ContentElement.Rectangle(glyphBox.GetBounds(point)).PaintPath(PageOptions2.Printable);
 					}
 				}
 			}
@@ -1123,7 +1122,7 @@ namespace Xml.Layout.Blocks.Inlines
 		public void MeasureBounds(Alignment alignment, ref double ascent, ref double descent, ref double before, ref double after, ref double leading, double lineHeight, double baselineShift, int mode)
 		{
 			this.baselines = alignment.Baselines;
-			Axis axis = Axis.Primary;
+			Axis axis = Axis.Default;
 			FontAnchor dominant = this.baselines.Dominant;
 			double maxAscent = 0;
 			double maxDescent = 0;
@@ -1132,15 +1131,15 @@ namespace Xml.Layout.Blocks.Inlines
 			{
 				FontAnchor anchor = glyph.GetBaseline(axis, this.direction);
 				double shift = this.baselines[anchor] - glyph.GetBaselineOffset(dominant, axis, this.direction);
-				GlyphBox box = glyph.Font.Metrics[glyph.GlyphId];
-				if(glyph.Rotation == 0 && horizontal != false)
+				GlyphBox box = glyph.Font.Metrics[glyph.GlyphIndex];
+				if(glyph.Level == 0 && horizontal != false)
 				{
 					maxAscent = Math.Max(maxAscent, box.Top * glyph.Size + shift);
 					maxDescent = Math.Max(maxDescent, box.Bottom * glyph.Size - shift);
 				}
 				else
 				{
-					FormattingContext rotated = FormattingContext.Create(box.Left, box.Right, box.Bottom, box.Top, this.direction).Clone(this.direction, 90 * -glyph.Rotation);
+					FormattingContext rotated = FormattingContext.Create(box.Left, box.Right, box.Bottom, box.Top, this.direction).Clone(this.direction, 90 * -glyph.Level);
 					maxAscent = Math.Max(maxAscent, rotated.Ascent * glyph.Size + shift);
 					maxDescent = Math.Max(maxDescent, rotated.Descent * glyph.Size - shift);
 				}
@@ -1198,23 +1197,23 @@ namespace Xml.Layout.Blocks.Inlines
 			{
 				LineState state = new LineState(0, false, ExtentRange.None);
 				LineBuilder builder = new LineBuilder(this, state, this.direction.IsRightToLeft, this.adjustment);
-				Axis axis = Axis.Primary;
+				Axis axis = Axis.Default;
 				FontAnchor dominant = this.baselines.Dominant;
 				System.Collections.ArrayList boxes = new System.Collections.ArrayList();
 				BoxInfo info;
 				foreach(CharacterBuffer.Glyph glyph in this.runs)
 				{
 					builder.Add(glyph);
-					if(glyph.Code != 32)
+					if(glyph.CharCode != 32)
 					{
 						info = default(BoxInfo);
-						GlyphBox box = glyph.Font.Metrics[glyph.GlyphId];
-						info.Bounds = FormattingContext.Create(box.HalfWidthLeft * glyph.Size, box.HalfWidthRight * glyph.Size, box.HalfHeightBottom * glyph.Size, box.HalfHeightTop * glyph.Size, this.direction).Clone(this.direction, 90 * glyph.Rotation);
+						GlyphBox box = glyph.Font.Metrics[glyph.GlyphIndex];
+						info.Bounds = FormattingContext.Create(box.HalfWidthLeft * glyph.Size, box.HalfWidthRight * glyph.Size, box.HalfHeightBottom * glyph.Size, box.HalfHeightTop * glyph.Size, this.direction).Clone(this.direction, 90 * glyph.Level);
 						double shift = -this.layoutBox.Box.Start - info.Bounds.End + builder.GetOffset(state, this.adjustment);
 						info.Bounds.Start -= shift;
 						info.Bounds.End += shift;
 						FontAnchor anchor = glyph.GetBaseline(axis, this.direction);
-						info.Baselines = new BaselineTable(new Orientation(90 * glyph.Rotation, this.direction), glyph.Font.Metrics, anchor, glyph.Size);
+						info.Baselines = new BaselineTable(new Orientation(90 * glyph.Level, this.direction), glyph.Font.Metrics, anchor, glyph.Size);
 						info.Shift = this.baselines[anchor] - glyph.GetBaselineOffset(dominant, axis, this.direction) + info.Baselines.BaselineShift;
 						boxes.Add(info);
 					}
@@ -1242,11 +1241,11 @@ namespace Xml.Layout.Blocks.Inlines
 		{
 			if(sign > 0)
 			{
-				drawing.BeginElement(this.element, position + this.offset - this.layoutBox.StartBox.Start, this.edges.Start.Value, position + this.offset + this.layoutBox.StartBox.End, this.edges.End.Value, lineHeight, true, this.direction.IsRightToLeft);
+				drawing.BeginElement(this.element, position + this.offset - this.layoutBox.StartBox.Start, this.edges.Start.Length, position + this.offset + this.layoutBox.StartBox.End, this.edges.End.Length, lineHeight, true, this.direction.IsRightToLeft);
 			}
 			else
 			{
-				drawing.BeginElement(this.element, position - this.offset - this.layoutBox.StartBox.End, this.edges.End.Value, position - this.offset + this.layoutBox.StartBox.Start, this.edges.Start.Value, lineHeight, true, this.direction.IsRightToLeft);
+				drawing.BeginElement(this.element, position - this.offset - this.layoutBox.StartBox.End, this.edges.End.Length, position - this.offset + this.layoutBox.StartBox.Start, this.edges.Start.Length, lineHeight, true, this.direction.IsRightToLeft);
 			}
 			if(this.direction == this.parent.Direction)
 			{
@@ -1266,7 +1265,7 @@ namespace Xml.Layout.Blocks.Inlines
 				LineBuilder builder = new LineBuilder(this, state, this.direction.IsRightToLeft, this.adjustment);
 				foreach(CharacterBuffer.Glyph glyph in this.runs)
 				{
-					if(glyph.Code == 32)
+					if(glyph.CharCode == 32)
 					{
 						if(wordStart >= 0)
 						{
@@ -1316,7 +1315,7 @@ namespace Xml.Layout.Blocks.Inlines
 				{
 					// Merges the break info of the first character, or at the end of the character
 					// after the run, into the neighbouring break.
-					info.Merge(ref this.runs.Characters.Get(this.runs.startIndex).Break);
+					info.Merge(ref this.runs.Characters[this.runs.startIndex].Break);
 				}
 				state = new LineState(state);
 				state.AppendSpace(this.startSpace);
@@ -1326,7 +1325,7 @@ namespace Xml.Layout.Blocks.Inlines
 			{
 				if(mergeBreak && !this.runs.IsEmpty)
 				{
-					info.Merge(ref this.runs.Characters.Get(this.runs.endIndex + 1).Break);
+					info.Merge(ref this.runs.Characters[this.runs.endIndex + 1].Break);
 				}
 				LineState endState = new LineState(state);
 				endState.AppendSpace(this.endSpace);
@@ -1480,7 +1479,7 @@ namespace Xml.Layout.Blocks.Inlines
 			bool reversed = this.direction.IsRightToLeft;
 			foreach(CharacterBuffer.Glyph glyph in this.runs)
 			{
-				if(glyph.Code == 32)
+				if(glyph.CharCode == 32)
 				{
 					gaps += 2;
 					pending++;
@@ -1537,7 +1536,7 @@ namespace Xml.Layout.Blocks.Inlines
 		{
 			foreach(CharacterBuffer.Glyph glyph in this.runs)
 			{
-				if(glyph.Code != 32)
+				if(glyph.CharCode != 32)
 					return false;
 			}
 			return true;
@@ -1723,7 +1722,7 @@ namespace Xml.Layout.Blocks.Inlines
 				{
 					return FormatResult.Create(!this.runs.IsEmpty, FormatStatus.Complete);
 				}
-				CharacterBuffer.Glyph glyph = context.Characters.Get(position.Index);
+				CharacterBuffer.Glyph glyph = context.Characters[position.Index];
 				byte flags = glyph.Break.Flags;
 				if(flags == 3)
 				{
@@ -1805,12 +1804,12 @@ namespace Xml.Layout.Blocks.Inlines
 			FontFamilyValue shadows = this.element[FoNames.TextShadow] as FontFamilyValue;
 			if(shadows != null)
 			{
-				foreach(PropertyAttribute attribute in shadows.Items)
+				foreach(IXmlAttribute attribute in shadows.Items)
 				{
 					ShadowValue shadow = (ShadowValue)attribute;
-					Reader.Xml.Parsing.LengthValue length = shadow[ShadowValue.OffsetX].Apply(this.layout, double.NaN);
-					double offsetX = length.GetValue();
-					double offsetY = shadow[ShadowValue.OffsetY].Apply(this.layout, double.NaN).GetValue();
+					NumericAttribute length = shadow[ShadowValue.OffsetX].Apply(this.layout, double.NaN);
+					double offsetX = length.Measure();
+					double offsetY = shadow[ShadowValue.OffsetY].Apply(this.layout, double.NaN).Measure();
 					if(!double.IsNaN(offsetX) && !double.IsNaN(offsetY))
 					{
 						// The Y offset is negated, so a positive offset moves the shadow along
@@ -1832,7 +1831,7 @@ namespace Xml.Layout.Blocks.Inlines
 				}
 				origin -= this.direction.InlineAxis * this.layoutBox.Box.Start;
 				LineWriter writer = LineWriter.Create(area.ContentElement, wordSpacing, this.letterSpacing, this.spaceWidth, this.adjustment);
-				Axis axis = Axis.Primary;
+				Axis axis = Axis.Default;
 				FontAnchor dominant = this.baselines.Dominant;
 				bool first = true;
 				// Spaces before the first visible letter are skipped, so the writer starts at the
@@ -1842,7 +1841,7 @@ namespace Xml.Layout.Blocks.Inlines
 					CharacterBuffer.Glyph glyph = this.runs.Characters[i];
 					if(glyph.IsVisible())
 					{
-						if(glyph.Code == 32)
+						if(glyph.CharCode == 32)
 						{
 							if(first)
 							{
@@ -1855,12 +1854,12 @@ namespace Xml.Layout.Blocks.Inlines
 							first = false;
 						}
 						double shift = this.baselines[glyph.GetBaseline(axis, this.direction)] - glyph.GetBaselineOffset(dominant, axis, this.direction);
-						writer.Append(glyph.Code, glyph.GlyphId, glyph.Rotation, glyph.Font, glyph.Size, glyph.Scale, shift);
+						writer.Append(glyph.CharCode, glyph.GlyphIndex, glyph.Level, glyph.Font, glyph.Size, glyph.Scale, shift);
 					}
 				}
 				// A hyphen is drawn when the character after the run needs one, unless this run
 				// ends its element and is the last node in its flow.
-				if(this.runs.Characters.Get(this.runs.EndIndex + 1).NeedsHyphen && this.IsLastInFlow())
+				if(this.runs.Characters[this.runs.EndIndex + 1].NeedsHyphen && this.IsLastInFlow())
 				{
 					CharacterBuffer.Glyph hyphen;
 					hyphen = this.runs.Characters.CreateHyphen(this.runs.EndIndex, area.ContentElement.Parent.Document.Resources, this.element.Language);
@@ -1868,7 +1867,7 @@ namespace Xml.Layout.Blocks.Inlines
 					double shift = this.baselines[anchor] - hyphen.GetBaselineOffset(dominant, axis, this.direction);
 					if(hyphen.IsVisible())
 					{
-						writer.Append(hyphen.Code, hyphen.GlyphId, hyphen.Rotation, hyphen.Font, hyphen.Size, hyphen.Scale, shift);
+						writer.Append(hyphen.CharCode, hyphen.GlyphIndex, hyphen.Level, hyphen.Font, hyphen.Size, hyphen.Scale, shift);
 					}
 				}
 				if(!first)

@@ -1,4 +1,5 @@
 using Xml.Layout.Spans;
+using Xml.Layout.Blocks;
 
 namespace Xml.Layout.Formatting.Debug
 {
@@ -7,7 +8,7 @@ namespace Xml.Layout.Formatting.Debug
     /// </summary>
     internal struct SpanInfo
     {
-        public TextSpan Span;
+        public BaselineTable Span;
         public FormattingContext Box;
         public double Baseline;
     }
