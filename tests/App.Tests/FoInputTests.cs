@@ -149,7 +149,7 @@ namespace App.Tests
 				+ "<fo:region-body margin-top=\"30pt\" column-count=\"2\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
 				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
 				+ "<fo:block background-color=\"#cccccc\" padding=\"5pt\"/></fo:static-content><fo:flow flow-name=\"xsl-region-body\">"
-				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
+				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\"/>"
 				+ "<fo:block break-before=\"page\" space-before=\"30pt\" background-color=\"#00ff00\" padding=\"100pt\"/>"
 				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/><fo:block keep-with-next=\"always\" background-color=\"red\" padding=\"40pt\"/>"
 				+ "<fo:block padding=\"60pt\"/><fo:block background-image=\"fo-input-tile.png\" background-repeat=\"no-repeat\" padding=\"20pt\"/></fo:flow></fo:page-sequence></fo:root>");
@@ -183,8 +183,54 @@ namespace App.Tests
 			// The image beside the document, in the top-left corner of its block (an 8 pixel
 			// image at 96 dpi is 6 points).
 			Assert.Contains("6 0 0 6 20 144 cm\n/form0 Do", text);
-			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
 			Assert.Contains("Column-count is not honoured", LogText(recorder));
+		}
+
+		[Fact]
+		public void TextIsWrappedAlignedInItsFontsAndGoesOnOverThePages()
+		{
+			string words = "The quick brown fox jumps over the lazy dog. Pack my box with five dozen liquor jugs. ";
+			string path = Path.Combine(Path.GetTempPath(), "fo-input-text.fo");
+			File.WriteAllText(path, Head + "><fo:layout-master-set><fo:simple-page-master master-name=\"p\" page-width=\"300pt\" page-height=\"300pt\" margin=\"20pt\">"
+				+ "<fo:region-body margin-top=\"30pt\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
+				+ "<fo:block text-align=\"end\" font-family=\"Helvetica\">Page <fo:page-number/></fo:block></fo:static-content>"
+				+ "<fo:flow flow-name=\"xsl-region-body\" font-family=\"Helvetica\" font-size=\"10pt\"><fo:block>" + words + words + "</fo:block>"
+				+ "<fo:block text-align=\"justify\" border=\"1pt solid blue\" padding=\"3pt\">" + words + "<fo:inline font-weight=\"bold\">Bold words</fo:inline> and "
+				+ "<fo:inline font-style=\"italic\" color=\"red\">italic</fo:inline> end. " + words + "</fo:block>"
+				+ "<fo:block font-family=\"DejaVu Sans\" font-size=\"14pt\" text-align=\"center\">Centered</fo:block>"
+				+ "<fo:block break-before=\"page\">" + string.Concat(System.Linq.Enumerable.Repeat(words, 15)) + "THE END</fo:block></fo:flow></fo:page-sequence></fo:root>");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.GetTempFileName();
+			using(DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(path), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+
+			Assert.Contains("Pages:           3", PdfOutputTests.Run("pdfinfo", pdf));
+			string fonts = PdfOutputTests.Run("pdffonts", pdf);
+			foreach(string font in new string[] { "Helvetica ", "Helvetica-Bold", "Helvetica-Oblique", "DejaVuSans" })
+				Assert.Contains(font, fonts);
+			// Every line once and in order: the text read back, without the headers, is the text
+			// of the blocks.
+			string text = "";
+			int page = 0;
+			foreach(string line in PdfOutputTests.Run("pdftotext", pdf + " -").Replace("\f", "\n").Split('\n'))
+			{
+				if(line.StartsWith("Page "))
+					Assert.Equal("Page " + ++page, line.Trim());
+				else if(line.Trim().Length > 0 && line != "exit 0")
+					text += line.Trim() + " ";
+			}
+			Assert.Equal(3, page);
+			string expected = words + words + words + "Bold words and italic end. " + words + "Centered " + string.Concat(System.Linq.Enumerable.Repeat(words, 15)) + "THE END ";
+			Assert.Equal(expected.Replace("  ", " "), text);
+			// The justified block's full lines reach its right edge (276), its last line does not.
+			string boxes = PdfOutputTests.Run("pdftotext", "-f 1 -l 1 -bbox-layout " + pdf + " -");
+			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(boxes, "<line xMin=\"24.000000\" yMin=\"[0-9.]+\" xMax=\"276.000000\"").Count);
 		}
 
 		[Fact]

@@ -34,6 +34,20 @@ namespace Reader.Unicode
 				Add(element, fontSize, true);
 		}
 
+		/// <summary>
+		/// An empty buffer, which glyphs are added to one by one.
+		/// </summary>
+		public CharacterBuffer(XpsDrawingContext resources, BidiDirection direction)
+		{
+			this.resources = resources;
+			this.direction = direction;
+		}
+
+		public void Add(Glyph glyph)
+		{
+			glyphs.Add(glyph);
+		}
+
 		public Glyph this[int index]
 		{
 			get { return index < glyphs.Count ? (Glyph)glyphs[index] : Glyph.Empty; }

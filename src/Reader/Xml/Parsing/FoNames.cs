@@ -145,6 +145,7 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Direction = Property("direction", new KeywordParser(true, "ltr", "ltr", 1, "rtl", 2));
 		public static readonly QualifiedName UnicodeBidi = Property("unicode-bidi", new KeywordParser(false, "normal", "normal", 1, "embed", 2, "bidi-override", 3));
 		public static readonly QualifiedName TextShadow = Property("text-shadow", new TextShadowParser());
+		public static readonly QualifiedName CharacterProperty = Property("character", new StringParser(false, ""));
 		public static readonly QualifiedName WritingMode = Property("writing-mode", new KeywordParser(true, "lr-tb", "lr-tb", 1, "rl-tb", 2, "tb-rl", 3, "tb-lr", 4, "bt-lr", 5, "bt-rl", 6, "lr-bt", 7, "rl-bt", 8, "lr", 1, "rl", 2, "tb", 3));
 		public static readonly QualifiedName ReferenceOrientation = Property("reference-orientation", new LengthParser(true, "0"));
 		public static readonly QualifiedName ColumnCount = Property("column-count", new LengthParser(false, "1"));

@@ -6,6 +6,8 @@ using App.Drawing.Document;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
 using Reader.Drawing.Colors;
+using Reader.Unicode;
+using Xml.Layout.Blocks.Inlines;
 using Reader.Xml.Parsing;
 using Xml.Layout.Formatting;
 using Xml.Layout.Spans;
@@ -177,10 +179,22 @@ namespace Xml.Layout.Blocks
 					at.Next(context);
 					continue;
 				}
-				if(child is TextElement || builder == null || builder.IsInline(child))
+				if(IsInline(child))
 				{
-					state.Warn("Inline content is not laid out yet; the text of the element is left out.", element);
-					at.Next(context);
+					// The run of inline content from here is laid out in lines.
+					int last = at.Index;
+					while(last < element.Contents.Count && IsInline((FoElement)element.Contents[last]))
+						last++;
+					double lineTop = y;
+					Text.Position resume = FormatLines(context, at.Index, last, at.Content as Text.Position, contentWidth, context.Available - top - bottom, ref y, ref placed);
+					if(resume != null)
+					{
+						at.SetContent(resume, child);
+						status = FormatStatus.Break;
+						break;
+					}
+					while(at.Index < last)
+						at.Next(context);
 					continue;
 				}
 				bool fresh = at.Content == null;
@@ -242,6 +256,215 @@ namespace Xml.Layout.Blocks
 			layoutBox.Box.Before = 0;
 			layoutBox.Box.After = top + y + bottom + usedSpaceAfter;
 			return FormatResult.Create(placed, status);
+		}
+
+		/// <summary>
+		/// Text, white space and inline-level elements, which are laid out in lines.
+		/// </summary>
+		private static bool IsInline(FoElement child)
+		{
+			IElementParser builder = child.Name.Handler as IElementParser;
+			return child is TextElement || builder != null && builder.IsInline(child);
+		}
+
+		/// <summary>
+		/// Lays the inline children from first to last out in lines below y, from resume (or
+		/// their start), while the lines fit in the room (a line that does not fit goes on the
+		/// next page unless nothing is on this page yet). Returns where the lines stopped, or
+		/// null when all are laid out.
+		/// </summary>
+		private Text.Position FormatLines(ContentContext context, int first, int last, Text.Position resume, double width, double room, ref double y, ref bool placed)
+		{
+			FormattingState state = context.State;
+			ArrayList nodes = new ArrayList();
+			CharacterBuffer characters = new CharacterBuffer(state.Resources, Direction);
+			bool space = true;
+			for(int i = first; i < last; i++)
+				AddCharacters((FoElement)element.Contents[i], characters, nodes, ref space, state);
+			// An end that lets the last word be measured against the line.
+			CharacterBuffer.Glyph end = new CharacterBuffer.Glyph(0, 0, 0, null, 0);
+			end.Break.Flags = 1;
+			characters.Add(end);
+			int node = 0;
+			Text.Position position = null;
+			if(resume != null)
+			{
+				node = nodes.IndexOf(resume.Element);
+				position = new Text.Position(resume.Element, resume.Index);
+			}
+			else if(nodes.Count > 0)
+				position = new Text.Position((FoElement)nodes[0]);
+			BlockLayout layout = new BlockLayout(this, state);
+			double lineHeight = layout.LineHeight.ToDouble(0);
+			IXmlAttribute align = element[FoNames.TextAlign];
+			IXmlAttribute alignLast = element[FoNames.TextAlignLast];
+			double indent = Length(FoNames.TextIndent, null, state);
+			Alignment alignment = new Alignment(new BaselineTable(new Orientation(0, Direction), null, FontAnchor.Baseline, FontSize));
+			ContentContext line = new ContentContext(state);
+			line.Characters = characters;
+			line.Hyphenate = element[FoNames.Hyphenate].Type == 2;
+			while(node < nodes.Count)
+			{
+				Text.Position lineStart = new Text.Position(position.Element, position.Index);
+				int lineNode = node;
+				double lineIndent = node == 0 && position.Index == ((FoElement)nodes[0]).StartIndex ? indent : 0;
+				line.Breaks = new BreakList(width - lineIndent);
+				line.LineStart = new LineState(0, true, ExtentRange.None);
+				line.Current = new LineState(line.LineStart);
+				line.PendingSpace = new LineState(line.LineStart);
+				line.LineEnd = new LineState(line.LineStart);
+				line.HasLineContent = false;
+				ArrayList texts = new ArrayList();
+				while(true)
+				{
+					Text text = (Text)position.CreateText(this, line);
+					FormatResult result = text.Format(line, position);
+					if(result.HasContent)
+					{
+						texts.Add(text);
+						line.HasLineContent = true;
+					}
+					line.Current = new LineState(text.Offset + text.Box.InlineProgressionDimension, false, text.Edges.End.Space);
+					if(result.Status != FormatStatus.Complete)
+						break;
+					if(++node == nodes.Count)
+						break;
+					position = new Text.Position((FoElement)nodes[node]);
+				}
+				double ascent = 0;
+				double descent = 0;
+				double before = 0;
+				double after = 0;
+				double leading = 0;
+				foreach(Text text in texts)
+					text.MeasureBounds(alignment, ref ascent, ref descent, ref before, ref after, ref leading, lineHeight, 0, 0);
+				double height = Math.Max(lineHeight, ascent + descent);
+				if(y + height > room && (placed || context.HasContent))
+					return lineStart;
+				ArrangeLine(texts, node == nodes.Count ? alignLast : align, align, width - lineIndent, lineIndent);
+				foreach(Text text in texts)
+				{
+					children.Add(text);
+					offsets.Add(y + (height - ascent - descent) / 2 + ascent);
+				}
+				y += height;
+				placed = true;
+			}
+			return null;
+		}
+
+		/// <summary>
+		/// Places the line's runs along it, one after the other with the space between them at
+		/// its optimum, shifted by the indent and, for center, end and right, by the room left.
+		/// For justify the spaces inside and between the runs stretch (or shrink) by one ratio to
+		/// fill the line. The last line takes text-align-last, whose relative value means start
+		/// unless text-align is center or end.
+		/// </summary>
+		private static void ArrangeLine(ArrayList texts, IXmlAttribute align, IXmlAttribute textAlign, double width, double indent)
+		{
+			// Runs of nothing but space at the edges of the line take no room.
+			while(texts.Count > 0 && ((Text)texts[texts.Count - 1]).Box.InlineProgressionDimension == 0)
+				texts.RemoveAt(texts.Count - 1);
+			while(texts.Count > 0 && ((Text)texts[0]).Box.InlineProgressionDimension == 0)
+				texts.RemoveAt(0);
+			if(texts.Count == 0)
+				return;
+			int kind = align.Type;
+			if(kind == 0)
+				kind = textAlign.Type == 4 ? 1 : textAlign.Type;
+			LengthList lengths = new LengthList();
+			foreach(Text text in texts)
+				text.AddLength(lengths);
+			LengthRange length = lengths[0];
+			for(int i = 1; i < texts.Count; i++)
+			{
+				ExtentRange gap = Gap((Text)texts[i - 1], (Text)texts[i]);
+				length += new LengthRange(gap.Minimum, gap.Optimum, gap.Maximum);
+			}
+			// Spaces stay at their optimum unless the line is justified or would overflow.
+			double ratio = 0;
+			double room = width - length.Optimum;
+			if(kind == 4 && room > 0 || room < 0)
+			{
+				double range = room > 0 ? length.Maximum - length.Optimum : length.Optimum - length.Minimum;
+				ratio = range > 0 ? Math.Max(-1, room / range) : 0;
+			}
+			foreach(Text text in texts)
+				text.AdjustLength(ratio, lengths, 0);
+			for(int i = 1; i < texts.Count; i++)
+			{
+				Text previous = (Text)texts[i - 1];
+				((Text)texts[i]).Offset = previous.Offset + previous.Box.InlineProgressionDimension + Gap(previous, (Text)texts[i]).ToDouble(ratio);
+			}
+			Text last = (Text)texts[texts.Count - 1];
+			double left = width - (last.Offset + last.Box.InlineProgressionDimension);
+			double shift = indent;
+			if(kind == 2)
+				shift += left / 2;
+			else if(kind == 3 || kind == 6)
+				shift += left;
+			foreach(Text text in texts)
+				text.Offset += shift;
+		}
+
+		/// <summary>
+		/// The space between two runs of a line.
+		/// </summary>
+		private static ExtentRange Gap(Text previous, Text next)
+		{
+			return ExtentRange.Combine(previous.Edges.End.Space, next.Edges.Start.Space, false);
+		}
+
+		/// <summary>
+		/// Adds the characters of an inline child to the buffer: text with its white space
+		/// collapsed (line feeds and tabs count as spaces, a space after a space or at the start
+		/// is left out), a break allowed after a space and after a hyphen; page-number as the
+		/// number of the page. Elements that hold text keep their range of the buffer.
+		/// </summary>
+		private void AddCharacters(FoElement child, CharacterBuffer characters, ArrayList nodes, ref bool space, FormattingState state)
+		{
+			string text = null;
+			if(child is TextElement)
+				text = ((TextElement)child).Text;
+			else if(child.Name == FoNames.PageNumber)
+				text = state.PageNumber.ToString();
+			else if(child.Name == FoNames.Character)
+			{
+				StringProperty character = child[FoNames.CharacterProperty] as StringProperty;
+				text = character == null ? "" : character.Value;
+			}
+			if(text == null)
+			{
+				if(child.Contents == null || child.Name == FoNames.ExternalGraphic || child.Name == FoNames.InstreamForeignObject || child.Name == FoNames.Leader)
+				{
+					state.Warn("The element " + child.Name.Name + " is not laid out.", child);
+					return;
+				}
+				foreach(FoElement grandchild in child.Contents)
+					AddCharacters(grandchild, characters, nodes, ref space, state);
+				return;
+			}
+			IFontFace font = child.Style;
+			if(font == null)
+				state.Warn("No font is found for the text; it is left out.", child);
+			double size = child.GetFontSize(state.Settings.Font.Size);
+			child.StartIndex = characters.Count;
+			int previous = characters.Count > 0 ? characters[characters.Count - 1].CharCode : ' ';
+			foreach(char c in text)
+			{
+				bool white = c == ' ' || c == '\n' || c == '\t' || c == '\r';
+				if(white && space)
+					continue;
+				CharacterBuffer.Glyph glyph = new CharacterBuffer.Glyph(white ? ' ' : c, font == null ? 0 : font.GetGlyphIndex(white ? ' ' : c), 0, font, size);
+				if(!white && characters.Count > 0 && (previous == ' ' || previous == '-'))
+					glyph.Break.Flags = 1;
+				characters.Add(glyph);
+				space = white;
+				previous = white ? ' ' : c;
+			}
+			child.EndIndex = characters.Count - 1;
+			if(child.EndIndex >= child.StartIndex)
+				nodes.Add(child);
 		}
 
 		/// <summary>

@@ -1056,6 +1056,9 @@ namespace Xml.Layout.Blocks.Inlines
 					this.edges.Start = Edge.Create(this.startSpace = builder.StartExtent);
 					this.edges.End = Edge.Create(this.endSpace = builder.EndExtent);
 				}
+				// The box holds the run with its spaces at their minimum, the ratio it was measured
+				// at; AdjustLength moves it to the line's ratio.
+				this.adjustment = -1;
 				// offset is the inline position where the run starts: the current line length plus
 				// the minimum space merged with the run's leading spacing.
 				this.offset = context.Current.Add + ExtentRange.Combine(context.Current.Space, this.startSpace, context.Current.IsFlagged).Minimum;
