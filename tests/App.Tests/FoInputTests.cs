@@ -198,7 +198,7 @@ namespace App.Tests
 				+ "<fo:flow flow-name=\"xsl-region-body\" font-family=\"Helvetica\" font-size=\"10pt\"><fo:block>" + words + words + "</fo:block>"
 				+ "<fo:block text-align=\"justify\" border=\"1pt solid blue\" padding=\"3pt\">" + words + "<fo:inline font-weight=\"bold\">Bold words</fo:inline> and "
 				+ "<fo:inline font-style=\"italic\" color=\"red\">italic</fo:inline> end. " + words + "</fo:block>"
-				+ "<fo:block font-family=\"DejaVu Sans\" font-size=\"14pt\" text-align=\"center\">Centered</fo:block>"
+				+ "<fo:block font-family=\"DejaVu Sans\" font-size=\"14pt\" text-align=\"center\">Centered x <fo:inline baseline-shift=\"super\">2</fo:inline></fo:block>"
 				+ "<fo:block break-before=\"page\">" + string.Concat(System.Linq.Enumerable.Repeat(words, 15)) + "THE END</fo:block></fo:flow></fo:page-sequence></fo:root>");
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
@@ -226,11 +226,15 @@ namespace App.Tests
 					text += line.Trim() + " ";
 			}
 			Assert.Equal(3, page);
-			string expected = words + words + words + "Bold words and italic end. " + words + "Centered " + string.Concat(System.Linq.Enumerable.Repeat(words, 15)) + "THE END ";
+			string expected = words + words + words + "Bold words and italic end. " + words + "Centered x 2 " + string.Concat(System.Linq.Enumerable.Repeat(words, 15)) + "THE END ";
 			Assert.Equal(expected.Replace("  ", " "), text);
 			// The justified block's full lines reach its right edge (276), its last line does not.
 			string boxes = PdfOutputTests.Run("pdftotext", "-f 1 -l 1 -bbox-layout " + pdf + " -");
 			Assert.Equal(3, System.Text.RegularExpressions.Regex.Matches(boxes, "<line xMin=\"24.000000\" yMin=\"[0-9.]+\" xMax=\"276.000000\"").Count);
+			// The superscript stands above the word before it, by a third of the font size.
+			System.Text.RegularExpressions.Match x = System.Text.RegularExpressions.Regex.Match(boxes, "yMax=\"([0-9.]+)\">x</word>");
+			System.Text.RegularExpressions.Match two = System.Text.RegularExpressions.Regex.Match(boxes, "yMax=\"([0-9.]+)\">2</word>");
+			Assert.Equal(14.0 / 3, double.Parse(x.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture) - double.Parse(two.Groups[1].Value, System.Globalization.CultureInfo.InvariantCulture), 1);
 		}
 
 		[Fact]

@@ -345,7 +345,7 @@ namespace Xml.Layout.Blocks
 				foreach(Text text in texts)
 				{
 					children.Add(text);
-					offsets.Add(y + (height - ascent - descent) / 2 + ascent);
+					offsets.Add(y + (height - ascent - descent) / 2 + ascent - BaselineShift(text.SourceElement, state));
 				}
 				y += height;
 				placed = true;
@@ -405,6 +405,36 @@ namespace Xml.Layout.Blocks
 				shift += left;
 			foreach(Text text in texts)
 				text.Offset += shift;
+		}
+
+		/// <summary>
+		/// How far the text is raised from the line's baseline: the baseline-shift of the inline
+		/// elements it stands in, up to this block; super raises by a third of the element's font
+		/// size, sub lowers by a fifth, a percentage is of the line height.
+		/// </summary>
+		private double BaselineShift(FoElement text, FormattingState state)
+		{
+			double shift = 0;
+			for(FoElement inline = text; inline != null && inline != element; inline = inline.Parent as FoElement)
+			{
+				IXmlAttribute value = inline.Attributes == null ? null : inline.Attributes[FoNames.BaselineShift];
+				if(value == null)
+					continue;
+				double size = inline.GetFontSize(state.Settings.Font.Size);
+				if(value.Type == 2)
+					shift -= size / 5;
+				else if(value.Type == 3)
+					shift += size / 3;
+				else if(value is NumericAttribute)
+				{
+					global::Xml.Parsing.ValueProvider context = new global::Xml.Parsing.ValueProvider();
+					context.FontSize = size;
+					double length = value.Apply(context, new BlockLayout(this, state).LineHeight.ToDouble(0)).Measure();
+					if(!double.IsNaN(length))
+						shift += length;
+				}
+			}
+			return shift;
 		}
 
 		/// <summary>
