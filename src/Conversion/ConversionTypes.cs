@@ -20,13 +20,17 @@ namespace Conversion
 
     internal enum OutputMethod : int
     {
-        Auto = 0,
-        Xml = 1,
-        Html = 2,
-        Text = 3,
-        Xhtml = 4,
-        Fo = 5,
-        Svg = 6,
-        Default = 7,
+        // 0 to 6 are the source kinds Converter.GetAppendMode reads (4 to 6 the Word formats);
+        // the others are loaded by the loader that recognises them
+        Xslt = 0,
+        Fo = 1,
+        Svg = 2,
+        Xhtml = 3,
+        Auto = 7,
+        Xml = 8,
+        Html = 9,
+        Text = 10,
+        Binary = 11,
+        Default = 12,
     }
 }

@@ -53,6 +53,18 @@ namespace App.Core {
 			get { return subcategories; }
 		}
 
+		/// <summary>
+		/// The warnings logged in this step and in all its child steps.
+		/// </summary>
+		public int CountMessages() {
+			int count = 0;
+			foreach(IDictionary entries in subcategories.Values)
+				count += entries.Count;
+			foreach(ReportNode child in categories)
+				count += child.CountMessages();
+			return count;
+		}
+
 		public bool IsSynchronized {
 			get { return categories.IsSynchronized; }
 		}

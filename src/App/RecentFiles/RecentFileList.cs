@@ -167,7 +167,7 @@ namespace App.RecentFiles
 			DocumentPipeline.Register(new PdfDocumentHandler());
 			DocumentPipeline.Register(new PostScriptFormat());
 			DocumentPipeline.Register(new RenderStage());
-			DocumentPipeline.Register(new Core.Drawing.Document.Alt.AltDocumentFactory());
+			DocumentPipeline.Register(new global::Core.Drawing.Document.Alt.AltDocumentFactory());
 			DocumentPipeline.ReloadFilters();
 		}
 

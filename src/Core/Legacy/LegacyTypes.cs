@@ -35,7 +35,7 @@ namespace Core.Legacy
     [Obsolete("Usage of the Dalronia.Publisher namespace classes is recomended.")]
     internal interface DocumentEvents
     {
-        void Warning(string message, string code, string source, double level);
+        void ReportWarning(string message, string code, string source, double level);
 
         void Progress(double done, double total);
 

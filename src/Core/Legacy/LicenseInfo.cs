@@ -9,7 +9,7 @@ namespace Core.Legacy
 		/// </summary>
 		public LicenseInfo()
 		{
-			permissions = PermissionSet.All;
+			permissions = PermissionSet.AllowAll;
 			isDefault = true;
 		}
 		

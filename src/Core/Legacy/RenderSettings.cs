@@ -56,7 +56,7 @@ namespace Core.Legacy{
                     log.NodeStarted += new App.Core.Recorder.NodeStartedHandler(events.PageStarted);
                     log.NodeClosed += new App.Core.Recorder.NodeClosedHandler(events.PageFinished);
                     log.Progress += new App.Core.Recorder.ProgressHandler(events.Progress);
-                    log.Messages.ReportAdded += new App.Core.Recorder.ReportLog.ReportAddedHandler(events.Report);
+                    log.Messages.ReportAdded += new App.Core.Recorder.ReportLog.ReportAddedHandler(events.ReportWarning);
                 }
             }
 
@@ -105,10 +105,10 @@ namespace Core.Legacy{
             set{
                 colorMap = value;
                 if (colorMap != null){
-                    Config.WordOptions.ColorAdapter = new SettingsAdapter(value);
+                    Config.WordOptions.Source = new SettingsAdapter(value);
                     return;
                 }
-                Config.WordOptions.ColorAdapter = null;
+                Config.WordOptions.Source = null;
             }
         }
     }

@@ -20,14 +20,14 @@ namespace Core.Legacy{
         /// <summary>
         /// Writes "code : message : location"; a null writer silences output.
         /// </summary>
-        void DocumentEvents.Report(string message, string code, string location, double level){
+        void DocumentEvents.ReportWarning(string message, string code, string location, double level){
             // text outut
             if (writer != null){
                 writer.WriteLine(code + " : " + message + " : " + location);
             }
         }
 
-        void DocumentEvents.Progress(double total, double done){
+        void DocumentEvents.Progress(double done, double total){
             totalPages = total;
             formattedPages = done;
         }

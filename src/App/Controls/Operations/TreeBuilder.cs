@@ -74,10 +74,10 @@ namespace App.Controls.Operations
 
 			// Each category dictionary is keyed by message text, so duplicate messages appear
 			// once; empty messages are dropped.
-			foreach (String category in reportNode.Messages.Keys)
+			foreach (String category in reportNode.Subcategories.Keys)
 			{
 				System.Collections.IDictionary messages = 
-					(System.Collections.IDictionary)reportNode.Messages[category];
+					(System.Collections.IDictionary)reportNode.Subcategories[category];
 
 
 				TreeNode categoryNode = new TreeNode(category,(int)TreeImage.Category,(int)TreeImage.Category); 
