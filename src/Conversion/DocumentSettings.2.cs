@@ -1,7 +1,6 @@
 namespace Conversion {
 	/// <summary>
-	/// The members that take the legacy settings or an XML source need Core.Legacy.RenderSettings
-	/// and the legacy converter's licence check, so they build only together with those.
+	/// The members that take the legacy settings or an XML source.
 	/// </summary>
 	internal partial class DocumentSettings {
 		/// <summary>

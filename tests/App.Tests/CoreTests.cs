@@ -42,6 +42,8 @@ namespace App.Tests
 		[Fact]
 		public void RunLoadsDefaultKeyAndIsEvaluation()
 		{
+			// No key loaded yet, as at the start of a run (the main window's operations load one)
+			Security.Load(null);
 			App.Model.LicenseManager.VerifyLicense();
 
 			Assert.Equal(Security.DefaultKey, Security.CurrentKey);

@@ -31,13 +31,14 @@ namespace App.Tests
 				for (int i = 0; i < menus.Length; i++)
 					menus[i] = form.menuBar.Items[i].Text;
 				Assert.Equal(new[] { "&File", "&Run", "&Options", "&View", "&Help" }, menus);
-				// Grip plus the seven default buttons; of those only Exit would be enabled
+				// Grip plus the seven default buttons; with no document open, Run's commands are
+				// disabled
 				Assert.Equal(8, form.toolbar.Commands.Count);
 				Assert.Equal("Open Document", ((ButtonCommand)form.toolbar.Commands[1]).Text);
-				Assert.False(form.toolbar.Commands[1].Enabled);
+				Assert.True(form.toolbar.Commands[1].Enabled);
 				CommandHost file = form.menuBar.Items[0];
 				Assert.True(file.Items[file.Items.Count - 1].Enabled);
-				Assert.False(file.Items[0].Enabled);
+				Assert.False(form.menuBar.Items[1].Items[4].Enabled);
 				Assert.True(form.Controls.Contains(form.statusBar));
 			}
 		}

@@ -11,6 +11,7 @@ namespace App.RecentFiles {
 	using App.Controls.Common.Registration;
 	using App.Controls.Operations;
 	using App.Designers.Layout;
+	using App.Drawing.Document.Loaders;
 	using App.Drawing.Document.Pages.Preview;
 	using App.Drawing.Document.Surface;
 	using App.Ui.Captions;
@@ -50,9 +51,11 @@ namespace App.RecentFiles {
 		// Menu item of each toolbar button id, the button copies its text and state
 		CommandHost[] commands = new CommandHost[MainToolbarConfiguration.ButtonNames.Length];
 		ButtonCommand[] buttons = new ButtonCommand[MainToolbarConfiguration.ButtonNames.Length];
-		// The session's config file and PDF permissions, as the recent files list keeps them
-		internal Settings session = new Settings();
-		internal DocumentInfo permissions;
+		// The document operations and the session they run on (document, stylesheet, input type,
+		// config file, permissions and the recent files, kept in recent.xml)
+		internal DocumentOperations operations;
+		internal RecentFileList recent;
+		internal CommandHost recentDocumentsItem, recentStylesheetsItem, useStylesheetItem, inputTypeItem;
 		// The preferences, kept with the menu bar's state
 		internal App.Controls.Configuration.SettingsStore preferences;
 
@@ -68,16 +71,16 @@ namespace App.RecentFiles {
 					Command(OpenStylesheetId, "Open &Stylesheet...", Shortcut.None),
 					Command(OpenUrlId, "Open &URL...", Shortcut.None),
 					new CommandHost("-"),
-					Disabled(new CommandHost("Recent &Documents")),
-					Disabled(new CommandHost("Recent S&tylesheets")),
+					recentDocumentsItem = new CommandHost("Recent &Documents"),
+					recentStylesheetsItem = new CommandHost("Recent S&tylesheets"),
 					new CommandHost("-"),
 					printItem = Disabled(new CommandHost("&Print...", new EventHandler(OnPrint), Shortcut.CtrlP)),
 					printPreviewItem = Disabled(new CommandHost("Print Pre&view...", new EventHandler(OnPrintPreview))),
 					new CommandHost("-"),
 					Command(ExitId, "E&xit", Shortcut.None)),
 				Menu("&Run",
-					Disabled(new CommandHost("&Use Stylesheet")),
-					Disabled(new CommandHost("&Input Format")),
+					useStylesheetItem = new CommandHost("&Use Stylesheet", new EventHandler(OnUseStylesheet)),
+					inputTypeItem = new CommandHost("&Input Format"),
 					new CommandHost("-"),
 					Command(TransformId, "&Transform...", Shortcut.None),
 					Command(FormatId, "&Format...", Shortcut.F5),
@@ -107,14 +110,17 @@ namespace App.RecentFiles {
 				Menu("&Help",
 					new CommandHost("&Register...", new EventHandler(OnRegister)))
 			});
-			// Exit and the two option dialogs have their jobs in the build; the others wait for the
-			// document operations
+			commands[OpenDocumentId].Click += new EventHandler(OnOpenDocument);
+			commands[OpenStylesheetId].Click += new EventHandler(OnOpenStylesheet);
+			commands[OpenUrlId].Click += new EventHandler(OnOpenUrl);
+			commands[TransformId].Click += new EventHandler(OnTransform);
+			commands[FormatId].Click += new EventHandler(OnFormat);
+			commands[CheckId].Click += new EventHandler(OnCheck);
+			commands[PreviewId].Click += new EventHandler(OnPreview);
 			commands[ExitId].Click += new EventHandler(OnExit);
 			commands[EditConfigurationId].Click += new EventHandler(OnEditConfiguration);
 			commands[PermissionsId].Click += new EventHandler(OnPermissions);
-			permissions = new DocumentInfo(session.Mode);
 			for(int id = 1; id < commands.Length; id++) {
-				commands[id].Enabled = (id == ExitId || id == EditConfigurationId || id == PermissionsId);
 				toolbarImages.Images.Add(ButtonImage(MainToolbarConfiguration.ButtonNames[id]));
 				buttons[id] = new ButtonCommand(toolbarImages.Images[id - 1], commands[id].Text.Replace("&", "").Replace("...", ""), null, new EventHandler(OnButtonClick));
 				buttons[id].ToolTipText = buttons[id].Text;
@@ -134,6 +140,16 @@ namespace App.RecentFiles {
 			statusBar.Panels.Add(status);
 
 			CreatePanes();
+			// The operations report into the messages pane; the session loads recent.xml and
+			// registers the output formats; then the command line's files are opened
+			operations = new DocumentOperations(this, messages);
+			recent = new RecentFileList(operations);
+			if(CommandLine.DocumentPath != null)
+				OpenDocument(FullPath(CommandLine.DocumentPath));
+			if(CommandLine.StylesheetPath != null)
+				OpenStylesheet(FullPath(CommandLine.StylesheetPath));
+			if(CommandLine.OutputFormat != null)
+				recent.Type = CommandLine.OutputFormat;
 			this.Controls.Add(statusBar);
 			this.Controls.Add(toolbar);
 			this.Controls.Add(menuBar);
@@ -145,6 +161,191 @@ namespace App.RecentFiles {
 
 			preferences = App.Controls.Configuration.SettingsStore.LoadFromFile(PreferencesFile, menuBar);
 			ApplyPreferences();
+			UpdateCommands();
+		}
+
+		/// <summary>
+		/// Run's commands are enabled once the files they need are open (a stylesheet too while
+		/// Use Stylesheet is on); the recent files and input types are listed anew.
+		/// </summary>
+		void UpdateCommands() {
+			commands[TransformId].Enabled = recent.IsComplete;
+			commands[FormatId].Enabled = commands[CheckId].Enabled = commands[PreviewId].Enabled = recent.IsReady;
+			for(int id = 1; id < commands.Length; id++)
+				buttons[id].Enabled = commands[id].Enabled;
+			useStylesheetItem.Checked = recent.IsPaired;
+			FillMenu(recentDocumentsItem, recent.RecentData.DocumentHistory, null, new EventHandler(OnRecentDocument));
+			FillMenu(recentStylesheetsItem, recent.RecentData.StylesheetHistory, null, new EventHandler(OnRecentStylesheet));
+			FillMenu(inputTypeItem, ImageLoaderRegistry.Instance.GetLoaderNames(), recent.Type, new EventHandler(OnInputType));
+			string title = Application.ProductName;
+			if(recent.InputPath != null)
+				title += " - " + Path.GetFileName(recent.InputPath) + (recent.IsPaired && recent.OutputPath != null ? " + " + Path.GetFileName(recent.OutputPath) : "");
+			this.Text = title;
+		}
+
+		static void FillMenu(CommandHost menu, IList texts, string checkedText, EventHandler click) {
+			menu.Items.Clear();
+			foreach(string text in texts) {
+				CommandHost item = menu.Items.Add(new CommandHost(text, click));
+				if(checkedText != null)
+					item.Checked = text == checkedText;
+			}
+			menu.Enabled = menu.Items.Count > 0;
+		}
+
+		/// <summary>
+		/// Files from the command line are taken from the current folder; the operations change
+		/// it to the stylesheet's.
+		/// </summary>
+		static string FullPath(string path) {
+			return path.IndexOf("://") > 0 ? path : Path.GetFullPath(path);
+		}
+
+		/// <summary>
+		/// The input type is that of the loader that knows the document, if one does.
+		/// </summary>
+		void OpenDocument(string path) {
+			recent.InputPath = path;
+			using(XmlSource source = XmlSource.Parse(path, null)) {
+				string type = ImageLoaderRegistry.Instance.FindLoaderName(source);
+				if(type != null)
+					recent.Type = type;
+			}
+			UpdateCommands();
+		}
+
+		void OpenStylesheet(string path) {
+			recent.OutputPath = path;
+			recent.IsPaired = true;
+			UpdateCommands();
+		}
+
+		void OnOpenDocument(object sender, EventArgs e) {
+			using(OpenFileDialog dialog = new OpenFileDialog()) {
+				dialog.Filter = ImageLoaderRegistry.Instance.BuildOpenFileFilter();
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					OpenDocument(dialog.FileName);
+			}
+		}
+
+		void OnOpenStylesheet(object sender, EventArgs e) {
+			using(OpenFileDialog dialog = new OpenFileDialog()) {
+				dialog.Filter = "XSLT Stylesheets (*.xsl;*.xslt)|*.xsl;*.xslt|All files (*.*)|*.*";
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					OpenStylesheet(dialog.FileName);
+			}
+		}
+
+		void OnOpenUrl(object sender, EventArgs e) {
+			using(OpenUrlDialog dialog = new OpenUrlDialog()) {
+				dialog.PopulateLists(recent.RecentData.DocumentHistory, recent.RecentData.StylesheetHistory);
+				if(dialog.ShowDialog(this) == DialogResult.OK) {
+					if(dialog.UseStylesheet)
+						recent.OutputPath = dialog.Stylesheet;
+					recent.IsPaired = dialog.UseStylesheet;
+					OpenDocument(dialog.Document);
+				}
+			}
+		}
+
+		void OnRecentDocument(object sender, EventArgs e) {
+			OpenDocument(((CommandHost)sender).Text);
+		}
+
+		void OnRecentStylesheet(object sender, EventArgs e) {
+			OpenStylesheet(((CommandHost)sender).Text);
+		}
+
+		void OnInputType(object sender, EventArgs e) {
+			recent.Type = ((CommandHost)sender).Text;
+			UpdateCommands();
+		}
+
+		void OnUseStylesheet(object sender, EventArgs e) {
+			recent.IsPaired = !recent.IsPaired;
+			UpdateCommands();
+		}
+
+		/// <summary>
+		/// The XSLT result, or without a stylesheet the input type's own transformation to XSL-FO.
+		/// </summary>
+		void OnTransform(object sender, EventArgs e) {
+			using(SaveFileDialog dialog = new SaveFileDialog()) {
+				dialog.Filter = "XML Documents (*.xml;*.fo)|*.xml;*.fo|All files (*.*)|*.*";
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					AddResult(recent.Transform(dialog.FileName));
+			}
+		}
+
+		/// <summary>
+		/// The output type is the registered writer whose filter entry is chosen.
+		/// </summary>
+		void OnFormat(object sender, EventArgs e) {
+			using(SaveFileDialog dialog = new SaveFileDialog()) {
+				dialog.Filter = DocumentPipeline.Filter;
+				if(dialog.ShowDialog(this) == DialogResult.OK) {
+					ISourceFactory writer = (ISourceFactory)new ArrayList(DocumentPipeline.Factories)[dialog.FilterIndex - 1];
+					AddResult(recent.Format(dialog.FileName, writer.Name, false));
+				}
+			}
+		}
+
+		/// <summary>
+		/// Formats with the first registered writer and saves nothing.
+		/// </summary>
+		void OnCheck(object sender, EventArgs e) {
+			foreach(ISourceFactory writer in DocumentPipeline.Factories) {
+				AddResult(recent.Format(null, writer.Name, true));
+				break;
+			}
+		}
+
+		/// <summary>
+		/// Formats into a page document that the preview pane then shows.
+		/// </summary>
+		void OnPreview(object sender, EventArgs e) {
+			DocumentSettings settings = LoadConfiguration(recent.Title);
+			DocumentFormatter formatter = new DocumentFormatter(new Reader.Drawing.XpsDrawingContext((App.Drawing.FontSettings.DrawingHost)null, new Recorder(), settings.Document), new App.Drawing.Document.RenderContext());
+			Exception error = null;
+			DocumentOperations.OperationStatus status = operations.FormatDocument(recent.InputPath, recent.IsPaired ? recent.OutputPath : null, recent.Type, formatter, ref error);
+			if(status == DocumentOperations.OperationStatus.Success)
+				ShowPreview(formatter);
+			else
+				formatter.Dispose();
+			AddResult(status);
+		}
+
+		/// <summary>
+		/// A run that was not cancelled gets its row in the log; the recent files may have changed.
+		/// </summary>
+		void AddResult(DocumentOperations.OperationStatus status) {
+			if(status != DocumentOperations.OperationStatus.Aborted) {
+				log.Items.Add(operations.LastResult);
+				operations.LastResult.EnsureVisible();
+			}
+			UpdateCommands();
+		}
+
+		/// <summary>
+		/// A row chosen in the log shows its run's messages.
+		/// </summary>
+		void OnLogSelected(object sender, EventArgs e) {
+			if(log.SelectedItems.Count == 0)
+				return;
+			ResultListItem item = (ResultListItem)log.SelectedItems[0];
+			messages.Nodes.Clear();
+			if(item.Exception != null)
+				messages.Nodes.Add(new TreeNode(item.Exception.Message, (int)TreeBuilder.TreeImage.Error, (int)TreeBuilder.TreeImage.Error));
+			foreach(TreeNode node in item.TreeNodes)
+				messages.Nodes.Add((TreeNode)node.Clone());
+		}
+
+		/// <summary>
+		/// The session is kept for the next start.
+		/// </summary>
+		protected override void OnClosed(EventArgs e) {
+			recent.Save();
+			base.OnClosed(e);
 		}
 
 		/// <summary>
@@ -164,6 +365,11 @@ namespace App.RecentFiles {
 				log.Columns.Add(column);
 			}
 			((SortableColumnHeader)log.Columns[4]).SortKind = QueueMode.Enabled;
+			log.SmallImageList = new ImageList();
+			log.SmallImageList.Images.Add(StateImage(Color.ForestGreen));
+			log.SmallImageList.Images.Add(StateImage(Color.Firebrick));
+			log.MultiSelect = false;
+			log.SelectedIndexChanged += new EventHandler(OnLogSelected);
 			logContent = dockManager.Add(log, "Log");
 			CreatePreview();
 			dockManager.ContentsChanged += new EventHandler(OnPanesChanged);
@@ -324,6 +530,19 @@ namespace App.RecentFiles {
 		}
 
 		/// <summary>
+		/// A log row's state: a disc, green for Succeeded, red for Failed.
+		/// </summary>
+		static Image StateImage(Color color) {
+			Bitmap image = new Bitmap(16, 16);
+			using(Graphics g = Graphics.FromImage(image))
+			using(Brush brush = new SolidBrush(color)) {
+				g.Clear(Color.Transparent);
+				g.FillEllipse(brush, 3, 3, 10, 10);
+			}
+			return image;
+		}
+
+		/// <summary>
 		/// Shows the buttons the configuration lists as current, in its order.
 		/// </summary>
 		internal void ApplyToolbar() {
@@ -354,12 +573,12 @@ namespace App.RecentFiles {
 			using(ConfigurationDialog dialog = new ConfigurationDialog()) {
 				dialog.ConfigLoadRequested += new ResourceLoader(LoadConfiguration);
 				dialog.ConfigCreateRequested += new ResourceProvider(DocumentSettings.Create);
-				if(session.ConfigFile == null || session.ConfigFile.Length == 0)
+				if(recent.Title == null)
 					dialog.CreateConfig();
 				else
-					dialog.LoadConfig(session.ConfigFile);
+					dialog.LoadConfig(recent.Title);
 				if(dialog.ShowDialog(this) == DialogResult.OK)
-					session.ConfigFile = dialog.ConfigPath;
+					recent.Title = dialog.ConfigPath;
 			}
 		}
 
@@ -379,11 +598,9 @@ namespace App.RecentFiles {
 
 		void OnPermissions(object sender, EventArgs e) {
 			using(PermissionsDialog dialog = new PermissionsDialog()) {
-				dialog.Permissions = permissions;
-				if(dialog.ShowDialog(this) == DialogResult.OK) {
-					permissions = dialog.Permissions;
-					session.Mode = permissions.Permissions;
-				}
+				dialog.Permissions = recent.Access;
+				if(dialog.ShowDialog(this) == DialogResult.OK)
+					recent.Access = dialog.Permissions;
 			}
 		}
 
@@ -404,18 +621,18 @@ namespace App.RecentFiles {
 		}
 
 		/// <summary>
-		/// Apply and OK: the preferences take effect and are saved with the menu bar's state.
+		/// Apply and OK: the preferences take effect and are saved with the menu bar's state; the
+		/// configuration file becomes the session's, which recent.xml keeps.
 		/// </summary>
 		void OnApplyPreferences(object sender, EventArgs e) {
+			recent.Title = new App.Controls.Configuration.ApplicationPreferences(preferences).ConfigFile;
 			ApplyPreferences();
 			preferences.Schema.CaptureGroupStates(menuBar);
 			App.Controls.Configuration.SettingsStore.WriteToFile(PreferencesFile, preferences);
 		}
 
 		void ApplyPreferences() {
-			App.Controls.Configuration.ApplicationPreferences values = new App.Controls.Configuration.ApplicationPreferences(preferences);
-			session.ConfigFile = values.ConfigFile;
-			statusBar.Visible = values.ShowStatusBar;
+			statusBar.Visible = new App.Controls.Configuration.ApplicationPreferences(preferences).ShowStatusBar;
 		}
 
 		void OnToggleToolbar(object sender, EventArgs e) {

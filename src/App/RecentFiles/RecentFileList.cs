@@ -205,7 +205,7 @@ namespace App.RecentFiles
 			SetDirectory();
 			MenuInit();
 
-			return  operations.Transform(this.Type, this.inputFile, this.xslFile, source);
+			return  operations.Transform(this.Type, this.inputFile, IsPaired ? this.xslFile : null, source);
 		}
 
 		/// <summary>
@@ -217,7 +217,7 @@ namespace App.RecentFiles
 			SetDirectory();
 			MenuInit();
 
-			return  operations.Format(inputFile, xslFile, source, Type, outputFile, errorsMustExist);
+			return  operations.Format(inputFile, IsPaired ? xslFile : null, source, Type, outputFile, errorsMustExist);
 		}
 
 		/// <summary>

@@ -1,8 +1,8 @@
 namespace Core.Legacy
 {
 	/// <summary>
-	/// The constructor that loads from an XML source runs the legacy converter's licence check,
-	/// so it builds only together with Core.Legacy.Converter.
+	/// The constructor that loads from an XML source, which runs the legacy converter's licence
+	/// check.
 	/// </summary>
 	internal partial class ConversionOptions
 	{

@@ -11,7 +11,7 @@ namespace Core.Legacy{
         /// Warnings keep the order of result.Messages, one string per message via ToString.
         /// </summary>
         internal RenderResult(Conversion.ConversionResult result){
-            errorMessage = result.Error.Message;
+            errorMessage = result.Error != null ? result.Error.Message : null;
 
             warnings = new string[result.Messages.Count];
             for (int i = 0; i < result.Messages.Count; ++i){

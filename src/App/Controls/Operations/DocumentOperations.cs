@@ -42,6 +42,17 @@ namespace App.Controls.Operations
 
 		String outputFormat;
 
+		ResultListItem lastResult;
+
+		/// <summary>
+		/// The log row of the last operation that ran to its end (an aborted one leaves the
+		/// previous row).
+		/// </summary>
+		public ResultListItem LastResult
+		{
+			get { return lastResult; }
+		}
+
 		public String OutputFormat
 		{
 			get { return outputFormat; }
@@ -102,6 +113,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(transformation.Owner, status, transformation.Error, DocumentOperations.OperationStage.Transformation, ticks, sourceUri, outputPath);
 			return status;
 		}
 		///<summary>Formattes a file</summary>
@@ -154,6 +166,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(recorder, status, formatting.Error, DocumentOperations.OperationStage.Formatting, ticks, sourceUri, outputPath);
 			
 			return status;
 		}
@@ -197,6 +210,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(formatter.Owner, status, formatting.Error, DocumentOperations.OperationStage.Formatting, ticks, sourceUri, null);
 
             // The error is handed back through the ref parameter as well as the status, so the
             // caller can inspect the exception itself.
@@ -306,8 +320,7 @@ namespace App.Controls.Operations
                         if (producer != null && producer.Metadata != null)
                         {
                             // The transformation is looked up under the metadata key "transform
-                            // FO" and must be a PredicateCallback; otherwise nothing is written
-                            // and no error is raised.
+                            // FO" and must be a PredicateCallback.
                             PredicateCallback t = producer.Metadata["transform FO"] as PredicateCallback;
 
                             if (t != null)
@@ -321,17 +334,18 @@ namespace App.Controls.Operations
                                         ws,
                                         DocumentSettings.Create(settingsName),
                                         recorder });
+                                    return;
                                 }
                             }
                         }
+                        throw new InvalidOperationException("No stylesheet is given and " + (format == null || format.Length == 0 ? "no input type is chosen." : "the input type " + format + " has no transformation of its own."));
                     }
                 }
                 catch (Exception ex)
 				{
-					// The error is stored before rethrowing so the caller still sees Failed,
-					// although the exception also leaves the worker thread.
+					// The error is kept for the caller, which reports the run as Failed; it does not
+					// leave the worker thread.
 					this.error = ex;
-					throw;
 				}
 				finally
 				{
