@@ -299,6 +299,10 @@ namespace App.Controls.Operations
                         // a custom stylesheet is in use
                         using (Stream xmlStream = source.OpenStream(recorder))
                         {
+                            // A document that cannot be read has its warning in the recorder
+                            if (xmlStream == null)
+                                throw new FileNotFoundException("The document " + sourceUri + " could not be read.");
+
                             // FileMode.Create truncates an existing output file, so a failed
                             // transform can leave a partial or empty file.
                             using (Stream ws = new FileStream(outputPath, FileMode.Create, FileAccess.Write))
@@ -464,10 +468,13 @@ namespace App.Controls.Operations
                     source = XmlSource.Parse(sourceUri, null);
                     source.InnerSource = XmlSource.Parse(stylesheetUri, null);
 
-                    document.Process(
+                    // Nothing is placed when no loader reads the document (a missing file has its
+                    // warning in the recorder)
+                    if (document.Process(
                         source, 
                         new PageFactory(document,null),
-                        format);
+                        format) == null)
+                        throw new InvalidOperationException("The document " + sourceUri + " could not be loaded" + (format == null || format.Length == 0 ? "." : " as " + format + "."));
 
                     // With caching off the result is saved directly; with caching on the formatter
                     // is only completed, and outputPath is not written here.
