@@ -468,8 +468,10 @@ namespace App.Controls.Operations
                     source = XmlSource.Parse(sourceUri, null);
                     source.InnerSource = XmlSource.Parse(stylesheetUri, null);
 
-                    // Nothing is placed when no loader reads the document (a missing file has its
-                    // warning in the recorder)
+                    // A document that cannot be read has its warning in the recorder; nothing is
+                    // placed when no loader reads it
+                    if (source == null || source.GetStream(recorder) == null)
+                        throw new FileNotFoundException("The document " + sourceUri + " could not be read.");
                     if (document.Process(
                         source, 
                         new PageFactory(document,null),
