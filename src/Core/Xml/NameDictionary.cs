@@ -22,18 +22,16 @@ namespace Core.Xml
 					{
 						result = new QualifiedName( name );
 						names[name] = result;
+						int dot = name.IndexOf( '.' );
+						if( dot > 0 && dot < name.Length - 1 )
+						{
+							result.ContainerName = this[name.Substring( 0, dot )];
+							result.MemberName = this[name.Substring( dot + 1 )];
+						}
 					}
 					return result;
 				}
 			}
-		}
-
-		/// <summary>
-		/// True when the name has been declared or looked up before.
-		/// </summary>
-		public bool Contains( string name )
-		{
-			return names.ContainsKey( name );
 		}
 	}
 }

@@ -286,6 +286,14 @@ namespace App.Drawing.Document
 			state.MiterLimit = limit;
 			return this;
 		}
+
+		/// <summary>
+		/// The dash lengths, then the phase as the last value; a phase alone draws solid lines.
+		/// </summary>
+		public virtual DrawingContext SetDash(params double[] dashes)
+		{
+			return this;
+		}
 		#endregion
 
 		#region Content
@@ -293,6 +301,25 @@ namespace App.Drawing.Document
 		/// Draws the image into the box, which is given in the current coordinates.
 		/// </summary>
 		public virtual DrawingContext DrawImage(System.Drawing.Image image, BoundingBox bounds)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// Masks what is drawn after it (until the state is restored) by the luminance of the
+		/// region's document object, in the current transform and no further than the region's
+		/// box. An output without masks draws everything unmasked.
+		/// </summary>
+		public virtual DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// Draws a form of the document (made by DocumentModel.CreatePage) in the current
+		/// transform, its box where it was made.
+		/// </summary>
+		public virtual DrawingContext DrawForm(DocumentObject form)
 		{
 			return this;
 		}
@@ -349,6 +376,27 @@ namespace App.Drawing.Document
 		{
 			state.Text.Scale = scale;
 			return this;
+		}
+
+		/// <summary>
+		/// The extra gap after each space of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetWordSpacing(double spacing)
+		{
+			return this;
+		}
+
+		/// <summary>
+		/// The extra gap after each character of the text shown.
+		/// </summary>
+		public virtual DrawingContext SetCharacterSpacing(double spacing)
+		{
+			return this;
+		}
+
+		public DrawingContext SetTextRenderMode(PageOptions2 mode)
+		{
+			return SetRenderMode(mode);
 		}
 
 		public DrawingContext ConcatTransform(AffineTransform matrix)

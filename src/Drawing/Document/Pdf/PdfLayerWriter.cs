@@ -87,15 +87,48 @@ namespace Drawing.Document.Pdf{
       base.SetTransform(matrix);
       return Op("cm",matrix.Elements);
       }
+    /// <summary>
+    /// A colour whose alpha differs from the one before also sets the opacity.
+    /// </summary>
     public override DrawingContext SetStrokeColor(IColor color){
+      double alpha=State.StrokeColor==null?1:State.StrokeColor.Alpha;
       base.SetStrokeColor(color);
+      WriteAlpha(color,alpha,true);
       return WriteColor(color,true);
       }
     public override DrawingContext SetFillColor(IColor color){
+      double alpha=State.FillColor==null?1:State.FillColor.Alpha;
       base.SetFillColor(color);
+      WriteAlpha(color,alpha,false);
       return WriteColor(color,false);
       }
+    private void WriteAlpha(IColor color,double before,bool stroke){
+      if(color.Alpha!=before)
+        content.Append('/').Append(resources.GetAlphaStateName(color.Alpha,!stroke)).Append(" gs\n");
+      }
+    /// <summary>
+    /// A gradient is a shading pattern; PDF places patterns in the default space of the page or
+    /// form, so its transform is followed by the current one.
+    /// </summary>
     private DrawingContext WriteColor(IColor color,bool stroke){
+      Reader.Drawing.Colors.PatternColorSpace pattern=color as Reader.Drawing.Colors.PatternColorSpace;
+      if(pattern!=null){
+        string tile=resources.GetPatternName((Reader.Drawing.Colors.PatternColorSpace.PatternKind)pattern.Profile);
+        content.Append(stroke?"/Pattern CS /":"/Pattern cs /").Append(tile).Append(stroke?" SCN\n":" scn\n");
+        return this;
+        }
+      GradientBrush gradient=color as GradientBrush;
+      if(gradient!=null){
+        GradientBrush.GradientPaint paint=(GradientBrush.GradientPaint)gradient.Profile;
+        GradientBrush placed=new GradientBrush(paint.A,paint.B,paint.GetStops(),false);
+        GradientBrush.GradientPaint placedPaint=(GradientBrush.GradientPaint)placed.Profile;
+        placedPaint.Spread=paint.Spread;
+        placedPaint.Transform=AffineTransform.Multiply(paint.Transform,State.Transform);
+        IColor shading=placed;
+        string name=resources.GetShadingName(ref shading,null);
+        content.Append(stroke?"/Pattern CS /":"/Pattern cs /").Append(name).Append(stroke?" SCN\n":" scn\n");
+        return this;
+        }
       double[] c=color.Components;
       switch(c.Length){
         case 1:return Op(stroke?"G":"g",c);
@@ -116,6 +149,38 @@ namespace Drawing.Document.Pdf{
     public override DrawingContext SetLineJoin(System.Drawing.Drawing2D.LineJoin join){
       base.SetLineJoin(join);
       return Op("j",join==System.Drawing.Drawing2D.LineJoin.Round?1:join==System.Drawing.Drawing2D.LineJoin.Bevel?2:0);
+      }
+    /// <summary>
+    /// A soft mask: the luminance of the region's form, a transparency group.
+    /// </summary>
+    public override DrawingContext DrawRegion(Toolkit.Drawing.Images.PageRegion region){
+      PdfFormCanvas canvas=region.Document as PdfFormCanvas;
+      if(canvas==null)return this;
+      content.Append('/').Append(resources.GetMaskStateName(canvas.Reference)).Append(" gs\n");
+      return this;
+      }
+    public override DrawingContext SetWordSpacing(double spacing){
+      return Op("Tw",spacing);
+      }
+    public override DrawingContext SetCharacterSpacing(double spacing){
+      return Op("Tc",spacing);
+      }
+    public override DrawingContext SetDash(params double[] dashes){
+      content.Append('[');
+      for(int i=0;i<dashes.Length-1;i++)
+        content.Append(Format(dashes[i])).Append(i<dashes.Length-2?" ":"");
+      content.Append("] ");
+      return Op("d",dashes.Length>0?dashes[dashes.Length-1]:0);
+      }
+    /// <summary>
+    /// The form goes out once as a form XObject of all its layers, named in this layer's
+    /// resources.
+    /// </summary>
+    public override DrawingContext DrawForm(DocumentObject form){
+      PdfFormCanvas canvas=form as PdfFormCanvas;
+      if(canvas==null)return this;
+      DrawForm(resources.GetXObjectName(canvas.Reference));
+      return this;
       }
     public override DrawingContext SetMiterLimit(double limit){
       base.SetMiterLimit(limit);
