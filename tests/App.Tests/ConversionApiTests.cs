@@ -1,0 +1,101 @@
+using System;
+using System.IO;
+using App.Core;
+using Conversion;
+using Core.Events.Automation;
+using Xunit;
+
+namespace App.Tests
+{
+	/// <summary>
+	/// The conversion API as a COM client and the legacy converter use it.
+	/// </summary>
+	public class ConversionApiTests
+	{
+		const string Fo = "<?xml version=\"1.0\"?><fo:root xmlns:fo=\"http://www.w3.org/1999/XSL/Format\"><fo:layout-master-set><fo:simple-page-master master-name=\"p\" page-width=\"200pt\" page-height=\"300pt\"><fo:region-body/></fo:simple-page-master></fo:layout-master-set>";
+		const string Sequence = "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\"><fo:block>x</fo:block></fo:flow></fo:page-sequence>";
+
+		static IFormatterService service = new FormatterService();
+
+		static DocumentSettings Settings()
+		{
+			return service.CreateOptions(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf")));
+		}
+
+		[Fact]
+		public void ServiceFormatsXmlThroughItsStylesheetIntoPdf()
+		{
+			string xml = OperationsTests.Write("api-doc.xml", OperationsTests.Doc), xsl = OperationsTests.Write("api-style.xsl", OperationsTests.Style);
+			string pdf = Path.Combine(Path.GetTempPath(), "api-doc.pdf");
+			ConversionResult result;
+			using (DocumentWriter writer = service.CreateWriter(pdf, DestinationFormat.Pdf2, Settings()))
+			{
+				using (Transformer source = service.CreateTransformer(xml, OutputMethod.Xml).ApplyTransform(service.CreateTransformer(xsl, OutputMethod.Xslt)))
+					result = service.Append(source, writer);
+				Assert.Equal(1, writer.PageCount);
+				result.Add(writer.Save());
+			}
+			Assert.True(result.Succeeded);
+			Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+		}
+
+		[Fact]
+		public void LegacyRenderRunsBehindTheLicenceCheckWhichNoKeyPasses()
+		{
+			string pdf = Path.Combine(Path.GetTempPath(), "api-legacy.pdf");
+			global::Core.Legacy.RenderResult result = global::Core.Legacy.Converter.RenderWithXslt(OperationsTests.Write("api-doc.xml", OperationsTests.Doc), OperationsTests.Write("api-style.xsl", OperationsTests.Style), pdf);
+			Assert.True(result.Succeeded, result.ToString());
+			Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+
+			service.SetLicenseKey("0123-4567-89AB-CDEF");
+			Assert.Equal(Security.EvaluationStatus, service.GetLicenseKey());
+			Assert.True(LicenseState.IsEvaluation());
+		}
+
+		[Fact]
+		public void RendererFactoryAnswersPdfXpsAndPs()
+		{
+			Assert.IsType<global::Drawing.Document.Pdf.PdfRenderer>(Publishing.RendererFactory.CreateRenderer("pdf"));
+			Assert.IsType<App.Drawing.Document.Xps.XpsRenderer>(Publishing.RendererFactory.CreateRenderer("XPS"));
+			Assert.IsType<App.Drawing.Document.PostScript.PsRenderer>(Publishing.RendererFactory.CreateRenderer("ps"));
+			Assert.Null(Publishing.RendererFactory.CreateRenderer("tiff"));
+		}
+
+		[Fact]
+		public void AppendPagedLaysTheSourcePageOnTheRangeOfPages()
+		{
+			string document = OperationsTests.Write("api-three.fo", Fo + Sequence + Sequence + Sequence + "</fo:root>");
+			string background = OperationsTests.Write("api-one.fo", Fo + Sequence + "</fo:root>");
+			using (DocumentWriter writer = service.CreateWriter(Path.Combine(Path.GetTempPath(), "api-paged.pdf"), DestinationFormat.Pdf2, Settings()))
+			{
+				using (Transformer source = service.CreateTransformer(document, OutputMethod.Fo))
+					Assert.True(service.Append(source, writer).Succeeded);
+				int before = writer.Renderer.Children[0].States.Count;
+				using (Transformer source = service.CreateTransformer(background, OutputMethod.Fo))
+					Assert.True(service.AppendPaged(source, writer, 1, 2, false, 0.5).Succeeded);
+				Assert.Equal(3, writer.PageCount);
+				Assert.Equal(before, writer.Renderer.Children[0].States.Count);
+				Assert.Equal(before + 1, writer.Renderer.Children[1].States.Count);
+				Assert.Equal(before + 1, writer.Renderer.Children[2].States.Count);
+				Assert.True(writer.Save().Succeeded);
+			}
+		}
+
+		[Fact]
+		public void BrokenStylesheetAndUnknownFormatGiveTheApisErrors()
+		{
+			string pdf = Path.Combine(Path.GetTempPath(), "api-broken.pdf");
+			string xsl = OperationsTests.Write("api-broken.xsl", OperationsTests.Broken);
+			using (DocumentWriter writer = service.CreateWriter(pdf, DestinationFormat.Pdf2, Settings()))
+			using (Transformer source = service.CreateTransformer(OperationsTests.Write("api-doc.xml", OperationsTests.Doc), OutputMethod.Xml))
+			{
+				source.ApplyTransform(service.CreateTransformer(xsl, OutputMethod.Xslt));
+				ConversionResult result = service.Append(source, writer);
+				Assert.False(result.Succeeded);
+				Assert.Contains("XSLT compile error", result.Error.Message);
+			}
+			ArgumentException unknown = Assert.Throws<ArgumentException>(() => service.CreateWriter(pdf, (DestinationFormat)99, Settings()));
+			Assert.Equal("Unknown destination format.", unknown.Message);
+		}
+	}
+}
