@@ -43,7 +43,9 @@ namespace App.Tests
 		public void LegacyRenderRunsBehindTheLicenceCheckWhichNoKeyPasses()
 		{
 			string pdf = Path.Combine(Path.GetTempPath(), "api-legacy.pdf");
-			global::Core.Legacy.RenderResult result = global::Core.Legacy.Converter.RenderWithXslt(OperationsTests.Write("api-doc.xml", OperationsTests.Doc), OperationsTests.Write("api-style.xsl", OperationsTests.Style), pdf);
+			// Settings from an XML source run the legacy licence check, which renders its own test document
+			global::Core.Legacy.RenderSettings settings = new global::Core.Legacy.RenderSettings(XmlSource.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf"))));
+			global::Core.Legacy.RenderResult result = global::Core.Legacy.Converter.RenderWithXslt(OperationsTests.Write("api-doc.xml", OperationsTests.Doc), OperationsTests.Write("api-style.xsl", OperationsTests.Style), pdf, settings);
 			Assert.True(result.Succeeded, result.ToString());
 			Assert.StartsWith("%PDF", File.ReadAllText(pdf));
 

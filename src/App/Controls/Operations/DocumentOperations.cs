@@ -291,8 +291,9 @@ namespace App.Controls.Operations
                 {
                     source = XmlSource.Parse(sourceUri, null);
                     // Parse is given the stylesheet uri; a null result falls back to the
-                    // transformation registered for the format.
-                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
+                    // transformation registered for the format. The source owns the stylesheet, so
+                    // the transform that uses it up also closes its file.
+                    source.SetInner(XmlSource.Parse(stylesheetUri, null), true);
 
                     if (source.InnerSource != null)
                     {
@@ -466,7 +467,7 @@ namespace App.Controls.Operations
                     }
 
                     source = XmlSource.Parse(sourceUri, null);
-                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
+                    source.SetInner(XmlSource.Parse(stylesheetUri, null), true);
 
                     // A document that cannot be read has its warning in the recorder; nothing is
                     // placed when no loader reads it
