@@ -202,7 +202,7 @@ namespace App.Controls.Operations
 				AddChildNodes(nodes,recorder.Root, recorder);
 			}
 			// The duration is formatted as a point in time counted from tick zero, so 2.5 s gives
-			// the time value 00:00:02.5 through TimeFormatter.
+			// 0:00:02 through TimeFormatter (whole seconds).
 			String duration = ticks > 0 ? TimeFormatter.FormatTime(new DateTime(ticks)) : String.Empty;
             int messageCount = recorder != null ? recorder.Messages.Count : 0;
 
