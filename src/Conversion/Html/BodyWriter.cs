@@ -467,7 +467,7 @@ namespace Conversion.Html
 
             // Area left for content: the writer's area minus each captured div and table, in the
             // order they appeared.
-            Core.Xml.Attribute myattr = new Core.Xml.Attribute(null, xmlWriter.area);
+            Core.Xml.XmlValueAttribute myattr = new Core.Xml.XmlValueAttribute(null, xmlWriter.area);
             if (divlist.Count > 0)
             {
                 string appAreaQuadrant = xmlWriter.area;
@@ -475,7 +475,7 @@ namespace Conversion.Html
                 {
                     appAreaQuadrant = bodyXmlWriter.SubtractArea(appAreaQuadrant, divlist[i] as string);
                 }
-                myattr = new Core.Xml.Attribute(null, appAreaQuadrant);
+                myattr = new Core.Xml.XmlValueAttribute(null, appAreaQuadrant);
             }
 
             xmlWriter.area = myattr.ToString();
@@ -504,10 +504,10 @@ namespace Conversion.Html
             xmlWriter.area = xmlWriter.area.Replace("px", "pt*0.7443");
             xmlWriter.areaq = xmlWriter.areaq.Replace("px", "pt*0.7443");
 
-            myattr = new Core.Xml.Attribute(null, xmlWriter.area);
+            myattr = new Core.Xml.XmlValueAttribute(null, xmlWriter.area);
             xmlWriter.area = myattr.ToString();
             xmlWriter.Area(xmlWriter.area);
-            Core.Xml.Attribute myqattr = new Core.Xml.Attribute(null, xmlWriter.areaq);
+            Core.Xml.XmlValueAttribute myqattr = new Core.Xml.XmlValueAttribute(null, xmlWriter.areaq);
             xmlWriter.areaq = myqattr.ToString();
 
             // Decimal commas become dots, so 12,5pt reads 12.5pt as XSL-FO expects.
@@ -516,9 +516,9 @@ namespace Conversion.Html
             // Everything computed into area and areaq above reaches the output only through the
             // Area call. The page-width and page-height attributes always come from the page
             // settings, in points.
-            NumericAttribute myPixel = new NumericAttribute(xmlWriter.Settings.Page.Width, NumericAttribute.LengthUnit.Pt);
+            NumericAttribute myPixel = new NumericAttribute(xmlWriter.Settings.Page.Width, NumericAttribute.LengthKind.Point);
             xmlWriter.area = myPixel.ToString();
-            NumericAttribute myrPixel = new NumericAttribute(xmlWriter.Settings.Page.Height, NumericAttribute.LengthUnit.Pt);
+            NumericAttribute myrPixel = new NumericAttribute(xmlWriter.Settings.Page.Height, NumericAttribute.LengthKind.Point);
             xmlWriter.areaq = myrPixel.ToString();
 
             // A single page master named only; the sequence master all-pages repeats it, while the
@@ -589,7 +589,7 @@ namespace Conversion.Html
             }
             else
             {
-                xmlWriter.WriteAttributeString("margin-top", new NumericAttribute(xmlWriter.Settings.Page.Top, NumericAttribute.LengthUnit.Pt).ToString());
+                xmlWriter.WriteAttributeString("margin-top", new NumericAttribute(xmlWriter.Settings.Page.CropTop, NumericAttribute.LengthKind.Point).ToString());
             }
 
             if (keys.Contains("margin-left"))
@@ -598,7 +598,7 @@ namespace Conversion.Html
             }
             else
             {
-                xmlWriter.WriteAttributeString("margin-left", new NumericAttribute(xmlWriter.Settings.Page.Left, NumericAttribute.LengthUnit.Pt).ToString());
+                xmlWriter.WriteAttributeString("margin-left", new NumericAttribute(xmlWriter.Settings.Page.CropLeft, NumericAttribute.LengthKind.Point).ToString());
             }
 
             if (keys.Contains("margin-right"))
@@ -607,7 +607,7 @@ namespace Conversion.Html
             }
             else
             {
-                xmlWriter.WriteAttributeString("margin-right", new NumericAttribute(xmlWriter.Settings.Page.Right, NumericAttribute.LengthUnit.Pt).ToString());
+                xmlWriter.WriteAttributeString("margin-right", new NumericAttribute(xmlWriter.Settings.Page.CropRight, NumericAttribute.LengthKind.Point).ToString());
             }
 
             if (keys.Contains("margin-bottom"))
@@ -616,7 +616,7 @@ namespace Conversion.Html
             }
             else
             {
-                xmlWriter.WriteAttributeString("margin-bottom", new NumericAttribute(xmlWriter.Settings.Page.Bottom, NumericAttribute.LengthUnit.Pt).ToString());
+                xmlWriter.WriteAttributeString("margin-bottom", new NumericAttribute(xmlWriter.Settings.Page.CropBottom, NumericAttribute.LengthKind.Point).ToString());
             }
             if (keys.Contains("font"))
             {

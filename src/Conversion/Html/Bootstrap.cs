@@ -17,6 +17,8 @@ namespace Conversion.Html
             initialized = true;
             // The loader nFFFF.Invoke("b") registers, until nFFFF itself is in the build.
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
+            // The loader nFFFF.Invoke("e") registers.
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Markup.MarkupFormatHandler());
         }
     }
 }

@@ -446,7 +446,7 @@ namespace Conversion.Html {
                 }
                 case "body": {
                     bodyCount++;
-                    BodyWriter.Write(reader, writer);
+                    BodyWriter.WriteBody(reader, writer);
                     break;
                 }
                 }

@@ -1,6 +1,6 @@
 using System;
 
-using Publishing.Core.Xml;
+using Core.Xml;
 
 namespace Publishing.Conversion.Html
 {

@@ -1,0 +1,21 @@
+using System;
+
+namespace Conversion.Html
+{
+    using System.Xml;
+    using System.Collections;
+
+    /// <summary>
+    /// Processes the BLOCKQUOTE element: a quotation: a block indented on both sides.
+    /// </summary>
+    internal class BlockquoteElement
+    {
+        /// <param name="reader">Html Xml Reader</param>
+        /// <param name="xmlWriter">Property wise xmlWriter</param>
+        /// <param name="contentStack">Elements written before this one</param>
+        public static void Process(XmlReader reader, FoWriter xmlWriter, ArrayList contentStack)
+        {
+            ContentWriter.WriteBlock(reader, xmlWriter, contentStack, "margin-top", "1em", "margin-bottom", "1em", "margin-left", "30pt", "margin-right", "30pt");
+        }
+    }
+}

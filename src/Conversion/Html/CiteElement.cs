@@ -1,0 +1,21 @@
+using System;
+
+namespace Conversion.Html
+{
+    using System.Xml;
+    using System.Collections;
+
+    /// <summary>
+    /// Processes the CITE element: a citation, in italics.
+    /// </summary>
+    internal class CiteElement
+    {
+        /// <param name="reader">Html Xml Reader</param>
+        /// <param name="xmlWriter">Property wise xmlWriter</param>
+        /// <param name="contentStack">Elements written before this one</param>
+        public static void Process(XmlReader reader, FoWriter xmlWriter, ArrayList contentStack)
+        {
+            ContentWriter.WriteInline(reader, xmlWriter, contentStack, "font-style", "italic");
+        }
+    }
+}

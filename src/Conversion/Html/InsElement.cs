@@ -1,0 +1,21 @@
+using System;
+
+namespace Conversion.Html
+{
+    using System.Xml;
+    using System.Collections;
+
+    /// <summary>
+    /// Processes the INS element: inserted text, underlined.
+    /// </summary>
+    internal class InsElement
+    {
+        /// <param name="reader">Html Xml Reader</param>
+        /// <param name="xmlWriter">Property wise xmlWriter</param>
+        /// <param name="contentStack">Elements written before this one</param>
+        public static void Process(XmlReader reader, FoWriter xmlWriter, ArrayList contentStack)
+        {
+            ContentWriter.WriteInline(reader, xmlWriter, contentStack, "text-decoration", "underline");
+        }
+    }
+}

@@ -1,0 +1,131 @@
+using System;
+using System.IO;
+using System.Text;
+using System.Xml;
+using App.Core;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
+using Conversion.Html;
+using Xunit;
+
+namespace App.Tests
+{
+	public class XhtmlTests
+	{
+		private const string Page = "<html xmlns=\"http://www.w3.org/1999/xhtml\" lang=\"en\"><head><title>Test  document</title>"
+			+ "<link rel=\"stylesheet\" type=\"text/css\" href=\"site.css\"/>"
+			+ "<style type=\"text/css\">h1 { font-size: 24pt; color: navy } #lead { text-align: justify } td.num { text-align: right }"
+			+ " p { font-size 20pt; line-height: 1.4 }</style></head><body>"
+			+ "<h1>Main heading</h1><p id=\"lead\" class=\"note\">A <b>bold</b>, <i>italic</i> and <code>code</code> paragraph.</p>"
+			+ "<h2>Second</h2><div><p style=\"color: green; padding: 2px\">In a div</p></div><h3>Third</h3>"
+			+ "<table border=\"1\"><tr><th>Name</th><th>Value</th></tr><tr><td colspan=\"2\">Both</td></tr><tr><td>a</td><td class=\"num\">1</td></tr></table>"
+			+ "<ol><li>one</li><li>two</li></ol><ul><li>apple</li><li>pear</li></ul>"
+			+ "<p><img src=\"pic.png\" width=\"20\" height=\"10\" alt=\"pic\"/> and <a href=\"http://example.com/x\">a link</a>.</p></body></html>";
+
+		private static string Folder(string html)
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "xhtml-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "site.css"), "h2 { color: #800000 }\n.note { font-style: italic }\ndiv p { margin-left: 10pt }\n");
+			File.WriteAllText(Path.Combine(folder, "doc.xhtml"), html);
+			return folder;
+		}
+
+		private static XmlElement Find(XmlDocument fo, string path)
+		{
+			XmlNamespaceManager names = new XmlNamespaceManager(fo.NameTable);
+			names.AddNamespace("fo", "http://www.w3.org/1999/XSL/Format");
+			return (XmlElement)fo.SelectSingleNode(path, names);
+		}
+
+		private static int CountWarnings(Recorder recorder)
+		{
+			int count = 0;
+			foreach (object entry in recorder.Entries)
+				if (entry is Warning)
+					count++;
+			return count;
+		}
+
+		[Fact]
+		public void XhtmlWithStyleSheetsConvertsToFoTheFoParserReads()
+		{
+			string folder = Folder(Page);
+			Recorder recorder = new Recorder();
+			string output = Path.Combine(folder, "doc.fo");
+			new HtmlDocumentConverter().Convert(Path.Combine(folder, "doc.xhtml"), output, new XhtmlOptions(new PageSettings()), recorder);
+			XmlDocument fo = new XmlDocument();
+			fo.Load(output);
+
+			Assert.Equal("Test document", Find(fo, "//fo:page-sequence/fo:title").InnerText);
+			XmlElement h1 = Find(fo, "//fo:block[text()='Main heading']");
+			Assert.Equal("24pt", h1.GetAttribute("font-size"));
+			Assert.Equal("bold", h1.GetAttribute("font-weight"));
+			Assert.Equal("#000080", h1.GetAttribute("color"));
+			XmlElement h2 = Find(fo, "//fo:block[text()='Second']");
+			Assert.Equal("#800000", h2.GetAttribute("color"));
+			Assert.Equal("1.5em", h2.GetAttribute("font-size"));
+			XmlElement lead = Find(fo, "//fo:block[@id='lead']");
+			Assert.Equal("justify", lead.GetAttribute("text-align"));
+			Assert.Equal("italic", lead.GetAttribute("font-style"));
+			// The rest of the sheet applies after the declaration without a colon.
+			Assert.Equal("1.4", lead.GetAttribute("line-height"));
+			Assert.Equal("bold", Find(fo, "//fo:inline[.='bold']").GetAttribute("font-weight"));
+			Assert.Equal("italic", Find(fo, "//fo:inline[.='italic']").GetAttribute("font-style"));
+			Assert.Equal("monospace", Find(fo, "//fo:inline[.='code']").GetAttribute("font-family"));
+			XmlElement inDiv = Find(fo, "//fo:block[text()='In a div']");
+			Assert.Equal("10pt", inDiv.GetAttribute("margin-left"));
+			Assert.Equal("#008000", inDiv.GetAttribute("color"));
+			Assert.Equal(2, fo.GetElementsByTagName("fo:table-column").Count);
+			Assert.Equal("2", Find(fo, "//fo:table-cell[.='Both']").GetAttribute("number-columns-spanned"));
+			Assert.Equal("bold", Find(fo, "//fo:table-cell[.='Name']").GetAttribute("font-weight"));
+			Assert.Equal("right", Find(fo, "//fo:table-cell[.='1']").GetAttribute("text-align"));
+			Assert.Equal("2.", Find(fo, "//fo:list-item[fo:list-item-body='two']/fo:list-item-label").InnerText);
+			Assert.Equal("\u2022", Find(fo, "//fo:list-item[fo:list-item-body='pear']/fo:list-item-label").InnerText);
+			Assert.Equal("url('http://example.com/x')", Find(fo, "//fo:basic-link").GetAttribute("external-destination"));
+			Assert.Equal("url('" + new Uri(Path.Combine(folder, "pic.png")).AbsoluteUri + "')", Find(fo, "//fo:external-graphic").GetAttribute("src"));
+			Assert.Equal(3, fo.GetElementsByTagName("fo:bookmark").Count);
+			// The one warning is the CSS syntax error.
+			Assert.Equal(1, CountWarnings(recorder));
+
+			Recorder parsed = new Recorder();
+			Assert.NotNull(new Reader.Xml.Parsing.FoParser(XmlSource.Create(output).CreateReader(parsed), null).Parse(parsed));
+			Assert.Equal(4, parsed.Entries.Count);
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void HtmlThatIsNotWellFormedIsReadByTheLoader()
+		{
+			Conversion.Html.Bootstrap.Initialize();
+			string folder = Folder("<!DOCTYPE html><html><title>T</title><p>one<p>two &amp; <b>three<ul><li>a<li>b</ul>");
+			string path = Path.Combine(folder, "page.html");
+			File.Move(Path.Combine(folder, "doc.xhtml"), path);
+			Assert.Equal("XHTML", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(path)));
+
+			Recorder recorder = new Recorder();
+			XmlDocument fo = new XmlDocument();
+			fo.Load(new Markup.MarkupFormatHandler().Convert(XmlSource.Create(path), null, recorder));
+			Assert.Equal("T", Find(fo, "//fo:title").InnerText);
+			Assert.NotNull(Find(fo, "//fo:block[text()='one']"));
+			Assert.Equal("bold", Find(fo, "//fo:block[starts-with(., 'two')]/fo:inline").GetAttribute("font-weight"));
+			Assert.Equal(2, fo.GetElementsByTagName("fo:list-item").Count);
+			Assert.Equal(0, recorder.Entries.Count);
+			Directory.Delete(folder, true);
+		}
+
+		[Fact]
+		public void MissingBodyIsAnErrorAndAMissingStyleSheetAWarning()
+		{
+			string folder = Folder("<html><head><link rel=\"stylesheet\" href=\"none.css\"/></head><p>no body</p></html>");
+			Recorder recorder = new Recorder();
+			Stream output = new MemoryStream();
+			new HtmlDocumentConverter().Convert(File.OpenRead(Path.Combine(folder, "doc.xhtml")), ref output, new Uri(Path.Combine(folder, "doc.xhtml")), new XhtmlOptions(new PageSettings()), recorder);
+
+			Assert.Equal(2, recorder.Entries.Count);
+			Assert.Equal(1, CountWarnings(recorder));
+			Assert.Contains("none.css", ((LogEntry)new System.Collections.ArrayList(recorder.Entries)[0]).ToString() + ((LogEntry)new System.Collections.ArrayList(recorder.Entries)[1]).ToString());
+			Directory.Delete(folder, true);
+		}
+	}
+}
