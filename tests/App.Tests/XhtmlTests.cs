@@ -90,7 +90,7 @@ namespace App.Tests
 
 			Recorder parsed = new Recorder();
 			Assert.NotNull(new Reader.Xml.Parsing.FoParser(XmlSource.Create(output).CreateReader(parsed), null).Parse(parsed));
-			Assert.Equal(4, parsed.Entries.Count);
+			Assert.Empty(parsed.Entries);
 			Directory.Delete(folder, true);
 		}
 
@@ -110,7 +110,7 @@ namespace App.Tests
 			Assert.NotNull(Find(fo, "//fo:block[text()='one']"));
 			Assert.Equal("bold", Find(fo, "//fo:block[starts-with(., 'two')]/fo:inline").GetAttribute("font-weight"));
 			Assert.Equal(2, fo.GetElementsByTagName("fo:list-item").Count);
-			Assert.Equal(0, recorder.Entries.Count);
+			Assert.Empty(recorder.Entries);
 			Directory.Delete(folder, true);
 		}
 
