@@ -27,6 +27,25 @@ namespace Markup
 		/// </summary>
 		private static readonly ArrayList HeadNames = new ArrayList(new string[] { "head", "title", "style", "link", "meta", "base", "script" });
 
+		public MarkupFormatHandler()
+		{
+			metadata["transform FO"] = new PredicateCallback(TransformFo);
+		}
+
+		/// <summary>
+		/// Writes the XSL-FO of a source (the first argument) to a stream (the second) with the
+		/// XHTML options of the settings (the third), messages going to the recorder (the fourth).
+		/// </summary>
+		private bool TransformFo(params object[] args)
+		{
+			Conversion.DocumentSettings settings = args[2] as Conversion.DocumentSettings;
+			Stream fo = Convert((XmlSource)args[0], settings == null ? null : settings.GetDocument(), (Recorder)args[3]);
+			if(fo == null)
+				return false;
+			fo.CopyTo((Stream)args[1]);
+			return true;
+		}
+
 		public string Name
 		{
 			get { return "XHTML"; }
@@ -118,12 +137,11 @@ namespace Markup
 			if(html.Root == null)
 				return null;
 			MemoryStream xhtml = new MemoryStream();
-			XmlWriterSettings settings = new XmlWriterSettings();
-			settings.OmitXmlDeclaration = true;
-			using(XmlWriter writer = XmlWriter.Create(xhtml, settings))
-			{
-				WriteDocument((ModelElement)html.Root, writer);
-			}
+			// The attributes are written as the markup has them, xmlns among them.
+			XmlTextWriter writer = new XmlTextWriter(xhtml, new System.Text.UTF8Encoding(false));
+			writer.Namespaces = false;
+			WriteDocument((ModelElement)html.Root, writer);
+			writer.Flush();
 			xhtml.Position = 0;
 			XhtmlOptions options = config == null ? null : config.GetChild("xhtml") as XhtmlOptions;
 			if(options == null)

@@ -95,7 +95,7 @@ namespace App.Tests
 		}
 
 		[Fact]
-		public void HtmlThatIsNotWellFormedIsReadByTheLoader()
+		public void HtmlThatIsNotWellFormedIsReadByTheLoaderAndFormatted()
 		{
 			Conversion.Html.Bootstrap.Initialize();
 			string folder = Folder("<!DOCTYPE html><html><title>T</title><p>one<p>two &amp; <b>three<ul><li>a<li>b</ul>");
@@ -104,13 +104,27 @@ namespace App.Tests
 			Assert.Equal("XHTML", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(path)));
 
 			Recorder recorder = new Recorder();
+			MemoryStream output = new MemoryStream();
+			PredicateCallback transform = (PredicateCallback)ImageLoaderRegistry.Instance.FindLoader("XHTML").Metadata["transform FO"];
+			Assert.True(transform(XmlSource.Create(path), output, null, recorder));
 			XmlDocument fo = new XmlDocument();
-			fo.Load(new Markup.MarkupFormatHandler().Convert(XmlSource.Create(path), null, recorder));
+			fo.LoadXml(Encoding.UTF8.GetString(output.ToArray()).TrimStart('\uFEFF'));
 			Assert.Equal("T", Find(fo, "//fo:title").InnerText);
 			Assert.NotNull(Find(fo, "//fo:block[text()='one']"));
 			Assert.Equal("bold", Find(fo, "//fo:block[starts-with(., 'two')]/fo:inline").GetAttribute("font-weight"));
 			Assert.Equal(2, fo.GetElementsByTagName("fo:list-item").Count);
 			Assert.Empty(recorder.Entries);
+
+			// The loader hands the FO on to the XSL-FO loader, whose formatter gives the pages.
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.Combine(folder, "page.pdf");
+			using (DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions()))
+			{
+				Assert.NotNull(document.Place(XmlSource.Create(path), new PageFactory(document, null)));
+				document.Save(pdf);
+			}
+			Assert.Matches("Page size: +595.276 x 841.89 pts", PdfOutputTests.Run("pdfinfo", pdf));
 			Directory.Delete(folder, true);
 		}
 
