@@ -132,7 +132,7 @@ namespace Conversion.Html
                     if (addBrowse)
                     {
                         xmlWriter.WriteStartElement("fo:inline");
-                        xmlWriter.WriteAttributeString("border", "1pt lightgrey outset");
+                        xmlWriter.WriteAttributeString("border", "1pt #d3d3d3 outset");
                         xmlWriter.WriteString("Browse...");
                         xmlWriter.WriteEndElement();
                     }

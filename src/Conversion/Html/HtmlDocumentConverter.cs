@@ -153,7 +153,7 @@ namespace Conversion.Html
             }
 
             Stream output = new MemoryStream();
-            XhtmlFoConverter converter = new XhtmlFoConverter(content, location, ref output, options, recorder);
+            XhtmlFoConverter converter = new XhtmlFoConverter(new MemoryStream(System.Text.Encoding.UTF8.GetBytes(content)), ref output, location, options, recorder);
             Validate(converter);
             output.Position = 0;
             return output;
@@ -163,7 +163,7 @@ namespace Conversion.Html
 		{
 			MemoryStream buffer = new MemoryStream();
 
-			XhtmlFoConverter converter = new XhtmlFoConverter(input, styles, ref output, options, recorder);
+			XhtmlFoConverter converter = new XhtmlFoConverter(styles, input, ref output, options, recorder);
 			Validate(converter);
 		}
 
@@ -171,7 +171,7 @@ namespace Conversion.Html
         {
             MemoryStream buffer = new MemoryStream();
 
-            XhtmlFoConverter converter = new XhtmlFoConverter(input, styles, ref output, baseUri, options, recorder);
+            XhtmlFoConverter converter = new XhtmlFoConverter(styles, input, ref output, baseUri, options, recorder);
             Validate(converter);
         }
 
