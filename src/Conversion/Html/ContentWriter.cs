@@ -205,6 +205,26 @@ namespace Conversion.Html
         }
 
         /// <summary>
+        /// Moves to the next child element of the element at the depth, passing over text; false
+        /// on the element's end tag.
+        /// </summary>
+        public static bool ReadChildElement(XmlReader reader, int depth)
+        {
+            while (reader.Read())
+            {
+                if (reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth)
+                {
+                    return false;
+                }
+                if (reader.NodeType == XmlNodeType.Element)
+                {
+                    return true;
+                }
+            }
+            return false;
+        }
+
+        /// <summary>
         /// Passes over the content of the element the reader is on, leaving the reader on its end
         /// tag.
         /// </summary>

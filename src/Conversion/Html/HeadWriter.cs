@@ -24,12 +24,8 @@ namespace Conversion.Html
             }
             AttributeParser document = xmlWriter.Document;
             int depth = reader.Depth;
-            while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+            while (ContentWriter.ReadChildElement(reader, depth))
             {
-                if (reader.NodeType != XmlNodeType.Element)
-                {
-                    continue;
-                }
                 switch (reader.LocalName.ToLower())
                 {
                     case "title":

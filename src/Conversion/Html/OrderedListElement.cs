@@ -37,12 +37,8 @@ namespace Conversion.Html
             if (!reader.IsEmptyElement)
             {
                 int depth = reader.Depth;
-                while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+                while (ContentWriter.ReadChildElement(reader, depth))
                 {
-                    if (reader.NodeType != XmlNodeType.Element)
-                    {
-                        continue;
-                    }
                     if (reader.LocalName.ToLower() == "li")
                     {
                         int value;

@@ -49,12 +49,8 @@ namespace Conversion.Html
             if (!reader.IsEmptyElement)
             {
                 int depth = reader.Depth;
-                while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+                while (ContentWriter.ReadChildElement(reader, depth))
                 {
-                    if (reader.NodeType != XmlNodeType.Element)
-                    {
-                        continue;
-                    }
                     string name = reader.LocalName.ToLower();
                     if (name != "tr" && rowGroup)
                     {
@@ -136,18 +132,15 @@ namespace Conversion.Html
             if (!reader.IsEmptyElement)
             {
                 int depth = reader.Depth;
-                while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+                while (ContentWriter.ReadChildElement(reader, depth))
                 {
-                    if (reader.NodeType == XmlNodeType.Element)
+                    if (reader.LocalName.ToLower() == "tr")
                     {
-                        if (reader.LocalName.ToLower() == "tr")
-                        {
-                            columns = Math.Max(columns, WriteRow(reader, xmlWriter, padding, border, contentStack));
-                        }
-                        else
-                        {
-                            ContentWriter.SkipContent(reader);
-                        }
+                        columns = Math.Max(columns, WriteRow(reader, xmlWriter, padding, border, contentStack));
+                    }
+                    else
+                    {
+                        ContentWriter.SkipContent(reader);
                     }
                 }
             }
@@ -165,12 +158,8 @@ namespace Conversion.Html
             if (!reader.IsEmptyElement)
             {
                 int depth = reader.Depth;
-                while (reader.Read() && !(reader.NodeType == XmlNodeType.EndElement && reader.Depth == depth))
+                while (ContentWriter.ReadChildElement(reader, depth))
                 {
-                    if (reader.NodeType != XmlNodeType.Element)
-                    {
-                        continue;
-                    }
                     string name = reader.LocalName.ToLower();
                     if (name != "td" && name != "th")
                     {
