@@ -45,6 +45,9 @@ namespace Conversion.Html
             reader.MoveToElement();
             ConditionalStyle style = node.Style;
             Hashtable written = new Hashtable();
+            // In a table the cascaded values replace those the element's attributes gave (the
+            // style attribute's are among them, as the cascade ends with them).
+            Hashtable values = properties == null ? null : new Hashtable();
             foreach (SelectorRule rule in style.Rules)
             {
                 foreach (DictionaryEntry entry in rule.Attributes)
@@ -52,8 +55,15 @@ namespace Conversion.Html
                     if (!written.Contains(entry.Key))
                     {
                         written.Add(entry.Key, entry.Key);
-                        WriteValue(xmlWriter, (ElementDefinition)entry.Key, style.GetValue((ElementDefinition)entry.Key), properties);
+                        WriteValue(xmlWriter, (ElementDefinition)entry.Key, style.GetValue((ElementDefinition)entry.Key), values);
                     }
+                }
+            }
+            if (values != null)
+            {
+                foreach (DictionaryEntry entry in values)
+                {
+                    properties[entry.Key] = entry.Value;
                 }
             }
             string name = node.LocalName;
@@ -105,6 +115,7 @@ namespace Conversion.Html
                 return;
             }
             string text = ToFo(xmlWriter, key, value);
+            text = text == null ? null : text.Trim();
             if (text == null || text.Length == 0 || text == "inherit")
             {
                 return;
@@ -196,6 +207,7 @@ namespace Conversion.Html
                     {
                         sb.Append(families ? ", " : " ");
                     }
+                    text = families ? text.Trim('\'', '"') : text;
                     sb.Append(families && text.IndexOf(' ') != -1 ? "'" + text + "'" : text);
                 }
                 return sb.ToString();

@@ -75,6 +75,16 @@ namespace Conversion.Html
                 case "pre": PreElement.Process(reader, xmlWriter, contentStack); break;
                 case "div":
                 case "center":
+                case "section":
+                case "article":
+                case "header":
+                case "footer":
+                case "nav":
+                case "main":
+                case "aside":
+                case "figure":
+                case "figcaption":
+                case "fieldset":
                     DivElement.Process(reader, xmlWriter, contentStack); break;
                 case "blockquote": BlockquoteElement.Process(reader, xmlWriter, contentStack); break;
                 case "address": AddressElement.Process(reader, xmlWriter, contentStack); break;

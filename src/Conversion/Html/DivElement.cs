@@ -6,7 +6,8 @@ namespace Conversion.Html
     using System.Collections;
 
     /// <summary>
-    /// Processes the DIV element (and CENTER): a block; its width is kept for the page area.
+    /// Processes the DIV element (and CENTER, centred, and the other blocks of sections): a block; its
+    /// width is kept for the page area.
     /// </summary>
     internal class DivElement
     {

@@ -45,7 +45,6 @@ namespace Conversion.Html
             xmlWriter.WriteStartElement("fo:list-item-body");
             xmlWriter.WriteAttributeString("start-indent", "body-start()");
             xmlWriter.WriteStartElement("fo:block");
-            contentStack.Add("li");
             if (item)
             {
                 ContentWriter.WriteContent(reader, xmlWriter, contentStack);
@@ -55,7 +54,6 @@ namespace Conversion.Html
                 // An element that is no item stands in the body of an item of its own.
                 ContentWriter.WriteNode(reader, xmlWriter, contentStack);
             }
-            contentStack.RemoveAt(contentStack.LastIndexOf("li"));
             xmlWriter.WriteEndElement();
             xmlWriter.WriteEndElement();
             ContentWriter.WriteEnd(xmlWriter);

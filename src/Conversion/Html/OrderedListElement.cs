@@ -31,7 +31,11 @@ namespace Conversion.Html
         public static void WriteList(XmlReader reader, FoWriter xmlWriter, bool bullet, int number, ArrayList contentStack)
         {
             // A list inside a list item starts without space around it.
-            bool nested = contentStack.Contains("li");
+            bool nested = false;
+            for (Core.Model.StyleTarget node = xmlWriter.Current; node != null; node = node.Parent)
+            {
+                nested |= node.Name.LocalName == "li";
+            }
             ContentWriter.WriteStart(reader, xmlWriter, "fo:list-block", "provisional-distance-between-starts", "2em", "provisional-label-separation", "0.5em",
                 "margin-top", nested ? null : "1em", "margin-bottom", nested ? null : "1em");
             if (!reader.IsEmptyElement)

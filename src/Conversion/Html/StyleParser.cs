@@ -27,9 +27,18 @@ namespace Conversion.Html
             }
             AttributeParser document = xmlWriter.Document;
             document.Owner.Sheets.ParseStyle((CssString)style, document, node);
+            // In a table the style attribute's values replace those the element's attributes gave.
+            Hashtable values = properties == null ? null : new Hashtable();
             foreach (DictionaryEntry entry in node.Attributes)
             {
-                AttributeApplier.WriteValue(xmlWriter, (ElementDefinition)entry.Key, (CssValue)entry.Value, properties);
+                AttributeApplier.WriteValue(xmlWriter, (ElementDefinition)entry.Key, (CssValue)entry.Value, values);
+            }
+            if (values != null)
+            {
+                foreach (DictionaryEntry entry in values)
+                {
+                    properties[entry.Key] = entry.Value;
+                }
             }
         }
     }
