@@ -14,6 +14,8 @@ namespace Conversion.Html
     /// </summary>
     internal class ListItemElement
     {
+        private static readonly string[] Types = { "none", "disc", "circle", "square", "decimal", "lower-alpha", "upper-alpha", "lower-latin", "upper-latin", "lower-roman", "upper-roman" };
+
         /// <param name="reader">Html Xml Reader</param>
         /// <param name="xmlWriter">Property wise xmlWriter</param>
         /// <param name="bullet">The item of an unordered list</param>
@@ -69,6 +71,18 @@ namespace Conversion.Html
             if (value != null)
             {
                 return value.ToString();
+            }
+            // The list-style shorthand is kept as written; its type is the word that names one.
+            value = node.ComputedStyle.GetValue(MessageIds.ListStyle);
+            if (value != null)
+            {
+                foreach (string word in value.ToString().ToLowerInvariant().Split(' '))
+                {
+                    if (Array.IndexOf(Types, word) >= 0)
+                    {
+                        return word;
+                    }
+                }
             }
             string type = node.GetAttribute("type");
             if (type == null && node.ParentElement != null)
