@@ -146,13 +146,15 @@ namespace App.Tests
 			string path = Path.Combine(Path.GetTempPath(), "fo-input-blocks.fo");
 			File.WriteAllText(path, Head + "><fo:layout-master-set>"
 				+ "<fo:simple-page-master master-name=\"p\" page-width=\"300pt\" page-height=\"400pt\" margin=\"20pt\">"
-				+ "<fo:region-body margin-top=\"30pt\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:region-body margin-top=\"30pt\" column-count=\"2\"/><fo:region-before extent=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
 				+ "<fo:page-sequence master-reference=\"p\"><fo:static-content flow-name=\"xsl-region-before\">"
 				+ "<fo:block background-color=\"#cccccc\" padding=\"5pt\"/></fo:static-content><fo:flow flow-name=\"xsl-region-body\">"
 				+ "<fo:block background-color=\"yellow\" border=\"2pt solid red\" padding=\"20pt\" space-after=\"10pt\">text</fo:block>"
 				+ "<fo:block break-before=\"page\" space-before=\"30pt\" background-color=\"#00ff00\" padding=\"100pt\"/>"
 				+ "<fo:block background-color=\"blue\" padding=\"100pt\"/><fo:block keep-with-next=\"always\" background-color=\"red\" padding=\"40pt\"/>"
-				+ "<fo:block padding=\"60pt\"/></fo:flow></fo:page-sequence></fo:root>");
+				+ "<fo:block padding=\"60pt\"/><fo:block background-image=\"fo-input-tile.png\" background-repeat=\"no-repeat\" padding=\"20pt\"/></fo:flow></fo:page-sequence></fo:root>");
+			using(System.Drawing.Bitmap tile = new System.Drawing.Bitmap(8, 8))
+				tile.Save(Path.Combine(Path.GetTempPath(), "fo-input-tile.png"), System.Drawing.Imaging.ImageFormat.Png);
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
@@ -178,7 +180,42 @@ namespace App.Tests
 			Assert.Contains("0.8 0.8 0.8 rg\n20 370 260 10 re\nf", text);
 			Assert.Contains("0 1 0 rg\n20 150 260 200 re\nf", text);
 			Assert.Contains("1 0 0 rg\n20 270 260 80 re\nf", text);
+			// The image beside the document, in the top-left corner of its block (an 8 pixel
+			// image at 96 dpi is 6 points).
+			Assert.Contains("6 0 0 6 20 144 cm\n/form0 Do", text);
 			Assert.Contains("Inline content is not laid out yet", LogText(recorder));
+			Assert.Contains("Column-count is not honoured", LogText(recorder));
+		}
+
+		[Fact]
+		public void BreakToAnOddPageLeavesABlankPageOfTheBlankMaster()
+		{
+			string masters = "";
+			string[] names = { "odd", "even", "blank" };
+			for(int i = 0; i < names.Length; i++)
+				masters += "<fo:simple-page-master master-name=\"" + names[i] + "\" page-width=\"" + new int[] { 100, 150, 50 }[i] + "pt\" page-height=\"100pt\"><fo:region-body/></fo:simple-page-master>";
+			string path = Path.Combine(Path.GetTempPath(), "fo-input-blank.fo");
+			File.WriteAllText(path, Head + "><fo:layout-master-set>" + masters + "<fo:page-sequence-master master-name=\"m\"><fo:repeatable-page-master-alternatives>"
+				+ "<fo:conditional-page-master-reference master-reference=\"blank\" blank-or-not-blank=\"blank\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"odd\" odd-or-even=\"odd\"/>"
+				+ "<fo:conditional-page-master-reference master-reference=\"even\" odd-or-even=\"even\"/>"
+				+ "</fo:repeatable-page-master-alternatives></fo:page-sequence-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"m\"><fo:flow flow-name=\"xsl-region-body\"><fo:block padding=\"10pt\"/>"
+				+ "<fo:block break-before=\"odd-page\" padding=\"10pt\"/></fo:flow></fo:page-sequence></fo:root>");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.GetTempFileName();
+			using(DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(path), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+			string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 3 " + pdf);
+			Assert.Contains("Pages:           3", info);
+			Assert.Matches("Page +1 size: +100 x 100 pts", info);
+			Assert.Matches("Page +2 size: +50 x 100 pts", info);
+			Assert.Matches("Page +3 size: +100 x 100 pts", info);
 		}
 
 		[Fact]
