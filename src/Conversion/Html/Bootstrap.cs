@@ -22,6 +22,7 @@ namespace Conversion.Html
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Drawing.Document.Vml.VmlFormatHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Markup.MarkupFormatHandler());
         }
     }
 }
