@@ -53,6 +53,13 @@ namespace App.Tests
 			Assert.Equal("Succeeded", operations.LastResult.SubItems[2].Text);
 			Assert.StartsWith("Transformation completed", messages.Nodes[0].Text);
 			Assert.Equal(recent.InputPath, recent.RecentData.DocumentHistory[0]);
+
+			// Without a stylesheet, the input type's own transformation
+			recent.InputPath = Write("ops-page.html", "<html><body><p>Hello</p></body></html>");
+			recent.IsPaired = false;
+			recent.Type = "XHTML";
+			Assert.Equal(DocumentOperations.OperationStatus.Success, recent.Transform(output));
+			Assert.Contains("fo:root", File.ReadAllText(output));
 		}
 
 		[Fact]

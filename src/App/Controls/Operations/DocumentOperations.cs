@@ -334,12 +334,13 @@ namespace App.Controls.Operations
                                 {
                                     // The callback receives its arguments positionally: source,
                                     // output stream, settings, recorder.
-                                    t(new object[] {
+                                    if (t(new object[] {
                                         source,
                                         ws,
                                         DocumentSettings.Create(settingsName),
-                                        recorder });
-                                    return;
+                                        recorder }))
+                                        return;
+                                    throw new InvalidOperationException("The document " + sourceUri + " could not be transformed to XSL-FO.");
                                 }
                             }
                         }
