@@ -76,9 +76,11 @@ namespace Conversion {
 				default:
 					// An unsupported format still closes an owned stream before throwing.
 					// Otherwise the FileStream opened by a path-based Create would stay open,
-					// because the caller never gets a writer to dispose.
+					// because the caller never gets a writer to dispose; the empty file it made
+					// goes too.
 					if (closeStream) {
 						stream.Close();
+						DeleteOutput();
 					}
 					throw new System.ArgumentException("Unknown destination format.");
 			}
@@ -577,11 +579,24 @@ namespace Conversion {
 		/// <summary>
 		/// Closes the stream only if it is still held and owned. The renderer is always disposed.
 		/// </summary>
+		/// <summary>
+		/// A writer disposed before it saved leaves no file behind, as a failed Save leaves none.
+		/// </summary>
 		void System.IDisposable.Dispose() {
 			if (stream != null && closeStream) {
 				stream.Close();
+				DeleteOutput();
 			}
 			Renderer.Dispose();
+		}
+
+		private void DeleteOutput() {
+			if (path != null) {
+				try {
+					System.IO.File.Delete(path);
+				} catch {
+				}
+			}
 		}
 
 		public void Close() {

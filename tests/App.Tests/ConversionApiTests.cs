@@ -96,8 +96,10 @@ namespace App.Tests
 				Assert.False(result.Succeeded);
 				Assert.Contains("XSLT compile error", result.Error.Message);
 			}
+			Assert.False(File.Exists(pdf));
 			ArgumentException unknown = Assert.Throws<ArgumentException>(() => service.CreateWriter(pdf, (DestinationFormat)99, Settings()));
 			Assert.Equal("Unknown destination format.", unknown.Message);
+			Assert.False(File.Exists(pdf));
 		}
 	}
 }
