@@ -74,10 +74,10 @@ namespace App.Controls.Operations
 
 			// Each category dictionary is keyed by message text, so duplicate messages appear
 			// once; empty messages are dropped.
-			foreach (String category in reportNode.Messages.Keys)
+			foreach (String category in reportNode.Subcategories.Keys)
 			{
 				System.Collections.IDictionary messages = 
-					(System.Collections.IDictionary)reportNode.Messages[category];
+					(System.Collections.IDictionary)reportNode.Subcategories[category];
 
 
 				TreeNode categoryNode = new TreeNode(category,(int)TreeImage.Category,(int)TreeImage.Category); 
@@ -202,7 +202,7 @@ namespace App.Controls.Operations
 				AddChildNodes(nodes,recorder.Root, recorder);
 			}
 			// The duration is formatted as a point in time counted from tick zero, so 2.5 s gives
-			// the time value 00:00:02.5 through TimeFormatter.
+			// 0:00:02 through TimeFormatter (whole seconds).
 			String duration = ticks > 0 ? TimeFormatter.FormatTime(new DateTime(ticks)) : String.Empty;
             int messageCount = recorder != null ? recorder.Messages.Count : 0;
 
