@@ -465,7 +465,10 @@ namespace Xml.Layout.Blocks
 			}
 			if(text == null)
 			{
-				if(child.Contents == null || child.Name == FoNames.ExternalGraphic || child.Name == FoNames.InstreamForeignObject || child.Name == FoNames.Leader)
+				// Out-of-line content (footnote bodies, floats, markers) is no part of the line.
+				string name = child.Name.Name;
+				if(child.Contents == null || child.Name == FoNames.ExternalGraphic || child.Name == FoNames.InstreamForeignObject || child.Name == FoNames.Leader
+					|| name == "footnote-body" || name == "float" || name == "marker" || name == "retrieve-marker")
 				{
 					state.Warn("The element " + child.Name.Name + " is not laid out.", child);
 					return;
