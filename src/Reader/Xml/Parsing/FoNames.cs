@@ -61,6 +61,10 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Leader = Element("leader", true, false, ElementKind.Container);
 		public static readonly QualifiedName ExternalGraphic = Element("external-graphic", true, false, ElementKind.Image);
 		public static readonly QualifiedName InstreamForeignObject = Element("instream-foreign-object", true, false, ElementKind.Image);
+		public static readonly QualifiedName IndexRangeBegin = Element("index-range-begin", new FoElementBuilder(Elements["index-range-begin"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexRangeEnd = Element("index-range-end", new FoElementBuilder(Elements["index-range-end"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexPageCitationList = Element("index-page-citation-list", new FoElementBuilder(Elements["index-page-citation-list"], true, false, ElementKind.Container, global::Xml.Formatting.Index.SequenceArea.Create, null));
+		public static readonly QualifiedName IndexKeyReference = Elements["index-key-reference"];
 
 		// Properties.
 		public static readonly QualifiedName Display = Property("display", new DisplayParser());
@@ -72,6 +76,7 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Id = Property("id", new NameParser(false, ""));
 		public static readonly QualifiedName RefId = Property("ref-id", new NameParser(false, ""));
 		public static readonly QualifiedName IndexKey = Property("index-key", new StringParser(false, ""));
+		public static readonly QualifiedName RefIndexKey = Property("ref-index-key", new StringParser(false, ""));
 		public static readonly QualifiedName PageWidth = Property("page-width", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
 		public static readonly QualifiedName PageHeight = Property("page-height", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
 		public static readonly QualifiedName MarginTop = Property("margin-top", new LengthParser(false, "0pt"));
@@ -166,7 +171,11 @@ namespace Reader.Xml.Parsing
 		private static void Register(bool inline, bool block, ElementKind kind, params string[] names)
 		{
 			foreach(string name in names)
-				Element(name, inline, block, kind);
+			{
+				// An element a field above names keeps the builder given there.
+				if(Elements[name].Handler == null)
+					Element(name, inline, block, kind);
+			}
 		}
 
 		private static AttributeParser BorderWidthParser()

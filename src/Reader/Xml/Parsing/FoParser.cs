@@ -25,6 +25,11 @@ namespace Reader.Xml.Parsing {
 		/// This table of handlers is public and filled from outside the class.
 		/// </summary>
 		public readonly Hashtable Handlers = new Hashtable();
+
+		/// <summary>
+		/// The elements of the document by their id.
+		/// </summary>
+		public readonly Hashtable ElementsById = new Hashtable();
 		
 		//=====================================================================
 		public FoParser(XmlReader reader, App.Drawing.Charting.IFontDescriptor descriptor) : base(FoNames.Namespace, FoNames.Elements, reader) {
@@ -49,6 +54,9 @@ namespace Reader.Xml.Parsing {
 			// Values are trimmed before either the attribute's own parser or the base parser sees
 			// them.
 			value = value.Trim();
+			if (name == FoNames.Id && !ElementsById.ContainsKey(value)) {
+				ElementsById[value] = owner;
+			}
 			AttributeParser parser = name.Handler as AttributeParser;
 			if (parser != null) {
 				return parser.Parse(name, owner, this, attributes, value);

@@ -5,6 +5,8 @@ namespace Xml.Formatting.Index {
     using Reader.Unicode;
     using Reader.Xml.Parsing;
     using Reader.Xml.Parsing.Elements;
+    using Core.Xml;
+    using App.Drawing.Document;
     using System.Collections;
     using Xml.Layout.Blocks;
     using Xml.Layout.Formatting;
@@ -14,20 +16,23 @@ namespace Xml.Formatting.Index {
     /// Zero-size inline marker for index-range-begin and index-range-end. It draws nothing, has no
     /// children, cannot break, and counts as blank when lines are split.
     /// </summary>
-    class IndexRangeArea : IInlineArea, ISplittable, FlowNode {
+    class IndexRangeArea : ITextNode, ISplittable, FlowNode {
         private FlowNode Parent_;
         private BlockLayout Layout_;
         private RegionSet Edges_;
         private LayoutBox Box_;
         private FoElement FO;
         private double Offset_ = 0;
-        private CharacterRun Characters_;
+        private CharacterBuffer Characters_;
+        private FormattingState State_;
+        private bool Flowed_;
         public IndexRangeArea(FlowNode parent, FoElement element, FormattingState state) {
             Parent_ = parent;
             FO = element;
+            State_ = state;
             Layout_ = new BlockLayout(this, state);
             Edges_ = new RegionSet(Parent_.Direction);
-            Box_ = LayoutBox.Create();
+            Box_ = LayoutBox.CreateEmpty();
         }
         public static FlowNode Create(FoElement element, FlowNode parent, ContentContext context) {
             return new IndexRangeArea(parent, element, context.State);
@@ -42,15 +47,21 @@ namespace Xml.Formatting.Index {
             }
         }
         
-        NodeKind FlowNode.Kind  {
+        INodeTraits FlowNode.Traits  {
+            get {
+                return Placements.Normal;
+            }
+        }
+        
+        QualifiedName FlowNode.Name  {
             get {
                 return NodeKinds.Anchor;
             }
         }
         
-        QualifiedName FlowNode.ElementName  {
+        public QualifiedName ElementName  {
             get {
-                return ElementNames.IndexRange;
+                return FO.Name;
             }
         }
         
@@ -60,13 +71,13 @@ namespace Xml.Formatting.Index {
             }
         }
         
-        bool FlowNode.IsPositioned {
+        bool FlowNode.IsAnonymous {
             get {
                 return false;
             }
         }
         
-        bool FlowNode.IsFloating {
+        bool FlowNode.IsFinal {
             get {
                 return false;
             }
@@ -138,13 +149,13 @@ namespace Xml.Formatting.Index {
         FormatResult FlowNode.Format(ContentContext context, BlockObject block) {
             (block as IndexRangeObject).HasIndexRange = true;
             Characters_ = context.Characters;
-            // The marker's box is a copy of the current box, so it records where the range sits
-            // without sharing the caller's box.
-            Box_.Initialize(context.CurrentBox.Clone(), this);
+            // The marker's box is empty: it takes no room where the range sits.
+            Box_.SetBox(FormattingContext.Create(Parent_.Direction, 0, 0, 0, 0), this);
             // The offset records the current position plus the minimum extent. For example, Add 12
             // and a minimum extent of 3 store 15, which ISplittable.Offset returns later.
-            Offset_ = (context.Current.Add + context.Current.Extent.Minimum);
-            return FormatResult.Create(true, FormatStatus.Normal);
+            // Between blocks there is no line: the offset is 0.
+            Offset_ = context.Current == null ? 0 : (context.Current.Add + context.Current.Space.Minimum);
+            return FormatResult.Create(true, FormatStatus.Complete);
         }
         
         bool FlowNode.Flow(ContentContext context, bool repeated) {
@@ -161,8 +172,8 @@ namespace Xml.Formatting.Index {
             if (!repeated) {
                 switch (FO.Name.Name) {
                         case "index-range-begin":
-                            indexKey = (FO[FoNames.IndexKey] as StringProperty);
-                            idAttribute = (FO[FoNames.Id] as MasterReference);
+                            indexKey = (FO.Attributes == null ? null : FO.Attributes[FoNames.IndexKey] as StringProperty);
+                            idAttribute = (FO.Attributes == null ? null : FO.Attributes[FoNames.Id] as MasterReference);
                             if (((indexKey != null) 
                                         && (idAttribute != null))) {
                                 // The id string is the key that ties a begin to its end: the end
@@ -190,7 +201,7 @@ namespace Xml.Formatting.Index {
                     }
                     break;
                         case "index-range-end":
-                            refIdAttribute = (FO[FoNames.RefId] as MasterReference);
+                            refIdAttribute = (FO.Attributes == null ? null : FO.Attributes[FoNames.RefId] as MasterReference);
                             if ((refIdAttribute != null)) {
                                 // The end locates its key through the begin element found by id,
                                 // because the end carries only ref-id and no index-key of its own.
@@ -235,13 +246,16 @@ namespace Xml.Formatting.Index {
             return false;
         }
         
-        void FlowNode.Process(Renderer renderer, DoublePoint origin) {
+        void FlowNode.Process(ILayoutVisitor visitor, DoublePoint origin) {
+            // The marker is painted on the page it is laid out on, so the range is noted there.
+            ((FlowNode)this).Flow(new ContentContext(State_), Flowed_);
+            Flowed_ = true;
         }
         
         void FlowNode.ProcessAttributes(BackgroundPainter painter, DoublePoint origin) {
         }
         
-        void FlowNode.Clear2(AreaClearer painter, DoublePoint origin) {
+        void FlowNode.Clear2(ClearancePainter painter, DoublePoint origin) {
         }
         
         ICollection FlowNode.Children {
@@ -252,7 +266,7 @@ namespace Xml.Formatting.Index {
         
         double FlowNode.FontSize  {
             get {
-                return FO.GetFontSize(Layout_.Environment.Settings.DefaultFontSize);
+                return FO.GetFontSize(Layout_.Environment.Font.Size);
             }
         }
         
@@ -282,35 +296,41 @@ namespace Xml.Formatting.Index {
             return box;
         }
         
-        bool FlowNode.CanBreak {
+        bool FlowNode.IsComplete {
+            get {
+                return true;
+            }
+        }
+        
+        public bool CanBreak {
             get {
                 return false;
             }
         }
         
-        CharacterRun IInlineArea.Characters {
+        CharacterBuffer ITextNode.Characters {
             get {
                 return Characters_;
             }
         }
         
-        void IInlineArea.SetLayoutSize(LineMetrics metrics, double width, double height) {
+        void ITextNode.SetLayoutSize(BaselineTable metrics, double width, double height) {
         }
         
-        void IInlineArea.MeasureBounds(Alignment alignment, ref double width, ref double height, ref double ascent, ref double descent, ref double leading, double lineHeight, double baseline, int level) {
+        void ITextNode.MeasureBounds(Alignment alignment, ref double width, ref double height, ref double ascent, ref double descent, ref double leading, double lineHeight, double baseline, int level) {
         }
         
-        void IInlineArea.ApplyBaseline(LineMetrics metrics, ref double width, ref double height, int start, int end, double baseline) {
+        void ITextNode.ApplyBaseline(BaselineTable metrics, ref double width, ref double height, int start, int end, double baseline) {
         }
         
-        void IInlineArea.Arrange(LineArranger arranger) {
+        void ITextNode.Arrange(BreakList arranger) {
         }
         
-        ArrayList IInlineArea.GetCharacterBoxes(bool includeAll) {
+        ArrayList ITextNode.GetCharacterBoxes(bool includeAll) {
             return null;
         }
         
-        void IInlineArea.Draw(DrawingSurface surface, double x, double y, double scale) {
+        void ITextNode.Draw(DrawingContext surface, double x, double y, double scale) {
         }
         
         public virtual double Clear {
@@ -321,7 +341,7 @@ namespace Xml.Formatting.Index {
             }
         }
         
-        void ISplittable.UpdatePosition(LineState line, ref LayoutPosition position, bool first, ref double value, bool last, ContentContext context) {
+        void ISplittable.UpdatePosition(LineState line, ref BreakInfo position, bool first, ref double value, bool last, ContentContext context) {
         }
         
         void ISplittable.SetEdge(LineState line, bool last) {
@@ -334,10 +354,10 @@ namespace Xml.Formatting.Index {
             return null;
         }
         
-        void ISplittable.AddLength(LengthAdjustment adjustment) {
+        void ISplittable.AddLength(LengthList adjustment) {
         }
         
-        double ISplittable.AdjustLength(double length, LengthAdjustment adjustment, int mode) {
+        double ISplittable.AdjustLength(double length, LengthList adjustment, int mode) {
             return 0;
         }
         

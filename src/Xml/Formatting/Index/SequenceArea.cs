@@ -1,3 +1,4 @@
+using Core.Xml;
 using Reader.Xml.Parsing;
 using Reader.Xml.Parsing.Elements;
 using App.Xml.Formatting.PageLayout;
@@ -15,6 +16,15 @@ namespace Xml.Formatting.Index
 		}
 
 
+		/// <summary>
+		/// The assemble handler of index-page-citation-list.
+		/// </summary>
+		public static new FlowNode Create( FoElement element, FlowNode parent, ContentContext context )
+		{
+			return new SequenceArea( parent, element, context.State );
+		}
+
+
 		public override QualifiedName Kind 
 		{
 			get { return FlowKinds.Sequence; }
@@ -29,7 +39,7 @@ namespace Xml.Formatting.Index
 
 		protected override FlowObject Clone() 
 		{
-			return new SequenceArea( Parent, this.Element, this.Properties.State );
+			return new SequenceArea( Parent, this.Element, this.Properties.Context2 );
 		}
 
 
@@ -75,7 +85,7 @@ namespace Xml.Formatting.Index
 			{
 			}
 
-			public override FlowNode CreateSequence( FlowNode parent, ContentContext context )
+			public override FlowNode CreateText( FlowNode parent, ContentContext context )
 			{
 				return new SequenceArea( parent, this.Element, context.State );
 			}
@@ -83,7 +93,7 @@ namespace Xml.Formatting.Index
 			public override BlockObject Clone( BlockObject parent )
 			{
 				SequenceArea.Position copy = new SequenceArea.Position( this.Element );
-				copy.Offset = this.Offset;
+				copy.Index = this.Index;
         
 				if ( this.Content != null )
 				{

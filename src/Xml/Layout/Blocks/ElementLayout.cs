@@ -46,6 +46,7 @@ namespace Xml.Layout.Blocks
 		public int Index
 		{
 			get { return index; }
+			set { index = value; }
 		}
 
 		/// <summary>
@@ -55,6 +56,7 @@ namespace Xml.Layout.Blocks
 		public BlockObject Content
 		{
 			get { return content; }
+			set { content = value; }
 		}
 
 		public void SetContent(BlockObject position, FoElement child)
@@ -80,7 +82,7 @@ namespace Xml.Layout.Blocks
 			return null;
 		}
 
-		public BlockObject Clone(BlockObject parent)
+		public virtual BlockObject Clone(BlockObject parent)
 		{
 			ElementLayout copy = (ElementLayout)MemberwiseClone();
 			if(content != null)

@@ -458,6 +458,14 @@ namespace Xml.Layout.Blocks
 				text = ((TextElement)child).Text;
 			else if(child.Name == FoNames.PageNumber)
 				text = state.PageNumber.ToString();
+			else if(child.Name == FoNames.IndexKeyReference)
+			{
+				// The pages of the key's index ranges noted so far.
+				StringProperty key = child[FoNames.RefIndexKey] as StringProperty;
+				text = state.IndexRanges[key.Value].GetCitations(", ", "\u2013");
+				if(text.Length == 0)
+					state.Warn("No index range has the index-key " + key.Value + ".", child);
+			}
 			else if(child.Name == FoNames.Character)
 			{
 				StringProperty character = child[FoNames.CharacterProperty] as StringProperty;
@@ -645,7 +653,49 @@ namespace Xml.Layout.Blocks
 
 		public BlockObject GetPosition(ContentContext context, BlockObject start)
 		{
-			return element.CreatePosition(context, start);
+			return ComputePosition(context, start);
+		}
+
+		/// <summary>
+		/// The position the area is laid out from: the element's own.
+		/// </summary>
+		public virtual BlockObject ComputePosition(ContentContext context, BlockObject parent)
+		{
+			return element.CreatePosition(context, parent);
+		}
+
+		/// <summary>
+		/// What kind of area this is: a block of its element.
+		/// </summary>
+		public virtual QualifiedName Kind
+		{
+			get { return element.Name; }
+		}
+
+		/// <summary>
+		/// The rule of the children the area takes; a block takes any.
+		/// </summary>
+		public virtual ChildRule ChildRuleSet
+		{
+			get { return null; }
+		}
+
+		/// <summary>
+		/// A new area of the same element and parent.
+		/// </summary>
+		protected virtual FlowObject Clone()
+		{
+			return new FlowObject(parent, element, properties.Context2);
+		}
+
+		public FoElement Element
+		{
+			get { return element; }
+		}
+
+		public BlockLayout Properties
+		{
+			get { return properties; }
 		}
 
 		/// <summary>
@@ -661,7 +711,12 @@ namespace Xml.Layout.Blocks
 			return false;
 		}
 
-		public ICollection Children
+		public IList Children
+		{
+			get { return children; }
+		}
+
+		ICollection FlowNode.Children
 		{
 			get { return children; }
 		}

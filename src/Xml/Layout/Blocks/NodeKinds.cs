@@ -13,5 +13,10 @@ namespace Xml.Layout.Blocks
 		/// A run of text.
 		/// </summary>
 		public static readonly QualifiedName Text = FoNames.Text;
+
+		/// <summary>
+		/// A marker of no size that only notes where it stands (index-range-begin and -end).
+		/// </summary>
+		public static readonly QualifiedName Anchor = FoNames.Elements["#anchor"];
 	}
 }

@@ -35,6 +35,8 @@ namespace App.Xml.Formatting.PageLayout
 		private Hashtable warned = new Hashtable();
 		private int pageNumber = 1;
 		private Hashtable ids = new Hashtable();
+		private global::Xml.Formatting.Index.IndexRangeTable indexRanges = new global::Xml.Formatting.Index.IndexRangeTable();
+		private FoParser factory;
 
 		public FormattingState(XmlSource source, DocumentModel document, PageBase page)
 		{
@@ -50,7 +52,8 @@ namespace App.Xml.Formatting.PageLayout
 			{
 				try
 				{
-					root = new FoParser(reader, null).Parse(log) as ElementContext;
+					factory = new FoParser(reader, null);
+					root = factory.Parse(log) as ElementContext;
 				}
 				finally
 				{
@@ -96,6 +99,22 @@ namespace App.Xml.Formatting.PageLayout
 		public Hashtable Ids
 		{
 			get { return ids; }
+		}
+
+		/// <summary>
+		/// The index ranges noted so far, by index key.
+		/// </summary>
+		public global::Xml.Formatting.Index.IndexRangeTable IndexRanges
+		{
+			get { return indexRanges; }
+		}
+
+		/// <summary>
+		/// The parser the document was read with, which knows its elements by id.
+		/// </summary>
+		public FoParser Factory
+		{
+			get { return factory; }
 		}
 
 		/// <summary>
