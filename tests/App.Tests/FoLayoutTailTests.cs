@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using App.Core;
 using App.Drawing.Document;
@@ -18,13 +19,18 @@ namespace App.Tests
 		/// </summary>
 		private static string Format(string name, string sequence, Recorder recorder)
 		{
+			return Format(name, sequence, recorder, new global::Core.Legacy.ConversionOptions(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf"))));
+		}
+
+		private static string Format(string name, string sequence, Recorder recorder, global::Core.Legacy.ConversionOptions options)
+		{
 			string path = Path.Combine(Path.GetTempPath(), name + ".fo");
 			File.WriteAllText(path, Head + "<fo:page-sequence master-reference=\"p\">" + sequence + "</fo:page-sequence></fo:root>");
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
 			string pdf = Path.Combine(Path.GetTempPath(), name + ".pdf");
-			using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, options))
 			{
 				document.Place(XmlSource.Create(path), new PageFactory(document, null));
 				document.Save(pdf);
@@ -77,6 +83,45 @@ namespace App.Tests
 			Assert.Contains("Unspecified id.", log);
 			Assert.Contains("Unspecified ref-id.", log);
 			Assert.Contains("No index range has the index-key none.", log);
+		}
+
+		private const string Narrow = "<fo:block hyphenate=\"true\" language=\"en\" country=\"US\" font-family=\"DejaVu Sans\" font-size=\"12pt\" end-indent=\"150pt\">"
+			+ "The representation was incomprehensible.</fo:block>";
+
+		[Fact]
+		public void LongWordInANarrowHyphenatedBlockBreaksAtAPatternPoint()
+		{
+			Recorder recorder = new Recorder();
+			string pdf = Format("fo-tail-hyphen", Flow(Narrow), recorder);
+
+			string text = PdfOutputTests.Run("pdftotext", "-layout " + pdf + " -");
+			// hyph_en_US.dic allows in-com-pre-hen-si-ble and rep-re-sen-ta-tion only.
+			Assert.Matches("(rep-\\s*resentation|repre-\\s*sentation|represen-\\s*tation|representa-\\s*tion)", text);
+			Assert.Matches("(in-\\s*comprehensible|incom-\\s*prehensible|incompre-\\s*hensible|incomprehen-\\s*sible)", text);
+			Assert.Equal("", Warnings(recorder));
+		}
+
+		[Fact]
+		public void MissingPatternFileIsReportedAndNoWordIsHyphenated()
+		{
+			Recorder recorder = new Recorder();
+			global::Core.Legacy.ConversionOptions options = new global::Core.Legacy.ConversionOptions();
+			((global::Reader.Xml.Parsing.FoSettings)options.GetChild("fo")).ResourcesPath = Path.Combine(Path.GetTempPath(), "no-hyphen-patterns");
+			string pdf = Format("fo-tail-no-hyphen", Flow(Narrow), recorder, options);
+
+			Assert.DoesNotContain("-", PdfOutputTests.Run("pdftotext", "-layout " + pdf + " -"));
+			Assert.Contains("No hyphenation patterns for en_US are found in", Warnings(recorder));
+		}
+
+		[Fact]
+		public void FirstPageSequenceTitleIsTheDocumentInfoTitle()
+		{
+			Recorder recorder = new Recorder();
+			string pdf = Format("fo-tail-title", "<fo:title>Caf\u00e9 <fo:inline font-weight=\"bold\">and</fo:inline>\n  Index</fo:title>" + Flow("<fo:block>x</fo:block>"), recorder);
+
+			string info = PdfOutputTests.Run("pdfinfo", pdf);
+			Assert.Matches("Title: +Caf\u00e9 and Index\n", info);
+			Assert.Matches("Producer: +Document Formatter\n", info);
 		}
 	}
 }

@@ -1,4 +1,5 @@
 using System.Collections;
+using System.Text;
 using App.Core;
 using App.Drawing.Charting;
 using App.Rendering;
@@ -20,6 +21,11 @@ namespace Reader.Unicode
 		private XpsDrawingContext resources;
 		private BidiDirection direction;
 		private byte rotation;
+		private Hyphenator hyphenator;
+		private int remain = 2;
+		private int push = 2;
+		private bool delimiters = true;
+		private int hyphenCharacter = '-';
 
 		/// <summary>
 		/// layout is the glyph orientation in quarter turns; fontSize the size of the first
@@ -59,8 +65,23 @@ namespace Reader.Unicode
 		}
 
 		/// <summary>
+		/// Hyphenates the words of the buffer by the patterns of the hyphenator: at least remain
+		/// letters before a hyphen and push after it; a word joined to others by a delimiter
+		/// (such as "e-mail") only when delimiters is true. The hyphen shown is hyphenCharacter.
+		/// </summary>
+		public void SetHyphenation(Hyphenator hyphenator, int remain, int push, bool delimiters, int hyphenCharacter)
+		{
+			this.hyphenator = hyphenator;
+			this.remain = remain;
+			this.push = push;
+			this.delimiters = delimiters;
+			this.hyphenCharacter = hyphenCharacter;
+		}
+
+		/// <summary>
 		/// Marks the hyphenation points of the characters from start to end: the places after a
-		/// soft hyphen (U+00AD), where a break shows a hyphen.
+		/// soft hyphen (U+00AD), where a break shows a hyphen, and those the hyphenator's patterns
+		/// find in the words that begin there.
 		/// </summary>
 		public void Hyphenate(int start, int end)
 		{
@@ -68,6 +89,44 @@ namespace Reader.Unicode
 			{
 				if (this[i].CharCode == 0xAD && this[i + 1].Break.Flags == 0)
 					this[i + 1].Break.Flags = 2;
+			}
+			if (hyphenator == null)
+				return;
+			int index = start;
+			while (index < end)
+			{
+				if (this[index].CharCode == ' ')
+				{
+					index++;
+					continue;
+				}
+				// The word, up to the next space (past end where the word goes on).
+				int wordStart = index;
+				while (index < glyphs.Count && this[index].CharCode != ' ' && this[index].CharCode != 0)
+					index++;
+				int wordEnd = index;
+				bool delimited = false;
+				for (int i = wordStart; i < wordEnd; i++)
+					delimited |= !char.IsLetter((char)this[i].CharCode) && this[i].CharCode != 0xAD;
+				if (delimited && !delimiters)
+					continue;
+				for (int i = wordStart; i < wordEnd; )
+				{
+					if (!char.IsLetter((char)this[i].CharCode))
+					{
+						i++;
+						continue;
+					}
+					StringBuilder letters = new StringBuilder();
+					int first = i;
+					for (; i < wordEnd && char.IsLetter((char)this[i].CharCode); i++)
+						letters.Append((char)this[i].CharCode);
+					foreach (int point in hyphenator.Hyphenate(letters.ToString(), remain, push))
+					{
+						if (this[first + point].Break.Flags == 0)
+							this[first + point].Break.Flags = 2;
+					}
+				}
 			}
 		}
 
@@ -77,7 +136,7 @@ namespace Reader.Unicode
 		public Glyph CreateHyphen(Glyph glyph, XpsDrawingContext resources, string language)
 		{
 			IFontFace font = glyph.Font;
-			return new Glyph('-', font == null ? 0 : font.GetGlyphIndex('-'), glyph.Level, font, glyph.Size);
+			return new Glyph(hyphenCharacter, font == null ? 0 : font.GetGlyphIndex((char)hyphenCharacter), glyph.Level, font, glyph.Size);
 		}
 
 		public Glyph CreateHyphen(int index, XpsDrawingContext resources, string language)

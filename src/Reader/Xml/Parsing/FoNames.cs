@@ -147,6 +147,10 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName KeepTogether = Property("keep-together", new LengthParser(true, "auto", "auto", 0, "always", 1));
 		public static readonly QualifiedName Language = Property("language", new StringParser(true, "none", "none", 1));
 		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName Country = Property("country", new StringParser(true, "none", "none", 1));
+		public static readonly QualifiedName HyphenateCharacter = Property("hyphenate-character", new StringParser(true, "-"));
+		public static readonly QualifiedName HyphenationPushCharacterCount = Property("hyphenation-push-character-count", new LengthParser(true, "2"));
+		public static readonly QualifiedName HyphenationRemainCharacterCount = Property("hyphenation-remain-character-count", new LengthParser(true, "2"));
 		public static readonly QualifiedName Direction = Property("direction", new KeywordParser(true, "ltr", "ltr", 1, "rtl", 2));
 		public static readonly QualifiedName UnicodeBidi = Property("unicode-bidi", new KeywordParser(false, "normal", "normal", 1, "embed", 2, "bidi-override", 3));
 		public static readonly QualifiedName TextShadow = Property("text-shadow", new TextShadowParser());

@@ -303,6 +303,8 @@ namespace Xml.Layout.Blocks
 			ContentContext line = new ContentContext(state);
 			line.Characters = characters;
 			line.Hyphenate = element[FoNames.Hyphenate].Type == 2;
+			if(line.Hyphenate)
+				state.SetHyphenation(element, characters);
 			while(node < nodes.Count)
 			{
 				Text.Position lineStart = new Text.Position(position.Element, position.Index);

@@ -6,6 +6,7 @@ using App.Drawing.Document;
 using App.Drawing.Document.Layout;
 using App.Drawing.Document.Loaders;
 using Core.Xml;
+using Reader.Unicode;
 using Reader.Xml.Parsing;
 using Xml.Layout.Blocks;
 using Xml.Layout.Formatting;
@@ -126,6 +127,27 @@ namespace App.Xml.Formatting.PageLayout
 		}
 
 		/// <summary>
+		/// Lets the characters of the element's lines be hyphenated by the patterns of its
+		/// language and country (the settings' where it gives none) from the settings' path,
+		/// with its hyphenate-character and its push and remain character counts. Without
+		/// patterns for the language, a warning; words then break only at soft hyphens.
+		/// </summary>
+		public void SetHyphenation(FoElement element, CharacterBuffer characters)
+		{
+			IXmlAttribute language = element[FoNames.Language];
+			IXmlAttribute country = element[FoNames.Country];
+			string languageName = language.Type == 1 ? settings.DefaultLanguage : ((StringProperty)language).Value;
+			string countryName = country.Type == 1 ? settings.DefaultCountry : ((StringProperty)country).Value;
+			Hyphenator hyphenator = Hyphenator.Load(settings.ResourcesPath, languageName, countryName);
+			if(hyphenator == null)
+				Warn("No hyphenation patterns for " + languageName + "_" + countryName + " are found in " + settings.ResourcesPath + "; words are not hyphenated.", element);
+			StringProperty character = element[FoNames.HyphenateCharacter] as StringProperty;
+			int remain = (int)element[FoNames.HyphenationRemainCharacterCount].Apply(null, 0).Measure();
+			int push = (int)element[FoNames.HyphenationPushCharacterCount].Apply(null, 0).Measure();
+			characters.SetHyphenation(hyphenator, remain, push, settings.HyphenWordsWithDelimiters, character == null || character.Value.Length == 0 ? '-' : character.Value[0]);
+		}
+
+		/// <summary>
 		/// Records a warning about what the formatter cannot do, once for each message.
 		/// </summary>
 		public void Warn(string message, FoElement element)
@@ -159,6 +181,15 @@ namespace App.Xml.Formatting.PageLayout
 
 		private void FormatSequence(FoElement sequence, PageSequence masters, PageBase page)
 		{
+			// The first page-sequence's title names the document.
+			if(pages.Count == 0)
+			{
+				foreach(FoElement child in sequence.Contents)
+				{
+					if(child.Name == FoNames.Title)
+						name = string.Join(" ", TextOf(child).Split(new char[] { ' ', '\t', '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries));
+				}
+			}
 			MasterReference reference = sequence[FoNames.MasterReference] as MasterReference;
 			IPageMasterCursor cursor = masters.FindPageSequenceChild(reference.Key).CreateEnumerator();
 			NumericAttribute initial = sequence[FoNames.InitialPageNumber] as NumericAttribute;
@@ -210,6 +241,20 @@ namespace App.Xml.Formatting.PageLayout
 				if(done)
 					return;
 			}
+		}
+
+		/// <summary>
+		/// The text of the element and its descendants.
+		/// </summary>
+		private static string TextOf(FoElement element)
+		{
+			if(element is TextElement)
+				return ((TextElement)element).Text;
+			string text = "";
+			if(element.Contents != null)
+				foreach(FoElement child in element.Contents)
+					text += TextOf(child);
+			return text;
 		}
 
 		/// <summary>
