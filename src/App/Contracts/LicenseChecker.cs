@@ -382,7 +382,7 @@ namespace App.Contracts
 			if (!physical && numbering != null && Attr(numbering, "start") != null)
 				sequence.SetAttribute("initial-page-number", Attr(numbering, "start"));
 			string start = Val(sectPr, "type");
-			if (options == null || !options.AvoidBlankPages)
+			if ((options == null || !options.AvoidBlankPages) && !sequence.HasAttribute("initial-page-number"))
 			{
 				if (start == "oddPage" || start == "odd-page")
 					sequence.SetAttribute("initial-page-number", "auto-odd");
@@ -1109,16 +1109,17 @@ namespace App.Contracts
 			footnote.AppendChild(mark);
 			XmlElement body = FoElement("footnote-body");
 			footnote.AppendChild(body);
-			Holder().AppendChild(footnote);
+			// The mark is raised here, so the note leaves the run's own superscript.
+			target.AppendChild(footnote);
 
 			XmlElement paragraph = paragraphBlock, outer = target;
 			ArrayList outerTabs = tabs;
 			int outerIndex = tabIndex;
-			XmlElement style = runStyle, inline = runInline;
+			XmlElement style = runStyle;
 			runStyle = null;
 			Blocks(note, ref body, false);
 			runStyle = style;
-			runInline = inline;
+			runInline = null;
 			paragraphBlock = paragraph;
 			target = outer;
 			tabs = outerTabs;
@@ -1163,9 +1164,6 @@ namespace App.Contracts
 						instream.SetAttribute("content-width", (string)style["width"]);
 					if (style["height"] != null)
 						instream.SetAttribute("content-height", (string)style["height"]);
-					foreach (XmlNode type in pict.ChildNodes)
-						if (type.LocalName == "shapetype" && type.NamespaceURI == Vml && ((XmlElement)type).GetAttribute("id") == shape.GetAttribute("type").TrimStart('#'))
-							instream.AppendChild(fo.ImportNode(type, true));
 					instream.AppendChild(fo.ImportNode(shape, true));
 					Holder().AppendChild(instream);
 				}
