@@ -13,7 +13,7 @@ namespace App.Rendering
     using Toolkit.Drawing.Images;
     using Reader.Drawing.Colors;
     using App.Drawing.Charting;
-    using Xml.Layout.Spans;
+    using global::Xml.Layout.Spans;
 
 	internal class SvgPainter
 	{
