@@ -6,6 +6,8 @@ using System.Xml;
 using XmlElement = System.Xml.XmlElement;
 using App.Contracts;
 using App.Core;
+using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
 using Core.Xml;
 using ICSharpCode.SharpZipLib.Zip;
 using Reader.Xml.Parsing;
@@ -181,13 +183,64 @@ namespace App.Tests
 			Assert.Equal(fo, Convert(Word2007Mapper.Read(FlatXml(), recorder), recorder));
 		}
 
+		private static string Write(string name, Stream content)
+		{
+			string path = Path.Combine(Path.GetTempPath(), name);
+			using (FileStream file = File.Create(path))
+				content.CopyTo(file);
+			return path;
+		}
+
+		private static string Place(string path, Recorder recorder)
+		{
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			string pdf = Path.GetTempFileName();
+			using (DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(path), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+			return pdf;
+		}
+
+		[Fact]
+		public void LoadersClaimTheThreeFormsOnlyAndPlaceThemOnTheSectionsPages()
+		{
+			App.Contracts.Bootstrap.Initialize();
+			string word2003 = Write("wordml-2003.xml", new MemoryStream(Encoding.UTF8.GetBytes(Word2003())));
+			string docx = Write("wordml-2007.docx", Docx());
+			string flat = Write("wordml-2007.xml", FlatXml());
+			string other = Write("wordml-other.xml", new MemoryStream(Encoding.UTF8.GetBytes("<?xml version=\"1.0\"?><document><body/></document>")));
+			Assert.Equal("Word2003Xml", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(word2003)));
+			Assert.Equal("Word2007DocX", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(docx)));
+			Assert.Equal("Word2007Xml", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(flat)));
+			Assert.Null(ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(other)));
+
+			foreach (string path in new string[] { word2003, docx, flat })
+			{
+				Recorder recorder = new Recorder();
+				string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 2 " + Place(path, recorder));
+				Assert.Contains("Pages:           2", info);
+				Assert.Matches("Page +2 size: +595.3 x 841.9 pts", info);
+			}
+		}
+
 		[Fact]
 		public void DamagedPackageAndOtherXmlGiveTheParseErrorAndNoFo()
 		{
+			App.Contracts.Bootstrap.Initialize();
 			Recorder recorder = new Recorder();
-			Assert.Null(Word2007Mapper.Read(new MemoryStream(Encoding.ASCII.GetBytes("PK\u0003\u0004 not a zip archive")), recorder));
+			Place(Write("wordml-damaged.docx", new MemoryStream(Encoding.ASCII.GetBytes("PK\u0003\u0004 not a zip archive"))), recorder);
+			string log = "";
+			foreach (LogEntry entry in recorder.Errors)
+				log += entry + "\n";
+			// The package loader's message; the registry then lets the other loaders try the file.
+			Assert.Contains("Error while parsing WordML tree ICSharpCode.SharpZipLib.Zip.ZipException", log);
+
+			recorder = new Recorder();
 			Assert.Equal("", Convert(new MemoryStream(Encoding.UTF8.GetBytes("<html><body/></html>")), recorder));
-			Assert.Equal(2, recorder.Errors.Count);
+			Assert.Equal(1, recorder.Errors.Count);
 			foreach (LogEntry entry in recorder.Errors)
 				Assert.Contains("Error while parsing WordML tree", entry.ToString());
 		}
