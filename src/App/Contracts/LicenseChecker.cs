@@ -4,6 +4,8 @@ using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
+using System.Xml.XPath;
+using System.Xml.Xsl;
 using App.Core;
 
 namespace App.Contracts
@@ -28,7 +30,6 @@ namespace App.Contracts
 		private WordMlOptions options;
 		private Recorder recorder;
 		private XmlDocument document;
-		private XmlDocument template;
 		private XmlDocument fo;
 		private XmlElement root;
 		private XmlElement masters;
@@ -54,31 +55,32 @@ namespace App.Contracts
 
 		public LicenseChecker(Stream input, ref Stream output, WordMlOptions options, Recorder recorder)
 		{
-			Convert(input, null, null, output, options, recorder);
+			Convert(null, input, output, options, recorder);
 		}
 
 		/// <summary>
-		/// The document given as its text (first) with its location (second); an empty text reads
-		/// the document from the location.
+		/// The document at the second path run through the XSLT stylesheet at the first; without
+		/// a stylesheet the document itself.
 		/// </summary>
 		public LicenseChecker(string first, string second, ref Stream output, WordMlOptions options, Recorder recorder)
 		{
-			if (first == null || first.Length == 0)
+			XmlTextReader stylesheet = null;
+			if (first != null && first.Length > 0)
 			{
-				using (Stream input = new FileStream(second, FileMode.Open, FileAccess.Read))
-					Convert(input, null, second, output, options, recorder);
+				stylesheet = new XmlTextReader(first);
+				stylesheet.XmlResolver = null;
 			}
-			else
-				Convert(new MemoryStream(Encoding.UTF8.GetBytes(first)), null, second, output, options, recorder);
+			Convert(stylesheet, second, output, options, recorder);
 		}
 
 		/// <summary>
-		/// The document (first) with a second WordML document as its template: the styles and
-		/// list definitions the document does not hold itself come from there.
+		/// The document of the second stream run through the XSLT stylesheet of the first.
 		/// </summary>
 		public LicenseChecker(Stream first, Stream second, ref Stream output, WordMlOptions options, Recorder recorder)
 		{
-			Convert(first, second, null, output, options, recorder);
+			XmlTextReader stylesheet = new XmlTextReader(first);
+			stylesheet.XmlResolver = null;
+			Convert(stylesheet, second, output, options, recorder);
 		}
 
 		/// <summary>
@@ -89,7 +91,10 @@ namespace App.Contracts
 			get { return status; }
 		}
 
-		private void Convert(Stream input, Stream templateInput, string location, Stream output, WordMlOptions options, Recorder recorder)
+		/// <summary>
+		/// Converts the input (a stream or a path), transformed first where a stylesheet is given.
+		/// </summary>
+		private void Convert(XmlReader stylesheet, object input, Stream output, WordMlOptions options, Recorder recorder)
 		{
 			App.Model.LicenseManager.VerifyLicense();
 			string state = Security.Invoke("c", new object[] { LicenseKeyParser.Parse(Security.CurrentKey) }) as string;
@@ -100,16 +105,32 @@ namespace App.Contracts
 			this.recorder = recorder;
 			try
 			{
-				document = Load(input);
-				if (templateInput != null)
-					template = Load(templateInput);
-				if (location != null && options != null && options.SourcePath == null)
-					options.SourcePath = location;
+				if (stylesheet != null)
+				{
+					XslTransform transform = new XslTransform();
+					transform.Load(stylesheet, null, new System.Security.Policy.Evidence());
+					XPathDocument source = input is string ? new XPathDocument((string)input) : new XPathDocument((Stream)input);
+					MemoryStream buffer = new MemoryStream();
+					transform.Transform(source, new XsltArgumentList(), buffer, null);
+					buffer.Position = 0;
+					document = Load(buffer);
+				}
+				else if (input is string)
+				{
+					using (Stream file = new FileStream((string)input, FileMode.Open, FileAccess.Read))
+						document = Load(file);
+				}
+				else
+					document = Load((Stream)input);
 				WriteDocument();
 				fo.InsertBefore(fo.CreateXmlDeclaration("1.0", "utf-8", null), fo.DocumentElement);
 				XmlTextWriter writer = new XmlTextWriter(output, new UTF8Encoding(false));
 				fo.WriteTo(writer);
 				writer.Flush();
+			}
+			catch (XsltCompileException xsltException)
+			{
+				recorder.Errors.Add(new Error("XSL transformation failed: incorrect XSL or XML file", "Dalronia.WordML", xsltException));
 			}
 			catch (XmlException xmlException)
 			{
@@ -140,8 +161,6 @@ namespace App.Contracts
 			recorder.BeginProgress("Converting WordML", 0);
 			try
 			{
-				if (template != null)
-					ReadDefinitions(template.DocumentElement);
 				ReadDefinitions(word);
 
 				fo = new XmlDocument();
@@ -187,8 +206,7 @@ namespace App.Contracts
 		}
 
 		/// <summary>
-		/// Styles, list definitions and document settings; a second call (the document after its
-		/// template) replaces what both define.
+		/// The document's styles, list definitions, settings and pictures.
 		/// </summary>
 		private void ReadDefinitions(XmlElement word)
 		{
@@ -1150,7 +1168,7 @@ namespace App.Contracts
 					if (data != null)
 						graphic.SetAttribute("src", "url('data:" + ContentType(src) + ";base64," + data.InnerText.Trim().Replace("\r", "").Replace("\n", "") + "')");
 					else
-						graphic.SetAttribute("src", "url('" + Resolve(src) + "')");
+						graphic.SetAttribute("src", "url('" + src + "')");
 					if (style["width"] != null)
 						graphic.SetAttribute("content-width", (string)style["width"]);
 					if (style["height"] != null)
@@ -1197,22 +1215,6 @@ namespace App.Contracts
 				case ".emf": return "image/x-emf";
 			}
 			return "image/png";
-		}
-
-		/// <summary>
-		/// A linked picture's address, against the folder of the source document where known.
-		/// </summary>
-		private string Resolve(string src)
-		{
-			try
-			{
-				if (options != null && options.SourcePath != null && !Uri.IsWellFormedUriString(src, UriKind.Absolute))
-					return new Uri(new Uri(Path.GetFullPath(options.SourcePath)), src).AbsoluteUri;
-			}
-			catch
-			{
-			}
-			return src;
 		}
 
 		// ---------------------------------------------------------------- tables
