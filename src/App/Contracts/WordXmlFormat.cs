@@ -14,18 +14,18 @@ namespace App.Contracts
 
 		string[] extensions = new string[]{".xml"};
 
-		public string Name {
+		public virtual string Name {
 			get { return "Word2007Xml"; }
 		}
 
-		public string[] Extensions {
+		public virtual string[] Extensions {
 			get { return extensions; }
 		}
 
 		public void Configure(App.Core.ConfigNode options, bool flag, string value) {
 		}
 
-		public bool CanOpen(App.Core.XmlSource source, App.Drawing.Document.Loaders.SourceFormat format, App.Core.Recorder recorder) {
+		public virtual bool CanOpen(App.Core.XmlSource source, App.Drawing.Document.Loaders.SourceFormat format, App.Core.Recorder recorder) {
 			if(format != App.Drawing.Document.Loaders.SourceFormat.Xml)
 				return false;
 			try {
