@@ -21,6 +21,7 @@ namespace App.Contracts
 		public const string R = "http://schemas.openxmlformats.org/officeDocument/2006/relationships";
 		public const string Drawing = "http://schemas.openxmlformats.org/drawingml/2006/main";
 		public const string WordDrawing = "http://schemas.openxmlformats.org/drawingml/2006/wordprocessingDrawing";
+		public const string Compatibility = "http://schemas.openxmlformats.org/markup-compatibility/2006";
 		public const string W = LicenseChecker.W;
 
 		private XmlDocument result;
@@ -140,6 +141,24 @@ namespace App.Contracts
 					return null;
 			}
 			XmlElement element = (XmlElement)node;
+			if (element.NamespaceURI == Compatibility && element.LocalName == "AlternateContent")
+			{
+				// The fallback (VML where the choice is DrawingML) stands for the content; without
+				// one, the first choice.
+				XmlElement chosen = null;
+				foreach (XmlNode alternative in element.ChildNodes)
+					if (alternative.LocalName == "Fallback" || alternative.LocalName == "Choice" && chosen == null)
+						chosen = (XmlElement)alternative;
+				XmlDocumentFragment content = result.CreateDocumentFragment();
+				if (chosen != null)
+					foreach (XmlNode child in chosen.ChildNodes)
+					{
+						XmlNode mappedChild = Copy(child);
+						if (mappedChild != null)
+							content.AppendChild(mappedChild);
+					}
+				return content;
+			}
 			if (element.NamespaceURI != W7)
 			{
 				XmlElement other = result.CreateElement(element.Prefix, element.LocalName, element.NamespaceURI);
@@ -227,7 +246,7 @@ namespace App.Contracts
 					CopyChildren(element, list);
 					return list;
 			}
-			XmlElement copy = Element(MapName(name));
+			XmlElement copy = Element(MapName(element.ParentNode.LocalName, name));
 			foreach (XmlAttribute attribute in element.Attributes)
 			{
 				if (attribute.NamespaceURI == W7)
@@ -244,8 +263,10 @@ namespace App.Contracts
 			return result.CreateElement("w", name, W);
 		}
 
-		private static string MapName(string name)
+		private static string MapName(string parent, string name)
 		{
+			if (parent.EndsWith("Borders") || parent == "pBdr")
+				return name == "start" ? "left" : name == "end" ? "right" : name;
 			switch (name)
 			{
 				case "numPr": return "listPr";
