@@ -52,6 +52,9 @@ namespace App.Contracts
 		private XmlElement target;
 		private ArrayList tabs;
 		private int tabIndex;
+		private ArrayList marks = new ArrayList();
+		private XmlElement lastList;
+		private string lastIlfo;
 
 		public LicenseChecker(Stream input, ref Stream output, WordMlOptions options, Recorder recorder)
 		{
@@ -293,6 +296,8 @@ namespace App.Contracts
 							break;
 					}
 				}
+				else if (element.NamespaceURI == Aml && element.LocalName == "annotation" && Attr(element, "type") == "Word.Bookmark.Start")
+					marks.Add(Attr(element, "name"));
 				else if (element.NamespaceURI != Aml || element.LocalName == "content")
 					Blocks(element, ref flow, body);
 			}
@@ -473,6 +478,10 @@ namespace App.Contracts
 			tabIndex = 0;
 			paragraphBlock = block;
 			target = block;
+			// Bookmarks that stand between paragraphs mark the next one.
+			foreach (string mark in marks)
+				Bookmark(mark);
+			marks.Clear();
 			Inlines(p);
 			// An empty paragraph keeps its line, as in Word; so does the part after a page break.
 			if (block.InnerText.Length == 0 && block.SelectNodes("*[local-name()!='inline' and local-name()!='basic-link']").Count == 0)
@@ -775,12 +784,14 @@ namespace App.Contracts
 			block.RemoveAttribute("text-indent");
 
 			XmlElement listBlock = container.LastChild as XmlElement;
-			if (listBlock == null || listBlock.LocalName != "list-block")
+			if (listBlock == null || listBlock != lastList || lastIlfo != ilfo)
 			{
 				listBlock = FoElement("list-block");
 				listBlock.SetAttribute("provisional-distance-between-starts", Pt(hanging));
 				listBlock.SetAttribute("provisional-label-separation", "0pt");
 				container.AppendChild(listBlock);
+				lastList = listBlock;
+				lastIlfo = ilfo;
 			}
 			XmlElement item = FoElement("list-item");
 			XmlElement labelElement = FoElement("list-item-label");
@@ -948,7 +959,10 @@ namespace App.Contracts
 			XmlElement anchor = FoElement("inline");
 			anchor.SetAttribute("id", Id(name));
 			target.AppendChild(anchor);
-			if (!name.StartsWith("_"))
+			// Hidden bookmarks (_Toc, _Ref, ...) and those at the start of a heading, which the
+			// outline holds already, stay out of the outline.
+			bool heading = paragraphBlock.GetAttribute("id").StartsWith("wordml-h") && paragraphBlock.InnerText.Length == 0;
+			if (!name.StartsWith("_") && !heading)
 				outline.Add(new object[] { -1, Id(name), name });
 		}
 
