@@ -514,10 +514,10 @@ namespace App.Contracts
 						p["text-align"] = val == "center" ? "center" : val == "right" || val == "end" ? "end" : val == "both" || val == "distribute" ? "justify" : "start";
 						break;
 					case "ind":
-						string leftIndent = Attr(property, "left") ?? Attr(property, "start");
+						string leftIndent = Attr(property, "left");
 						if (leftIndent != null)
 							p["start-indent"] = Pt(Number(leftIndent) / 20);
-						string rightIndent = Attr(property, "right") ?? Attr(property, "end");
+						string rightIndent = Attr(property, "right");
 						if (rightIndent != null)
 							p["end-indent"] = Pt(Number(rightIndent) / 20);
 						if (Attr(property, "first-line") != null)
@@ -563,7 +563,6 @@ namespace App.Contracts
 							p["background-color"] = "#" + fill;
 						break;
 					case "listPr":
-					case "numPr":
 						if (Val(property, "ilvl") != null)
 							p["#ilvl"] = Val(property, "ilvl");
 						if (Val(property, "ilfo") != null)
@@ -1261,8 +1260,8 @@ namespace App.Contracts
 				column.SetAttribute("column-width", Pt(width));
 				table.AppendChild(column);
 			}
+			XmlElement header = FoElement("table-header");
 			XmlElement body = FoElement("table-body");
-			table.AppendChild(body);
 
 			ArrayList rows = Children(tbl, "tr");
 			// Each row's cells by the grid column they start at.
@@ -1286,6 +1285,10 @@ namespace App.Contracts
 			for (int r = 0; r < rows.Count; r++)
 			{
 				XmlElement row = FoElement("table-row");
+				XmlElement trPr = Child((XmlElement)rows[r], "trPr");
+				XmlElement rowHeight = Child(trPr, "trHeight");
+				if (rowHeight != null && Attr(rowHeight, "val") != null)
+					row.SetAttribute(Attr(rowHeight, "h-rule") == "exact" ? "height" : "block-progression-dimension.minimum", Pt(Number(Attr(rowHeight, "val")) / 20));
 				Hashtable cells = (Hashtable)grid[r];
 				ArrayList starts = new ArrayList(cells.Keys);
 				starts.Sort();
@@ -1343,8 +1346,15 @@ namespace App.Contracts
 						cell.AppendChild(FoElement("block"));
 					row.AppendChild(cell);
 				}
-				body.AppendChild(row);
+				// The rows that repeat as the table's heading on each page lead it.
+				if (Toggle(trPr, "tblHeader") == true && !body.HasChildNodes)
+					header.AppendChild(row);
+				else
+					body.AppendChild(row);
 			}
+			if (header.HasChildNodes)
+				table.AppendChild(header);
+			table.AppendChild(body);
 			return table;
 		}
 

@@ -284,6 +284,7 @@ namespace App.Contracts
 				case "firstLine": return "first-line";
 				case "lineRule": return "line-rule";
 				case "hAnsi": return "h-ansi";
+				case "hRule": return "h-rule";
 			}
 			if (element == "ind" && (name == "start" || name == "end"))
 				return name == "start" ? "left" : "right";
