@@ -217,12 +217,17 @@ namespace App.Tests
 			Assert.Equal("Word2007Xml", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(flat)));
 			Assert.Null(ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(other)));
 
+			string first = null;
 			foreach (string path in new string[] { word2003, docx, flat })
 			{
-				Recorder recorder = new Recorder();
-				string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 2 " + Place(path, recorder));
+				string pdf = Place(path, new Recorder());
+				string info = PdfOutputTests.Run("pdfinfo", "-f 1 -l 2 " + pdf);
 				Assert.Contains("Pages:           2", info);
 				Assert.Matches("Page +2 size: +595.3 x 841.9 pts", info);
+				string text = PdfOutputTests.Run("pdftotext", "-layout " + pdf + " -");
+				Assert.Matches(@"Page 1\s+Report Title\s+Plain bold and red italic\s+Between\s+\fPage 2\s+After the break", text);
+				Assert.Equal(first ?? text, text);
+				first = text;
 			}
 		}
 

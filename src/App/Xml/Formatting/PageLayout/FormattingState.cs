@@ -34,6 +34,7 @@ namespace App.Xml.Formatting.PageLayout
 		private OutlineTree layout = new OutlineTree();
 		private Hashtable warned = new Hashtable();
 		private int pageNumber = 1;
+		private Hashtable ids = new Hashtable();
 
 		public FormattingState(XmlSource source, DocumentModel document, PageBase page)
 		{
@@ -57,12 +58,44 @@ namespace App.Xml.Formatting.PageLayout
 				}
 			}
 			if(root != null)
+			{
+				root.Resources = document.Resources;
 				Format(root, page);
+			}
 		}
 
 		public Recorder Log
 		{
 			get { return log; }
+		}
+
+		/// <summary>
+		/// The resources of the document, where fonts and images are found.
+		/// </summary>
+		public Reader.Drawing.XpsDrawingContext Resources
+		{
+			get { return document.Resources; }
+		}
+
+		public FoSettings Settings
+		{
+			get { return settings; }
+		}
+
+		/// <summary>
+		/// Counts one more piece of content laid out to its end in the progress of the run.
+		/// </summary>
+		public void Complete()
+		{
+			log.StepProgress(1);
+		}
+
+		/// <summary>
+		/// The page each flowed element with an id is on, by id.
+		/// </summary>
+		public Hashtable Ids
+		{
+			get { return ids; }
 		}
 
 		/// <summary>
@@ -124,9 +157,13 @@ namespace App.Xml.Formatting.PageLayout
 			ContentContext context = new ContentContext(this);
 			BlockObject position = flow == null ? null : flow.CreatePosition(context, null);
 			bool first = true;
+			int requiredPage = 0;
 			while(true)
 			{
-				if(!cursor.MoveNext(first, false, false, pageNumber % 2 == 1))
+				// A break to an odd or even page that lands on the other kind leaves a blank
+				// page between.
+				bool blank = requiredPage == 3 && pageNumber % 2 == 1 || requiredPage == 4 && pageNumber % 2 == 0;
+				if(!cursor.MoveNext(first, false, blank, pageNumber % 2 == 1))
 				{
 					Warn("The page-sequence-master has no page master for page " + pageNumber + ".", sequence);
 					return;
@@ -137,7 +174,15 @@ namespace App.Xml.Formatting.PageLayout
 				pages.Add(page.Page);
 				// The page's layout origin is its top-left corner.
 				DoublePoint origin = new DoublePoint(0, outer.Height);
-				bool done = flow == null || FormatRegion(flow, position, pageLayout, page, origin);
+				bool done = true;
+				if(blank)
+					done = false;
+				else if(flow != null)
+				{
+					ContentContext body = FormatRegion(flow, position, pageLayout, page, origin);
+					done = body == null;
+					requiredPage = body == null ? 0 : body.RequiredPage;
+				}
 				foreach(FoElement content in statics)
 					FormatRegion(content, content.CreatePosition(context, null), pageLayout, page, origin);
 				page.FinishPage(state);
@@ -149,10 +194,11 @@ namespace App.Xml.Formatting.PageLayout
 		}
 
 		/// <summary>
-		/// Lays the content out from position in the region its flow-name names and paints it;
-		/// true when it is laid out to its end (or has no region, which is reported).
+		/// Lays the content out from position in the region its flow-name names and paints it.
+		/// Null when it is laid out to its end (or has no region, which is reported); else the
+		/// context it stopped in.
 		/// </summary>
-		private bool FormatRegion(FoElement content, BlockObject position, PageLayout2 pageLayout, PageBase page, DoublePoint origin)
+		private ContentContext FormatRegion(FoElement content, BlockObject position, PageLayout2 pageLayout, PageBase page, DoublePoint origin)
 		{
 			MasterReference flowName = content[FoNames.FlowName] as MasterReference;
 			PageRegion region = pageLayout.GetRegion(flowName.Key);
@@ -160,8 +206,15 @@ namespace App.Xml.Formatting.PageLayout
 			if(region == null || builder == null)
 			{
 				Warn("No region is named " + flowName + "; its content is left out.", content);
-				return true;
+				return null;
 			}
+			FoElement source = region.SourceElement;
+			if(source[FoNames.WritingMode].Type != 1)
+				Warn("Writing mode " + source[FoNames.WritingMode] + " is not honoured; regions are laid out lr-tb.", source);
+			if(source[FoNames.ReferenceOrientation].Apply(null, 0).Measure() != 0)
+				Warn("Reference-orientation is not honoured; regions are laid out upright.", source);
+			if(source[FoNames.ColumnCount].Apply(null, 0).Measure() > 1)
+				Warn("Column-count is not honoured; the region is laid out in one column.", source);
 			FormattingContext area = region.RegionArea;
 			ContentContext context = new ContentContext(this);
 			context.Width = area.InlineProgressionDimension;
@@ -169,7 +222,7 @@ namespace App.Xml.Formatting.PageLayout
 			FlowNode node = builder.Assemble(content, null, context);
 			FormatResult result = node.Format(context, position);
 			node.Process(new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top));
-			return result.Status == FormatStatus.Complete;
+			return result.Status == FormatStatus.Complete ? null : context;
 		}
 
 		public DocumentModel Document
