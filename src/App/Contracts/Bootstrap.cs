@@ -15,11 +15,8 @@ namespace App.Contracts
 			if (initialized)
 				return;
 			initialized = true;
-			// The loaders nFFFF.Invoke("d"), ("i") and ("k") register, until nFFFF itself is in
-			// the build.
-			App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Contracts.Word2003XmlFormat());
-			App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Contracts.WordXmlFormat());
-			App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Contracts.WordPackageFormat());
+			foreach (string letter in new string[] { "d", "i", "k" })
+				nFFFF.Invoke(letter);
 		}
 	}
 }

@@ -15,14 +15,8 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
-            // The loaders of nFFFF's letters, until nFFFF itself is in the build.
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Rendering.RenderingFormatHandler());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Rendering.MathMlHandler());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Drawing.Document.Vml.VmlFormatHandler());
-            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Markup.MarkupFormatHandler());
+            foreach (string letter in new string[] { "b", "c", "e", "f", "g", "h", "l" })
+                nFFFF.Invoke(letter);
         }
     }
 }
