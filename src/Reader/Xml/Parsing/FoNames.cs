@@ -61,8 +61,8 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Leader = Element("leader", true, false, ElementKind.Container);
 		public static readonly QualifiedName ExternalGraphic = Element("external-graphic", true, false, ElementKind.Image);
 		public static readonly QualifiedName InstreamForeignObject = Element("instream-foreign-object", true, false, ElementKind.Image);
-		public static readonly QualifiedName IndexRangeBegin = Element("index-range-begin", new FoElementBuilder(Elements["index-range-begin"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
-		public static readonly QualifiedName IndexRangeEnd = Element("index-range-end", new FoElementBuilder(Elements["index-range-end"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexRangeBegin = Element("index-range-begin", new FoElementBuilder(Elements["index-range-begin"], true, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexRangeEnd = Element("index-range-end", new FoElementBuilder(Elements["index-range-end"], true, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
 		public static readonly QualifiedName IndexPageCitationList = Element("index-page-citation-list", new FoElementBuilder(Elements["index-page-citation-list"], true, false, ElementKind.Container, global::Xml.Formatting.Index.SequenceArea.Create, null));
 		public static readonly QualifiedName IndexKeyReference = Elements["index-key-reference"];
 

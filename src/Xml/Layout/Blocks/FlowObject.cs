@@ -32,6 +32,7 @@ namespace Xml.Layout.Blocks
 		private BlockLayout properties;
 		private ArrayList children = new ArrayList();
 		private ArrayList offsets = new ArrayList();
+		private ArrayList markers = new ArrayList();
 		private LayoutBox layoutBox = LayoutBox.CreateEmpty();
 		private RegionSet edges;
 		private double[] padding = new double[4];
@@ -279,6 +280,7 @@ namespace Xml.Layout.Blocks
 			ArrayList nodes = new ArrayList();
 			CharacterBuffer characters = new CharacterBuffer(state.Resources, Direction);
 			bool space = true;
+			markers.Clear();
 			for(int i = first; i < last; i++)
 				AddCharacters((FoElement)element.Contents[i], characters, nodes, ref space, state);
 			// An end that lets the last word be measured against the line.
@@ -349,10 +351,30 @@ namespace Xml.Layout.Blocks
 					children.Add(text);
 					offsets.Add(y + (height - ascent - descent) / 2 + ascent - BaselineShift(text.SourceElement, state));
 				}
+				PlaceMarkers(line, lineStart.Index, node < nodes.Count ? position.Index : characters.Count, y);
 				y += height;
 				placed = true;
 			}
+			if(nodes.Count == 0)
+				PlaceMarkers(line, 0, characters.Count, y);
 			return null;
+		}
+
+		/// <summary>
+		/// Sets the index-range markers that stand between the characters from start to end in
+		/// the line at y.
+		/// </summary>
+		private void PlaceMarkers(ContentContext line, int start, int end, double y)
+		{
+			foreach(FoElement marker in markers)
+			{
+				if(marker.StartIndex < start || marker.StartIndex >= end)
+					continue;
+				FlowNode node = ((IElementParser)marker.Name.Handler).Assemble(marker, this, line);
+				node.Format(line, marker.CreatePosition(line, null));
+				children.Add(node);
+				offsets.Add(y);
+			}
 		}
 
 		/// <summary>
@@ -460,6 +482,13 @@ namespace Xml.Layout.Blocks
 				text = ((TextElement)child).Text;
 			else if(child.Name == FoNames.PageNumber)
 				text = state.PageNumber.ToString();
+			else if(child.Name == FoNames.IndexRangeBegin || child.Name == FoNames.IndexRangeEnd)
+			{
+				// A marker stands before the character that follows it.
+				child.StartIndex = characters.Count;
+				markers.Add(child);
+				return;
+			}
 			else if(child.Name == FoNames.IndexKeyReference)
 			{
 				// The pages of the key's index ranges noted so far.
