@@ -133,15 +133,15 @@ namespace App.Contracts
 			}
 			catch (XsltCompileException xsltException)
 			{
-				recorder.Errors.Add(new Error("XSL transformation failed: incorrect XSL or XML file", "Dalronia.WordML", xsltException));
+				recorder.Errors.Add(new Error("XSL transformation failed: incorrect XSL or XML file", "WordML", xsltException));
 			}
 			catch (XmlException xmlException)
 			{
-				recorder.Errors.Add(new Error("Error while parsing WordML tree", "Dalronia.WordML", xmlException));
+				recorder.Errors.Add(new Error("Error while parsing WordML tree", "WordML", xmlException));
 			}
 			catch (Exception exception)
 			{
-				recorder.Errors.Add(new Error("Internal error. Please, contact Dalronia at 'support@vendor.example' to report the problem", "Dalronia.WordML", exception));
+				recorder.Errors.Add(new Error("Internal error", "WordML", exception));
 			}
 		}
 

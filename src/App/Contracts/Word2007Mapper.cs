@@ -48,7 +48,7 @@ namespace App.Contracts
 			}
 			catch (Exception exception)
 			{
-				recorder.Errors.Add(new Error("Error while parsing WordML tree", "Dalronia.WordML", exception));
+				recorder.Errors.Add(new Error("Error while parsing WordML tree", "WordML", exception));
 				return null;
 			}
 		}

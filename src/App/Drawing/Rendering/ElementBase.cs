@@ -105,7 +105,7 @@ namespace App.Drawing.Rendering
 					SkipElement(reader);
 					return null;
 			}
-			parser.Log.Warnings.Add(new App.Core.Warning("Unknown element (" + reader.LocalName + ")", "Dalronia.MathML", ErrorContext.Create(parser)));
+			parser.Log.Warnings.Add(new App.Core.Warning("Unknown element (" + reader.LocalName + ")", "MathML", ErrorContext.Create(parser)));
 			SkipElement(reader);
 			return null;
 		}
