@@ -12,10 +12,21 @@ namespace App.Drawing.Document
 		{
 		}
 
+		/// <summary>
+		/// The bookmarks of the root placement, then those of every placed document.
+		/// </summary>
 		public virtual OutlineTree GetOutline(DocumentModel document)
 		{
-			OutlineTree outline = document.RootPlacement.Layout;
-			return outline == null ? new OutlineTree() : outline;
+			OutlineTree outline = new OutlineTree();
+			ArrayList items = new ArrayList();
+			items.Add(document.RootPlacement);
+			foreach (IDocumentItem item in (ICollection)document.PlacedDocuments)
+				items.Add(item);
+			foreach (IDocumentItem item in items)
+				if (item.Layout != null)
+					foreach (object bookmark in item.Layout.Items)
+						outline.Items.Add(bookmark);
+			return outline;
 		}
 
 		public virtual IList GetEntries(DocumentModel document)

@@ -88,6 +88,15 @@ namespace Drawing.Document.Pdf{
         dest.Add(PdfFactory.CreateNull());
         destinations[(string)entry.Key]=new Destination(dest);
         }
+      OutlineTree outline=options.GetOutline(this);
+      if(outline.Items.Count>0){
+        PdfDictionary outlines=PdfFactory.CreateDictionary();
+        outlines["Type"]=PdfFactory.CreateName("Outlines");
+        PdfReference root=document.Objects.Add(outlines);
+        outlines["Count"]=PdfFactory.CreateInteger(WriteOutline(outline.Items,outlines,root));
+        document.Catalog["Outlines"]=(PdfItem)root;
+        document.Catalog["PageMode"]=PdfFactory.CreateName("UseOutlines");
+        }
       Hashtable fonts=mappings["Font"] as Hashtable;
       if(fonts!=null){
         PdfFontResource writer=new PdfFontResource(this);
@@ -113,13 +122,48 @@ namespace Drawing.Document.Pdf{
       string id=link.Properties["ID"] as string;
       if(id!=null)
         annot["Dest"]=PdfFactory.CreateString(id);
-      else if(link.Properties["URI"]!=null){
-        PdfDictionary action=PdfFactory.CreateDictionary();
-        action["S"]=PdfFactory.CreateName("URI");
-        action["URI"]=PdfFactory.CreateString((string)link.Properties["URI"]);
-        annot["A"]=action;
-        }
+      else if(link.Properties["URI"]!=null)
+        annot["A"]=UriAction((string)link.Properties["URI"]);
       return annot;
+      }
+    private static PdfDictionary UriAction(string uri){
+      PdfDictionary action=PdfFactory.CreateDictionary();
+      action["S"]=PdfFactory.CreateName("URI");
+      action["URI"]=PdfFactory.CreateString(uri);
+      return action;
+      }
+    /// <summary>
+    /// Writes the items as the children of parent, each going to its named destination or
+    /// URI; gives the count of items shown (an item's children show when it is open).
+    /// </summary>
+    private int WriteOutline(IList items,PdfDictionary parent,PdfReference parentReference){
+      PdfDictionary previous=null;
+      PdfReference previousReference=null;
+      int count=0;
+      foreach(OutlineItem item in items){
+        PdfDictionary entry=PdfFactory.CreateDictionary();
+        PdfReference reference=document.Objects.Add(entry);
+        entry["Title"]=PdfFactory.CreateString(item.Title);
+        entry["Parent"]=(PdfItem)parentReference;
+        if(item.Destination!=null)
+          entry["Dest"]=PdfFactory.CreateString(item.Destination);
+        else if(item.Uri!=null)
+          entry["A"]=UriAction(item.Uri);
+        if(previous==null)
+          parent["First"]=(PdfItem)reference;
+        else{
+          previous["Next"]=(PdfItem)reference;
+          entry["Prev"]=(PdfItem)previousReference;
+          }
+        parent["Last"]=(PdfItem)reference;
+        int shown=WriteOutline(item.Items,entry,reference);
+        if(item.Items.Count>0)
+          entry["Count"]=PdfFactory.CreateInteger(item.IsOpen?shown:-item.Items.Count);
+        count+=1+(item.IsOpen?shown:0);
+        previous=entry;
+        previousReference=reference;
+        }
+      return count;
       }
     }
 }

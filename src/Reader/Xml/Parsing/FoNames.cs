@@ -154,6 +154,7 @@ namespace Reader.Xml.Parsing
 			Register(true, false, ElementKind.Container, "bidi-override", "footnote", "multi-toggle", "bookmark-title", "folio-prefix", "folio-suffix", "index-page-number-prefix", "index-page-number-suffix", "index-key-reference", "index-page-citation-list");
 			Register(true, false, ElementKind.Text, "page-number-citation", "page-number-citation-last", "scaling-value-citation", "retrieve-marker", "retrieve-table-marker", "initial-property-set");
 			Register(false, false, ElementKind.Empty, "color-profile", "table-column", "multi-property-set", "change-bar-begin", "change-bar-end", "index-range-begin", "index-range-end", "index-page-citation-list-separator", "index-page-citation-range-separator", "flow-name-specifier");
+			FoObjectNames.Initialize();
 		}
 
 		private static void Register(bool inline, bool block, ElementKind kind, params string[] names)

@@ -100,7 +100,7 @@ namespace Xml.Layout.Blocks
 				value = element.Attributes[alternative];
 			if(value == null)
 				return 0;
-			global::Xml.Parsing.ValueProvider context = new global::Xml.Parsing.ValueProvider();
+			global::Xml.Parsing.ValueProvider context = new FoFunctions(FontSize, double.NaN);
 			context.FontSize = FontSize;
 			double length = value.Apply(context, double.NaN).Measure();
 			if(double.IsNaN(length))

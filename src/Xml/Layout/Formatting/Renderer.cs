@@ -3,6 +3,7 @@ using App.Core;
 using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
+using Reader.Xml.Parsing;
 using Xml.Layout.Blocks;
 
 namespace Xml.Layout.Formatting
@@ -15,6 +16,7 @@ namespace Xml.Layout.Formatting
 	{
 		private ILayoutVisitor next;
 		private BackgroundPainter painter;
+		private DoublePoint regionOrigin;
 
 		public Renderer(PageBase area, FormattingState state)
 		{
@@ -32,8 +34,24 @@ namespace Xml.Layout.Formatting
 			get { return painter.Area; }
 		}
 
+		/// <summary>
+		/// The top-left corner of the region being painted, which absolutely positioned areas are
+		/// placed from.
+		/// </summary>
+		public DoublePoint RegionOrigin
+		{
+			get { return regionOrigin; }
+		}
+
 		public void Enter(FlowNode node, DoublePoint origin)
 		{
+			if(node.Parent == null)
+				regionOrigin = origin;
+			// An element with an id is a link target where its area stands.
+			FoElement element = node.SourceElement;
+			IXmlAttribute id = element == null || element.Attributes == null ? null : element.Attributes[FoNames.Id];
+			if(id != null)
+				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
 			node.ProcessAttributes(painter, origin);
 		}
 

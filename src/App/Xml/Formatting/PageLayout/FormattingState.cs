@@ -103,6 +103,9 @@ namespace App.Xml.Formatting.PageLayout
 				}
 				FormatSequence(child, masters, page);
 			}
+			foreach(FoElement child in root.Contents)
+				if(child.Name == FoNames.BookmarkTree)
+					BookmarkBuilder.Build(child, layout.Items, this);
 		}
 
 		private void FormatSequence(FoElement sequence, PageSequence masters, PageBase page)
