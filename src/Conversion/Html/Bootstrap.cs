@@ -19,6 +19,9 @@ namespace Conversion.Html
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Reader.Xml.Parsing.XmlFormatHandler());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Rendering.RenderingFormatHandler());
             App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Rendering.MathMlHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.ZImageHandler());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new App.Drawing.Document.Loaders.Images.EpsLoader());
+            App.Drawing.Document.Loaders.ImageLoaderRegistry.Instance.AddLoader(new Drawing.Document.Vml.VmlFormatHandler());
         }
     }
 }
