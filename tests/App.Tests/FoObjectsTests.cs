@@ -37,6 +37,40 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void EveryObjectFormats()
+		{
+			string dir = Path.GetTempPath();
+			string png = Path.Combine(dir, "fo-objects.png");
+			using(System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(40, 20))
+			{
+				using(System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
+					g.Clear(System.Drawing.Color.Green);
+				bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
+			}
+			string rows = "";
+			for(int i = 0; i < 8; i++)
+				rows += "<fo:table-row>" + Cell("#ffcccc", "10pt") + Cell("#ccffcc", "10pt") + "</fo:table-row>";
+			string fo = Head + "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>"
+				+ "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\">"
+				+ "<fo:block>Chapter 2<fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
+				+ "<fo:block><fo:page-number-citation ref-id=\"nowhere\"/></fo:block>"
+				+ "<fo:block><fo:leader leader-pattern=\"rule\" leader-length=\"100pt\" rule-thickness=\"2pt\" color=\"blue\"/></fo:block>"
+				+ "<fo:block><fo:basic-link internal-destination=\"ch2\"><fo:external-graphic src=\"url('fo-objects.png')\" content-width=\"80pt\"/></fo:basic-link></fo:block>"
+				+ "<fo:block><fo:basic-link external-destination=\"url('http://example.com/')\"><fo:instream-foreign-object>"
+				+ "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"60\" height=\"30\"><rect width=\"60\" height=\"30\" fill=\"orange\"/></svg>"
+				+ "</fo:instream-foreign-object></fo:basic-link></fo:block>"
+				+ "<fo:block><fo:external-graphic src=\"missing.png\"/></fo:block>"
+				+ "<fo:block>Text<fo:footnote><fo:inline>1</fo:inline><fo:footnote-body><fo:block background-color=\"silver\" padding=\"6pt\"/></fo:footnote-body></fo:footnote></fo:block>"
+				+ "<fo:table><fo:table-header><fo:table-row>" + Cell("gray", "5pt") + Cell("gray", "5pt") + "</fo:table-row></fo:table-header><fo:table-body>" + rows + "</fo:table-body></fo:table>"
+				+ "<fo:block id=\"ch2\" break-before=\"page\" background-color=\"aqua\" padding=\"10pt\"/>"
+				+ "</fo:flow></fo:page-sequence></fo:root>";
+			Recorder recorder = new Recorder();
+			string pdf = Format("fo-every", fo, recorder);
+			foreach(Warning w in recorder.Warnings)
+				System.Console.WriteLine(w.ToString());
+		}
+
+		[Fact]
 		public void TablesListsAndContainersFormatIntoPages()
 		{
 			string rows = "";

@@ -37,6 +37,12 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName AbsolutePosition = Property("absolute-position", new KeywordParser(false, "auto", "auto", 1, "absolute", 2, "fixed", 3));
 		public static readonly QualifiedName Top = Property("top", new LengthParser(false, "auto", "auto", 1));
 		public static readonly QualifiedName Left = Property("left", new LengthParser(false, "auto", "auto", 1));
+		public static readonly QualifiedName LeaderPattern = Property("leader-pattern", new KeywordParser(true, "space", "space", 1, "rule", 2, "dots", 3, "use-content", 4));
+		// The longest the leader may be; alone in its line it is as long as that.
+		public static readonly QualifiedName LeaderLength = Property("leader-length", new LengthParser(true, "100%"));
+		public static readonly QualifiedName LeaderPatternWidth = Property("leader-pattern-width", new LengthParser(true, "use-font-metrics", "use-font-metrics", 1));
+		public static readonly QualifiedName RuleThickness = Property("rule-thickness", new LengthParser(true, "1pt"));
+		public static readonly QualifiedName RuleStyle = Property("rule-style", new KeywordParser(true, "solid", "none", 1, "dotted", 2, "dashed", 3, "solid", 4, "double", 5, "groove", 6, "ridge", 7));
 		public static readonly QualifiedName ReferenceOrientation = Property("reference-orientation", new LengthParser(true, "0"));
 
 		/// <summary>
@@ -48,6 +54,36 @@ namespace Reader.Xml.Parsing
 			Assemble("list-block", FlowObject.Create, null);
 			Assemble("list-item", ListItem.Create, GridPosition.Create);
 			Assemble("block-container", BlockContainer.Create, null);
+			foreach(string name in inlineObjects)
+				Assemble(name, InlineObject(name), null);
+		}
+
+		/// <summary>
+		/// The inline-level elements whose areas this part makes; until lines are laid out, each
+		/// stands in a line of its own in its block.
+		/// </summary>
+		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link", "leader", "page-number-citation", "footnote" };
+
+		public static bool IsInlineObject(QualifiedName name)
+		{
+			return System.Array.IndexOf(inlineObjects, name.Name) >= 0 && name == FoNames.Elements[name.Name];
+		}
+
+		private static FoElementBuilder.FormatHandler InlineObject(string name)
+		{
+			switch(name)
+			{
+				case "basic-link":
+					return LinkArea.Create;
+				case "leader":
+					return LeaderArea.Create;
+				case "page-number-citation":
+					return CitationArea.Create;
+				case "footnote":
+					return FootnoteArea.Create;
+				default:
+					return GraphicArea.Create;
+			}
 		}
 
 		private static void Assemble(string name, FoElementBuilder.FormatHandler assemble, FoElementBuilder.LayoutHandler finish)

@@ -126,7 +126,7 @@ namespace Xml.Layout.Blocks
 		{
 			for(ILayoutVisitor current = visitor; current != null; current = current.Next)
 				current.Enter(this, origin);
-			DoublePoint content = origin + Direction.InlineAxis * contentStart + Direction.BlockAxis * (spaceBefore + contentTop);
+			DoublePoint content = ContentOrigin(origin);
 			for(int i = 0; i < children.Count; i++)
 			{
 				DoublePoint offset = (DoublePoint)offsets[i];
@@ -136,7 +136,15 @@ namespace Xml.Layout.Blocks
 				current.Leave(this, origin);
 		}
 
-		public void ProcessAttributes(BackgroundPainter painter, DoublePoint origin)
+		/// <summary>
+		/// The top-left corner of the content of the area at origin.
+		/// </summary>
+		protected DoublePoint ContentOrigin(DoublePoint origin)
+		{
+			return origin + Direction.InlineAxis * contentStart + Direction.BlockAxis * (spaceBefore + contentTop);
+		}
+
+		public virtual void ProcessAttributes(BackgroundPainter painter, DoublePoint origin)
 		{
 			if(frame != null)
 				frame.ProcessAttributes(painter, origin + Direction.BlockAxis * spaceBefore);

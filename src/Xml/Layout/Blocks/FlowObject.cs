@@ -177,7 +177,7 @@ namespace Xml.Layout.Blocks
 					at.Next(context);
 					continue;
 				}
-				if(child is TextElement || builder == null || builder.IsInline(child))
+				if(child is TextElement || builder == null || builder.IsInline(child) && !FoObjectNames.IsInlineObject(child.Name))
 				{
 					state.Warn("Inline content is not laid out yet; the text of the element is left out.", element);
 					at.Next(context);

@@ -59,10 +59,8 @@ namespace Xml.Layout.Blocks
 		/// </summary>
 		public static string Text(IXmlAttribute value)
 		{
-			if(value is global::Xml.Parsing.Name)
-				return ((global::Xml.Parsing.Name)value).Key.Name;
-			StringProperty text = value as StringProperty;
-			return text == null || text.Value.Length == 0 ? null : text.Value;
+			string text = value is global::Xml.Parsing.Name ? ((global::Xml.Parsing.Name)value).Key.Name : value is StringProperty ? ((StringProperty)value).Value : null;
+			return text == null || text.Length == 0 ? null : text;
 		}
 
 		public static double Length(IXmlAttribute value, double fontSize, double reference, double proportionalUnit)

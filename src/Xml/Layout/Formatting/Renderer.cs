@@ -17,10 +17,12 @@ namespace Xml.Layout.Formatting
 		private ILayoutVisitor next;
 		private BackgroundPainter painter;
 		private DoublePoint regionOrigin;
+		private FormattingState state;
 
 		public Renderer(PageBase area, FormattingState state)
 		{
 			painter = new BackgroundPainter(area, state);
+			this.state = state;
 			// Relative image references resolve against the FO document.
 			painter.SetImageReference(state.Owner);
 		}
@@ -53,7 +55,10 @@ namespace Xml.Layout.Formatting
 			FoElement element = node.SourceElement;
 			IXmlAttribute id = element == null || element.Attributes == null ? null : element.Attributes[FoNames.Id];
 			if(id != null)
+			{
 				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
+				CitationTable.For(state).Register(FoFunctions.Text(id), state.PageNumber);
+			}
 			node.ProcessAttributes(painter, origin);
 		}
 

@@ -106,6 +106,7 @@ namespace App.Xml.Formatting.PageLayout
 			foreach(FoElement child in root.Contents)
 				if(child.Name == FoNames.BookmarkTree)
 					BookmarkBuilder.Build(child, layout.Items, this);
+			CitationTable.For(this).Resolve(this, page);
 		}
 
 		private void FormatSequence(FoElement sequence, PageSequence masters, PageBase page)
@@ -190,8 +191,9 @@ namespace App.Xml.Formatting.PageLayout
 			context.Width = area.InlineProgressionDimension;
 			context.Available = area.BlockProgressionDimension;
 			FlowNode node = builder.Assemble(content, null, context);
-			FormatResult result = node.Format(context, position);
+			FormatResult result = FootnoteLayout.Format(node, context, position);
 			node.Process(new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top));
+			FootnoteLayout.Paint(node, new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top), area.BlockProgressionDimension);
 			return result.Status == FormatStatus.Complete ? null : context;
 		}
 
