@@ -13,12 +13,12 @@ namespace App.Tests
 			+ "<fo:region-body/></fo:simple-page-master></fo:layout-master-set>";
 
 		/// <summary>
-		/// Formats the FO document through the registry's XSL-FO loader into a PDF; gives its path.
+		/// Formats the flow through the registry's XSL-FO loader into a PDF; gives its path.
 		/// </summary>
-		private static string Format(string name, string fo, Recorder recorder)
+		private static string Format(string name, string before, string flow, Recorder recorder)
 		{
 			string path = Path.Combine(Path.GetTempPath(), name + ".fo");
-			File.WriteAllText(path, fo);
+			File.WriteAllText(path, Head + before + "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\">" + flow + "</fo:flow></fo:page-sequence></fo:root>");
 			Conversion.Html.Bootstrap.Initialize();
 			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
 			DocumentPipeline.ReloadFilters();
@@ -36,11 +36,18 @@ namespace App.Tests
 			return "<fo:table-cell border=\"1pt solid black\" background-color=\"" + color + "\" padding=\"" + padding + "\"><fo:block/></fo:table-cell>";
 		}
 
-		[Fact]
-		public void EveryObjectFormats()
+		private static string Warnings(Recorder recorder)
 		{
-			string dir = Path.GetTempPath();
-			string png = Path.Combine(dir, "fo-objects.png");
+			string text = "";
+			foreach(Warning warning in recorder.Warnings)
+				text += warning + "\n";
+			return text;
+		}
+
+		[Fact]
+		public void FoDocumentWithTablesListsGraphicsLinksLeadersFootnotesAndBookmarksFormatsToPdf()
+		{
+			string png = Path.Combine(Path.GetTempPath(), "fo-objects.png");
 			using(System.Drawing.Bitmap bitmap = new System.Drawing.Bitmap(40, 20))
 			{
 				using(System.Drawing.Graphics g = System.Drawing.Graphics.FromImage(bitmap))
@@ -48,55 +55,66 @@ namespace App.Tests
 				bitmap.Save(png, System.Drawing.Imaging.ImageFormat.Png);
 			}
 			string rows = "";
-			for(int i = 0; i < 8; i++)
+			for(int i = 0; i < 12; i++)
 				rows += "<fo:table-row>" + Cell("#ffcccc", "10pt") + Cell("#ccffcc", "10pt") + "</fo:table-row>";
-			string fo = Head + "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>"
-				+ "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\">"
-				+ "<fo:block>Chapter 2<fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
-				+ "<fo:block><fo:page-number-citation ref-id=\"nowhere\"/></fo:block>"
-				+ "<fo:block><fo:leader leader-pattern=\"rule\" leader-length=\"100pt\" rule-thickness=\"2pt\" color=\"blue\"/></fo:block>"
+			Recorder recorder = new Recorder();
+			string pdf = Format("fo-objects", "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>",
+				"<fo:block><fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
+				+ "<fo:list-block provisional-distance-between-starts=\"40pt\"><fo:list-item><fo:list-item-label end-indent=\"label-end()\"><fo:block background-color=\"red\" padding=\"5pt\"/></fo:list-item-label>"
+				+ "<fo:list-item-body start-indent=\"body-start()\"><fo:block background-color=\"blue\" padding=\"10pt\"/></fo:list-item-body></fo:list-item></fo:list-block>"
 				+ "<fo:block><fo:basic-link internal-destination=\"ch2\"><fo:external-graphic src=\"url('fo-objects.png')\" content-width=\"80pt\"/></fo:basic-link></fo:block>"
 				+ "<fo:block><fo:basic-link external-destination=\"url('http://example.com/')\"><fo:instream-foreign-object>"
 				+ "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"60\" height=\"30\"><rect width=\"60\" height=\"30\" fill=\"orange\"/></svg>"
 				+ "</fo:instream-foreign-object></fo:basic-link></fo:block>"
-				+ "<fo:block><fo:external-graphic src=\"missing.png\"/></fo:block>"
-				+ "<fo:block>Text<fo:footnote><fo:inline>1</fo:inline><fo:footnote-body><fo:block background-color=\"silver\" padding=\"6pt\"/></fo:footnote-body></fo:footnote></fo:block>"
-				+ "<fo:table><fo:table-header><fo:table-row>" + Cell("gray", "5pt") + Cell("gray", "5pt") + "</fo:table-row></fo:table-header><fo:table-body>" + rows + "</fo:table-body></fo:table>"
-				+ "<fo:block id=\"ch2\" break-before=\"page\" background-color=\"aqua\" padding=\"10pt\"/>"
-				+ "</fo:flow></fo:page-sequence></fo:root>";
-			Recorder recorder = new Recorder();
-			string pdf = Format("fo-every", fo, recorder);
-			foreach(Warning w in recorder.Warnings)
-				System.Console.WriteLine(w.ToString());
+				+ "<fo:block>1<fo:footnote><fo:inline>1</fo:inline><fo:footnote-body><fo:block background-color=\"silver\" padding=\"6pt\"/></fo:footnote-body></fo:footnote></fo:block>"
+				+ "<fo:table border-collapse=\"separate\"><fo:table-column column-width=\"100pt\"/><fo:table-column column-width=\"proportional-column-width(1)\"/>"
+				+ "<fo:table-header><fo:table-row>" + Cell("gray", "5pt") + Cell("gray", "5pt") + "</fo:table-row></fo:table-header><fo:table-body>" + rows + "</fo:table-body></fo:table>"
+				+ "<fo:block id=\"ch2\" break-before=\"page\" padding=\"10pt\"/>", recorder);
+
+			Assert.Contains("Pages:           3", PdfOutputTests.Run("pdfinfo", pdf));
+			Assert.Matches("image +40 +20 +rgb", PdfOutputTests.Run("pdfimages", "-list " + pdf));
+			string json = PdfOutputTests.Run("qpdf", "--json " + pdf);
+			Assert.Contains("\"/Dest\": \"u:ch2\"", json);
+			Assert.Contains("\"/URI\": \"u:http://example.com/\"", json);
+			Assert.Contains("\"/Title\": \"u:Chapter 2\"", json);
+			Assert.Matches("\"/Dests\": \\{\\s*\"/Names\": \\[\\s*\"u:ch2\"", json);
+			// The citation gives the page of ch2.
+			Assert.Contains("3", PdfOutputTests.Run("pdftotext", "-f 1 -l 1 " + pdf + " -"));
+			string plain = pdf + ".qdf";
+			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
+			string text = File.ReadAllText(plain);
+			// The list's label left of its body at the same top; the PNG 80 by 40, the SVG 60 by
+			// 30; the footnote at the foot of the region; the header's cells side by side, on both
+			// pages the table runs over.
+			Assert.Contains("1 0 0 rg\n20 341.2 34 10 re", text);
+			Assert.Contains("0 0 1 rg\n60 331.2 220 20 re", text);
+			Assert.Contains("80 0 0 40 20 291.2 cm\n/form0 Do", text);
+			Assert.Contains("1 0 0 1 20 261.2 cm\n/form1 Do", text);
+			Assert.Contains("0.7529 0.7529 0.7529 rg\n20 20 260 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n20 249.2 100 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n120 249.2 160 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n20 368 100 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n120 368 160 12 re", text);
 		}
 
 		[Fact]
-		public void TablesListsAndContainersFormatIntoPages()
+		public void CitationOfAnUnknownIdGivesAWarning()
 		{
-			string rows = "";
-			for(int i = 0; i < 6; i++)
-				rows += "<fo:table-row>" + Cell("#ffcccc", "20pt") + Cell("#ccffcc", "10pt") + Cell("#ccccff", "5pt") + "</fo:table-row>";
-			string fo = Head + "<fo:bookmark-tree><fo:bookmark internal-destination=\"t\"><fo:bookmark-title>The  table</fo:bookmark-title>"
-				+ "<fo:bookmark external-destination=\"url('http://example.com/')\"><fo:bookmark-title>Site</fo:bookmark-title></fo:bookmark></fo:bookmark></fo:bookmark-tree>"
-				+ "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\">"
-				+ "<fo:list-block provisional-distance-between-starts=\"40pt\" space-after=\"10pt\"><fo:list-item space-after=\"4pt\">"
-				+ "<fo:list-item-label end-indent=\"label-end()\"><fo:block background-color=\"red\" padding=\"5pt\"/></fo:list-item-label>"
-				+ "<fo:list-item-body start-indent=\"body-start()\"><fo:block background-color=\"blue\" padding=\"10pt\"/></fo:list-item-body></fo:list-item>"
-				+ "<fo:list-item><fo:list-item-label><fo:block background-color=\"red\" padding=\"5pt\"/></fo:list-item-label>"
-				+ "<fo:list-item-body><fo:block background-color=\"blue\" padding=\"10pt\"/></fo:list-item-body></fo:list-item></fo:list-block>"
-				+ "<fo:table id=\"t\" border=\"2pt solid green\" border-collapse=\"separate\" border-separation=\"3pt\"><fo:table-column column-width=\"60pt\"/>"
-				+ "<fo:table-column column-width=\"proportional-column-width(1)\"/><fo:table-column column-width=\"proportional-column-width(2)\"/>"
-				+ "<fo:table-header><fo:table-row>" + Cell("gray", "8pt") + Cell("gray", "8pt") + Cell("gray", "8pt") + "</fo:table-row></fo:table-header>"
-				+ "<fo:table-body>" + rows + "<fo:table-row><fo:table-cell number-columns-spanned=\"2\" number-rows-spanned=\"2\" border=\"1pt solid black\" background-color=\"yellow\" padding=\"30pt\"><fo:block/></fo:table-cell>"
-				+ Cell("orange", "5pt") + "</fo:table-row><fo:table-row>" + Cell("orange", "5pt") + "</fo:table-row></fo:table-body></fo:table>"
-				+ "<fo:block-container absolute-position=\"absolute\" top=\"300pt\" left=\"200pt\" width=\"40pt\" height=\"40pt\" background-color=\"purple\"><fo:block/></fo:block-container>"
-				+ "</fo:flow></fo:page-sequence></fo:root>";
 			Recorder recorder = new Recorder();
-			string pdf = Format("fo-objects", fo, recorder);
-			string info = PdfOutputTests.Run("pdfinfo", pdf);
-			foreach(Warning w in recorder.Warnings)
-				System.Console.WriteLine(w.ToString());
-			Assert.Contains("Pages:           2", info);
+			Format("fo-citation", "", "<fo:block><fo:page-number-citation ref-id=\"nowhere\"/></fo:block>", recorder);
+			Assert.Contains("The page-number-citation names the id nowhere, which no element has; no number is given.", Warnings(recorder));
+		}
+
+		[Fact]
+		public void MissingImageGivesThePlaceholderAndAWarning()
+		{
+			Recorder recorder = new Recorder();
+			string pdf = Format("fo-missing", "", "<fo:block><fo:external-graphic src=\"missing.png\"/></fo:block>", recorder);
+			Assert.Contains("cannot be loaded; a placeholder stands in its place. <fo:external-graphic>", Warnings(recorder));
+			string plain = pdf + ".qdf";
+			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
+			// The placeholder's frame, 100 points square at the top of the region.
+			Assert.Contains("20 280 100 100 re", File.ReadAllText(plain));
 		}
 	}
 }

@@ -11,13 +11,14 @@ namespace Xml.Layout.Blocks
 	/// <summary>
 	/// The page numbers of a document's ids, as their areas are painted, and the
 	/// page-number-citations waiting for them: each is drawn once the whole document is laid
-	/// out, so a citation of a later page finds its number too; a citation of an id no area
-	/// has gives a warning.
+	/// out, so a citation of a later page finds its number too; a citation of or a link to an
+	/// id no area has gives a warning.
 	/// </summary>
 	internal class CitationTable
 	{
 		private Hashtable pages = new Hashtable();
 		private ArrayList citations = new ArrayList();
+		private Hashtable links = new Hashtable();
 
 		private class Citation
 		{
@@ -44,6 +45,20 @@ namespace Xml.Layout.Blocks
 		{
 			if(!pages.ContainsKey(id))
 				pages[id] = page;
+		}
+
+		public bool Has(string id)
+		{
+			return pages.ContainsKey(id);
+		}
+
+		/// <summary>
+		/// A link to the id, which should be there once the document is laid out.
+		/// </summary>
+		public void Link(string id, FoElement element)
+		{
+			if(!links.ContainsKey(id))
+				links[id] = element;
 		}
 
 		public void Cite(CitationArea area, object page, DoublePoint origin)
@@ -73,6 +88,10 @@ namespace Xml.Layout.Blocks
 				output.FinishPage(citation.Page);
 			}
 			citations.Clear();
+			foreach(DictionaryEntry link in links)
+				if(!pages.ContainsKey(link.Key))
+					state.Warn("The basic-link leads to the id " + link.Key + ", which no element has.", (FoElement)link.Value);
+			links.Clear();
 		}
 	}
 }

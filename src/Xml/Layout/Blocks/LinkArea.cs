@@ -45,7 +45,11 @@ namespace Xml.Layout.Blocks
 			if(id == null && uri == null)
 				state.Warn("A basic-link without a destination leads nowhere.", element);
 			else if(page != null && page.Output != null)
+			{
+				if(id != null)
+					CitationTable.For(state).Link(id, element);
 				page.Output.Pages.Add(id != null ? page.CreateIdElement(Box.GetBounds(origin), id) : page.CreateUriElement(Box.GetBounds(origin), uri));
+			}
 		}
 	}
 }

@@ -57,6 +57,17 @@ namespace Xml.Layout.Blocks
 			GridPosition at = (GridPosition)position;
 			bool fresh = at.IsFresh;
 			Open(context, fresh);
+			double given = FoFunctions.Length(element, FoObjectNames.Width, contentWidth);
+			if(!double.IsNaN(given) && given < contentWidth)
+			{
+				// A table of a given width has its borders around that width.
+				ContentContext narrow = new ContentContext(state);
+				narrow.Width = context.Width - contentWidth + given;
+				narrow.Available = context.Available;
+				narrow.HasContent = context.HasContent;
+				context = narrow;
+				Open(context, fresh);
+			}
 			collapse = element[FoObjectNames.BorderCollapse].Type != 3;
 			separation = collapse ? 0 : FoFunctions.Length(element, FoObjectNames.BorderSeparation, double.NaN);
 			if(double.IsNaN(separation))
@@ -221,11 +232,7 @@ namespace Xml.Layout.Blocks
 				}
 			}
 			count = Math.Max(count, specified.Count);
-			double width = contentWidth;
-			double given = FoFunctions.Length(element, FoObjectNames.Width, contentWidth);
-			if(!double.IsNaN(given) && given < width)
-				width = given;
-			double available = width - separation * (count + 1);
+			double available = contentWidth - separation * (count + 1);
 			columns = new double[count];
 			double[] shares = new double[count];
 			double fixedWidth = 0;
@@ -288,6 +295,8 @@ namespace Xml.Layout.Blocks
 					continue;
 				}
 				double[] borders = Borders(cell.Element);
+				if(cell.Element[FoObjectNames.DisplayAlign].Type > 2)
+					state.Warn("A cell's content stands at its top; display-align is not honoured.", cell.Element);
 				ContentContext cellContext = new ContentContext(state);
 				cellContext.Width = columnStarts[lastColumn] - separation - columnStarts[cell.Column] + (borders[LeftSide] + borders[RightSide]) / 2;
 				cellContext.Available = room - (borders[Top] + borders[Bottom]) / 2;

@@ -31,6 +31,8 @@ namespace App.Xml.Formatting.PageLayout
 				item.Uri = FoFunctions.Text(bookmark.Attributes == null ? null : bookmark.Attributes[FoObjectNames.ExternalDestination]);
 				if(item.Destination == null && item.Uri == null)
 					state.Warn("A bookmark without a destination leads nowhere.", bookmark);
+				else if(item.Destination != null && !CitationTable.For(state).Has(item.Destination))
+					state.Warn("The bookmark leads to the id " + item.Destination + ", which no element has.", bookmark);
 				item.IsOpen = bookmark[FoObjectNames.StartingState].Type != 2;
 				Build(bookmark, item.Items, state);
 				items.Add(item);
