@@ -30,9 +30,9 @@ namespace Xml.Layout.Blocks
 			return new CitationArea(parent, element, context.State);
 		}
 
-		public string ReferenceId
+		public QualifiedName ReferenceId
 		{
-			get { return FoFunctions.Text(element[FoNames.RefId]); }
+			get { return FoFunctions.Text(element[FoNames.RefId]) == null ? null : ((MasterReference)element[FoNames.RefId]).Key; }
 		}
 
 		public override FormatResult Format(ContentContext context, BlockObject position)

@@ -4,19 +4,19 @@ using App.Core;
 using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
+using Core.Xml;
 using Reader.Xml.Parsing;
 
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// The page numbers of a document's ids, as their areas are painted, and the
-	/// page-number-citations waiting for them: each is drawn once the whole document is laid
+	/// The page-number-citations of a document waiting for the pages of their ids
+	/// (FormattingState.Ids): each is drawn once the whole document is laid
 	/// out, so a citation of a later page finds its number too; a citation of or a link to an
 	/// id no area has gives a warning.
 	/// </summary>
 	internal class CitationTable
 	{
-		private Hashtable pages = new Hashtable();
 		private ArrayList citations = new ArrayList();
 		private Hashtable links = new Hashtable();
 
@@ -38,24 +38,11 @@ namespace Xml.Layout.Blocks
 			return table;
 		}
 
-		/// <summary>
-		/// The page the id's first area stands on.
-		/// </summary>
-		public void Register(string id, int page)
-		{
-			if(!pages.ContainsKey(id))
-				pages[id] = page;
-		}
-
-		public bool Has(string id)
-		{
-			return pages.ContainsKey(id);
-		}
 
 		/// <summary>
 		/// A link to the id, which should be there once the document is laid out.
 		/// </summary>
-		public void Link(string id, FoElement element)
+		public void Link(QualifiedName id, FoElement element)
 		{
 			if(!links.ContainsKey(id))
 				links[id] = element;
@@ -77,20 +64,20 @@ namespace Xml.Layout.Blocks
 		{
 			foreach(Citation citation in citations)
 			{
-				string id = citation.Area.ReferenceId;
-				if(id == null || !pages.ContainsKey(id))
+				QualifiedName id = citation.Area.ReferenceId;
+				if(id == null || !state.Ids.ContainsKey(id))
 				{
-					state.Warn("The page-number-citation names the id " + id + ", which no element has; no number is given.", citation.Area.SourceElement);
+					state.Warn("The page-number-citation names the id " + (id == null ? "" : id.Name) + ", which no element has; no number is given.", citation.Area.SourceElement);
 					continue;
 				}
 				output.ResumePage(citation.Page);
-				citation.Area.Draw(output.ContentElement, citation.Origin, ((int)pages[id]).ToString());
+				citation.Area.Draw(output.ContentElement, citation.Origin, ((int)state.Ids[id]).ToString());
 				output.FinishPage(citation.Page);
 			}
 			citations.Clear();
 			foreach(DictionaryEntry link in links)
-				if(!pages.ContainsKey(link.Key))
-					state.Warn("The basic-link leads to the id " + link.Key + ", which no element has.", (FoElement)link.Value);
+				if(!state.Ids.ContainsKey(link.Key))
+					state.Warn("The basic-link leads to the id " + ((QualifiedName)link.Key).Name + ", which no element has.", (FoElement)link.Value);
 			links.Clear();
 		}
 	}

@@ -47,7 +47,7 @@ namespace Xml.Layout.Blocks
 			else if(page != null && page.Output != null)
 			{
 				if(id != null)
-					CitationTable.For(state).Link(id, element);
+					CitationTable.For(state).Link(((MasterReference)element[FoObjectNames.InternalDestination]).Key, element);
 				page.Output.Pages.Add(id != null ? page.CreateIdElement(Box.GetBounds(origin), id) : page.CreateUriElement(Box.GetBounds(origin), uri));
 			}
 		}

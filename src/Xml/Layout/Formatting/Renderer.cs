@@ -57,7 +57,7 @@ namespace Xml.Layout.Formatting
 			if(id != null)
 			{
 				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
-				CitationTable.For(state).Register(FoFunctions.Text(id), state.PageNumber);
+				FlowHelper.Flow(node, new ContentContext(state), false);
 			}
 			node.ProcessAttributes(painter, origin);
 		}

@@ -31,7 +31,7 @@ namespace App.Xml.Formatting.PageLayout
 				item.Uri = FoFunctions.Text(bookmark.Attributes == null ? null : bookmark.Attributes[FoObjectNames.ExternalDestination]);
 				if(item.Destination == null && item.Uri == null)
 					state.Warn("A bookmark without a destination leads nowhere.", bookmark);
-				else if(item.Destination != null && !CitationTable.For(state).Has(item.Destination))
+				else if(item.Destination != null && !state.Ids.ContainsKey(((MasterReference)bookmark[FoObjectNames.InternalDestination]).Key))
 					state.Warn("The bookmark leads to the id " + item.Destination + ", which no element has.", bookmark);
 				item.IsOpen = bookmark[FoObjectNames.StartingState].Type != 2;
 				Build(bookmark, item.Items, state);
