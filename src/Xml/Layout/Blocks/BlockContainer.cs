@@ -10,11 +10,11 @@ using Xml.Layout.Formatting;
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// An fo:block-container that is positioned or turned: its blocks, laid out as a block of
-	/// the container's width, either taken out of the flow and placed at top and left from the
-	/// region (absolute) or the page (fixed), or turned by its reference-orientation (a multiple
-	/// of 90 degrees, counterclockwise) in the flow. A container that is neither is a plain
-	/// block area.
+	/// An fo:block-container that is positioned, turned or sized: its blocks, laid out as a
+	/// block of the container's width and height, either taken out of the flow and placed at
+	/// top and left from the region (absolute) or the page (fixed), or in the flow, turned by
+	/// its reference-orientation (a multiple of 90 degrees, counterclockwise). A container that
+	/// is none of these is a plain block area.
 	/// </summary>
 	internal class BlockContainer : AreaNode
 	{
@@ -39,11 +39,13 @@ namespace Xml.Layout.Blocks
 		public static FlowNode Create(FoElement element, FlowNode parent, ContentContext context)
 		{
 			int placement = element[FoObjectNames.AbsolutePosition].Type;
-			double angle = FoFunctions.Length(element, FoObjectNames.ReferenceOrientation, double.NaN);
-			int orientation = double.IsNaN(angle) ? 0 : (((int)angle / 90) % 4 + 4) % 4;
+			// The container turns by its own value; the one its parent hands on is the parent's turn.
+			double angle = FoFunctions.Length(element.Attributes == null ? null : element.Attributes[FoObjectNames.ReferenceOrientation], 12, double.NaN, double.NaN);
+			int orientation = double.IsNaN(angle) || angle % 90 != 0 ? 0 : (((int)angle / 90) % 4 + 4) % 4;
 			if(!double.IsNaN(angle) && angle % 90 != 0)
 				context.State.Warn("The reference-orientation " + angle + " is not a multiple of 90; the container is not turned.", element);
-			if(placement <= 1 && orientation == 0)
+			// width and height are keywords (auto) unless given.
+			if(placement <= 1 && orientation == 0 && element[FoObjectNames.Width].Type > 0 && element[FoObjectNames.Height].Type > 0)
 				return new FlowObject(parent, element, context.State);
 			return new BlockContainer(parent, element, context.State, placement, orientation);
 		}

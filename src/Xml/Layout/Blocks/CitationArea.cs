@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using App.Core;
 using App.Drawing.Charting;
 using App.Drawing.Document;
@@ -53,38 +52,13 @@ namespace Xml.Layout.Blocks
 		/// </summary>
 		public void Draw(DrawingContext canvas, DoublePoint origin, string text)
 		{
-			IFontFace face = Font(text[0]);
+			IFontFace face = element.Style;
 			if(canvas == null || face == null)
 				return;
 			ColorValue color = element[FoNames.Color] as ColorValue;
 			canvas.SaveState().SetFillColor(color == null ? new RgbColor(0, 0, 0) : new RgbColor(color.R, color.G, color.B, color.A));
 			canvas.SetFont(face, FontSize).MoveTo(origin.X, origin.Y - FontSize * 0.9).ShowText(text);
 			canvas.RestoreState();
-		}
-
-		/// <summary>
-		/// The first of the element's font families the document's fonts have, in its weight and
-		/// style.
-		/// </summary>
-		private IFontFace Font(char sample)
-		{
-			ArrayList families = new ArrayList();
-			FontFamilyValue names = element[FoNames.FontFamily] as FontFamilyValue;
-			if(names != null)
-				foreach(object name in names.Items)
-				{
-					FontFamily family = FontFamily.Create(name.ToString());
-					if(family != null)
-						families.Add(family);
-				}
-			if(families.Count == 0)
-				families.Add(FontFamily.Create("serif"));
-			IXmlAttribute weight = element[FoNames.FontWeight];
-			double number = weight is NumericAttribute ? ((NumericAttribute)weight).Value : weight.Type == 2 ? 700 : 400;
-			FontStyle style = element[FoNames.FontStyle].Type >= 2 ? FontStyle.Italic : FontStyle.Normal;
-			IFontDescriptor request = new FontInstance((FontFamily[])families.ToArray(typeof(FontFamily)), style, (ushort)number, (float)FontSize);
-			bool found = false;
-			return state.Document.Resources.ResolveElement(request, sample, false, ref found);
 		}
 	}
 }
