@@ -16,8 +16,9 @@ namespace Xml.Layout.Blocks
 	/// SVG, MathML or VML it holds, loaded through the document's images (ImageLoaderRegistry),
 	/// drawn at its content size in a viewport of its width and height. The content size is
 	/// content-width and content-height (lengths, percentages of the image's own size, or
-	/// scale-to-fit the viewport), one of them alone scaling the other with it unless scaling is
-	/// non-uniform; the image's own size where neither is given. An image that cannot be loaded
+	/// scale-to-fit the viewport), one of them alone scaling the other with it and both keeping
+	/// the image's proportions within them unless scaling is non-uniform; the image's own size
+	/// where neither is given. An image that cannot be loaded
 	/// leaves the registry's placeholder and a warning.
 	/// </summary>
 	internal class GraphicArea : AreaNode
@@ -179,6 +180,13 @@ namespace Xml.Layout.Blocks
 			contentWidthValue = ContentSize(FoObjectNames.ContentWidth, ownWidth, viewportWidth, contentWidth);
 			contentHeightValue = ContentSize(FoObjectNames.ContentHeight, ownHeight, viewportHeight, double.NaN);
 			bool uniform = element[FoObjectNames.Scaling].Type != 2;
+			if(uniform && !double.IsNaN(contentWidthValue) && !double.IsNaN(contentHeightValue) && ownWidth > 0 && ownHeight > 0)
+			{
+				// Both given: the image keeps its proportions inside them.
+				double scale = Math.Min(contentWidthValue / ownWidth, contentHeightValue / ownHeight);
+				contentWidthValue = ownWidth * scale;
+				contentHeightValue = ownHeight * scale;
+			}
 			if(double.IsNaN(contentWidthValue))
 				contentWidthValue = uniform && !double.IsNaN(contentHeightValue) && ownHeight > 0 ? ownWidth * contentHeightValue / ownHeight : ownWidth;
 			if(double.IsNaN(contentHeightValue))
