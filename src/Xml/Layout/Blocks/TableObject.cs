@@ -12,7 +12,8 @@ namespace Xml.Layout.Blocks
 	/// without a width takes one share). The cells stand in a grid of rows, each a block area of
 	/// its columns and rows (spans), drawn as high as its rows; the borders stand apart by
 	/// border-separation, or collapse onto the grid lines, each cell reaching half its border
-	/// over them. The header opens and the footer closes the table on every page it runs
+	/// over them; the backgrounds of the header, footer, bodies and rows lie under the cells
+	/// they hold. The header opens and the footer closes the table on every page it runs
 	/// over; rows go to the next page whole (with the rows their cells span) unless a row does
 	/// not fit on an empty page, where its cells go on on the next one.
 	/// </summary>
@@ -46,6 +47,8 @@ namespace Xml.Layout.Blocks
 		private class Cell
 		{
 			public FoElement Element;
+			public FoElement RowElement;
+			public FoElement Group;
 			public int Column;
 			public int Row;
 			public int Columns;
@@ -167,6 +170,8 @@ namespace Xml.Layout.Blocks
 						continue;
 					Cell cell = new Cell();
 					cell.Element = item;
+					cell.RowElement = child;
+					cell.Group = part;
 					cell.Row = row;
 					cell.Columns = Math.Max(1, Count(item, FoObjectNames.NumberColumnsSpanned));
 					cell.Rows = Math.Max(1, Count(item, FoObjectNames.NumberRowsSpanned));
@@ -222,6 +227,8 @@ namespace Xml.Layout.Blocks
 			{
 				if(child.Name.Name != "table-column")
 					continue;
+				if(child.Attributes != null && child.Attributes[FoNames.BackgroundColor] != null)
+					state.Warn("The background of a table-column is not drawn.", child);
 				int number = Count(child, FoObjectNames.ColumnNumber);
 				int index = number > 0 ? number - 1 : specified.Count;
 				for(int i = 0; i < Math.Max(1, Count(child, FoObjectNames.NumberColumnsRepeated)); i++)
@@ -331,19 +338,65 @@ namespace Xml.Layout.Blocks
 			}
 			if(place)
 			{
+				PlaceBands(laidOut, first, rowHeights, y);
 				for(int i = 0; i < laidOut.Count; i++)
 				{
 					Cell cell = (Cell)laidOut[i];
 					FlowNode node = (FlowNode)nodes[i];
 					double[] borders = Borders(cell.Element);
 					int last = Math.Min(cell.Row + cell.Rows, end) - first - 1;
-					double top = y + RowsHeight(rowHeights, 0, cell.Row - first - 1);
+					double top = y + RowTop(rowHeights, cell.Row - first);
 					// The cell's area is drawn as high as its rows.
 					node.Box.After = RowsHeight(rowHeights, cell.Row - first, last) + (borders[Top] + borders[Bottom]) / 2 - node.Box.Before;
 					Add(node, columnStarts[cell.Column] - borders[LeftSide] / 2, top - borders[Top] / 2);
 				}
 			}
 			return y + RowsHeight(rowHeights, 0, rowHeights.Count - 1);
+		}
+
+		/// <summary>
+		/// The top of the row below the first row laid out.
+		/// </summary>
+		private double RowTop(ArrayList rowHeights, int row)
+		{
+			return row == 0 ? 0 : RowsHeight(rowHeights, 0, row - 1) + separation;
+		}
+
+		/// <summary>
+		/// The backgrounds (and borders) of the table-header, -footer or -body and of the rows
+		/// the cells stand in, across the columns, under the cells: each a frame of its element
+		/// as high as its rows here.
+		/// </summary>
+		private void PlaceBands(ArrayList cells, int first, ArrayList rowHeights, double y)
+		{
+			ArrayList parts = new ArrayList();
+			Hashtable rows = new Hashtable();
+			foreach(Cell cell in cells)
+			{
+				foreach(FoElement part in new FoElement[] { cell.Group, cell.RowElement })
+				{
+					int[] range = rows[part] as int[];
+					if(range == null)
+					{
+						rows[part] = new int[] { cell.Row - first, cell.Row - first };
+						parts.Add(part);
+					}
+					else
+						range[1] = Math.Max(range[1], cell.Row - first);
+				}
+			}
+			foreach(FoElement part in parts)
+			{
+				if(part.Attributes == null || part.Attributes[FoNames.BackgroundColor] == null && part.Attributes[FoNames.BackgroundImage] == null)
+					continue;
+				int[] range = (int[])rows[part];
+				FlowObject frame = new FlowObject(this, part, state);
+				frame.Box.Start = 0;
+				frame.Box.End = columnStarts[columns.Length] - separation - columnStarts[0];
+				frame.Box.Before = 0;
+				frame.Box.After = RowsHeight(rowHeights, range[0], range[1]);
+				Add(frame, columnStarts[0], y + RowTop(rowHeights, range[0]));
+			}
 		}
 
 		/// <summary>
