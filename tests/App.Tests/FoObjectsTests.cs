@@ -1,4 +1,5 @@
 using System.IO;
+using System.Text.RegularExpressions;
 using App.Core;
 using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
@@ -59,7 +60,8 @@ namespace App.Tests
 				rows += "<fo:table-row>" + Cell("#ffcccc", "10pt") + Cell("#ccffcc", "10pt") + "</fo:table-row>";
 			Recorder recorder = new Recorder();
 			string pdf = Format("fo-objects", "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>",
-				"<fo:block><fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
+				"<fo:block text-align-last=\"justify\">Chapter 2 <fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
+				+ "<fo:block>See <fo:basic-link internal-destination=\"ch2\">chapter 2</fo:basic-link>.</fo:block>"
 				+ "<fo:list-block provisional-distance-between-starts=\"40pt\"><fo:list-item><fo:list-item-label end-indent=\"label-end()\"><fo:block background-color=\"red\" padding=\"5pt\"/></fo:list-item-label>"
 				+ "<fo:list-item-body start-indent=\"body-start()\"><fo:block background-color=\"blue\" padding=\"10pt\"/></fo:list-item-body></fo:list-item></fo:list-block>"
 				+ "<fo:block><fo:basic-link internal-destination=\"ch2\"><fo:external-graphic src=\"url('fo-objects.png')\" content-width=\"80pt\"/></fo:basic-link></fo:block>"
@@ -74,12 +76,13 @@ namespace App.Tests
 			Assert.Contains("Pages:           3", PdfOutputTests.Run("pdfinfo", pdf));
 			Assert.Matches("image +40 +20 +rgb", PdfOutputTests.Run("pdfimages", "-list " + pdf));
 			string json = PdfOutputTests.Run("qpdf", "--json " + pdf);
-			Assert.Contains("\"/Dest\": \"u:ch2\"", json);
+			// The links of the text and of the PNG, and the bookmark.
+			Assert.Equal(3, Regex.Matches(json, "\"/Dest\": \"u:ch2\"").Count);
 			Assert.Contains("\"/URI\": \"u:http://example.com/\"", json);
 			Assert.Contains("\"/Title\": \"u:Chapter 2\"", json);
 			Assert.Matches("\"/Dests\": \\{\\s*\"/Names\": \\[\\s*\"u:ch2\"", json);
-			// The citation gives the page of ch2.
-			Assert.Contains("3", PdfOutputTests.Run("pdftotext", "-f 1 -l 1 " + pdf + " -"));
+			// The citation gives the page of ch2 at the end of the line its leader fills.
+			Assert.Matches("Chapter 2 +3\n", PdfOutputTests.Run("pdftotext", "-layout -f 1 -l 1 " + pdf + " -"));
 			string plain = pdf + ".qdf";
 			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
 			string text = File.ReadAllText(plain);
@@ -91,8 +94,10 @@ namespace App.Tests
 			Assert.Contains("80 0 0 40 20 291.2 cm\n/form0 Do", text);
 			Assert.Contains("1 0 0 1 20 261.2 cm\n/form1 Do", text);
 			Assert.Contains("0.7529 0.7529 0.7529 rg\n20 20 260 12 re", text);
-			Assert.Contains("0.502 0.502 0.502 rg\n20 249.2 100 12 re", text);
-			Assert.Contains("0.502 0.502 0.502 rg\n120 249.2 160 12 re", text);
+			// The leader's dots, four curves each, along the line.
+			Assert.True(Regex.Matches(text, " c\n").Count >= 4 * 30);
+			Assert.Contains("0.502 0.502 0.502 rg\n20 234.8 100 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n120 234.8 160 12 re", text);
 			Assert.Contains("0.502 0.502 0.502 rg\n20 368 100 12 re", text);
 			Assert.Contains("0.502 0.502 0.502 rg\n120 368 160 12 re", text);
 		}

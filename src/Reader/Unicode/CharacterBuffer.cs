@@ -34,6 +34,20 @@ namespace Reader.Unicode
 				Add(element, fontSize, true);
 		}
 
+		/// <summary>
+		/// An empty buffer, which glyphs are added to one by one.
+		/// </summary>
+		public CharacterBuffer(XpsDrawingContext resources, BidiDirection direction)
+		{
+			this.resources = resources;
+			this.direction = direction;
+		}
+
+		public void Add(Glyph glyph)
+		{
+			glyphs.Add(glyph);
+		}
+
 		public Glyph this[int index]
 		{
 			get { return index < glyphs.Count ? (Glyph)glyphs[index] : Glyph.Empty; }
@@ -164,7 +178,8 @@ namespace Reader.Unicode
 			/// </summary>
 			public double Width(bool vertical)
 			{
-				if (font == null)
+				// A character the font has no glyph for (index -1) takes no room.
+				if (font == null || glyphIndex < 0)
 					return 0;
 				GlyphBox box = font.Metrics[glyphIndex];
 				return size * ((vertical ^ level % 2 == 1 ? box.Height : box.Width) - Scale);

@@ -59,14 +59,27 @@ namespace Reader.Xml.Parsing
 		}
 
 		/// <summary>
-		/// The inline-level elements whose areas this part makes; until lines are laid out, each
-		/// stands in a line of its own in its block.
+		/// The inline-level elements whose areas this part makes.
 		/// </summary>
-		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link", "leader", "page-number-citation", "footnote" };
+		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link", "footnote" };
 
-		public static bool IsInlineObject(QualifiedName name)
+		/// <summary>
+		/// An inline object that stands in a line of its own: a graphic or a footnote, or a
+		/// basic-link that holds one (a link of text goes into the lines, as do leaders and
+		/// citations, LineObjects).
+		/// </summary>
+		public static bool IsInlineObject(FoElement element)
 		{
-			return System.Array.IndexOf(inlineObjects, name.Name) >= 0 && name == FoNames.Elements[name.Name];
+			QualifiedName name = element.Name;
+			if(System.Array.IndexOf(inlineObjects, name.Name) < 0 || name != FoNames.Elements[name.Name])
+				return false;
+			if(name != FoNames.BasicLink)
+				return true;
+			if(element.Contents != null)
+				foreach(FoElement child in element.Contents)
+					if(IsInlineObject(child))
+						return true;
+			return false;
 		}
 
 		private static FoElementBuilder.FormatHandler InlineObject(string name)
@@ -75,10 +88,6 @@ namespace Reader.Xml.Parsing
 			{
 				case "basic-link":
 					return LinkArea.Create;
-				case "leader":
-					return LeaderArea.Create;
-				case "page-number-citation":
-					return CitationArea.Create;
 				case "footnote":
 					return FootnoteArea.Create;
 				default:

@@ -1056,6 +1056,9 @@ namespace Xml.Layout.Blocks.Inlines
 					this.edges.Start = Edge.Create(this.startSpace = builder.StartExtent);
 					this.edges.End = Edge.Create(this.endSpace = builder.EndExtent);
 				}
+				// The box holds the run with its spaces at their minimum, the ratio it was measured
+				// at; AdjustLength moves it to the line's ratio.
+				this.adjustment = -1;
 				// offset is the inline position where the run starts: the current line length plus
 				// the minimum space merged with the run's leading spacing.
 				this.offset = context.Current.Add + ExtentRange.Combine(context.Current.Space, this.startSpace, context.Current.IsFlagged).Minimum;
@@ -1132,6 +1135,8 @@ namespace Xml.Layout.Blocks.Inlines
 				FontAnchor anchor = glyph.GetBaseline(axis, this.direction);
 				double shift = this.baselines[anchor] - glyph.GetBaselineOffset(dominant, axis, this.direction);
 				GlyphBox box = glyph.Font.Metrics[glyph.GlyphIndex];
+				if(box.IsNaN)
+					continue;
 				if(glyph.Level == 0 && horizontal != false)
 				{
 					maxAscent = Math.Max(maxAscent, box.Top * glyph.Size + shift);
