@@ -68,7 +68,7 @@ namespace App.Tests
 				+ "<fo:block><fo:basic-link external-destination=\"url('http://example.com/')\"><fo:instream-foreign-object>"
 				+ "<svg xmlns=\"http://www.w3.org/2000/svg\" width=\"60\" height=\"30\"><rect width=\"60\" height=\"30\" fill=\"orange\"/></svg>"
 				+ "</fo:instream-foreign-object></fo:basic-link></fo:block>"
-				+ "<fo:block>1<fo:footnote><fo:inline>1</fo:inline><fo:footnote-body><fo:block background-color=\"silver\" padding=\"6pt\"/></fo:footnote-body></fo:footnote></fo:block>"
+				+ "<fo:block>Note<fo:footnote><fo:inline baseline-shift=\"super\" font-size=\"8pt\">1</fo:inline><fo:footnote-body><fo:block background-color=\"silver\" padding=\"6pt\"/></fo:footnote-body></fo:footnote></fo:block>"
 				+ "<fo:table border-collapse=\"separate\"><fo:table-column column-width=\"100pt\"/><fo:table-column column-width=\"proportional-column-width(1)\"/>"
 				+ "<fo:table-header><fo:table-row>" + Cell("gray", "5pt") + Cell("gray", "5pt") + "</fo:table-row></fo:table-header><fo:table-body>" + rows + "</fo:table-body></fo:table>"
 				+ "<fo:block id=\"ch2\" break-before=\"page\" padding=\"10pt\"/>", recorder);

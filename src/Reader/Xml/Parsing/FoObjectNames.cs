@@ -61,12 +61,12 @@ namespace Reader.Xml.Parsing
 		/// <summary>
 		/// The inline-level elements whose areas this part makes.
 		/// </summary>
-		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link", "footnote" };
+		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link" };
 
 		/// <summary>
-		/// An inline object that stands in a line of its own: a graphic or a footnote, or a
-		/// basic-link that holds one (a link of text goes into the lines, as do leaders and
-		/// citations, LineObjects).
+		/// An inline object that stands in a line of its own: a graphic, or a basic-link that
+		/// holds one (links of text, leaders, citations and footnotes go into the lines,
+		/// LineObjects).
 		/// </summary>
 		public static bool IsInlineObject(FoElement element)
 		{
@@ -88,8 +88,6 @@ namespace Reader.Xml.Parsing
 			{
 				case "basic-link":
 					return LinkArea.Create;
-				case "footnote":
-					return FootnoteArea.Create;
 				default:
 					return GraphicArea.Create;
 			}

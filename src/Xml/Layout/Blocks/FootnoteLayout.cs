@@ -1,15 +1,19 @@
 using System;
 using System.Collections;
 using App.Core;
+using App.Xml.Formatting.PageLayout;
+using Reader.Xml.Parsing;
+using Xml.Layout.Blocks.Inlines;
 using Xml.Layout.Formatting;
 
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// Footnotes in a region: the content is laid out once from a copy of its position to find
-	/// the footnotes that come onto the page; the room of their bodies is then taken from the
-	/// region's foot before the content is laid out for good, and the bodies are painted there,
-	/// one under another.
+	/// Footnotes in a region. A footnote's inline stands in its line (its footnote-body puts
+	/// nothing there, LineObjects); the footnotes whose text comes onto the page are found by
+	/// laying the content out once from a copy of its position, the room of their bodies is
+	/// taken from the region's foot before the content is laid out for good, and the bodies,
+	/// laid out as blocks of the region's width, are painted there one under another.
 	/// </summary>
 	internal class FootnoteLayout
 	{
@@ -23,7 +27,7 @@ namespace Xml.Layout.Blocks
 				trial.HasContent = context.HasContent;
 				node.Format(trial, position.Clone(null));
 				double height = 0;
-				foreach(FlowObject body in Bodies(node, new ArrayList()))
+				foreach(FlowObject body in Bodies(node, context.State, context.Width))
 					height += body.Box.BlockProgressionDimension;
 				context.Available -= Math.Min(height, context.Available);
 			}
@@ -34,9 +38,9 @@ namespace Xml.Layout.Blocks
 		/// Paints the bodies of the footnotes placed in the node above the foot of the region,
 		/// whose top-left corner is origin and height is height.
 		/// </summary>
-		public static void Paint(FlowNode node, ILayoutVisitor visitor, DoublePoint origin, double height)
+		public static void Paint(FlowNode node, ILayoutVisitor visitor, DoublePoint origin, double height, FormattingState state)
 		{
-			ArrayList bodies = Bodies(node, new ArrayList());
+			ArrayList bodies = Bodies(node, state, node.Box.InlineProgressionDimension);
 			double y = height;
 			foreach(FlowObject body in bodies)
 				y -= body.Box.BlockProgressionDimension;
@@ -47,15 +51,45 @@ namespace Xml.Layout.Blocks
 			}
 		}
 
-		private static ArrayList Bodies(FlowNode node, ArrayList bodies)
+		/// <summary>
+		/// The footnote-bodies of the footnotes whose text is placed in the node, laid out.
+		/// </summary>
+		private static ArrayList Bodies(FlowNode node, FormattingState state, double width)
 		{
-			FootnoteArea footnote = node as FootnoteArea;
-			if(footnote != null && footnote.Body != null)
-				bodies.Add(footnote.Body);
+			ArrayList footnotes = new ArrayList();
+			Find(node, footnotes);
+			ArrayList bodies = new ArrayList();
+			foreach(FoElement footnote in footnotes)
+			{
+				foreach(FoElement child in footnote.Contents)
+				{
+					if(child.Name.Name != "footnote-body")
+						continue;
+					FlowObject body = new FlowObject(node, child, state);
+					ContentContext context = new ContentContext(state);
+					context.Width = width;
+					context.Available = double.PositiveInfinity;
+					body.Format(context, child.CreatePosition(context, null));
+					bodies.Add(body);
+				}
+			}
+			return bodies;
+		}
+
+		private static void Find(FlowNode node, ArrayList footnotes)
+		{
+			if(node is Text)
+			{
+				FoElement element = node.SourceElement;
+				while(element != null && element.Name.Name != "footnote")
+					element = element.Parent as FoElement;
+				if(element != null && !footnotes.Contains(element))
+					footnotes.Add(element);
+				return;
+			}
 			if(node.Children != null)
 				foreach(FlowNode child in node.Children)
-					Bodies(child, bodies);
-			return bodies;
+					Find(child, footnotes);
 		}
 	}
 }

@@ -19,7 +19,8 @@ namespace Xml.Layout.Blocks
 	/// no-break space that takes the room its line leaves (up to its leader-length) and draws
 	/// its dots or rule along it; a citation is the number of its ref-id's page when that page
 	/// is laid out already, else no-break spaces as wide as two figures, over which CitationTable
-	/// draws the number once the document is laid out.
+	/// draws the number once the document is laid out. A footnote's body puts nothing into the
+	/// line.
 	/// </summary>
 	internal class LineObjects
 	{
@@ -30,6 +31,9 @@ namespace Xml.Layout.Blocks
 		/// </summary>
 		public static string Text(FoElement element, FormattingState state)
 		{
+			// A footnote's body goes to the foot of the page (FootnoteLayout).
+			if(element.Name.Name == "footnote-body")
+				return "";
 			if(element.Name == FoNames.Leader)
 			{
 				if(element[FoObjectNames.LeaderPattern].Type == 4)

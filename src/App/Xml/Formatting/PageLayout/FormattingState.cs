@@ -226,7 +226,7 @@ namespace App.Xml.Formatting.PageLayout
 			FlowNode node = builder.Assemble(content, null, context);
 			FormatResult result = FootnoteLayout.Format(node, context, position);
 			node.Process(new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top));
-			FootnoteLayout.Paint(node, new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top), area.BlockProgressionDimension);
+			FootnoteLayout.Paint(node, new Renderer(page, this), origin + new DoublePoint(-area.Left, area.Top), area.BlockProgressionDimension, this);
 			return result.Status == FormatStatus.Complete ? null : context;
 		}
 
