@@ -42,6 +42,17 @@ namespace App.Controls.Operations
 
 		String outputFormat;
 
+		ResultListItem lastResult;
+
+		/// <summary>
+		/// The log row of the last operation that ran to its end (an aborted one leaves the
+		/// previous row).
+		/// </summary>
+		public ResultListItem LastResult
+		{
+			get { return lastResult; }
+		}
+
 		public String OutputFormat
 		{
 			get { return outputFormat; }
@@ -102,6 +113,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(transformation.Owner, status, transformation.Error, DocumentOperations.OperationStage.Transformation, ticks, sourceUri, outputPath);
 			return status;
 		}
 		///<summary>Formattes a file</summary>
@@ -154,6 +166,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(recorder, status, formatting.Error, DocumentOperations.OperationStage.Formatting, ticks, sourceUri, outputPath);
 			
 			return status;
 		}
@@ -197,6 +210,7 @@ namespace App.Controls.Operations
 
 			tn.Expand();
 			messagesViewer.Nodes.Add(tn);
+			lastResult = TreeBuilder.CreateResultItem(formatter.Owner, status, formatting.Error, DocumentOperations.OperationStage.Formatting, ticks, sourceUri, null);
 
             // The error is handed back through the ref parameter as well as the status, so the
             // caller can inspect the exception itself.
@@ -277,14 +291,19 @@ namespace App.Controls.Operations
                 {
                     source = XmlSource.Parse(sourceUri, null);
                     // Parse is given the stylesheet uri; a null result falls back to the
-                    // transformation registered for the format.
-                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
+                    // transformation registered for the format. The source owns the stylesheet, so
+                    // the transform that uses it up also closes its file.
+                    source.SetInner(XmlSource.Parse(stylesheetUri, null), true);
 
                     if (source.InnerSource != null)
                     {
                         // a custom stylesheet is in use
                         using (Stream xmlStream = source.OpenStream(recorder))
                         {
+                            // A document that cannot be read has its warning in the recorder
+                            if (xmlStream == null)
+                                throw new FileNotFoundException("The document " + sourceUri + " could not be read.");
+
                             // FileMode.Create truncates an existing output file, so a failed
                             // transform can leave a partial or empty file.
                             using (Stream ws = new FileStream(outputPath, FileMode.Create, FileAccess.Write))
@@ -306,8 +325,7 @@ namespace App.Controls.Operations
                         if (producer != null && producer.Metadata != null)
                         {
                             // The transformation is looked up under the metadata key "transform
-                            // FO" and must be a PredicateCallback; otherwise nothing is written
-                            // and no error is raised.
+                            // FO" and must be a PredicateCallback.
                             PredicateCallback t = producer.Metadata["transform FO"] as PredicateCallback;
 
                             if (t != null)
@@ -316,22 +334,24 @@ namespace App.Controls.Operations
                                 {
                                     // The callback receives its arguments positionally: source,
                                     // output stream, settings, recorder.
-                                    t(new object[] {
+                                    if (t(new object[] {
                                         source,
                                         ws,
                                         DocumentSettings.Create(settingsName),
-                                        recorder });
+                                        recorder }))
+                                        return;
+                                    throw new InvalidOperationException("The document " + sourceUri + " could not be transformed to XSL-FO.");
                                 }
                             }
                         }
+                        throw new InvalidOperationException("No stylesheet is given and " + (format == null || format.Length == 0 ? "no input type is chosen." : "the input type " + format + " has no transformation of its own."));
                     }
                 }
                 catch (Exception ex)
 				{
-					// The error is stored before rethrowing so the caller still sees Failed,
-					// although the exception also leaves the worker thread.
+					// The error is kept for the caller, which reports the run as Failed; it does not
+					// leave the worker thread.
 					this.error = ex;
-					throw;
 				}
 				finally
 				{
@@ -448,12 +468,17 @@ namespace App.Controls.Operations
                     }
 
                     source = XmlSource.Parse(sourceUri, null);
-                    source.InnerSource = XmlSource.Parse(stylesheetUri, null);
+                    source.SetInner(XmlSource.Parse(stylesheetUri, null), true);
 
-                    document.Process(
+                    // A document that cannot be read has its warning in the recorder; nothing is
+                    // placed when no loader reads it
+                    if (source == null || source.GetStream(recorder) == null)
+                        throw new FileNotFoundException("The document " + sourceUri + " could not be read.");
+                    if (document.Process(
                         source, 
                         new PageFactory(document,null),
-                        format);
+                        format) == null)
+                        throw new InvalidOperationException("The document " + sourceUri + " could not be loaded" + (format == null || format.Length == 0 ? "." : " as " + format + "."));
 
                     // With caching off the result is saved directly; with caching on the formatter
                     // is only completed, and outputPath is not written here.
