@@ -7,8 +7,9 @@ namespace Reader.Xml.Parsing
 {
 	/// <summary>
 	/// The properties of tables, lists, graphics, links, leaders, citations, footnotes, containers
-	/// and bookmarks, and the assemble handlers of those elements. FoNames registers them once it
-	/// has its own names.
+	/// and bookmarks, and the assemble handlers of tables, list items and block-containers (the
+	/// inline objects go into the lines, LineObjects). FoNames registers them once it has its own
+	/// names.
 	/// </summary>
 	internal class FoObjectNames
 	{
@@ -54,43 +55,6 @@ namespace Reader.Xml.Parsing
 			Assemble("list-block", FlowObject.Create, null);
 			Assemble("list-item", ListItem.Create, GridPosition.Create);
 			Assemble("block-container", BlockContainer.Create, null);
-			foreach(string name in inlineObjects)
-				Assemble(name, InlineObject(name), null);
-		}
-
-		/// <summary>
-		/// The inline-level elements whose areas this part makes.
-		/// </summary>
-		private static readonly string[] inlineObjects = { "external-graphic", "instream-foreign-object", "basic-link" };
-
-		/// <summary>
-		/// An inline object that stands in a line of its own: a graphic, or a basic-link that
-		/// holds one (links of text, leaders, citations and footnotes go into the lines,
-		/// LineObjects).
-		/// </summary>
-		public static bool IsInlineObject(FoElement element)
-		{
-			QualifiedName name = element.Name;
-			if(System.Array.IndexOf(inlineObjects, name.Name) < 0 || name != FoNames.Elements[name.Name])
-				return false;
-			if(name != FoNames.BasicLink)
-				return true;
-			if(element.Contents != null)
-				foreach(FoElement child in element.Contents)
-					if(IsInlineObject(child))
-						return true;
-			return false;
-		}
-
-		private static FoElementBuilder.FormatHandler InlineObject(string name)
-		{
-			switch(name)
-			{
-				case "basic-link":
-					return LinkArea.Create;
-				default:
-					return GraphicArea.Create;
-			}
 		}
 
 		private static void Assemble(string name, FoElementBuilder.FormatHandler assemble, FoElementBuilder.LayoutHandler finish)

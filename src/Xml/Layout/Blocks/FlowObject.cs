@@ -264,7 +264,7 @@ namespace Xml.Layout.Blocks
 		private static bool IsInline(FoElement child)
 		{
 			IElementParser builder = child.Name.Handler as IElementParser;
-			return child is TextElement || builder != null && builder.IsInline(child) && !FoObjectNames.IsInlineObject(child);
+			return child is TextElement || builder != null && builder.IsInline(child);
 		}
 
 		/// <summary>
@@ -338,6 +338,7 @@ namespace Xml.Layout.Blocks
 				double leading = 0;
 				foreach(Text text in texts)
 					text.MeasureBounds(alignment, ref ascent, ref descent, ref before, ref after, ref leading, lineHeight, 0, 0);
+				LineObjects.Raise(texts, ref ascent, state);
 				double height = Math.Max(lineHeight, ascent + descent);
 				if(y + height > room && (placed || context.HasContent))
 					return lineStart;

@@ -12,7 +12,8 @@ using Xml.Layout.Formatting;
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// An fo:external-graphic or fo:instream-foreign-object: the image its src names, or the
+	/// The area of an fo:external-graphic or fo:instream-foreign-object in its line
+	/// (LineObjects): the image its src names, or the
 	/// SVG, MathML or VML it holds, loaded through the document's images (ImageLoaderRegistry),
 	/// drawn at its content size in a viewport of its width and height. The content size is
 	/// content-width and content-height (lengths, percentages of the image's own size, or
@@ -31,14 +32,6 @@ namespace Xml.Layout.Blocks
 
 		public GraphicArea(FlowNode parent, FoElement element, FormattingState state) : base(parent, element, state)
 		{
-		}
-
-		/// <summary>
-		/// The assemble handler of fo:external-graphic and fo:instream-foreign-object.
-		/// </summary>
-		public static FlowNode Create(FoElement element, FlowNode parent, ContentContext context)
-		{
-			return new GraphicArea(parent, element, context.State);
 		}
 
 		private Image.Page Load()

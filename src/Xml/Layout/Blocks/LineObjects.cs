@@ -3,6 +3,7 @@ using System.Collections;
 using App.Core;
 using App.Drawing.Charting;
 using App.Drawing.Document;
+using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
 using Reader.Drawing.Colors;
@@ -15,7 +16,9 @@ using Xml.Layout.Spans;
 namespace Xml.Layout.Blocks
 {
 	/// <summary>
-	/// The fo:leader and fo:page-number-citation in the lines of text. A leader is a
+	/// The inline objects in the lines of text. A graphic is no-break spaces as wide as its area
+	/// (GraphicArea), the line as high above its baseline as it, and it is drawn standing on the
+	/// baseline; each run of text or graphic in a basic-link links its area. A leader is a
 	/// no-break space that takes the room its line leaves (up to its leader-length) and draws
 	/// its dots or rule along it; a citation is the number of its ref-id's page when that page
 	/// is laid out already, else no-break spaces as wide as two figures, over which CitationTable
@@ -40,6 +43,8 @@ namespace Xml.Layout.Blocks
 					state.Warn("A leader-pattern of use-content is drawn as space.", element);
 				return Space;
 			}
+			if(IsGraphic(element))
+				return Room(element, Graphic(element, state).Box.InlineProgressionDimension);
 			if(element.Name != FoNames.Elements["page-number-citation"])
 				return null;
 			MasterReference id = element[FoNames.RefId] as MasterReference;
@@ -47,13 +52,53 @@ namespace Xml.Layout.Blocks
 			CitationTable.For(state).SetPending(element, !known);
 			if(known)
 				return state.Ids[id.Key].ToString();
-			IFontFace font = element.Style;
-			double figures = 2 * Width(font, '0');
-			double space = Width(font, Space[0]);
+			return Room(element, 2 * element.GetFontSize(12) * Width(element.Style, '0'));
+		}
+
+		/// <summary>
+		/// No-break spaces of the element's font at least as wide as width.
+		/// </summary>
+		private static string Room(FoElement element, double width)
+		{
+			double space = element.GetFontSize(12) * Width(element.Style, Space[0]);
 			string text = Space;
-			for(double width = space; space > 0 && width < figures; width += space)
+			for(double room = space; space > 0 && room < width; room += space)
 				text += Space;
 			return text;
+		}
+
+		/// <summary>
+		/// The graphic's area, laid out once for the document.
+		/// </summary>
+		private static GraphicArea Graphic(FoElement element, FormattingState state)
+		{
+			Hashtable graphics = state.Cache[typeof(LineObjects)] as Hashtable;
+			if(graphics == null)
+				state.Cache[typeof(LineObjects)] = graphics = new Hashtable();
+			GraphicArea area = graphics[element] as GraphicArea;
+			if(area == null)
+			{
+				graphics[element] = area = new GraphicArea(null, element, state);
+				ContentContext context = new ContentContext(state);
+				context.Available = double.PositiveInfinity;
+				area.Format(context, null);
+			}
+			return area;
+		}
+
+		private static bool IsGraphic(FoElement element)
+		{
+			return element.Name == FoNames.ExternalGraphic || element.Name == FoNames.InstreamForeignObject;
+		}
+
+		/// <summary>
+		/// Makes the line as high above its baseline as its graphics, which stand on it.
+		/// </summary>
+		public static void Raise(ArrayList texts, ref double ascent, FormattingState state)
+		{
+			foreach(Text text in texts)
+				if(IsGraphic(text.SourceElement))
+					ascent = Math.Max(ascent, Graphic(text.SourceElement, state).Box.BlockProgressionDimension);
 		}
 
 		/// <summary>
@@ -107,7 +152,31 @@ namespace Xml.Layout.Blocks
 		}
 
 		/// <summary>
-		/// Draws a leader's dots or rule along its run from the baseline at origin, and hands a
+		/// Links the area of a run inside a basic-link to the position its internal-destination
+		/// names (an element's id) or to the URI of its external-destination.
+		/// </summary>
+		private static void Link(PageBase page, FoElement element, BoundingBox bounds, FormattingState state)
+		{
+			FoElement link = element;
+			while(link != null && link.Name != FoNames.BasicLink)
+				link = link.Parent as FoElement;
+			if(link == null || page.Output == null)
+				return;
+			string id = FoFunctions.Text(link[FoObjectNames.InternalDestination]);
+			string uri = FoFunctions.Text(link[FoObjectNames.ExternalDestination]);
+			if(id == null && uri == null)
+			{
+				state.Warn("A basic-link without a destination leads nowhere.", link);
+				return;
+			}
+			if(id != null)
+				CitationTable.For(state).Link(((MasterReference)link[FoObjectNames.InternalDestination]).Key, link);
+			page.Output.Pages.Add(id != null ? page.CreateIdElement(bounds, id) : page.CreateUriElement(bounds, uri));
+		}
+
+		/// <summary>
+		/// Draws a graphic on the baseline at origin, links the runs of a basic-link, draws a
+		/// leader's dots or rule along its run from the baseline at origin, and hands a
 		/// citation's run to CitationTable.
 		/// </summary>
 		public static void Paint(BackgroundPainter painter, FlowNode node, DoublePoint origin, FormattingState state)
@@ -115,6 +184,15 @@ namespace Xml.Layout.Blocks
 			FoElement element = node.SourceElement;
 			if(!(node is Text) || element == null || painter.Area == null || painter.Area.ContentElement == null)
 				return;
+			BoundingBox bounds = node.Box.GetBounds(origin);
+			bounds = new BoundingBox(bounds.X1, origin.Y - node.FontSize * 0.25, bounds.X2, origin.Y + node.FontSize * 0.9);
+			if(IsGraphic(element))
+			{
+				GraphicArea graphic = Graphic(element, state);
+				bounds = new BoundingBox(origin.X, origin.Y, origin.X + graphic.Box.InlineProgressionDimension, origin.Y + graphic.Box.BlockProgressionDimension);
+				graphic.ProcessAttributes(painter, new DoublePoint(bounds.X1, bounds.Y2));
+			}
+			Link(painter.Area, element, bounds, state);
 			if(element.Name == FoNames.Elements["page-number-citation"])
 			{
 				MasterReference id = element[FoNames.RefId] as MasterReference;

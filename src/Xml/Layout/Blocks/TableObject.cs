@@ -254,7 +254,11 @@ namespace Xml.Layout.Blocks
 				{
 					columns[i] = FoFunctions.Length(value, fontSize, available, double.NaN);
 					if(double.IsNaN(columns[i]))
+					{
 						shares[i] = 1;
+						if(element[FoObjectNames.TableLayout].Type != 2)
+							state.Warn("A column without a width takes an equal share of the table; the widths of its content are not measured.", element);
+					}
 				}
 				if(double.IsNaN(shares[i]))
 				{

@@ -59,7 +59,6 @@ namespace Xml.Layout.Formatting
 				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
 				FlowHelper.Flow(node, new ContentContext(state), false);
 			}
-			LinkArea.Annotate(painter.Area, node, origin, state);
 			LineObjects.Paint(painter, node, origin, state);
 			node.ProcessAttributes(painter, origin);
 		}
