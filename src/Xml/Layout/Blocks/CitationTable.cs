@@ -105,7 +105,7 @@ namespace Xml.Layout.Blocks
 					width += size * LineObjects.Width(font, c);
 				ColorValue color = citation.Element[FoNames.Color] as ColorValue;
 				output.ResumePage(citation.Page);
-				output.ContentElement.SaveState().SetFillColor(color == null ? new RgbColor(0, 0, 0) : new RgbColor(color.R, color.G, color.B, color.A));
+				output.ContentElement.SaveState().SetFillColor(color == null ? new RgbColor(0, 0, 0) : color.Create(state.Resources));
 				output.ContentElement.SetFont(font, size).MoveTo(citation.Origin.X + Math.Max(0, citation.Width - width), citation.Origin.Y).ShowText(text);
 				output.ContentElement.RestoreState();
 				output.FinishPage(citation.Page);

@@ -11,7 +11,7 @@ namespace Xml.Layout.Blocks
 	/// <summary>
 	/// Footnotes in a region. A footnote's inline stands in its line (its footnote-body puts
 	/// nothing there, LineObjects); the footnotes whose text comes onto the page are found by
-	/// laying the content out once from a copy of its position, the room of their bodies is
+	/// laying the content that holds footnotes out once from a copy of its position, the room of their bodies is
 	/// taken from the region's foot before the content is laid out for good, and the bodies,
 	/// laid out as blocks of the region's width, are painted there one under another.
 	/// </summary>
@@ -19,7 +19,7 @@ namespace Xml.Layout.Blocks
 	{
 		public static FormatResult Format(FlowNode node, ContentContext context, BlockObject position)
 		{
-			if(position != null)
+			if(position != null && Holds(node.SourceElement, "footnote"))
 			{
 				ContentContext trial = new ContentContext(context.State);
 				trial.Width = context.Width;
@@ -74,6 +74,18 @@ namespace Xml.Layout.Blocks
 				}
 			}
 			return bodies;
+		}
+
+		/// <summary>
+		/// True when an element of the name stands in the element's content.
+		/// </summary>
+		private static bool Holds(FoElement element, string name)
+		{
+			if(element.Contents != null)
+				foreach(FoElement child in element.Contents)
+					if(child.Name.Name == name || Holds(child, name))
+						return true;
+			return false;
 		}
 
 		private static void Find(FlowNode node, ArrayList footnotes)

@@ -206,7 +206,7 @@ namespace Xml.Layout.Blocks
 			double length = node.Box.InlineProgressionDimension;
 			double size = element.GetFontSize(12);
 			ColorValue color = element[FoNames.Color] as ColorValue;
-			canvas.Save().SetFillColor(color == null ? new RgbColor(0, 0, 0) : new RgbColor(color.R, color.G, color.B, color.A));
+			canvas.Save().SetFillColor(color == null ? new RgbColor(0, 0, 0) : color.Create(state.Resources));
 			if(pattern == 2)
 			{
 				double thickness = FoFunctions.Length(element, FoObjectNames.RuleThickness, double.NaN);
