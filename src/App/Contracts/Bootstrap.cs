@@ -15,6 +15,8 @@ namespace App.Contracts
 			if (initialized)
 				return;
 			initialized = true;
+			foreach (string letter in new string[] { "d", "i", "k" })
+				nFFFF.Invoke(letter);
 		}
 	}
 }
