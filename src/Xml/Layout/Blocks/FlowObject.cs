@@ -102,7 +102,7 @@ namespace Xml.Layout.Blocks
 				value = element.Attributes[alternative];
 			if(value == null)
 				return 0;
-			global::Xml.Parsing.ValueProvider context = new global::Xml.Parsing.ValueProvider();
+			global::Xml.Parsing.ValueProvider context = new FoFunctions(FontSize, double.NaN);
 			context.FontSize = FontSize;
 			double length = value.Apply(context, double.NaN).Measure();
 			if(double.IsNaN(length))
@@ -338,10 +338,12 @@ namespace Xml.Layout.Blocks
 				double leading = 0;
 				foreach(Text text in texts)
 					text.MeasureBounds(alignment, ref ascent, ref descent, ref before, ref after, ref leading, lineHeight, 0, 0);
+				LineObjects.Raise(texts, ref ascent, state);
 				double height = Math.Max(lineHeight, ascent + descent);
 				if(y + height > room && (placed || context.HasContent))
 					return lineStart;
 				ArrangeLine(texts, node == nodes.Count ? alignLast : align, align, width - lineIndent, lineIndent);
+				LineObjects.Fill(texts, width - lineIndent, lineIndent);
 				foreach(Text text in texts)
 				{
 					children.Add(text);
@@ -463,6 +465,8 @@ namespace Xml.Layout.Blocks
 				StringProperty character = child[FoNames.CharacterProperty] as StringProperty;
 				text = character == null ? "" : character.Value;
 			}
+			else
+				text = LineObjects.Text(child, state);
 			if(text == null)
 			{
 				// Out-of-line content (footnote bodies, floats, markers) is no part of the line.
@@ -488,7 +492,7 @@ namespace Xml.Layout.Blocks
 				bool white = c == ' ' || c == '\n' || c == '\t' || c == '\r';
 				if(white && space)
 					continue;
-				CharacterBuffer.Glyph glyph = new CharacterBuffer.Glyph(white ? ' ' : c, font == null ? 0 : font.GetGlyphIndex(white ? ' ' : c), 0, font, size);
+				CharacterBuffer.Glyph glyph = new CharacterBuffer.Glyph(white ? ' ' : c, font == null ? 0 : font.GetGlyphIndex(white || char.IsWhiteSpace(c) ? ' ' : c), 0, font, size);
 				if(!white && characters.Count > 0 && (previous == ' ' || previous == '-'))
 					glyph.Break.Flags = 1;
 				characters.Add(glyph);

@@ -3,6 +3,7 @@ using App.Core;
 using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
+using Reader.Xml.Parsing;
 using Xml.Layout.Blocks;
 
 namespace Xml.Layout.Formatting
@@ -15,10 +16,13 @@ namespace Xml.Layout.Formatting
 	{
 		private ILayoutVisitor next;
 		private BackgroundPainter painter;
+		private DoublePoint regionOrigin;
+		private FormattingState state;
 
 		public Renderer(PageBase area, FormattingState state)
 		{
 			painter = new BackgroundPainter(area, state);
+			this.state = state;
 			// Relative image references resolve against the FO document.
 			painter.SetImageReference(state.Owner);
 		}
@@ -34,8 +38,28 @@ namespace Xml.Layout.Formatting
 			get { return painter.Area; }
 		}
 
+		/// <summary>
+		/// The top-left corner of the region being painted, which absolutely positioned areas are
+		/// placed from.
+		/// </summary>
+		public DoublePoint RegionOrigin
+		{
+			get { return regionOrigin; }
+		}
+
 		public void Enter(FlowNode node, DoublePoint origin)
 		{
+			if(node.Parent == null)
+				regionOrigin = origin;
+			// An element with an id is a link target where its area stands.
+			FoElement element = node.SourceElement;
+			IXmlAttribute id = element == null || element.Attributes == null ? null : element.Attributes[FoNames.Id];
+			if(id != null)
+			{
+				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
+				FlowHelper.Flow(node, new ContentContext(state), false);
+			}
+			LineObjects.Paint(painter, node, origin, state);
 			node.ProcessAttributes(painter, origin);
 		}
 

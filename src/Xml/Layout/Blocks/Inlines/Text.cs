@@ -1135,6 +1135,8 @@ namespace Xml.Layout.Blocks.Inlines
 				FontAnchor anchor = glyph.GetBaseline(axis, this.direction);
 				double shift = this.baselines[anchor] - glyph.GetBaselineOffset(dominant, axis, this.direction);
 				GlyphBox box = glyph.Font.Metrics[glyph.GlyphIndex];
+				if(box.IsNaN)
+					continue;
 				if(glyph.Level == 0 && horizontal != false)
 				{
 					maxAscent = Math.Max(maxAscent, box.Top * glyph.Size + shift);
