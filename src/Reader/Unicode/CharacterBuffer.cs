@@ -237,7 +237,8 @@ namespace Reader.Unicode
 			/// </summary>
 			public double Width(bool vertical)
 			{
-				if (font == null)
+				// A character the font has no glyph for (index -1) takes no room.
+				if (font == null || glyphIndex < 0)
 					return 0;
 				GlyphBox box = font.Metrics[glyphIndex];
 				return size * ((vertical ^ level % 2 == 1 ? box.Height : box.Width) - Scale);
