@@ -59,7 +59,7 @@ namespace App.Tests
 				"<fo:block><fo:index-range-begin id=\"a1\" index-key=\"apple\"/>Apples on one.</fo:block>"
 				+ "<fo:block break-before=\"page\">Pears on two.<fo:index-range-begin id=\"p1\" index-key=\"pear\"/></fo:block>"
 				+ "<fo:index-range-end ref-id=\"a1\"/><fo:index-range-end ref-id=\"p1\"/>"
-				+ "<fo:block break-before=\"page\">Apples <fo:index-range-begin id=\"a2\" index-key=\"apple\"/>on three.<fo:index-range-end ref-id=\"a2\"/></fo:block>"
+				+ "<fo:block break-before=\"page\">Apples <fo:index-range-begin id=\"a2\" index-key=\"apple\"/>on three.<fo:index-range-end ref-id=\"a2\"/> A <fo:inline index-key=\"pear\">pear</fo:inline>.</fo:block>"
 				+ "<fo:block break-before=\"page\">Apple <fo:index-page-citation-list><fo:index-key-reference ref-index-key=\"apple\"/></fo:index-page-citation-list></fo:block>"
 				+ "<fo:block>Pear <fo:index-page-citation-list><fo:index-key-reference ref-index-key=\"pear\"/></fo:index-page-citation-list></fo:block>"), recorder);
 
@@ -67,7 +67,7 @@ namespace App.Tests
 			Assert.Contains("Apples on three.", PdfOutputTests.Run("pdftotext", "-f 3 -l 3 -layout " + pdf + " -"));
 			string index = PdfOutputTests.Run("pdftotext", "-f 4 -l 4 " + pdf + " -");
 			Assert.Contains("Apple 1\u20133", index);
-			Assert.Contains("Pear 2", index);
+			Assert.Contains("Pear 2\u20133", index);
 			Assert.Equal("", Warnings(recorder));
 		}
 

@@ -59,6 +59,13 @@ namespace Xml.Layout.Formatting
 				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
 				FlowHelper.Flow(node, new ContentContext(state), false);
 			}
+			// An element with an index-key cites, for that key, the pages its areas stand on.
+			for(FoElement keyed = element; keyed != null; keyed = keyed.Parent as FoElement)
+			{
+				StringProperty key = keyed.Attributes == null ? null : keyed.Attributes[FoNames.IndexKey] as StringProperty;
+				if(key != null)
+					state.IndexRanges[key.Value].Add(state.PageNumber);
+			}
 			LineObjects.Paint(painter, node, origin, state);
 			node.ProcessAttributes(painter, origin);
 		}

@@ -29,6 +29,16 @@ namespace Xml.Formatting.Index.Info
 		}
 
 		/// <summary>
+		/// Cites the page (an element with the key stands on it).
+		/// </summary>
+		public void Add(int page)
+		{
+			int[] last = ranges.Count == 0 ? null : (int[])ranges[ranges.Count - 1];
+			if(last == null || last[0] != page || last[1] != page)
+				ranges.Add(new int[] { page, page });
+		}
+
+		/// <summary>
 		/// The pages of the key in order, ranges that meet or overlap merged: "3, 5–7", a range
 		/// written with the range separator and the ranges apart with the list separator.
 		/// </summary>
