@@ -48,10 +48,11 @@ namespace Reader.Unicode
 					if(line == "NEXTLEVEL")
 						break;
 					string[] parts = line.Split(' ');
-					if(parts.Length == 2 && parts[0] == "LEFTHYPHENMIN")
-						leftMin = int.Parse(parts[1]);
-					else if(parts.Length == 2 && parts[0] == "RIGHTHYPHENMIN")
-						rightMin = int.Parse(parts[1]);
+					int value;
+					if(parts.Length == 2 && parts[0] == "LEFTHYPHENMIN" && int.TryParse(parts[1], out value))
+						leftMin = value;
+					else if(parts.Length == 2 && parts[0] == "RIGHTHYPHENMIN" && int.TryParse(parts[1], out value))
+						rightMin = value;
 					else if(parts.Length == 1)
 						AddPattern(line);
 				}
