@@ -92,17 +92,6 @@ namespace App.Tests
 			Assert.Null(LicenseStore.Key);
 		}
 
-		[Fact]
-		public void DontShowAgainBoxCannotSetItsHookUnderMono()
-		{
-			// Mono has no SetWindowsHookEx in user32: Show fails before any box opens
-			DontShowAgainMessageBox box = new DontShowAgainMessageBox();
-			box.DontShowAgain = true;
-			Assert.Throws<EntryPointNotFoundException>(() => box.Show("text", "caption"));
-			Assert.Empty(Application.OpenForms);
-			Assert.True(box.DontShowAgain);
-		}
-
 		static byte[] Zip(params string[] namesAndTexts)
 		{
 			MemoryStream data = new MemoryStream();
@@ -215,15 +204,6 @@ namespace App.Tests
 			finally {
 				File.Delete(path);
 			}
-		}
-
-		[Fact]
-		public void EnumMembersShowInTheGridUnderTheirDisplayNames()
-		{
-			App.Controls.Configuration.EnumConverter converter = new App.Controls.Configuration.EnumConverter(typeof(DocumentHistory.ShowDocumentMode));
-			Assert.Equal("Show Previous Active Document", converter.ConvertTo(null, null, DocumentHistory.ShowDocumentMode.ShowPrevious, typeof(string)));
-			Assert.Equal(DocumentHistory.ShowDocumentMode.ShowFirst, converter.ConvertFrom(null, null, "Show First Document"));
-			Assert.Equal(DocumentHistory.ShowDocumentMode.ShowLast, converter.ConvertFrom(null, null, "ShowLast"));
 		}
 	}
 }

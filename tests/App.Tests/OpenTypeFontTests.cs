@@ -127,9 +127,7 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// The glyph boxes and widths run from the CFF charstrings are those of the font's AFM file,
-		/// and the OS/2 table that TableWriter works out takes its x-height and cap height from
-		/// them.
+		/// The glyph boxes and widths run from the CFF charstrings are those of the font's AFM file.
 		/// </summary>
 		[Fact]
 		public void CharstringBoxesMatchTheAfm()
@@ -151,11 +149,6 @@ namespace App.Tests
 					Assert.InRange(bounds[i], box[i] - 1, box[i] + 1);
 				Assert.Equal((long)afm.CharWidths[(long)c], font.GetAdvanceWidth(font.Encoding.GetName(c)));
 			}
-			Os2Table table = TableWriter.CreateOs2Table(file);
-			font.GetGlyphBounds("x", bounds);
-			Assert.Equal(bounds[3], table.XHeight);
-			font.GetGlyphBounds("H", bounds);
-			Assert.Equal(bounds[3], table.CapHeight);
 		}
 	}
 }

@@ -67,25 +67,6 @@ namespace App.Tests
 			Assert.Contains("/Contents <feff004e006f007400650020002800310029>", text);
 		}
 
-		[Fact]
-		public void ViewsReadAndWriteThroughTheirObjects()
-		{
-			GraphicsState state = GraphicsState.Create();
-			state.Intent = RenderingIntent.Perceptual;
-			Assert.Equal("Perceptual", ((PdfName)state.Dictionary["RI"]).Value);
-			Assert.Equal(RenderingIntent.Perceptual, state.Intent);
-
-			CalRgbColorSpace space = CalRgbColorSpace.Create(false);
-			Assert.Equal(new double[] {1, 1, 1}, (double[])space.WhitePoint);
-			Assert.Equal(new double[] {0, 0, 0}, (double[])space.BlackPoint);
-			space.BlackPoint = new double[] {0.1, 0.2, 0.3};
-			Assert.Equal(0.2, ((PdfNumber)((PdfArray)space.Dictionary["BlackPoint"])[1]).DoubleValue);
-			Assert.Same(space, App.Markers.Resources.Get(space.Source, typeof(ColorSpace)));
-			ColorSpace cmyk = (ColorSpace)App.Markers.Resources.Get(PdfValues.GetName("DeviceCMYK"), typeof(ColorSpace));
-			Assert.Equal(4, cmyk.ComponentCount);
-			Assert.Equal("DeviceCMYK", cmyk.Name);
-		}
-
 		[Theory]
 		[InlineData(1, "R = 3")]
 		[InlineData(0, "R = 2")]

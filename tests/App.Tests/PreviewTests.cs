@@ -171,16 +171,17 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// Page images are made above 10 and up to 600 dpi.
+		/// Page images are made above 10 and up to 600 dpi: the dpi is checked before the page.
 		/// </summary>
 		[Fact]
 		public void PageImagesRefuseAResolutionOutsideTheRange()
 		{
-			using (DocumentFormatter document = DrawTwoPages())
+			string path = Path.GetTempFileName();
+			using (global::Conversion.DocumentWriter writer = global::Conversion.DocumentWriter.CreateImagePages())
 			{
-				SurfacePage page = (SurfacePage)document.Elements[1];
-				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(10));
-				Assert.Throws<ArgumentOutOfRangeException>(() => page.RenderBitmap(601));
+				Assert.Equal("dpi", Assert.Throws<ArgumentOutOfRangeException>(() => writer.SavePageAsImage(0, path, ImageFormat.Png, 10)).ParamName);
+				Assert.Equal("dpi", Assert.Throws<ArgumentOutOfRangeException>(() => writer.SavePageAsImage(0, path, ImageFormat.Png, 601)).ParamName);
+				Assert.Equal("pageNr", Assert.Throws<ArgumentOutOfRangeException>(() => writer.SavePageAsImage(0, path, ImageFormat.Png, 600)).ParamName);
 			}
 		}
 

@@ -36,10 +36,7 @@ namespace App.Core {
 			}
 		}
 
-		/// <summary>
-		/// The writing mode turned counter-clockwise by the given angle, a multiple of 90 degrees.
-		/// </summary>
-		public static BidiDirection Rotate(BidiDirection direction, int angle) {
+		public static BidiDirection n16AB(BidiDirection direction, int angle) {
 			int turns = ((angle / 90) % 4 + 4) % 4;
 			Alignment2 kind = direction.kind;
 			Alignment2 baseKind = direction.baseKind;
@@ -98,7 +95,7 @@ namespace App.Core {
 			get { return !IsVerticalKind(kind); }
 		}
 
-		public bool IsVertical {
+		public bool n0AE3 {
 			get { return IsVerticalKind(kind); }
 		}
 

@@ -7,8 +7,7 @@ using Reader.Collections;
 namespace Core.Model
 {
 	/// <summary>
-	/// The style properties: one ElementDefinition each, keyed by the property's keyword code. The
-	/// rule keyword table (n1DB1) gives every name its code, n1DDA holds the initial values and
+	/// The style properties: one ElementDefinition each, keyed by the property's keyword code, and
 	/// Inherited the properties a child takes from its parent.
 	/// </summary>
 	internal sealed class MessageIds

@@ -414,18 +414,12 @@ namespace App.Drawing.Document
 			return this;
 		}
 
-		/// <summary>
-		/// The extra gap after each space of the text shown.
-		/// </summary>
-		public virtual DrawingContext SetWordSpacing(double spacing)
+		public virtual DrawingContext n11BF(double spacing)
 		{
 			return this;
 		}
 
-		/// <summary>
-		/// The extra gap after each character of the text shown.
-		/// </summary>
-		public virtual DrawingContext SetCharacterSpacing(double spacing)
+		public virtual DrawingContext n11BE(double spacing)
 		{
 			return this;
 		}

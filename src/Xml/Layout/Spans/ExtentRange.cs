@@ -108,6 +108,16 @@ namespace Xml.Layout.Spans
 			get { return conditional; }
 		}
 
+		public bool n160C
+		{
+			get { return minimum == optimum && optimum == maximum; }
+		}
+
+		public static bool n160F(ExtentRange range)
+		{
+			return range == None;
+		}
+
 		/// <summary>
 		/// The length at an adjustment ratio: 0 gives the optimum, -1 (or less) the minimum, 1 the
 		/// maximum, and values between move linearly toward them.

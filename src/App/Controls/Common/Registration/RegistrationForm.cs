@@ -231,8 +231,6 @@ namespace App.Controls.Common.Registration {
 				MessageBox.Show(this, "The serial number was not accepted. The program stays an evaluation version.", Text, MessageBoxButtons.OK, MessageBoxIcon.Error);
 				return;
 			}
-			App.Core.LicenseStore.Key = serial;
-			App.Core.LicenseStore.KeyChanged = true;
         }
 
 		/// <summary>

@@ -59,13 +59,11 @@ namespace App.Drawing.Document.Surface
 		}
 
 		/// <summary>
-		/// The page as a white 24-bit image at the resolution (above 10 and up to 600 dpi, as for
-		/// page images), which the image records. Bounds are in points, 72 per inch.
+		/// The page as a white 24-bit image at the resolution, which the image records. Bounds are
+		/// in points, 72 per inch.
 		/// </summary>
 		public Bitmap RenderBitmap(float dpi)
 		{
-			if (dpi <= 10 || dpi > 600)
-				throw new ArgumentOutOfRangeException("dpi");
 			Bitmap bitmap = new Bitmap((int)(Bounds.Width * dpi / 72), (int)(Bounds.Height * dpi / 72), PixelFormat.Format24bppRgb);
 			bitmap.SetResolution(dpi, dpi);
 			using (Graphics graphics = Graphics.FromImage(bitmap))
