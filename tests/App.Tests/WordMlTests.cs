@@ -225,7 +225,7 @@ namespace App.Tests
 				Assert.Contains("Pages:           2", info);
 				Assert.Matches("Page +2 size: +595.3 x 841.9 pts", info);
 				string text = PdfOutputTests.Run("pdftotext", "-layout " + pdf + " -");
-				Assert.Matches(@"Page 1\s+Report Title\s+Plain bold and red italic\s+Between\s+\fPage 2\s+After the break", text);
+				Assert.Matches(@"Page 1\s+Report Title\s+Plain bold and red italic\s+•\s+Apple\s+•\s+Pear\s+Between\s+1\.\s+First\s+2\.\s+Second\s+Merged\s+Right one\s+Right two\s+\fPage 2\s+After the break", text);
 				Assert.Equal(first ?? text, text);
 				first = text;
 			}
