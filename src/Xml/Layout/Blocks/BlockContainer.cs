@@ -65,16 +65,30 @@ namespace Xml.Layout.Blocks
 			double blockSize = across ? givenWidth : givenHeight;
 			inner.Width = !double.IsNaN(inlineSize) ? inlineSize : across ? context.Available : context.Width - left;
 			inner.Available = !double.IsNaN(blockSize) ? blockSize : across ? context.Width : outside ? context.Available - top : context.Available;
-			inner.HasContent = false;
+			// Its space before counts in the flow only.
+			inner.HasContent = !outside && orientation == 0 && context.HasContent;
 			FormatResult result = content.Format(inner, position);
 			if(result.Status != FormatStatus.Complete)
-				state.Warn("The content of a positioned or turned block-container that does not fit is cut off.", element);
+				state.Warn("The content of a positioned, turned or sized block-container that does not fit is cut off.", element);
 			width = inner.Width;
-			height = double.IsNaN(blockSize) ? content.Box.BlockProgressionDimension : blockSize;
-			// A container of a given height is drawn that high.
+			// A container of a given height (its spaces counted in) is drawn that high, its
+			// content aligned in it.
+			double natural = content.Box.BlockProgressionDimension;
+			height = double.IsNaN(blockSize) ? natural : Math.Max(blockSize, natural);
 			content.Box.After = height - content.Box.Before;
+			content.ContentOffset = Align(element, height - natural);
 			Add(content, left, top);
 			return Close(context, outside ? 0 : across ? width : height, FormatStatus.Complete, result.HasContent);
+		}
+
+		/// <summary>
+		/// Where display-align puts content in an area with room to spare: at its top (auto,
+		/// before), in its middle (center) or at its foot (after).
+		/// </summary>
+		public static double Align(FoElement element, double room)
+		{
+			int align = element[FoObjectNames.DisplayAlign].Type;
+			return room <= 0 ? 0 : align == 3 ? room / 2 : align == 4 ? room : 0;
 		}
 
 		private double Length(QualifiedName name, double reference)

@@ -44,6 +44,7 @@ namespace Xml.Layout.Blocks
 		private double usedSpaceBefore;
 		private double usedSpaceAfter;
 		private bool complete;
+		private double contentOffset;
 
 		public FlowObject(FlowNode parent, FoElement element, FormattingState state)
 		{
@@ -521,7 +522,7 @@ namespace Xml.Layout.Blocks
 			for(ILayoutVisitor current = visitor; current != null; current = current.Next)
 				current.Enter(this, origin);
 			DoublePoint content = origin + Direction.InlineAxis * (startIndent + borders[StartSide] + padding[StartSide])
-				+ Direction.BlockAxis * (usedSpaceBefore + borders[Before] + padding[Before]);
+				+ Direction.BlockAxis * (usedSpaceBefore + borders[Before] + padding[Before] + contentOffset);
 			for(int i = 0; i < children.Count; i++)
 				((FlowNode)children[i]).Process(visitor, content + Direction.BlockAxis * (double)offsets[i]);
 			for(ILayoutVisitor current = visitor; current != null; current = current.Next)
@@ -562,6 +563,16 @@ namespace Xml.Layout.Blocks
 		{
 			get { return parent; }
 			set { parent = value; }
+		}
+
+		/// <summary>
+		/// How much further down the content stands in an area made higher than it (a table
+		/// cell or block-container of display-align center or after).
+		/// </summary>
+		public double ContentOffset
+		{
+			get { return contentOffset; }
+			set { contentOffset = value; }
 		}
 
 		public INodeTraits Traits

@@ -306,8 +306,6 @@ namespace Xml.Layout.Blocks
 					continue;
 				}
 				double[] borders = Borders(cell.Element);
-				if(cell.Element[FoObjectNames.DisplayAlign].Type > 2)
-					state.Warn("A cell's content stands at its top; display-align is not honoured.", cell.Element);
 				ContentContext cellContext = new ContentContext(state);
 				cellContext.Width = columnStarts[lastColumn] - separation - columnStarts[cell.Column] + (borders[LeftSide] + borders[RightSide]) / 2;
 				cellContext.Available = room - (borders[Top] + borders[Bottom]) / 2;
@@ -350,8 +348,10 @@ namespace Xml.Layout.Blocks
 					double[] borders = Borders(cell.Element);
 					int last = Math.Min(cell.Row + cell.Rows, end) - first - 1;
 					double top = y + RowTop(rowHeights, cell.Row - first);
-					// The cell's area is drawn as high as its rows.
+					// The cell's area is drawn as high as its rows, its content aligned in it.
+					double natural = node.Box.BlockProgressionDimension;
 					node.Box.After = RowsHeight(rowHeights, cell.Row - first, last) + (borders[Top] + borders[Bottom]) / 2 - node.Box.Before;
+					((FlowObject)node).ContentOffset = BlockContainer.Align(cell.Element, node.Box.BlockProgressionDimension - natural);
 					Add(node, columnStarts[cell.Column] - borders[LeftSide] / 2, top - borders[Top] / 2);
 				}
 			}
