@@ -8,6 +8,7 @@ using App.Xml.Formatting.PageLayout;
 using Core.Xml;
 using Reader.Drawing.Colors;
 using Reader.Xml.Parsing;
+using Xml.Layout.Blocks.Inlines;
 
 namespace Xml.Layout.Blocks
 {
@@ -41,6 +42,31 @@ namespace Xml.Layout.Blocks
 			if(table == null)
 				state.Cache[typeof(CitationTable)] = table = new CitationTable();
 			return table;
+		}
+
+		/// <summary>
+		/// An element with an id is a link target where its area stands, and its id is noted
+		/// with its page (FlowHelper); a run of text stands for the inline elements around it
+		/// too.
+		/// </summary>
+		public static void NoteIds(PageBase page, FlowNode node, DoublePoint origin, FormattingState state)
+		{
+			FoElement element = node.SourceElement;
+			while(element != null)
+			{
+				MasterReference id = element.Attributes == null ? null : element.Attributes[FoNames.Id] as MasterReference;
+				if(id != null)
+				{
+					page.RegisterPosition(id.Key.Name, node.Box.GetBounds(origin));
+					if(!state.Ids.ContainsKey(id.Key))
+						state.Ids[id.Key] = state.PageNumber;
+				}
+				FoElement parent = element.Parent as FoElement;
+				IElementParser builder = parent == null ? null : parent.Name.Handler as IElementParser;
+				if(!(node is Text) || builder == null || !builder.IsInline(parent))
+					break;
+				element = parent;
+			}
 		}
 
 		/// <summary>

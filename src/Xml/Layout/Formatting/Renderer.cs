@@ -3,7 +3,6 @@ using App.Core;
 using App.Drawing.Document.Loaders;
 using App.Xml.Formatting.PageLayout;
 using Core.Xml;
-using Reader.Xml.Parsing;
 using Xml.Layout.Blocks;
 
 namespace Xml.Layout.Formatting
@@ -51,14 +50,7 @@ namespace Xml.Layout.Formatting
 		{
 			if(node.Parent == null)
 				regionOrigin = origin;
-			// An element with an id is a link target where its area stands.
-			FoElement element = node.SourceElement;
-			IXmlAttribute id = element == null || element.Attributes == null ? null : element.Attributes[FoNames.Id];
-			if(id != null)
-			{
-				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
-				FlowHelper.Flow(node, new ContentContext(state), false);
-			}
+			CitationTable.NoteIds(painter.Area, node, origin, state);
 			LineObjects.Paint(painter, node, origin, state);
 			node.ProcessAttributes(painter, origin);
 		}
