@@ -61,6 +61,10 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Leader = Element("leader", true, false, ElementKind.Container);
 		public static readonly QualifiedName ExternalGraphic = Element("external-graphic", true, false, ElementKind.Image);
 		public static readonly QualifiedName InstreamForeignObject = Element("instream-foreign-object", true, false, ElementKind.Image);
+		public static readonly QualifiedName IndexRangeBegin = Element("index-range-begin", new FoElementBuilder(Elements["index-range-begin"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexRangeEnd = Element("index-range-end", new FoElementBuilder(Elements["index-range-end"], false, false, ElementKind.Empty, global::Xml.Formatting.Index.IndexRangeArea.Create, global::Xml.Formatting.Index.IndexRangeObject.Create));
+		public static readonly QualifiedName IndexPageCitationList = Element("index-page-citation-list", new FoElementBuilder(Elements["index-page-citation-list"], true, false, ElementKind.Container, global::Xml.Formatting.Index.SequenceArea.Create, null));
+		public static readonly QualifiedName IndexKeyReference = Elements["index-key-reference"];
 
 		// Properties.
 		public static readonly QualifiedName Display = Property("display", new DisplayParser());
@@ -72,6 +76,7 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName Id = Property("id", new NameParser(false, ""));
 		public static readonly QualifiedName RefId = Property("ref-id", new NameParser(false, ""));
 		public static readonly QualifiedName IndexKey = Property("index-key", new StringParser(false, ""));
+		public static readonly QualifiedName RefIndexKey = Property("ref-index-key", new StringParser(false, ""));
 		public static readonly QualifiedName PageWidth = Property("page-width", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
 		public static readonly QualifiedName PageHeight = Property("page-height", new LengthParser(false, "auto", "indefinite", 1, "auto", 2));
 		public static readonly QualifiedName MarginTop = Property("margin-top", new LengthParser(false, "0pt"));
@@ -142,6 +147,10 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName KeepTogether = Property("keep-together", new LengthParser(true, "auto", "auto", 0, "always", 1));
 		public static readonly QualifiedName Language = Property("language", new StringParser(true, "none", "none", 1));
 		public static readonly QualifiedName Hyphenate = Property("hyphenate", new KeywordParser(true, "false", "false", 1, "true", 2));
+		public static readonly QualifiedName Country = Property("country", new StringParser(true, "none", "none", 1));
+		public static readonly QualifiedName HyphenateCharacter = Property("hyphenate-character", new StringParser(true, "-"));
+		public static readonly QualifiedName HyphenationPushCharacterCount = Property("hyphenation-push-character-count", new LengthParser(true, "2"));
+		public static readonly QualifiedName HyphenationRemainCharacterCount = Property("hyphenation-remain-character-count", new LengthParser(true, "2"));
 		public static readonly QualifiedName Direction = Property("direction", new KeywordParser(true, "ltr", "ltr", 1, "rtl", 2));
 		public static readonly QualifiedName UnicodeBidi = Property("unicode-bidi", new KeywordParser(false, "normal", "normal", 1, "embed", 2, "bidi-override", 3));
 		public static readonly QualifiedName TextShadow = Property("text-shadow", new TextShadowParser());
@@ -167,7 +176,11 @@ namespace Reader.Xml.Parsing
 		private static void Register(bool inline, bool block, ElementKind kind, params string[] names)
 		{
 			foreach(string name in names)
-				Element(name, inline, block, kind);
+			{
+				// An element a field above names keeps the builder given there.
+				if(Elements[name].Handler == null)
+					Element(name, inline, block, kind);
+			}
 		}
 
 		private static AttributeParser BorderWidthParser()
