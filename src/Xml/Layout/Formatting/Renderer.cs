@@ -51,16 +51,9 @@ namespace Xml.Layout.Formatting
 		{
 			if(node.Parent == null)
 				regionOrigin = origin;
-			// An element with an id is a link target where its area stands.
-			FoElement element = node.SourceElement;
-			IXmlAttribute id = element == null || element.Attributes == null ? null : element.Attributes[FoNames.Id];
-			if(id != null)
-			{
-				painter.Area.RegisterPosition(FoFunctions.Text(id), node.Box.GetBounds(origin));
-				FlowHelper.Flow(node, new ContentContext(state), false);
-			}
+			CitationTable.NoteIds(painter.Area, node, origin, state);
 			// An element with an index-key cites, for that key, the pages its areas stand on.
-			for(FoElement keyed = element; keyed != null; keyed = keyed.Parent as FoElement)
+			for(FoElement keyed = node.SourceElement; keyed != null; keyed = keyed.Parent as FoElement)
 			{
 				StringProperty key = keyed.Attributes == null ? null : keyed.Attributes[FoNames.IndexKey] as StringProperty;
 				if(key != null)
