@@ -23,6 +23,10 @@ namespace App.Drawing.Document.Surface
 		/// The installed family of each font file, by path; null for a family not installed.
 		/// </summary>
 		private static Hashtable families = new Hashtable();
+		/// <summary>
+		/// The depth of the baseline (GetAscent) of each family and style, by name and style.
+		/// </summary>
+		private static Hashtable ascents = new Hashtable();
 
 		private ArrayList elements = new ArrayList();
 		private GraphicsPath path = new GraphicsPath();
@@ -175,7 +179,7 @@ namespace App.Drawing.Document.Surface
 			FontFamily family = GetFamily(font);
 			System.Drawing.FontStyle style = GetStyle(font, family);
 			float size = (float)state.Text.Size;
-			float ascent = size * family.GetCellAscent(style) / family.GetEmHeight(style);
+			float ascent = size * GetAscent(family, style);
 			GraphicsPath glyphs = new GraphicsPath();
 			double x = 0;
 			foreach (char c in text)
@@ -237,11 +241,36 @@ namespace App.Drawing.Document.Surface
 		}
 
 		/// <summary>
+		/// How far below the top of a string's layout box its baseline lies, a fraction of the
+		/// size: the foot of an "H" (libgdiplus lays some fonts, such as Type 1 ones, out from
+		/// another ascent than the family's cell ascent), else the cell ascent.
+		/// </summary>
+		private static float GetAscent(FontFamily family, System.Drawing.FontStyle style)
+		{
+			string key = family.Name + "/" + (int)style;
+			lock (ascents)
+			{
+				if (!ascents.ContainsKey(key))
+				{
+					float ascent = (float)family.GetCellAscent(style) / family.GetEmHeight(style);
+					using (GraphicsPath h = new GraphicsPath())
+					{
+						h.AddString("H", family, (int)style, 100, PointF.Empty, StringFormat.GenericTypographic);
+						if (h.PointCount > 0)
+							ascent = h.GetBounds().Bottom / 100;
+					}
+					ascents[key] = ascent;
+				}
+				return (float)ascents[key];
+			}
+		}
+
+		/// <summary>
 		/// The face's weight and slant, or the first style the family has when it lacks that one.
 		/// </summary>
 		private static System.Drawing.FontStyle GetStyle(App.Drawing.Charting.IFontFace font, FontFamily family)
 		{
-			System.Drawing.FontStyle style = font.IsBold ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular;
+			System.Drawing.FontStyle style = font.Weight >= 600 ? System.Drawing.FontStyle.Bold : System.Drawing.FontStyle.Regular;
 			if (font.Style == App.Drawing.Charting.FontStyle.Italic || font.Style == App.Drawing.Charting.FontStyle.BoldItalic)
 				style |= System.Drawing.FontStyle.Italic;
 			foreach (System.Drawing.FontStyle other in new System.Drawing.FontStyle[] { style, System.Drawing.FontStyle.Regular, System.Drawing.FontStyle.Bold, System.Drawing.FontStyle.Italic, System.Drawing.FontStyle.Bold | System.Drawing.FontStyle.Italic })
