@@ -255,9 +255,15 @@ namespace App.Drawing.Rendering
 		{
 			fontState = new MathAttributeSet(this);
 
-			if(element != null)
+			// An element without attributes has no collection: the names are those of the nearest
+			// ancestor that has one.
+			IXmlElement named = element;
+			while(named != null && named.Attributes == null)
+				named = named.Parent;
+			if(named != null)
 			{
-				NumericAttribute sizeAttribute = element.Attributes[element.Attributes.Names["font-size"]] as NumericAttribute;
+				NameDictionary names = named.Attributes.Names;
+				NumericAttribute sizeAttribute = element.Attributes == null ? null : element.Attributes[names["font-size"]] as NumericAttribute;
 
 				double size = sizeAttribute == null ? double.NaN : sizeAttribute.Measure();
 
@@ -268,10 +274,10 @@ namespace App.Drawing.Rendering
 				}
 
 				// Style, weight and family inherit from ancestors; colour defaults to black.
-				FontState.FontStyle = new FontStyle2(this, Get(element, element.Attributes.Names["font-style"], true, null));
-				FontState.FontWeight = new FontWeight(this, Get(element, element.Attributes.Names["font-weight"], true, null));
-				FontState.FontFamily = new FontFamilyAttr(this, Get(element, element.Attributes.Names["font-family"], true, null));
-				FontState.Color = new ColorAttr(this, Get(element, element.Attributes.Names["color"], true, null));
+				FontState.FontStyle = new FontStyle2(this, Get(element, names["font-style"], true, null));
+				FontState.FontWeight = new FontWeight(this, Get(element, names["font-weight"], true, null));
+				FontState.FontFamily = new FontFamilyAttr(this, Get(element, names["font-family"], true, null));
+				FontState.Color = new ColorAttr(this, Get(element, names["color"], true, null));
 			}
 		}
 
