@@ -45,11 +45,11 @@ namespace Drawing.Document.Pdf
 									notFound = false;
 			
 							// A character the table lacks keeps code at 256 unless it is one of
-							// the five control characters, so the default branch casts 256 to byte
-							// 0.
+							// the five control characters or the no-break space (WinAnsi's second
+							// space, code 160), so the default branch casts 256 to byte 0.
 							if (!notFound)
 								code--;
-							else if (ch == 8 || ch=='\t' || ch=='\n' || ch=='\f' || ch=='\r')
+							else if (ch == 8 || ch=='\t' || ch=='\n' || ch=='\f' || ch=='\r' || ch == 0xA0)
 								code = ch;
 							else
 							{
