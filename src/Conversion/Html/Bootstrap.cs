@@ -15,7 +15,9 @@ namespace Conversion.Html
             if (initialized)
                 return;
             initialized = true;
-            foreach (string letter in new string[] { "b", "c", "e", "f", "g", "h", "l" })
+            // The gzip metafile loader ("g") tries a stream silently, so it comes before the MathML
+            // handler ("f"), which would report a .wmz it is offered as XML that does not parse.
+            foreach (string letter in new string[] { "b", "c", "e", "g", "f", "h", "l" })
                 nFFFF.Invoke(letter);
         }
     }
