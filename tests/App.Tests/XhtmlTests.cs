@@ -128,6 +128,58 @@ namespace App.Tests
 			Directory.Delete(folder, true);
 		}
 
+		/// <summary>
+		/// The lowest dark row of the bitmap (144 dpi) under the word's box (pdftotext -bbox, points).
+		/// </summary>
+		private static int Foot(System.Drawing.Bitmap page, string boxes, string word)
+		{
+			System.Text.RegularExpressions.Match m = System.Text.RegularExpressions.Regex.Match(boxes, "xMin=\"([0-9.]+)\" yMin=\"([0-9.]+)\" xMax=\"([0-9.]+)\" yMax=\"([0-9.]+)\">" + word + "<");
+			int foot = -1;
+			for (int y = (int)(double.Parse(m.Groups[2].Value) * 2); y < (int)(double.Parse(m.Groups[4].Value) * 2) + 8; y++)
+				for (int x = (int)(double.Parse(m.Groups[1].Value) * 2); x < (int)(double.Parse(m.Groups[3].Value) * 2); x++)
+					if (page.GetPixel(x, y).GetBrightness() < 0.5)
+						foot = y;
+			return foot;
+		}
+
+		/// <summary>
+		/// The page through the program's loader path into a PDF: the title in the document info,
+		/// the bold font, the table's cells side by side (the colspan cell alone in its row), the
+		/// lists' numbers and bullets, the image and the link's annotation. Drawn in the preview,
+		/// the code stands on the line's baseline.
+		/// </summary>
+		[Fact]
+		public void XhtmlPageFormatsThroughTheLoaderToPdfAndPreview()
+		{
+			string folder = Folder(Page);
+			using (System.Drawing.Bitmap picture = new System.Drawing.Bitmap(40, 20))
+				picture.Save(Path.Combine(folder, "pic.png"), System.Drawing.Imaging.ImageFormat.Png);
+			string path = Path.Combine(folder, "doc.xhtml"), pdf = Path.Combine(folder, "doc.pdf");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			using (DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(path), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+			Assert.Contains("Title:           Test document", PdfOutputTests.Run("pdfinfo", pdf));
+			Assert.Contains("Times-Bold ", PdfOutputTests.Run("pdffonts", pdf));
+			Assert.Matches("Second\\s+In a div\\s+Third\\s+Name +Value\\s+Both\\s+a +1\\s+1\\. +one\\s+2\\. +two\\s+\u2022 +apple\\s+\u2022 +pear\\s+and a link\\.", PdfOutputTests.Run("pdftotext", "-layout " + pdf + " -"));
+			Assert.Matches("image +40 +20 +rgb", PdfOutputTests.Run("pdfimages", "-list " + pdf));
+			Assert.Contains("\"/URI\": \"u:http://example.com/x\"", PdfOutputTests.Run("qpdf", "--json " + pdf));
+
+			string boxes = PdfOutputTests.Run("pdftotext", "-bbox " + pdf + " -");
+			global::Core.Legacy.ConversionOptions options = new global::Core.Legacy.ConversionOptions();
+			using (App.Drawing.Document.Surface.DocumentFormatter preview = new App.Drawing.Document.Surface.DocumentFormatter(new Reader.Drawing.XpsDrawingContext((App.Drawing.FontSettings.DrawingHost)null, new Recorder(), options), new RenderContext()))
+			{
+				preview.Place(XmlSource.Create(path), new PageFactory(preview, null));
+				using (System.Drawing.Bitmap page = ((App.Drawing.Document.Surface.SurfacePage)preview.Elements[0]).RenderBitmap(144))
+					Assert.InRange(Foot(page, boxes, "code") - Foot(page, boxes, "and"), -1, 1);
+			}
+			Directory.Delete(folder, true);
+		}
+
 		[Fact]
 		public void MissingBodyIsAnErrorAndAMissingStyleSheetAWarning()
 		{
