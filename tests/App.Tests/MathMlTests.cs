@@ -106,6 +106,42 @@ namespace App.Tests
 		}
 
 		/// <summary>
+		/// An FO document through the program's loader path, with a formula in an
+		/// instream-foreign-object and another in an external-graphic: both are drawn in their
+		/// lines, the fraction's bar between numerator and denominator.
+		/// </summary>
+		[Fact]
+		public void FormulasInAnFoDocumentAreDrawnInTheirLines()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "mathfo-" + Guid.NewGuid().ToString("N"));
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "root.mml"), "<math xmlns='http://www.w3.org/1998/Math/MathML'><msqrt><mn>77</mn></msqrt></math>");
+			string fo = Path.Combine(folder, "doc.fo"), path = Path.Combine(folder, "doc.pdf");
+			File.WriteAllText(fo, "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='595pt' page-height='842pt' margin='20pt'>"
+				+ "<fo:region-body/></fo:simple-page-master></fo:layout-master-set><fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block>Is "
+				+ "<fo:instream-foreign-object><math xmlns='http://www.w3.org/1998/Math/MathML' mathsize='24pt'><mfrac><mn>13</mn><mn>2</mn></mfrac></math></fo:instream-foreign-object>"
+				+ " and <fo:external-graphic src=\"url('root.mml')\"/></fo:block></fo:flow></fo:page-sequence></fo:root>");
+			Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			Recorder recorder = new Recorder();
+			using (DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(fo), new PageFactory(document, null));
+				document.Save(path);
+			}
+			Assert.Empty(recorder.Warnings);
+			string boxes = PdfOutputTests.Run("pdftotext", "-bbox " + path + " -");
+			double[] one = Word(boxes, "13"), two = Word(boxes, "2");
+			// The external formula, a root, stands after the instream one.
+			Assert.True(one[3] < two[1] && Word(boxes, "77")[0] > one[2]);
+			PdfOutputTests.Run("pdftoppm", "-r 72 -gray " + path + " " + path);
+			byte[] pgm = File.ReadAllBytes(path + "-1.pgm");
+			Assert.True(RuleBetween(pgm, 595, pgm.Length - 595 * 842, one[0], one[2], one[3] - 4, two[1] + 2));
+			Directory.Delete(folder, true);
+		}
+
+		/// <summary>
 		/// MathML that is not well-formed gives a logged error and no formula: the handler makes no
 		/// image and the registry falls back to its placeholder with a warning.
 		/// </summary>
