@@ -80,7 +80,7 @@ namespace App.Tests
 				}
 				bitmap.Save(tiff, ImageFormat.Tiff);
 			}
-			string path = Path.Combine(dir, "preview.eps");
+			string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".eps");
 			using (FileStream fs = File.Create(path))
 			{
 				fs.Write(new byte[] { 0xC5, 0xD0, 0xD3, 0xC6 }, 0, 4);
@@ -98,7 +98,8 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// A placeable WMF of 2 by 1 inches (96 units an inch), a green rectangle, gzip-compressed.
+		/// A placeable WMF of 2 by 1 inches (96 units an inch), a green rectangle over its window,
+		/// gzip-compressed.
 		/// </summary>
 		internal static string Wmz()
 		{
@@ -106,7 +107,11 @@ namespace App.Tests
 				// placeable header: key, handle, box 0 0 192 96, 96 units an inch, reserved, checksum
 				unchecked((short)0xCDD7), unchecked((short)0x9AC6), 0, 0, 0, 192, 96, 96, 0, 0, 0,
 				// header: type, size, version, file size (words), objects, largest record, members
-				1, 9, 0x300, 28, 0, 1, 7, 0, 0,
+				1, 9, 0x300, 44, 0, 1, 7, 0, 0,
+				// anisotropic mapping, window origin and extent
+				4, 0, 0x0103, 8,
+				5, 0, 0x020B, 0, 0,
+				5, 0, 0x020C, 96, 192,
 				7, 0, 0x02FC, 0, unchecked((short)0xFF00), 0, 0,
 				4, 0, 0x012D, 0,
 				7, 0, 0x041B, 96, 192, 0, 0,
@@ -115,7 +120,7 @@ namespace App.Tests
 			for (int i = 0; i < 10; i++)
 				sum ^= words[i];
 			words[10] = sum;
-			string path = Path.Combine(dir, "picture.wmz");
+			string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".wmz");
 			using (FileStream fs = File.Create(path))
 			using (GZipStream gz = new GZipStream(fs, CompressionMode.Compress))
 				foreach (short w in words)
@@ -130,7 +135,7 @@ namespace App.Tests
 		/// </summary>
 		internal static string Vml()
 		{
-			string path = Path.Combine(dir, "drawing.vml");
+			string path = Path.Combine(dir, Guid.NewGuid().ToString("N") + ".vml");
 			File.WriteAllText(path, @"<v:group xmlns:v=""urn:schemas-microsoft-com:vml"" style=""width:300pt;height:200pt"" coordorigin=""1000,1000"" coordsize=""3000,2000"">
   <v:rect style=""position:absolute;left:1100;top:1100;width:800;height:600"" fillcolor=""red"" strokecolor=""blue"" strokeweight=""2pt""/>
   <v:oval style=""position:absolute;left:2000;top:1100;width:800;height:600"" fillcolor=""#00ff00"" stroked=""f""/>
@@ -194,6 +199,60 @@ namespace App.Tests
 			Assert.IsType<PreviewImage>(images[0]);
 			Assert.Equal(144, Math.Round(((App.Drawing.Document.Image)images[0])[0].Origin.Width));
 			Assert.Contains("image", PdfOutputTests.Run("pdfimages", "-list " + pdf));
+		}
+
+		/// <summary>
+		/// An FO document through the program's loader path, with external-graphics of each kind:
+		/// each drawn at its place and size, the placeholders of a plain PostScript file and a
+		/// missing file with their warnings.
+		/// </summary>
+		[Fact]
+		public void FoDocumentWithEachKindOfImageFormatsToPdf()
+		{
+			string jpeg = Path.Combine(dir, "fo-photo.jpg"), png = Path.Combine(dir, "fo-photo.png"), ps = Path.Combine(dir, "fo-plain.ps");
+			using (Bitmap bitmap = new Bitmap(60, 30))
+			{
+				using (Graphics g = Graphics.FromImage(bitmap))
+					g.Clear(Color.Orange);
+				bitmap.Save(jpeg, ImageFormat.Jpeg);
+				bitmap.Save(png, ImageFormat.Png);
+			}
+			File.WriteAllText(ps, "%!PS-Adobe-3.0\n%%BoundingBox: 0 0 100 100\n%%EndComments\nshowpage\n");
+			string flow = "";
+			foreach (string file in new string[] { DosEps(), Wmz(), Vml(), png, jpeg, ps, Path.Combine(dir, "none.png") })
+				flow += "<fo:block><fo:external-graphic src=\"url('" + new Uri(file).AbsoluteUri + "')\"/></fo:block>";
+			string fo = Path.Combine(dir, "images.fo"), pdf = Path.Combine(dir, "images.pdf");
+			File.WriteAllText(fo, "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='595pt' page-height='842pt' margin='20pt'>"
+				+ "<fo:region-body/></fo:simple-page-master></fo:layout-master-set><fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'>" + flow + "</fo:flow></fo:page-sequence></fo:root>");
+			global::Conversion.Html.Bootstrap.Initialize();
+			DocumentPipeline.Register(new PdfDocumentHandler());
+			DocumentPipeline.ReloadFilters();
+			Recorder recorder = new Recorder();
+			using (DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			{
+				document.Place(XmlSource.Create(fo), new PageFactory(document, null));
+				document.Save(pdf);
+			}
+			Assert.Matches("image +40 +20 +rgb[^\\n]+\\n[^\\n]+image +192 +96 +rgb[^\\n]+\\n[^\\n]+image +60 +30 +rgb[^\\n]+\\n[^\\n]+image +60 +30 ", PdfOutputTests.Run("pdfimages", "-list " + pdf));
+			// Down the page from its top (822): the EPS and the WMZ 144 by 72, the VML 300 by 200,
+			// the PNG at 96 dpi, the JPEG at 72, the two placeholders 100 points square.
+			string plain = pdf + ".qdf";
+			PdfOutputTests.Run("qpdf", "--qdf --object-streams=disable " + pdf + " " + plain);
+			Assert.Matches("144 0 0 72 20 750 cm[^$]+144 0 0 72 20 678 cm[^$]+1 0 0 1 20 478 cm[^$]+45 0 0 22.5 20 455.5 cm[^$]+60 0 0 30 20 425.5 cm[^$]+20 325.5 100 100 re[^$]+20 225.5 100 100 re", File.ReadAllText(plain));
+			PdfOutputTests.Run("pdftoppm", "-r 72 -png -singlefile " + pdf + " " + pdf);
+			using (Bitmap page = new Bitmap(pdf + ".png"))
+			{
+				Assert.Equal(Color.FromArgb(0, 0, 255), page.GetPixel(90, 60));
+				Assert.Equal(Color.FromArgb(0, 255, 0), page.GetPixel(90, 130));
+				Assert.Equal(Color.FromArgb(255, 0, 0), page.GetPixel(70, 200));
+				Assert.Equal(Color.FromArgb(255, 0, 255), page.GetPixel(50, 300));
+			}
+			string warnings = "";
+			foreach (object warning in recorder.Warnings)
+				warnings += warning + "\n";
+			Assert.Contains("Cannot open image. File is incorrect or has unsupported format.", warnings);
+			Assert.Contains("File none.png not found.", warnings);
+			Assert.Equal(2, System.Text.RegularExpressions.Regex.Matches(warnings, "a placeholder stands in its place").Count);
 		}
 
 		[Fact]
