@@ -137,6 +137,30 @@ namespace App.Tests
 			Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + path + ".pdf"));
 		}
 
+		/// <summary>
+		/// FO text in the default font (serif, a standard font XPS cannot embed) goes into the XPS
+		/// package in the settings' default family, through the program's conversion service.
+		/// </summary>
+		[Fact]
+		public void XpsSetsFoTextOfTheStandardFontsInTheDefaultFamily()
+		{
+			string fo = OperationsTests.Write("xps-default-font.fo", "<?xml version=\"1.0\"?><fo:root xmlns:fo=\"http://www.w3.org/1999/XSL/Format\"><fo:layout-master-set><fo:simple-page-master master-name=\"p\" page-width=\"300pt\" page-height=\"200pt\"><fo:region-body margin=\"20pt\"/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference=\"p\"><fo:flow flow-name=\"xsl-region-body\"><fo:block>Default serif text</fo:block><fo:block font-family=\"Helvetica\">Helvetica text</fo:block></fo:flow></fo:page-sequence></fo:root>");
+			string path = Path.Combine(Path.GetTempPath(), "xps-default-font.xps");
+			global::Core.Events.Automation.IFormatterService service = new global::Core.Events.Automation.FormatterService();
+			using (Conversion.DocumentWriter writer = service.CreateWriter(path, Conversion.DestinationFormat.Rtf, service.CreateOptions(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf")))))
+			{
+				using (Conversion.Transformer source = service.CreateTransformer(fo, Conversion.OutputMethod.Fo))
+					Assert.True(service.Append(source, writer).Succeeded);
+				Assert.True(writer.Save().Succeeded);
+			}
+			Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + path + ".pdf"));
+			string text = PdfOutputTests.Run("pdftotext", path + ".pdf -");
+			Assert.Contains("Default serif text", text);
+			Assert.Contains("Helvetica text", text);
+			Assert.Matches(@"\n[A-Z]{6}\+DejaVuSerif +TrueType", PdfOutputTests.Run("pdffonts", path + ".pdf"));
+		}
+
 		private static string ReadPart(string package, string name)
 		{
 			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(package))

@@ -103,7 +103,8 @@ protected override void Save(ConfigNode.ConfigElement element)
 {
 var fontElement = element.GetSection("font");
 var defaultElement = fontElement.GetElement("default");
-defaultElement.GetAttribute("family").Value = family.ToString();
+// A custom name is quoted, so Load reads a name with spaces back as one family.
+defaultElement.GetAttribute("family").Value = family.Kind == FontFamily.Custom ? "'" + family.Name + "'" : family.ToString();
 defaultElement.GetAttribute("style").Value = FontAttributeCodec.FormatStyle(style);
 defaultElement.GetAttribute("weight").Value = FontAttributeCodec.FormatWeight(weight);
 defaultElement.GetAttribute("stretch").Value = FontAttributeCodec.FormatStretch(stretch);
