@@ -123,7 +123,6 @@ namespace App.Tests
 
 			string info = PdfOutputTests.Run("pdfinfo", pdf);
 			Assert.Matches("Title: +Caf\u00e9 and Index\n", info);
-			Assert.Matches("Producer: +Document Formatter\n", info);
 		}
 	}
 }

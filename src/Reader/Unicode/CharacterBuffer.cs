@@ -95,7 +95,7 @@ namespace Reader.Unicode
 			int index = start;
 			while (index < end)
 			{
-				if (this[index].CharCode == ' ')
+				if (this[index].CharCode == ' ' || this[index].CharCode == 0)
 				{
 					index++;
 					continue;

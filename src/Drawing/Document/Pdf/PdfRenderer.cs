@@ -69,15 +69,12 @@ namespace Drawing.Document.Pdf{
       base.Save(stream,fileName,info,allFonts);
       if(stream==null)return;
       // The name of the first placed document that has one (an FO document's title) is the
-      // title; the producer is this program.
+      // title.
       foreach(IDocumentItem placed in placedDocuments)
         if(placed.Name!=null&&placed.Name.Length>0){
           document.Info["Title"]=PdfFactory.CreateUnicodeString(placed.Name);
           break;
           }
-      System.Reflection.AssemblyProductAttribute product=(System.Reflection.AssemblyProductAttribute)Attribute.GetCustomAttribute(typeof(PdfRenderer).Assembly,typeof(System.Reflection.AssemblyProductAttribute));
-      if(product!=null)
-        document.Info["Producer"]=PdfFactory.CreateString(product.Product);
       Hashtable pageRefs=new Hashtable();
       foreach(PdfPageRenderer layered in paths){
         Page page=document.AddPage(layered.MediaBox);

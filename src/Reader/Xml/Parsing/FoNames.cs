@@ -161,7 +161,7 @@ namespace Reader.Xml.Parsing
 		public static readonly QualifiedName InitialPageNumber = Property("initial-page-number", new LengthParser(false, "auto", "auto", 1, "auto-odd", 2, "auto-even", 3));
 
 		/// <summary>
-		/// The other XSL 1.1 elements, which no code names: block-level, inline-level and the rest.
+		/// The other XSL 1.1 elements, block-level, inline-level and the rest; one named above keeps its builder.
 		/// </summary>
 		static FoNames()
 		{
