@@ -18,15 +18,18 @@ namespace App.Tests
 		internal const string DejaVuSans = "/usr/share/fonts/truetype/dejavu/DejaVuSans.ttf";
 
 		/// <summary>
-		/// Settings whose "font" group searches the DejaVu folder.
+		/// Settings whose "font" group searches one folder, by default the DejaVu folder.
 		/// </summary>
 		internal class FontOptions : ConfigNode
 		{
 			public FontConfiguration Fonts = new FontConfiguration();
-			public FontOptions()
+			public FontOptions() : this(Path.GetDirectoryName(DejaVuSans))
+			{
+			}
+			public FontOptions(string folder)
 			{
 				FontFolders.FolderList folders = new FontFolders.FolderList();
-				folders.Add(Path.GetDirectoryName(DejaVuSans));
+				folders.Add(folder);
 				Fonts.Folders = folders;
 			}
 			public override ConfigNode GetChild(string name) { return name == "font" ? Fonts : null; }

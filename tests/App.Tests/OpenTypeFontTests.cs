@@ -3,7 +3,6 @@ using App.Core;
 using App.Drawing.Charting;
 using App.Drawing.Document;
 using App.Drawing.Document.Loaders;
-using App.Drawing.FontSettings;
 using App.Model;
 using Drawing.Document.Pdf;
 using Reader.Drawing;
@@ -14,23 +13,6 @@ namespace App.Tests
 	public class OpenTypeFontTests
 	{
 		internal const string NimbusSans = "/usr/share/fonts/opentype/urw-base35/NimbusSans-Regular.otf";
-
-		/// <summary>
-		/// Settings whose "font" group searches the folder of the URW OpenType (CFF) fonts.
-		/// </summary>
-		internal class OpenTypeOptions : ConfigNode
-		{
-			public FontConfiguration Fonts = new FontConfiguration();
-			public OpenTypeOptions()
-			{
-				FontFolders.FolderList folders = new FontFolders.FolderList();
-				folders.Add(Path.GetDirectoryName(NimbusSans));
-				Fonts.Folders = folders;
-			}
-			public override ConfigNode GetChild(string name) { return name == "font" ? Fonts : null; }
-			protected override void Load(ConfigElement element) { }
-			protected override void Save(ConfigElement element) { }
-		}
 
 		/// <summary>
 		/// A CFF-based .otf of the font folders is found, measured by its hmtx advances with glyph
@@ -44,7 +26,7 @@ namespace App.Tests
 			DocumentPipeline.ReloadFilters();
 			string path = Path.GetTempFileName();
 			double width;
-			using (DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new OpenTypeOptions()))
+			using (DocumentModel document = DocumentPipeline.Create("pdf", new Recorder(), new FontTests.FontOptions(Path.GetDirectoryName(NimbusSans))))
 			{
 				PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
 				object page = pages.BeginPage(null);
