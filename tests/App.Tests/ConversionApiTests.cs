@@ -47,7 +47,8 @@ namespace App.Tests
 			global::Core.Legacy.RenderSettings settings = new global::Core.Legacy.RenderSettings(XmlSource.Create(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf"))));
 			global::Core.Legacy.RenderResult result = global::Core.Legacy.Converter.RenderWithXslt(OperationsTests.Write("api-doc.xml", OperationsTests.Doc), OperationsTests.Write("api-style.xsl", OperationsTests.Style), pdf, settings);
 			Assert.True(result.Succeeded, result.ToString());
-			Assert.StartsWith("%PDF", File.ReadAllText(pdf));
+			Assert.Matches("Pages: +1\n", PdfOutputTests.Run("pdfinfo", pdf));
+			Assert.Contains("Hello", PdfOutputTests.Run("pdftotext", pdf + " -"));
 
 			service.SetLicenseKey("0123-4567-89AB-CDEF");
 			Assert.Equal(Security.EvaluationStatus, service.GetLicenseKey());

@@ -13,12 +13,15 @@ namespace App.Model
 		}
 
 		/// <summary>
-		/// Loads the default key when no key has been loaded yet.
+		/// Loads the default key when no key has been loaded yet, and registers the input loaders
+		/// once, so every conversion path that goes through the licence load has them.
 		/// </summary>
 		public static void VerifyLicense()
 		{
 			if (Security.CurrentKey == null)
 				LoadLicense();
+			Conversion.Html.Bootstrap.Initialize();
+			App.Contracts.Bootstrap.Initialize();
 		}
 
 		public static void LoadLicense()

@@ -14,14 +14,10 @@ namespace Core.Events.Automation
     [ClassInterface(ClassInterfaceType.None)]
     internal class FormatterService : ServicedComponent, IFormatterService
     {
-        /// <summary>
-        /// The input loaders are registered once per process, as the program does at its start.
-        /// </summary>
         public FormatterService()
             : base()
         {
-            Conversion.Html.Bootstrap.Initialize();
-            App.Contracts.Bootstrap.Initialize();
+
         }
 
         #region IFormatterService Members
