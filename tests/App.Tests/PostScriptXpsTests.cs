@@ -161,6 +161,59 @@ namespace App.Tests
 			Assert.Matches(@"\n[A-Z]{6}\+DejaVuSerif +TrueType", PdfOutputTests.Run("pdffonts", path + ".pdf"));
 		}
 
+		/// <summary>
+		/// An SVG graphic and a tiled PNG background of an FO document, both drawn through forms,
+		/// are at the same place in the PDF, the PostScript and the XPS output.
+		/// </summary>
+		[Fact]
+		public void SvgGraphicAndTiledBackgroundAreDrawnInEachFormat()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), "forms-" + Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "drawing.svg"), "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100'><rect width='200' height='100' fill='#ff0000'/>"
+				+ "<circle cx='170' cy='30' r='20' fill='#00ff00'/><text x='10' y='80' font-size='24'>Hotel India</text></svg>");
+			using (Bitmap tile = new Bitmap(10, 10))
+			{
+				using (Graphics g = Graphics.FromImage(tile))
+					g.Clear(Color.Blue);
+				tile.Save(Path.Combine(folder, "tile.png"), System.Drawing.Imaging.ImageFormat.Png);
+			}
+			string fo = Path.Combine(folder, "forms.fo");
+			File.WriteAllText(fo, "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='300pt' page-height='200pt' margin='20pt'><fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('drawing.svg')\"/></fo:block>"
+				+ "<fo:block background-image=\"url('tile.png')\" padding='10pt'>Tiled</fo:block></fo:flow></fo:page-sequence></fo:root>");
+			global::Core.Events.Automation.IFormatterService service = new global::Core.Events.Automation.FormatterService();
+			foreach (string format in new string[] {"pdf", "ps", "xps"})
+			{
+				string path = Path.Combine(folder, "forms." + format);
+				Conversion.DestinationFormat destination = format == "pdf" ? Conversion.DestinationFormat.Pdf2 : format == "ps" ? Conversion.DestinationFormat.Html2 : Conversion.DestinationFormat.Rtf;
+				using (Conversion.DocumentWriter writer = service.CreateWriter(path, destination, service.CreateOptions(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf")))))
+				{
+					using (Conversion.Transformer source = service.CreateTransformer(fo, Conversion.OutputMethod.Fo))
+						Assert.True(service.Append(source, writer).Succeeded);
+					Assert.True(writer.Save().Succeeded);
+				}
+				if (format == "xps")
+					Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + (path += ".pdf")));
+				// The glyph-indexed PostScript text carries no Unicode: there the colours tell.
+				if (format != "ps")
+					Assert.Contains("Hotel India", PdfOutputTests.Run("pdftotext", path + " -"));
+				string png = path + ".png";
+				if (format == "ps")
+					Assert.StartsWith("exit 0", PdfOutputTests.Run("gs", "-q -dBATCH -dNOPAUSE -r72 -sDEVICE=png16m -sOutputFile=" + png + " " + path));
+				else
+					PdfOutputTests.Run("pdftoppm", "-r 72 -png -singlefile " + path + " " + path);
+				// The drawing stands on the first line from the left margin, the background fills
+				// the block under it, tile by tile.
+				using (Bitmap page = new Bitmap(png))
+				{
+					Assert.Equal(Color.FromArgb(255, 0, 0), page.GetPixel(40, 30));
+					Assert.Equal(Color.FromArgb(0, 255, 0), page.GetPixel(190, 30));
+					Assert.Equal(Color.FromArgb(0, 0, 255), page.GetPixel(270, 135));
+				}
+			}
+		}
+
 		private static string ReadPart(string package, string name)
 		{
 			using (ICSharpCode.SharpZipLib.Zip.ZipFile zip = new ICSharpCode.SharpZipLib.Zip.ZipFile(package))

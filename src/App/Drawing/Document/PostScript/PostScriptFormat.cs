@@ -449,9 +449,16 @@ namespace App.Drawing.Document.PostScript {
 			return font;
 		}
 
+		/// <summary>
+		/// The skin state is saved around the placement, so it does not change what is drawn
+		/// after it; a form drawn into another layer takes the placement too.
+		/// </summary>
 		public override void RenderOverlays(DocumentObject element, App.Core.BoundingBox bounds, PageOptions options) {
+			Skin.SaveState();
 			// The base renders the element first; the raw pattern data below is written after it.
 			base.RenderOverlays(element, bounds, options);
+			DrawingContext skin = Skin;
+			AffineTransform placement = new AffineTransform(skin.CurrentTransform.Elements);
 			PatternResource ico = element as PatternResource;
 			if(ico != null) {
 				ico.BuildIndex();
@@ -464,11 +471,15 @@ namespace App.Drawing.Document.PostScript {
 					// Each raw fragment sits inside its own save/restore so it cannot change later
 					// drawing.
 					paintTextFont.SaveState();
+					if(paintTextFont != skin) {
+						paintTextFont.Concat(placement);
+					}
 					paintTextFont.DrawResource(dt);
 					paintTextFont.RestoreState();
 					paintTextFont.End();
 				}
 			}
+			Skin.RestoreState();
 		}
 
 		/// <summary>

@@ -707,7 +707,8 @@ namespace App.Drawing.Document.PostScript
 			writer.Write(bounds.Top.ToString().Replace(',','.'));
 			writer.WriteLine(']');
 			writer.WriteLine("/PaintProc");
-			writer.Write("{"); 
+			// execform calls the procedure with the form dictionary, which it takes off.
+			writer.Write("{pop ");
 			writer.Flush();
 		
 			result.Seek(0, SeekOrigin.End);

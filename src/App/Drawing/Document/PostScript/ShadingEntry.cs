@@ -225,13 +225,16 @@ namespace App.Drawing.Document.PostScript
 
 		/// <summary>
 		/// The image goes to the writer as 8-bit RGB samples, read once into a reusable stream;
-		/// its alpha is dropped.
+		/// its alpha, when not fully opaque, becomes a 1-bit mask of the pixels more than half
+		/// opaque.
 		/// </summary>
 		public override DrawingContext DrawImage(System.Drawing.Image image, BoundingBox bounds)
 		{
 			Bitmap bitmap = new Bitmap(image);
-			int w = bitmap.Width, h = bitmap.Height;
+			int w = bitmap.Width, h = bitmap.Height, row = (w + 7) / 8;
 			MemoryStream samples = new MemoryStream(w * h * 3);
+			byte[] mask = new byte[row * h];
+			bool opaque = true;
 			for (int y = 0; y < h; y++)
 				for (int x = 0; x < w; x++)
 				{
@@ -239,13 +242,35 @@ namespace App.Drawing.Document.PostScript
 					samples.WriteByte(pixel.R);
 					samples.WriteByte(pixel.G);
 					samples.WriteByte(pixel.B);
+					if (pixel.A >= 128)
+						mask[y * row + x / 8] |= (byte)(0x80 >> (x % 8));
+					if (pixel.A != 255)
+						opaque = false;
 				}
 			bitmap.Dispose();
 			string image2 = writer.AddImage(samples);
 			Op("q");
 			content.Append(Matrix(new double[] {bounds.Width, 0, 0, bounds.Height, bounds.Left, bounds.Bottom})).Append(" cm\n");
-			content.Append(w).Append(' ').Append(h).Append(' ').Append(image2).Append(" di\n");
+			content.Append(w).Append(' ').Append(h).Append(' ').Append(image2);
+			if (opaque)
+				content.Append(" di\n");
+			else
+				content.Append(' ').Append(writer.AddImage(new MemoryStream(mask))).Append(" dm\n");
 			return Op("Q");
+		}
+
+		/// <summary>
+		/// A form is drawn by the form resources of its layers, in key order.
+		/// </summary>
+		public override DrawingContext DrawForm(DocumentObject form)
+		{
+			PatternResource pattern = form as PatternResource;
+			if (pattern == null)
+				return this;
+			pattern.BuildIndex();
+			foreach (string resource in pattern.Index.Values)
+				DrawResource(resource);
+			return this;
 		}
 
 		/// <summary>

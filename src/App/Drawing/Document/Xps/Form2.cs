@@ -291,6 +291,18 @@ namespace App.Drawing.Document.Xps
 		}
 
 		/// <summary>
+		/// A form is drawn by the canvases of its group, each over the group's own box.
+		/// </summary>
+		public override DrawingContext DrawForm(DocumentObject form)
+		{
+			GroupElement group = form as GroupElement;
+			if (group != null)
+				foreach (Form2 canvas in group.Children)
+					DrawGroup(canvas, group.Rectangle);
+			return this;
+		}
+
+		/// <summary>
 		/// Closes the clips still open and the canvas itself; nothing is drawn after this.
 		/// </summary>
 		public void Finish()
