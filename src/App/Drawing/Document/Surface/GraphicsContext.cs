@@ -163,6 +163,17 @@ namespace App.Drawing.Document.Surface
 		{
 			elements.Add(new FormElement(form, placement, Rule));
 		}
+
+		/// <summary>
+		/// A form of the document (made by CreatePage) is drawn, every layer of it, in the
+		/// current transform.
+		/// </summary>
+		public override DrawingContext DrawForm(DocumentObject form)
+		{
+			foreach (GraphicsContext layer in form.Layers)
+				DrawForm(layer, state.Transform.Clone());
+			return this;
+		}
 		#endregion
 
 		#region Text

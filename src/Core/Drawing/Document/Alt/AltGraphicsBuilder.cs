@@ -305,6 +305,17 @@ namespace Core.Drawing.Document.Alt
 				currentState.Elements.Add(element);
 		}
 
+		/// <summary>
+		/// Each layer of a form of the document (an AltGroup) is placed as a shape on the form's
+		/// own box, in the current transform.
+		/// </summary>
+		public override DrawingContext DrawForm (DocumentObject form)
+		{
+			foreach (AltGraphicsBuilder builder in form.Layers)
+				DrawShape (builder, form.Bounds);
+			return this;
+		}
+
 		#endregion Stroke and Filling Methods
 		
 		protected override void Dispose (bool disposing)
