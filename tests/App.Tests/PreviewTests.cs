@@ -186,7 +186,6 @@ namespace App.Tests
 			}
 			string fo = OperationsTests.Write("forms.fo", "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='300pt' page-height='200pt' margin='10pt'><fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
 				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('forms.svg')\"/></fo:block><fo:block background-image=\"url('forms.png')\">Tiled</fo:block></fo:flow></fo:page-sequence></fo:root>");
-			global::Conversion.Html.Bootstrap.Initialize();
 			global::Core.Legacy.ConversionOptions options = new global::Core.Legacy.ConversionOptions();
 			options.Alt.EmbedSystemFontsAlways = false;
 			string tiff = Path.GetTempFileName(), alt = Path.GetTempFileName();
