@@ -104,23 +104,23 @@ namespace Conversion {
 		}
 
 		public bool CompressStreams {
-			get { return Document.PdfOptions.MakeSubsets; }
-			set { Document.PdfOptions.MakeSubsets = value; }
+			get { return Document.PdfOptions.CompressStreams; }
+			set { Document.PdfOptions.CompressStreams = value; }
 		}
 
 		public bool PrintEnabled {
-			get { return Document.PdfOptions.UseType1Fonts; }
-			set { Document.PdfOptions.UseType1Fonts = value; }
+			get { return Document.PdfOptions.PrintEnabled; }
+			set { Document.PdfOptions.PrintEnabled = value; }
 		}
 
 		public bool CopyEnabled {
-			get { return Document.PdfOptions.UseOnlyType1Fonts; }
-			set { Document.PdfOptions.UseOnlyType1Fonts = value; }
+			get { return Document.PdfOptions.CopyEnabled; }
+			set { Document.PdfOptions.CopyEnabled = value; }
 		}
 
 		public bool EditEnabled {
-			get { return Document.PdfOptions.EmbedSystemFontsAlways; }
-			set { Document.PdfOptions.EmbedSystemFontsAlways = value; }
+			get { return Document.PdfOptions.EditEnabled; }
+			set { Document.PdfOptions.EditEnabled = value; }
 		}
 
         public string PdfVersion {
@@ -131,23 +131,23 @@ namespace Conversion {
 		}
 
 		public string Title {
-			get { return Document.PdfOptions.OutputCondition; }
-			set { Document.PdfOptions.OutputCondition = value; }
+			get { return Document.PdfOptions.Title; }
+			set { Document.PdfOptions.Title = value; }
 		}
 
 		public string Author {
-			get { return Document.PdfOptions.OutputProfile; }
-			set { Document.PdfOptions.OutputProfile = value; }
+			get { return Document.PdfOptions.Author; }
+			set { Document.PdfOptions.Author = value; }
 		}
 
 		public bool OpenAfterSave {
-			get { return Document.PdfOptions.IgnoreImageOpacity; }
-			set { Document.PdfOptions.IgnoreImageOpacity = value; }
+			get { return Document.PdfOptions.OpenAfterSave; }
+			set { Document.PdfOptions.OpenAfterSave = value; }
 		}
 
 		public bool LinksEnabled {
-			get { return Document.WordOptions.UsePhysicalPageNumbers; }
-			set { Document.WordOptions.UsePhysicalPageNumbers = value; }
+			get { return Document.WordOptions.LinksEnabled; }
+			set { Document.WordOptions.LinksEnabled = value; }
 		}
 
 		public bool OutlinesEnabled {
@@ -156,13 +156,13 @@ namespace Conversion {
 		}
 
 		public double Scale {
-			get { return Document.WordOptions.Overlap; }
-			set { Document.WordOptions.Overlap = value; }
+			get { return Document.WordOptions.Scale; }
+			set { Document.WordOptions.Scale = value; }
 		}
 
 		public bool Rotate {
-			get { return Document.WordOptions.AvoidBlankPages; }
-			set { Document.WordOptions.AvoidBlankPages = value; }
+			get { return Document.WordOptions.Rotate; }
+			set { Document.WordOptions.Rotate = value; }
 		}
 
 		public bool Bookmarks {

@@ -525,6 +525,15 @@ namespace Conversion {
 				}
 			}
 			UnsubscribeEvents();
+			// The saved file is opened with the system's handler for it; a failure to open it
+			// comes in the result too.
+			if (ea == null && path != null && settings.Document.PdfOptions.OpenAfterSave) {
+				try {
+					System.Diagnostics.Process.Start(path);
+				} catch (System.Exception exception) {
+					ea = exception;
+				}
+			}
 			// Exceptions are returned in the result, not thrown.
 			return new ConversionResult(System.DateTime.Now - start, Renderer.Recorder, errCount, ea);
 		}

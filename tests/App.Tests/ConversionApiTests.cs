@@ -101,5 +101,63 @@ namespace App.Tests
 			Assert.Equal("Unknown destination format.", unknown.Message);
 			Assert.False(File.Exists(pdf));
 		}
+
+		static string Convert(DocumentSettings settings, string input, OutputMethod method, string name)
+		{
+			string pdf = Path.Combine(Path.GetTempPath(), name);
+			using (DocumentWriter writer = service.CreateWriter(pdf, DestinationFormat.Pdf2, settings))
+			{
+				using (Transformer source = service.CreateTransformer(input, method))
+					Assert.True(service.Append(source, writer).Succeeded);
+				Assert.True(writer.Save().Succeeded);
+			}
+			return pdf;
+		}
+
+		[Fact]
+		public void PdfSettingsGiveTheInfoRightsAndPlainStreamsAndKeepTheOtherOptions()
+		{
+			DocumentSettings settings = Settings();
+			settings.Title = "Quarterly Report";
+			settings.Author = "Jane Doe";
+			settings.PrintEnabled = false;
+			settings.EditEnabled = false;
+			settings.CompressStreams = false;
+			global::Drawing.Document.Pdf.PdfOutputSettings options = settings.GetDocument().PdfOptions;
+			Assert.Equal("(custom) True True False True False", string.Join(" ", options.OutputCondition + options.OutputProfile, options.MakeSubsets, options.UseType1Fonts, options.UseOnlyType1Fonts, options.EmbedSystemFontsAlways, options.IgnoreImageOpacity));
+
+			// The settings go through their .conf file
+			string conf = Path.Combine(Path.GetTempPath(), "api-settings.conf");
+			settings.Save(conf);
+			string pdf = Convert(service.CreateOptions(conf), OperationsTests.Write("api-info.fo", Fo + Sequence + "</fo:root>"), OutputMethod.Fo, "api-info.pdf");
+			string info = PdfOutputTests.Run("pdfinfo", pdf);
+			Assert.Contains("Title:           Quarterly Report", info);
+			Assert.Contains("Author:          Jane Doe", info);
+			string rights = PdfOutputTests.Run("qpdf", "--show-encryption " + pdf);
+			Assert.Contains("print low resolution: not allowed", rights);
+			Assert.Contains("modify other: not allowed", rights);
+			Assert.Contains("extract for any purpose: allowed", rights);
+			Assert.DoesNotContain("FlateDecode", File.ReadAllText(pdf));
+			Assert.Contains("stream", File.ReadAllText(pdf));
+		}
+
+		[Fact]
+		public void WordMlSettingsTurnOffLinksAndScaleAndRotateThePagesAndKeepTheOtherOptions()
+		{
+			DocumentSettings settings = Settings();
+			settings.LinksEnabled = false;
+			settings.Scale = 0.5;
+			settings.Rotate = true;
+			App.Contracts.WordMlOptions options = settings.GetDocument().WordOptions;
+			Assert.Equal("False False False 0", string.Join(" ", options.AddBookmarks, options.UsePhysicalPageNumbers, options.AvoidBlankPages, options.Overlap));
+
+			string word = OperationsTests.Write("api-word.xml", "<?xml version=\"1.0\"?><w:wordDocument xmlns:w=\"http://schemas.microsoft.com/office/word/2003/wordml\"><w:body>"
+				+ "<w:p><w:hlink w:dest=\"http://example.com/\"><w:r><w:t>Linked</w:t></w:r></w:hlink></w:p>"
+				+ "<w:sectPr><w:pgSz w:w=\"11906\" w:h=\"16838\"/></w:sectPr></w:body></w:wordDocument>");
+			string pdf = Convert(settings, word, OutputMethod.Auto, "api-word.pdf");
+			Assert.Matches("Page size: +420.95 x 297.65 pts", PdfOutputTests.Run("pdfinfo", pdf));
+			Assert.Contains("Linked", PdfOutputTests.Run("pdftotext", pdf + " -"));
+			Assert.DoesNotContain("/Link", File.ReadAllText(pdf));
+		}
 	}
 }

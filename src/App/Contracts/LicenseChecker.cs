@@ -174,7 +174,7 @@ namespace App.Contracts
 				if (defaultFonts != null && Attr(defaultFonts, "ascii") != null)
 					font = Attr(defaultFonts, "ascii");
 				root.SetAttribute("font-family", FontFamily(font));
-				root.SetAttribute("font-size", "10pt");
+				root.SetAttribute("font-size", Pt(10));
 				if (docDefaults != null)
 					RunProperties(Child(Child(docDefaults, "rPrDefault"), "rPr"), root);
 				masters = FoElement("layout-master-set");
@@ -321,6 +321,13 @@ namespace App.Contracts
 					width = height;
 					height = swap;
 				}
+			}
+			// Rotated pages turn a quarter: portrait ones come out landscape and landscape ones portrait.
+			if (options != null && options.Rotate)
+			{
+				double swap = width;
+				width = height;
+				height = swap;
 			}
 			XmlElement margins = Child(sectPr, "pgMar");
 			if (margins != null)
@@ -597,7 +604,7 @@ namespace App.Contracts
 		/// <summary>
 		/// A border of a paragraph or a cell, given as its side ("before", "start", ...).
 		/// </summary>
-		private static void Border(XmlElement border, Hashtable p, string edge)
+		private void Border(XmlElement border, Hashtable p, string edge)
 		{
 			string val = Attr(border, "val");
 			if (val == null || val == "nil" || val == "none")
@@ -886,6 +893,11 @@ namespace App.Contracts
 						Run(element);
 						break;
 					case "hlink":
+						if (options != null && !options.LinksEnabled)
+						{
+							Inlines(element);
+							break;
+						}
 						XmlElement link = FoElement("basic-link");
 						if (Attr(element, "dest") != null)
 							link.SetAttribute("external-destination", "url('" + Attr(element, "dest") + "')");
@@ -938,6 +950,9 @@ namespace App.Contracts
 					target.AppendChild(citation);
 					return true;
 				case "HYPERLINK":
+					// Without links the field's result stays as plain text.
+					if (options != null && !options.LinksEnabled)
+						return false;
 					XmlElement link = FoElement("basic-link");
 					string destination = words.Length > 1 ? words[words.Length - 1].Trim('"') : "";
 					if (words.Length > 2 && words[1] == "\\l")
@@ -1183,18 +1198,18 @@ namespace App.Contracts
 					else
 						graphic.SetAttribute("src", "url('" + src + "')");
 					if (style["width"] != null)
-						graphic.SetAttribute("content-width", (string)style["width"]);
+						graphic.SetAttribute("content-width", Scaled((string)style["width"]));
 					if (style["height"] != null)
-						graphic.SetAttribute("content-height", (string)style["height"]);
+						graphic.SetAttribute("content-height", Scaled((string)style["height"]));
 					Holder().AppendChild(graphic);
 				}
 				else
 				{
 					XmlElement instream = FoElement("instream-foreign-object");
 					if (style["width"] != null)
-						instream.SetAttribute("content-width", (string)style["width"]);
+						instream.SetAttribute("content-width", Scaled((string)style["width"]));
 					if (style["height"] != null)
-						instream.SetAttribute("content-height", (string)style["height"]);
+						instream.SetAttribute("content-height", Scaled((string)style["height"]));
 					instream.AppendChild(fo.ImportNode(shape, true));
 					Holder().AppendChild(instream);
 				}
@@ -1366,7 +1381,7 @@ namespace App.Contracts
 				borders[side.LocalName] = side;
 		}
 
-		private static void SetBorder(Hashtable borders, string side, Hashtable p, string edge)
+		private void SetBorder(Hashtable borders, string side, Hashtable p, string edge)
 		{
 			XmlElement border = borders[side] as XmlElement;
 			if (border != null)
@@ -1489,14 +1504,33 @@ namespace App.Contracts
 			return value == null ? fallback : Number(value) / 20;
 		}
 
-		private static string Pt(double value)
+		/// <summary>
+		/// The length in points at the options' scale; Length reads one back unscaled.
+		/// </summary>
+		private string Pt(double value)
 		{
-			return value.ToString("0.###", CultureInfo.InvariantCulture) + "pt";
+			return (value * Scale).ToString("0.###", CultureInfo.InvariantCulture) + "pt";
 		}
 
-		private static double Length(string pt)
+		private double Length(string pt)
 		{
-			return Number(pt.Substring(0, pt.Length - 2));
+			return Number(pt.Substring(0, pt.Length - 2)) / Scale;
+		}
+
+		private double Scale
+		{
+			get { return options == null ? 1 : options.Scale; }
+		}
+
+		/// <summary>
+		/// A picture's size from its style (a number and its unit) at the options' scale.
+		/// </summary>
+		private string Scaled(string length)
+		{
+			int end = 0;
+			while (end < length.Length && (char.IsDigit(length[end]) || length[end] == '.'))
+				end++;
+			return end == 0 ? length : (Number(length.Substring(0, end)) * Scale).ToString("0.###", CultureInfo.InvariantCulture) + length.Substring(end);
 		}
 
 		private static string FontFamily(string font)

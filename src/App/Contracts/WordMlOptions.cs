@@ -11,6 +11,9 @@ namespace App.Contracts
         bool avoidBlankPages;
         double overlap;
         string overlapUnits = "pt";
+        bool linksEnabled = true;
+        double scale = 1;
+        bool rotate;
 
         App.Core.ConfigNode owner;
 
@@ -60,18 +63,30 @@ namespace App.Contracts
                     } 
                     catch { }
                 }
+
+                val = _node["links"];
+                if (val != null && val.Length > 0) { try { linksEnabled = BoolConverter.ParseBool(val); } catch { } }
+
+                val = _node["scale"];
+                if (val != null && val.Length > 0) { try { scale = BoolConverter.ParseDouble(val); } catch { } }
+
+                val = _node["rotate"];
+                if (val != null && val.Length > 0) { try { rotate = BoolConverter.ParseBool(val); } catch { } }
             }
         }
 
         protected override void Save(ConfigElement element) {
-            // Save always writes all four attributes, so a later Load restores every option even
-            // if it was never set.
+            // Save always writes every attribute, so a later Load restores every option even if
+            // it was never set.
             element.GetElement("word").GetAttribute("bookmarks").Value = BoolConverter.ToString(addBookmarks);
             element.GetElement("word").GetAttribute("physical").Value = BoolConverter.ToString(usePhysicalPageNumbers);
             element.GetElement("word").GetAttribute("avoid-blanks").Value = BoolConverter.ToString(avoidBlankPages);
             // The overlap is stored with its own unit, so "3 mm" reads back as 3 with unit "mm",
             // not as points.
             element.GetElement("word").GetAttribute("overlap").Value = BoolConverter.ToString(this.overlap, this.overlapUnits);
+            element.GetElement("word").GetAttribute("links").Value = BoolConverter.ToString(linksEnabled);
+            element.GetElement("word").GetAttribute("scale").Value = BoolConverter.ToString(scale, 4);
+            element.GetElement("word").GetAttribute("rotate").Value = BoolConverter.ToString(rotate);
         }
 
         [System.ComponentModel.Browsable(false)]
@@ -131,6 +146,42 @@ namespace App.Contracts
         {
             get { return overlap; }
             set { overlap = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "links", Type = ConfigurableObject.ConfigValueKind.Boolean),
+        ConfigurableObject.DisplayName("Links Enabled"),
+        System.ComponentModel.Category("WordML Options"),
+        System.ComponentModel.Description("Makes the document's hyperlinks links of the output")
+        ]
+        public bool LinksEnabled
+        {
+            get { return linksEnabled; }
+            set { linksEnabled = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "scale"),
+        ConfigurableObject.DisplayName("Scale"),
+        System.ComponentModel.Category("Formatting"),
+        System.ComponentModel.Description("Scales the pages and everything on them by this factor.")
+        ]
+        public double Scale
+        {
+            get { return scale; }
+            set { scale = value; }
+        }
+
+        [
+        ConfigurableObject.ConfigKey(Key = "rotate", Type = ConfigurableObject.ConfigValueKind.Boolean),
+        ConfigurableObject.DisplayName("Rotate"),
+        System.ComponentModel.Category("Formatting"),
+        System.ComponentModel.Description("Turns the pages a quarter turn: portrait pages become landscape and landscape portrait.")
+        ]
+        public bool Rotate
+        {
+            get { return rotate; }
+            set { rotate = value; }
         }
 
         /// <summary>

@@ -145,6 +145,78 @@ namespace Drawing.Document.Pdf {
           }
 
         }
+
+        section = pdfOutput.GetElement("info", false);
+
+        if (section != null) {
+
+          string  text = section["title"];
+
+          if (text != null && text.Length > 0) {
+            title = text;
+          }
+
+          text = section["author"];
+
+          if (text != null && text.Length > 0) {
+            author = text;
+          }
+        }
+
+        section = pdfOutput.GetElement("security", false);
+
+        if (section != null) {
+
+          string  text = section["print"];
+
+          if (text != null && text.Length > 0) {
+            try {
+              printEnabled = BoolConverter.Parse(text);
+            } catch {
+            }
+          }
+
+          text = section["copy"];
+
+          if (text != null && text.Length > 0) {
+            try {
+              copyEnabled = BoolConverter.Parse(text);
+            } catch {
+            }
+          }
+
+          text = section["edit"];
+
+          if (text != null && text.Length > 0) {
+            try {
+              editEnabled = BoolConverter.Parse(text);
+            } catch {
+            }
+          }
+        }
+
+        section = pdfOutput.GetElement("output", false);
+
+        if (section != null) {
+
+          string  text = section["compress"];
+
+          if (text != null && text.Length > 0) {
+            try {
+              compressStreams = BoolConverter.Parse(text);
+            } catch {
+            }
+          }
+
+          text = section["open-after-save"];
+
+          if (text != null && text.Length > 0) {
+            try {
+              openAfterSave = BoolConverter.Parse(text);
+            } catch {
+            }
+          }
+        }
       }
     }
 
@@ -157,6 +229,24 @@ namespace Drawing.Document.Pdf {
       element.GetSection("pdf-output").GetElement("fonts").GetAttribute("embed-always").Value = BoolConverter.ToString(embedSystemFontsAlways);
 
       element.GetSection("pdf-output").GetElement("images").GetAttribute("ignore-opacity").Value = BoolConverter.ToString(ignoreImageOpacity);
+
+      element.GetSection("pdf-output").GetElement("security").GetAttribute("print").Value = BoolConverter.ToString(printEnabled);
+      element.GetSection("pdf-output").GetElement("security").GetAttribute("copy").Value = BoolConverter.ToString(copyEnabled);
+      element.GetSection("pdf-output").GetElement("security").GetAttribute("edit").Value = BoolConverter.ToString(editEnabled);
+
+      element.GetSection("pdf-output").GetElement("output").GetAttribute("compress").Value = BoolConverter.ToString(compressStreams);
+      element.GetSection("pdf-output").GetElement("output").GetAttribute("open-after-save").Value = BoolConverter.ToString(openAfterSave);
+
+      // An empty title or author is not written, as with the conformance strings below.
+      if (title != null && title.Length > 0) {
+
+        element.GetSection("pdf-output").GetElement("info").GetAttribute("title").Value = title;
+      }
+
+      if (author != null && author.Length > 0) {
+
+        element.GetSection("pdf-output").GetElement("info").GetAttribute("author").Value = author;
+      }
 
       // Conformance data is written only when the level is not Default. Once the level goes back
       // to Default, the earlier level, condition and profile attributes are left in the element as
@@ -329,6 +419,118 @@ namespace Drawing.Document.Pdf {
     }
 
     bool ignoreImageOpacity;
+
+    string  title;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="info.title", Type=ConfigValueKind.String)]
+    [DisplayNameAttribute("Title")]
+    [Description("The title in the PDF document information; when empty, the document's own title.")]
+    public string Title {
+      get {
+        return title;
+      }
+
+      set {
+        title = value;
+      }
+    }
+
+    string  author;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="info.author", Type=ConfigValueKind.String)]
+    [DisplayNameAttribute("Author")]
+    [Description("The author in the PDF document information.")]
+    public string Author {
+      get {
+        return author;
+      }
+
+      set {
+        author = value;
+      }
+    }
+
+    bool compressStreams = true;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="output.compress", Type=ConfigValueKind.Boolean)]
+    [DisplayNameAttribute("Compress Streams")]
+    [Description("Flate-compresses the streams of the PDF output.")]
+    public bool CompressStreams {
+      get {
+        return compressStreams;
+      }
+
+      set {
+        compressStreams = value;
+      }
+    }
+
+    bool printEnabled = true;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="security.print", Type=ConfigValueKind.Boolean)]
+    [DisplayNameAttribute("Allow Printing")]
+    [Description("Allows to print the PDF output; when off, the file is encrypted without that right.")]
+    public bool PrintEnabled {
+      get {
+        return printEnabled;
+      }
+
+      set {
+        printEnabled = value;
+      }
+    }
+
+    bool copyEnabled = true;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="security.copy", Type=ConfigValueKind.Boolean)]
+    [DisplayNameAttribute("Allow Copying")]
+    [Description("Allows to copy text and graphics from the PDF output; when off, the file is encrypted without that right.")]
+    public bool CopyEnabled {
+      get {
+        return copyEnabled;
+      }
+
+      set {
+        copyEnabled = value;
+      }
+    }
+
+    bool editEnabled = true;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="security.edit", Type=ConfigValueKind.Boolean)]
+    [DisplayNameAttribute("Allow Editing")]
+    [Description("Allows to change, annotate, fill in and assemble the PDF output; when off, the file is encrypted without these rights.")]
+    public bool EditEnabled {
+      get {
+        return editEnabled;
+      }
+
+      set {
+        editEnabled = value;
+      }
+    }
+
+    bool openAfterSave;
+
+    [Category("PDF Output Options")]
+    [ConfigPropertyAttribute(Path="output.open-after-save", Type=ConfigValueKind.Boolean)]
+    [DisplayNameAttribute("Open After Save")]
+    [Description("Opens the saved file with the system's handler for it.")]
+    public bool OpenAfterSave {
+      get {
+        return openAfterSave;
+      }
+
+      set {
+        openAfterSave = value;
+      }
+    }
 
     PageLayout2 conformance;
 

@@ -68,13 +68,18 @@ namespace Drawing.Document.Pdf{
     public override void Save(Stream stream,string fileName,DocumentInfo info,bool allFonts){
       base.Save(stream,fileName,info,allFonts);
       if(stream==null)return;
+      PdfOutputSettings settings=Config.GetChild("pdf-output") as PdfOutputSettings;
       // The name of the first placed document that has one (an FO document's title) is the
-      // title.
+      // title, unless the settings give one.
       foreach(IDocumentItem placed in placedDocuments)
         if(placed.Name!=null&&placed.Name.Length>0){
           document.Info["Title"]=PdfFactory.CreateUnicodeString(placed.Name);
           break;
           }
+      if(settings!=null&&settings.Title!=null&&settings.Title.Length>0)
+        document.Info["Title"]=PdfFactory.CreateUnicodeString(settings.Title);
+      if(settings!=null&&settings.Author!=null&&settings.Author.Length>0)
+        document.Info["Author"]=PdfFactory.CreateUnicodeString(settings.Author);
       Hashtable pageRefs=new Hashtable();
       foreach(PdfPageRenderer layered in paths){
         Page page=document.AddPage(layered.MediaBox);
@@ -116,6 +121,25 @@ namespace Drawing.Document.Pdf{
         security.UserPassword=info.UserPassword;
         security.OwnerPassword=info.OwnerPassword;
         security.Permissions=(uint)info.Permissions;
+        }
+      if(settings!=null){
+        // The rights the settings withhold go as the Permissions dialog's do, through the
+        // encryption; without a password of the caller's, the owner's is made up.
+        PermissionFlags withheld=0;
+        if(!settings.PrintEnabled)withheld|=PermissionFlags.Print|PermissionFlags.PrintHQ;
+        if(!settings.CopyEnabled)withheld|=PermissionFlags.CopyPaste;
+        if(!settings.EditEnabled)withheld|=PermissionFlags.AllExceptPageExtraction;
+        if(withheld!=0){
+          if(security==null)security=new DocumentSecurity();
+          security.Permissions&=~(uint)withheld;
+          if(!security.IsEncrypted)security.OwnerPassword=Guid.NewGuid().ToString("N");
+          }
+        // Streams stored as they are are written plain instead of Flate-compressed.
+        if(!settings.CompressStreams)
+          foreach(PdfReference reference in document.Objects){
+            PdfStream data=reference.Resolve() as PdfStream;
+            if(data!=null)data.SetData(data.GetDecodedData(),false);
+            }
         }
       document.Save(stream,security);
       }
