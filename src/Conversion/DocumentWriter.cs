@@ -525,13 +525,13 @@ namespace Conversion {
 				}
 			}
 			UnsubscribeEvents();
-			// The saved file is opened with the system's handler for it; a failure to open it
-			// comes in the result too.
+			// The saved file is opened with the system's handler for it; where it can not be, the
+			// result warns of it, and the file stays saved.
 			if (ea == null && path != null && settings.Document.PdfOptions.OpenAfterSave) {
 				try {
 					System.Diagnostics.Process.Start(path);
 				} catch (System.Exception exception) {
-					ea = exception;
+					Renderer.Recorder.Warnings.Add(new App.Core.Warning("The saved file can not be opened: " + exception.Message, "Conversion", path));
 				}
 			}
 			// Exceptions are returned in the result, not thrown.
