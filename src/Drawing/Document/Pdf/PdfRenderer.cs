@@ -124,15 +124,19 @@ namespace Drawing.Document.Pdf{
         }
       if(settings!=null){
         // The rights the settings withhold go as the Permissions dialog's do, through the
-        // encryption; without a password of the caller's, the owner's is made up.
+        // encryption. Without a password of the caller's, whose permission bits then meant
+        // nothing, the others stay granted and the owner's password is made up.
         PermissionFlags withheld=0;
         if(!settings.PrintEnabled)withheld|=PermissionFlags.Print|PermissionFlags.PrintHQ;
         if(!settings.CopyEnabled)withheld|=PermissionFlags.CopyPaste;
         if(!settings.EditEnabled)withheld|=PermissionFlags.AllExceptPageExtraction;
         if(withheld!=0){
           if(security==null)security=new DocumentSecurity();
+          if(!security.IsEncrypted){
+            security.Permissions=(uint)PermissionFlags.AllowAll;
+            security.OwnerPassword=Guid.NewGuid().ToString("N");
+            }
           security.Permissions&=~(uint)withheld;
-          if(!security.IsEncrypted)security.OwnerPassword=Guid.NewGuid().ToString("N");
           }
         // Streams stored as they are are written plain instead of Flate-compressed.
         if(!settings.CompressStreams)
