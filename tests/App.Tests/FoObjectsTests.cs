@@ -89,15 +89,17 @@ namespace App.Tests
 			// The list's label left of its body at the same top; the PNG 80 by 40, the SVG 60 by
 			// 30; the footnote at the foot of the region; the header's cells side by side, on both
 			// pages the table runs over.
-			Assert.Contains("1 0 0 rg\n20 341.2 34 10 re", text);
-			Assert.Contains("0 0 1 rg\n60 331.2 220 20 re", text);
-			Assert.Contains("80 0 0 40 20 291.2 cm\n/form0 Do", text);
-			Assert.Contains("1 0 0 1 20 261.2 cm\n/form1 Do", text);
+			Assert.Contains("1 0 0 rg\n20 346 34 10 re", text);
+			Assert.Contains("0 0 1 rg\n60 336 220 20 re", text);
+			Assert.Contains("80 0 0 40 20 296 cm\n/form0 Do", text);
+			Assert.Contains("1 0 0 1 20 266 cm\n/form1 Do", text);
 			Assert.Contains("0.7529 0.7529 0.7529 rg\n20 20 260 12 re", text);
+			// The lines, and the citation drawn once its page is known, in the settings' 10pt.
+			Assert.DoesNotContain(" 12 Tf", text);
 			// The leader's dots, four curves each, along the line.
 			Assert.True(Regex.Matches(text, " c\n").Count >= 4 * 30);
-			Assert.Contains("0.502 0.502 0.502 rg\n20 234.8 100 12 re", text);
-			Assert.Contains("0.502 0.502 0.502 rg\n120 234.8 160 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n20 242 100 12 re", text);
+			Assert.Contains("0.502 0.502 0.502 rg\n120 242 160 12 re", text);
 			Assert.Contains("0.502 0.502 0.502 rg\n20 368 100 12 re", text);
 			Assert.Contains("0.502 0.502 0.502 rg\n120 368 160 12 re", text);
 		}

@@ -13,6 +13,7 @@ namespace Reader.Xml.Parsing
 		private Recorder recorder;
 		private FoParser parser;
 		private Reader.Drawing.XpsDrawingContext resources;
+		private double defaultFontSize = 12;
 
 		public ElementContext(QualifiedName name, IXmlElement parent, IXmlLineInfo lineInfo, Recorder recorder, FoParser parser) : base(name, parent, null, lineInfo)
 		{
@@ -33,6 +34,16 @@ namespace Reader.Xml.Parsing
 		{
 			get { return resources; }
 			set { resources = value; }
+		}
+
+		/// <summary>
+		/// The size of text that gives no font-size: the settings' default font size, set with the
+		/// resources (medium, 12pt, until then).
+		/// </summary>
+		public double DefaultFontSize
+		{
+			get { return defaultFontSize; }
+			set { defaultFontSize = value; }
 		}
 
 		public Recorder Recorder

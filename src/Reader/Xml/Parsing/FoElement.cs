@@ -137,6 +137,18 @@ namespace Reader.Xml.Parsing
 		}
 
 		/// <summary>
+		/// The computed font-size in points from the default size of the document's text.
+		/// </summary>
+		public double FontSize
+		{
+			get
+			{
+				ElementContext root = Owner2 as ElementContext;
+				return GetFontSize(root == null ? 12 : root.DefaultFontSize);
+			}
+		}
+
+		/// <summary>
 		/// The computed font-size in points: em and % take the parent's computed size, keywords
 		/// step by 1.2 from medium (12pt); without a parent, or for a value that gives no size,
 		/// the size comes from the parent or defaultSize.

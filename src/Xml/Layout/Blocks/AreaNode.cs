@@ -257,7 +257,7 @@ namespace Xml.Layout.Blocks
 
 		public double FontSize
 		{
-			get { return element.GetFontSize(12); }
+			get { return element.FontSize; }
 		}
 
 		public IFontFace Style

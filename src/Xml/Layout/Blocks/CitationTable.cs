@@ -125,7 +125,7 @@ namespace Xml.Layout.Blocks
 				if(font == null)
 					continue;
 				string text = state.Ids[citation.Id].ToString();
-				double size = citation.Element.GetFontSize(12);
+				double size = citation.Element.FontSize;
 				double width = 0;
 				foreach(char c in text)
 					width += size * LineObjects.Width(font, c);

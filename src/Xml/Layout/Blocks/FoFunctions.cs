@@ -50,7 +50,7 @@ namespace Xml.Layout.Blocks
 		/// </summary>
 		public static double Length(FoElement element, QualifiedName name, double reference)
 		{
-			return Length(element[name], element.GetFontSize(12), reference, double.NaN);
+			return Length(element[name], element.FontSize, reference, double.NaN);
 		}
 
 		/// <summary>

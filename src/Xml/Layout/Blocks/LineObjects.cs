@@ -52,7 +52,7 @@ namespace Xml.Layout.Blocks
 			CitationTable.For(state).SetPending(element, !known);
 			if(known)
 				return state.Ids[id.Key].ToString();
-			return Room(element, 2 * element.GetFontSize(12) * Width(element.Style, '0'));
+			return Room(element, 2 * element.FontSize * Width(element.Style, '0'));
 		}
 
 		/// <summary>
@@ -60,7 +60,7 @@ namespace Xml.Layout.Blocks
 		/// </summary>
 		private static string Room(FoElement element, double width)
 		{
-			double space = element.GetFontSize(12) * Width(element.Style, Space[0]);
+			double space = element.FontSize * Width(element.Style, Space[0]);
 			string text = Space;
 			for(double room = space; space > 0 && room < width; room += space)
 				text += Space;
@@ -204,7 +204,7 @@ namespace Xml.Layout.Blocks
 				return;
 			DrawingContext canvas = painter.Area.ContentElement;
 			double length = node.Box.InlineProgressionDimension;
-			double size = element.GetFontSize(12);
+			double size = element.FontSize;
 			ColorValue color = element[FoNames.Color] as ColorValue;
 			canvas.Save().SetFillColor(color == null ? new RgbColor(0, 0, 0) : color.Create(state.Resources));
 			if(pattern == 2)

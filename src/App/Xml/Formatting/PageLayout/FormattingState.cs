@@ -64,6 +64,7 @@ namespace App.Xml.Formatting.PageLayout
 			if(root != null)
 			{
 				root.Resources = document.Resources;
+				root.DefaultFontSize = settings.Font.Size;
 				Format(root, page);
 			}
 		}
