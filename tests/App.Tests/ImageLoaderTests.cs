@@ -99,7 +99,7 @@ namespace App.Tests
 
 		/// <summary>
 		/// A placeable WMF of 2 by 1 inches (96 units an inch), a green rectangle over its window,
-		/// gzip-compressed.
+		/// gzip-compressed. It sets no map mode: its box is mapped onto the box it is drawn in.
 		/// </summary>
 		internal static string Wmz()
 		{
@@ -107,9 +107,8 @@ namespace App.Tests
 				// placeable header: key, handle, box 0 0 192 96, 96 units an inch, reserved, checksum
 				unchecked((short)0xCDD7), unchecked((short)0x9AC6), 0, 0, 0, 192, 96, 96, 0, 0, 0,
 				// header: type, size, version, file size (words), objects, largest record, members
-				1, 9, 0x300, 44, 0, 1, 7, 0, 0,
-				// anisotropic mapping, window origin and extent
-				4, 0, 0x0103, 8,
+				1, 9, 0x300, 40, 0, 1, 7, 0, 0,
+				// window origin and extent
 				5, 0, 0x020B, 0, 0,
 				5, 0, 0x020C, 96, 192,
 				7, 0, 0x02FC, 0, unchecked((short)0xFF00), 0, 0,

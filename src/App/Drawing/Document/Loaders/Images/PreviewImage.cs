@@ -1,3 +1,4 @@
+using System;
 using System.Collections;
 using System.IO;
 using App.Core;
@@ -21,11 +22,37 @@ namespace App.Drawing.Document.Loaders.Images
                 {
                     MemoryStream copy = new MemoryStream();
                     stream.CopyTo( copy );
-                    picture = System.Drawing.Image.FromStream( copy );
+                    picture = System.Drawing.Image.FromStream( Placeable( copy ) );
                 }
                 float dpiX = picture.HorizontalResolution > 0 ? picture.HorizontalResolution : 72f;
                 float dpiY = picture.VerticalResolution > 0 ? picture.VerticalResolution : 72f;
                 Bounds = new BoundingBox( 0d, 0d, picture.Width * 72d / dpiX, picture.Height * 72d / dpiY );
+            }
+
+            /// <summary>
+            /// A placeable WMF maps its bounding box onto the box it is drawn in: its records are
+            /// played in the anisotropic mode with the box as their window (as the header's units
+            /// per inch give its size), unless they set their own. System.Drawing would play them
+            /// in the text mode, one unit a pixel. Other pictures are left as they are.
+            /// </summary>
+            private static Stream Placeable( MemoryStream copy )
+            {
+                byte[] data = copy.ToArray();
+                if ( data.Length < 40 || BitConverter.ToUInt32( data, 0 ) != 0x9AC6CDD7 )
+                    return copy;
+                short left = BitConverter.ToInt16( data, 6 ), top = BitConverter.ToInt16( data, 8 );
+                short[] records = { 4, 0, 0x0103, 8, 5, 0, 0x020B, top, left,
+                    5, 0, 0x020C, (short)( BitConverter.ToInt16( data, 12 ) - top ), (short)( BitConverter.ToInt16( data, 10 ) - left ) };
+                // The records go after the 22-byte placeable header and the 18-byte header, whose
+                // size in words grows by theirs.
+                Array.Copy( BitConverter.GetBytes( BitConverter.ToInt32( data, 28 ) + records.Length ), 0, data, 28, 4 );
+                MemoryStream result = new MemoryStream();
+                result.Write( data, 0, 40 );
+                foreach ( short word in records )
+                    result.Write( BitConverter.GetBytes( word ), 0, 2 );
+                result.Write( data, 40, data.Length - 40 );
+                result.Position = 0;
+                return result;
             }
 
             /// <summary>
