@@ -78,6 +78,24 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void DocumentNoLoaderKnowsDropsTheLastTypeAndFormatsWhatItsStylesheetGives()
+		{
+			Conversion.Html.Bootstrap.Initialize();
+			using (MainForm form = new MainForm())
+			{
+				form.OpenDocument(Write("ops-page.html", "<html><body><p>Page</p></body></html>"));
+				Assert.Equal("XHTML", form.recent.Type);
+				form.OpenDocument(Write("ops-doc.xml", Doc));
+				form.recent.OutputPath = Write("ops-style.xsl", Style);
+				form.recent.IsPaired = true;
+				string output = Path.Combine(Path.GetTempPath(), "ops-typed.pdf");
+
+				Assert.Equal(DocumentOperations.OperationStatus.Success, form.recent.Format(output, "pdf", false));
+				Assert.Contains("Hello", PdfOutputTests.Run("pdftotext", output + " -"));
+			}
+		}
+
+		[Fact]
 		public void BrokenStylesheetAndMissingDocumentFailWithTheErrorInTheMessages()
 		{
 			RecentFileList recent = Session(Write("ops-doc.xml", Doc), Write("ops-broken.xsl", Broken));

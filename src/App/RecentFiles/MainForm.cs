@@ -202,14 +202,14 @@ namespace App.RecentFiles {
 		}
 
 		/// <summary>
-		/// The input type is that of the loader that knows the document, if one does.
+		/// The input type is that of the loader that knows the document; none for a document no
+		/// loader knows, which then takes the type of what its stylesheet gives.
 		/// </summary>
-		void OpenDocument(string path) {
+		internal void OpenDocument(string path) {
 			recent.InputPath = path;
 			using(XmlSource source = XmlSource.Parse(path, null)) {
 				string type = ImageLoaderRegistry.Instance.FindLoaderName(source);
-				if(type != null)
-					recent.Type = type;
+				recent.Type = type == null ? "" : type;
 			}
 			UpdateCommands();
 		}
