@@ -26,8 +26,11 @@ namespace App.Drawing.Surfaces
 		{
 			this.kind = kind;
 			ushort[] codes = kind == GlyphCategory.Narrow ? DrawingSurface.DingbatsCodes : kind == GlyphCategory.Halfwidth ? DrawingSurface.SymbolCodes : DrawingSurface.StandardCodes;
+			// The Latin fonts are shown in WinAnsiEncoding (PdfFontResource), so they have its
+			// characters only; its unused codes point at a ligature it lacks.
 			for (int i = codes.Length - 1; i >= 0; i--)
-				glyphs[(int)codes[i]] = i;
+				if (codes != DrawingSurface.StandardCodes || (i != DrawingSurface.EncodingIndices[0] && Array.IndexOf(DrawingSurface.EncodingIndices, (ushort)i) >= 0))
+					glyphs[(int)codes[i]] = i;
 			if ((int)kind < 12 && (int)kind % 4 >= 2)
 				style = (int)kind < 4 ? FontStyle.Italic : FontStyle.Bold;
 			if (loadMetrics)
