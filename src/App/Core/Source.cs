@@ -303,6 +303,14 @@ namespace App.Core
 				// fragment is still the first thing the reader sees.
 				while (start<xml.Length && System.Char.IsWhiteSpace(xml[start]))
 					start++;
+				// Otherwise the fragment stands after as many line ends and spaces as came before
+				// it in the document (column being that of its name), so the places its reader
+				// gives in messages are the document's.
+				if (string.CompareOrdinal(xml, start, "<?xml", 0, 5) != 0)
+				{
+					xml = new string('\n', System.Math.Max(0, line-1)) + new string(' ', System.Math.Max(0, column-2)) + xml.Substring(start);
+					start = 0;
+				}
 				// The bytes are encoded with the context's encoding when it has one, so the reader
 				// decodes them the same way. Otherwise UTF-8 is used.
 				if (parserContext.Encoding==null)

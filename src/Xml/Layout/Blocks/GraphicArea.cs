@@ -81,7 +81,8 @@ namespace Xml.Layout.Blocks
 						;
 					if(reader.NodeType != XmlNodeType.Element)
 						return null;
-					return new XmlSource.XmlNode(reader.ReadOuterXml(), element.LineNumber, element.LinePosition, state.Owner);
+					int line = info.LineNumber, column = info.LinePosition;
+					return new XmlSource.XmlNode(reader.ReadOuterXml(), line, column, state.Owner);
 				}
 			}
 			finally
