@@ -163,7 +163,8 @@ namespace App.Tests
 
 		/// <summary>
 		/// An SVG graphic and a tiled PNG background of an FO document, both drawn through forms,
-		/// are at the same place in the PDF, the PostScript and the XPS output.
+		/// are at the same place in the PDF, the PostScript, the XPS and the TIFF output, and the
+		/// Alt output's page uses the SVG's shape.
 		/// </summary>
 		[Fact]
 		public void SvgGraphicAndTiledBackgroundAreDrawnInEachFormat()
@@ -183,23 +184,32 @@ namespace App.Tests
 				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('drawing.svg')\"/></fo:block>"
 				+ "<fo:block background-image=\"url('tile.png')\" padding='10pt'>Tiled</fo:block></fo:flow></fo:page-sequence></fo:root>");
 			global::Core.Events.Automation.IFormatterService service = new global::Core.Events.Automation.FormatterService();
-			foreach (string format in new string[] {"pdf", "ps", "xps"})
+			foreach (Conversion.DestinationFormat destination in new Conversion.DestinationFormat[] {Conversion.DestinationFormat.Pdf2, Conversion.DestinationFormat.Html2, Conversion.DestinationFormat.Rtf, Conversion.DestinationFormat.Tiff2, Conversion.DestinationFormat.Alt})
 			{
-				string path = Path.Combine(folder, "forms." + format);
-				Conversion.DestinationFormat destination = format == "pdf" ? Conversion.DestinationFormat.Pdf2 : format == "ps" ? Conversion.DestinationFormat.Html2 : Conversion.DestinationFormat.Rtf;
+				string path = Path.Combine(folder, "forms." + destination);
 				using (Conversion.DocumentWriter writer = service.CreateWriter(path, destination, service.CreateOptions(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf")))))
 				{
 					using (Conversion.Transformer source = service.CreateTransformer(fo, Conversion.OutputMethod.Fo))
 						Assert.True(service.Append(source, writer).Succeeded);
 					Assert.True(writer.Save().Succeeded);
 				}
-				if (format == "xps")
+				if (destination == Conversion.DestinationFormat.Alt)
+				{
+					System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
+					xml.Load(path);
+					string shape = xml.SelectSingleNode("//shape[.//text='Hotel India']/@name").Value;
+					Assert.NotNull(xml.SelectSingleNode("//page//use[@ref='" + shape + "']"));
+					continue;
+				}
+				if (destination == Conversion.DestinationFormat.Rtf)
 					Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + (path += ".pdf")));
 				// The glyph-indexed PostScript text carries no Unicode: there the colours tell.
-				if (format != "ps")
+				if (destination == Conversion.DestinationFormat.Pdf2 || destination == Conversion.DestinationFormat.Rtf)
 					Assert.Contains("Hotel India", PdfOutputTests.Run("pdftotext", path + " -"));
 				string png = path + ".png";
-				if (format == "ps")
+				if (destination == Conversion.DestinationFormat.Tiff2)
+					png = path;
+				else if (destination == Conversion.DestinationFormat.Html2)
 					Assert.StartsWith("exit 0", PdfOutputTests.Run("gs", "-q -dBATCH -dNOPAUSE -r72 -sDEVICE=png16m -sOutputFile=" + png + " " + path));
 				else
 					PdfOutputTests.Run("pdftoppm", "-r 72 -png -singlefile " + path + " " + path);

@@ -171,48 +171,6 @@ namespace App.Tests
 		}
 
 		/// <summary>
-		/// An FO document's SVG external-graphic and tiled background image, which the layout
-		/// draws as forms, are in its TIFF page at their place and in its Alt output.
-		/// </summary>
-		[Fact]
-		public void FoGraphicsDrawnAsFormsAreInTheTiffAndTheAlt()
-		{
-			OperationsTests.Write("forms.svg", "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100'><rect width='100' height='100' fill='#0000ff'/><text x='105' y='85' font-family='DejaVu Sans' font-size='16'>Hotel India</text></svg>");
-			using (Bitmap bitmap = new Bitmap(20, 20))
-			{
-				using (Graphics g = Graphics.FromImage(bitmap))
-					g.Clear(Color.Red);
-				bitmap.Save(Path.Combine(Path.GetTempPath(), "forms.png"), ImageFormat.Png);
-			}
-			string fo = OperationsTests.Write("forms.fo", "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='300pt' page-height='200pt' margin='10pt'><fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
-				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('forms.svg')\"/></fo:block><fo:block background-image=\"url('forms.png')\">Tiled</fo:block></fo:flow></fo:page-sequence></fo:root>");
-			global::Core.Legacy.ConversionOptions options = new global::Core.Legacy.ConversionOptions();
-			options.Alt.EmbedSystemFontsAlways = false;
-			string tiff = Path.GetTempFileName(), alt = Path.GetTempFileName();
-			using (DocumentFormatter document = new DocumentFormatter(new XpsDrawingContext((DrawingHost)null, new Recorder(), options), new RenderContext()))
-			{
-				document.Place(XmlSource.Create(fo), new PageFactory(document, null));
-				document.Save(tiff);
-			}
-			using (Bitmap page = new Bitmap(tiff))
-			{
-				Assert.Equal(Color.FromArgb(0, 0, 255), page.GetPixel(60, 60));
-				Assert.True(IsRed(page.GetPixel(257, 117)));
-			}
-			DocumentPipeline.Register(new global::Core.Drawing.Document.Alt.AltDocumentFactory());
-			DocumentPipeline.ReloadFilters();
-			using (DocumentModel document = DocumentPipeline.Create("alt", new Recorder(), options))
-			{
-				document.Place(XmlSource.Create(fo), new PageFactory(document, null));
-				document.Save(alt);
-			}
-			System.Xml.XmlDocument xml = new System.Xml.XmlDocument();
-			xml.Load(alt);
-			string shape = xml.SelectSingleNode("//shape[.//text='Hotel India']/@name").Value;
-			Assert.NotNull(xml.SelectSingleNode("//page//use[@ref='" + shape + "']"));
-		}
-
-		/// <summary>
 		/// Page images are made above 10 and up to 600 dpi: the dpi is checked before the page.
 		/// </summary>
 		[Fact]
