@@ -211,6 +211,8 @@ namespace App.Tests
 				Assert.True(form.printItem.Enabled);
 				Assert.Equal(2, form.thumbnails.Items.Count);
 				PageViewer viewer = form.preview;
+				// The pages laid out take no docked scroll bar off its edge
+				Assert.Equal(viewer.ClientSize.Width, viewer.VerticalScroll.Right);
 				form.thumbnails.Items[1].Selected = true;
 				Assert.Equal(1, viewer.CurrentPage);
 				form.thumbnails.Items[0].Selected = true;
@@ -227,6 +229,9 @@ namespace App.Tests
 				Mouse(first, "OnMouseUp", 150, 92);
 				Assert.Equal(842 + viewer.Spacing + (400 - 350), viewer.ScrollPosition.Y);
 				Assert.Equal(1, viewer.CurrentPage);
+				Assert.True(form.thumbnails.Items[1].Selected);
+				viewer.Clear();
+				Assert.True(form.thumbnails.Items[0].Selected);
 
 				// A second document replaces the first one's pages, laid out in the pane at once
 				viewer.ZoomOut();
@@ -240,6 +245,39 @@ namespace App.Tests
 				Control shown = (Control)views[0];
 				Assert.Equal(new Size(297, 421), shown.Size);
 				Assert.Equal((viewer.Width - shown.Width) / 2, shown.Left);
+			}
+			finally
+			{
+				form.Dispose();
+			}
+		}
+
+		/// <summary>
+		/// File › Print Preview leaves the print document with the controller it had, so that the
+		/// next print goes to the printer, and no "Printing" window behind.
+		/// </summary>
+		[Fact]
+		public void PrintPreviewLeavesThePrintDocumentAsItWas()
+		{
+			MainForm form = new MainForm();
+			try
+			{
+				form.ShowPreview(DrawTwoPages());
+				PrintController controller = form.printDocument.PrintController;
+				int printed = 0;
+				form.printDocument.PrintPage += delegate { printed++; };
+				// The dialog is closed once its preview has printed the pages
+				form.printDocument.EndPrint += delegate
+				{
+					foreach (Form open in Application.OpenForms)
+						if (open is PrintPreviewDialog)
+							open.BeginInvoke(new MethodInvoker(open.Close));
+				};
+				form.OnPrintPreview(null, EventArgs.Empty);
+				Assert.Equal(2, printed);
+				Assert.Same(controller, form.printDocument.PrintController);
+				foreach (Form open in Application.OpenForms)
+					Assert.NotEqual("Printing", open.Text);
 			}
 			finally
 			{

@@ -18,6 +18,7 @@ namespace App.RecentFiles {
 	using App.Ui.Controls;
 	using App.Ui.Rendering;
 	using Conversion;
+	using SelectionMode = App.Drawing.Document.Pages.Preview.SelectionMode;
 
 	/// <summary>
 	/// The program's main window.
@@ -44,7 +45,7 @@ namespace App.RecentFiles {
 		internal PageViewer preview;
 		internal ListView thumbnails;
 		internal Content previewContent;
-		internal CommandHost previewItem, printItem, printPreviewItem;
+		internal CommandHost previewItem, printItem, printPreviewItem, handItem, zoomSelectionItem;
 		internal PrintDocument printDocument = new PrintDocument();
 		DocumentFormatter previewDocument;
 		int printedPage;
@@ -105,6 +106,8 @@ namespace App.RecentFiles {
 					// page; Refresh goes to the next page, Clear to the previous one
 					new CommandHost("Fit &Width", delegate { preview.FitHeight(); }),
 					new CommandHost("Fit P&age", delegate { preview.FitWidth(); }),
+					handItem = new CommandHost("&Hand", new EventHandler(OnSelectionMode)),
+					zoomSelectionItem = new CommandHost("Zoom to &Selection", new EventHandler(OnSelectionMode)),
 					new CommandHost("&Next Page", delegate { preview.Refresh(); }),
 					new CommandHost("P&revious Page", delegate { preview.Clear(); })),
 				Menu("&Help",
@@ -393,6 +396,7 @@ namespace App.RecentFiles {
 			thumbnails.LargeImageList.ImageSize = preview.ThumbnailSize;
 			thumbnails.LargeImageList.ColorDepth = ColorDepth.Depth24Bit;
 			thumbnails.SelectedIndexChanged += new EventHandler(OnThumbnailSelected);
+			preview.PageChanged += new EventHandler(OnPreviewPageChanged);
 			Panel pane = new Panel();
 			pane.Controls.Add(preview);
 			pane.Controls.Add(thumbnails);
@@ -431,26 +435,70 @@ namespace App.RecentFiles {
 			previewDocument = formatter;
 			printItem.Enabled = printPreviewItem.Enabled = pages.Count > 0;
 			dockManager.ShowContent(previewContent);
+			OnPreviewPageChanged(preview, EventArgs.Empty);
 		}
 
 		void OnThumbnailSelected(object sender, EventArgs e) {
-			if(thumbnails.SelectedIndices.Count > 0)
+			if(thumbnails.SelectedIndices.Count > 0 && thumbnails.SelectedIndices[0] != preview.CurrentPage)
 				preview.GoToPage(thumbnails.SelectedIndices[0]);
 		}
 
+		/// <summary>
+		/// The thumbnail of the page shown is the one selected.
+		/// </summary>
+		void OnPreviewPageChanged(object sender, EventArgs e) {
+			if(preview.CurrentPage < thumbnails.Items.Count) {
+				thumbnails.Items[preview.CurrentPage].Selected = true;
+				thumbnails.Items[preview.CurrentPage].EnsureVisible();
+			}
+		}
+
+		/// <summary>
+		/// The hand drags the page, the selection zooms to the rectangle dragged over it; chosen
+		/// again, the pointer is back.
+		/// </summary>
+		void OnSelectionMode(object sender, EventArgs e) {
+			SelectionMode mode = sender == handItem ? SelectionMode.Dragging : SelectionMode.Selecting;
+			preview.Selection = preview.Selection == mode ? SelectionMode.None : mode;
+			handItem.Checked = preview.Selection == SelectionMode.Dragging;
+			zoomSelectionItem.Checked = preview.Selection == SelectionMode.Selecting;
+		}
+
 		void OnPrint(object sender, EventArgs e) {
+			PrintController controller = printDocument.PrintController;
 			using(PrintDialog dialog = new PrintDialog()) {
 				dialog.Document = printDocument;
 				if(dialog.ShowDialog(this) == DialogResult.OK)
 					printDocument.Print();
 			}
+			EndPrinting(controller);
 		}
 
-		void OnPrintPreview(object sender, EventArgs e) {
+		/// <summary>
+		/// The preview prints to the screen, never to the file a print may have been sent to
+		/// (Mono's controller would ask for one each time the preview paints).
+		/// </summary>
+		internal void OnPrintPreview(object sender, EventArgs e) {
+			PrintController controller = printDocument.PrintController;
+			printDocument.PrinterSettings.PrintToFile = false;
 			using(PrintPreviewDialog dialog = new PrintPreviewDialog()) {
 				dialog.Document = printDocument;
 				dialog.ShowDialog(this);
 			}
+			EndPrinting(controller);
+		}
+
+		/// <summary>
+		/// Mono's Print and Print Preview dialogs put a controller with a "Printing" window on the
+		/// document and leave it there, the window hidden: the next print or preview would go the
+		/// last one's way (a preview to the printer, a print into the preview, Save As once more
+		/// for each). The document gets its own controller back and the window is closed.
+		/// </summary>
+		void EndPrinting(PrintController controller) {
+			printDocument.PrintController = controller;
+			foreach(Form form in new ArrayList(Application.OpenForms))
+				if(form.GetType().DeclaringType == typeof(PrintControllerWithStatusDialog))
+					form.Dispose();
 		}
 
 		void OnBeginPrint(object sender, PrintEventArgs e) {

@@ -257,6 +257,7 @@ namespace App.Drawing.Document.Pages.Preview
 				pageViews.Clear();
 				pageLocations.Clear();
 				currentPageIndex = 0;
+				ScrollPosition = Point.Empty;
 
 				Reset();
 
@@ -303,7 +304,13 @@ namespace App.Drawing.Document.Pages.Preview
 	
 					RepositionPages(null);
 
-					currentPageIndex = pageIndex;
+					// Scrolling makes the top page the current one; a last page that cannot be
+					// scrolled to the top is made the current one here
+					if(currentPageIndex != pageIndex)
+					{
+						currentPageIndex = pageIndex;
+						PageChanged(this, EventArgs.Empty);
+					}
 				}
 
 				if(viewMode == ViewMode.SinglePage)
@@ -926,7 +933,9 @@ namespace App.Drawing.Document.Pages.Preview
 		#region MESSAGE FILTER
 		public bool PreFilterMessage(ref System.Windows.Forms.Message m)
 		{
-			if(this.FindForm() != Form.ActiveForm)
+			// Without a window manager Mono often knows no active form (no window has the focus
+			// after a dialog closed); then the pointer over the viewer decides alone
+			if(Form.ActiveForm != null && this.FindForm() != Form.ActiveForm)
 				return false;
 
 			if(!this.Visible)
@@ -1300,6 +1309,19 @@ namespace App.Drawing.Document.Pages.Preview
 			
 			public void ResetState()
 			{
+			}
+
+			/// <summary>
+			/// Mono suspends the parent's layout while it moves a control and resumes the layout of
+			/// the parent the control has afterwards: a view that HandleLocationChanged took out
+			/// would leave the viewer's layout suspended (the docked scroll bars never laid out).
+			/// </summary>
+			protected override void SetBoundsCore(int x, int y, int width, int height, BoundsSpecified specified)
+			{
+				Control parent = Parent;
+				base.SetBoundsCore(x, y, width, height, specified);
+				if(parent != null && Parent == null)
+					parent.ResumeLayout();
 			}
 
 			public void SetPage(SurfacePage page , IRenderContext renderContext)
