@@ -132,6 +132,32 @@ namespace App.Tests
 		}
 
 		/// <summary>
+		/// A page clipped to rectangles draws inside them only, also when it is drawn larger than
+		/// libgdiplus makes path clips, into a window's clip (the preview zoomed in).
+		/// </summary>
+		[Fact]
+		public void ClippedPageDrawsZoomedIn()
+		{
+			using (DocumentFormatter document = new DocumentFormatter(new XpsDrawingContext((DrawingHost)null, new Recorder(), new FontTests.FontOptions()), new RenderContext()))
+			{
+				PageBase pages = new PageFactory(document, new BoundingBox(0, 0, 595, 842));
+				object first = pages.BeginPage(null);
+				pages.ContentElement.Save().AddRectangle(0, 0, 595, 842).PaintPath(PageOptions2.Hidden).AddRectangle(100, 100, 200, 200).PaintPath(PageOptions2.Hidden)
+					.SetFillColor(new RgbColor(1, 0, 0)).AddRectangle(0, 0, 595, 842).PaintPath(PageOptions2.Selectable).Restore();
+				pages.FinishPage(first);
+				document.Complete();
+				using (Bitmap bitmap = new Bitmap(1800, 2600))
+				using (Graphics g = Graphics.FromImage(bitmap))
+				{
+					g.SetClip(new Rectangle(0, 0, 1800, 2600));
+					((SurfacePage)document.Elements[0]).Draw(g, new AffineTransform(3, 0, 0, -3, 0, 2526), new RenderOptions());
+					Assert.True(IsRed(bitmap.GetPixel(450, 2526 - 450)));
+					Assert.Equal(0, bitmap.GetPixel(200, 2526 - 200).A);
+				}
+			}
+		}
+
+		/// <summary>
 		/// Save writes the pages as one TIFF, a page per document page, at the set resolution.
 		/// </summary>
 		[Fact]

@@ -37,8 +37,33 @@ namespace App.Drawing.Document.Surface
 				graphics.FillPath(brush, path);
 			if (pen != null)
 				graphics.DrawPath(pen, path);
-			if (clip != null)
+			// A rectangle clips as one, in device space, where the transform keeps it one:
+			// libgdiplus turns a path clip into a bitmap, which it refuses past 262144 bytes (a
+			// page zoomed in the preview), and intersects rectangles wrongly under a flip
+			Matrix matrix = graphics.Transform;
+			if (clip != null && matrix.Elements[1] == 0 && matrix.Elements[2] == 0 && IsRectangle(clip))
+			{
+				PointF[] corners = { clip.PathPoints[0], clip.PathPoints[2] };
+				matrix.TransformPoints(corners);
+				graphics.ResetTransform();
+				graphics.SetClip(RectangleF.FromLTRB(System.Math.Min(corners[0].X, corners[1].X), System.Math.Min(corners[0].Y, corners[1].Y),
+					System.Math.Max(corners[0].X, corners[1].X), System.Math.Max(corners[0].Y, corners[1].Y)), CombineMode.Intersect);
+				graphics.Transform = matrix;
+			}
+			else if (clip != null)
 				graphics.SetClip(clip, CombineMode.Intersect);
+		}
+
+		private static bool IsRectangle(GraphicsPath path)
+		{
+			PointF[] points = path.PathPoints;
+			if (points.Length < 4 || points.Length > 5)
+				return false;
+			// Each side is either the first point's x (or y) or the one across from it
+			foreach (PointF point in points)
+				if ((point.X != points[0].X && point.X != points[2].X) || (point.Y != points[0].Y && point.Y != points[2].Y))
+					return false;
+			return true;
 		}
 
 		protected override void Dispose(bool disposing)
