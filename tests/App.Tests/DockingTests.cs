@@ -204,6 +204,20 @@ namespace App.Tests
 		}
 
 		[Fact]
+		public void AFloatedWindowDocksBackToItsPlaceInTheZone()
+		{
+			Content first, second;
+			CaptionBar manager = Manager(out first, out second);
+			ContentWindow window = first.ParentWindow;
+			manager.ActiveContent = window;
+			manager.n60FF();
+			Assert.Equal(DockingMode.Floating, window.DockingModeProperty);
+			manager.n60FF();
+			Assert.Same(window, manager.Zone(DockingMode.DockBottom).Windows[0]);
+			manager.FindForm().Dispose();
+		}
+
+		[Fact]
 		public void RestoreButtonMaximizesAWindowInItsZone()
 		{
 			Content first, second;

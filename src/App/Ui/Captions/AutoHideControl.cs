@@ -177,11 +177,22 @@ namespace App.Ui.Captions
 				stateChanged(this, EventArgs.Empty);
 		}
 
+		/// <summary>
+		/// The window's size and its place among the zone's windows.
+		/// </summary>
+		public override Restore GetWindowRestore(Window window, object context, Restore restore)
+		{
+			return new Restore(window.DisplaySize, Windows.IndexOf(window));
+		}
+
 		protected override void OnWindowAdded(int index, object value)
 		{
 			base.OnWindowAdded(index, value);
 			Window w = (Window)value;
 			w.Dock = DockStyle.None;
+			// Mono's Dock = None takes back the bounds the window had before it floated without moving
+			// it there, then skips a layout to those same bounds: an empty size in between moves it
+			w.Size = Size.Empty;
 			Controls.Add(w);
 			UpdateVisible();
 		}

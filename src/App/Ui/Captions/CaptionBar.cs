@@ -297,6 +297,14 @@ namespace App.Ui.Captions
 
 		public void DockWindow(ContentWindow window, DockingMode side)
 		{
+			DockWindow(window, side, null);
+		}
+
+		/// <summary>
+		/// Docks the window at the side, at the place in its zone the restore information gives.
+		/// </summary>
+		public void DockWindow(ContentWindow window, DockingMode side, Restore restore)
+		{
 			Detach(window);
 			AutoHideControl zone = zones[(int)side];
 			if (zone.Windows.Count == 0)
@@ -306,7 +314,10 @@ namespace App.Ui.Captions
 				else
 					zone.Height = window.DisplaySize.Height;
 			}
-			zone.Windows.Add(window);
+			if ((restore != null) && (restore.Position >= 0) && (restore.Position <= zone.Windows.Count))
+				zone.Windows.Insert(restore.Position, window);
+			else
+				zone.Windows.Add(window);
 		}
 
 		/// <summary>
@@ -317,6 +328,8 @@ namespace App.Ui.Captions
 			Form form = window.Parent as Form;
 			if (form == null)
 			{
+				if (window.ParentContainer != null)
+					window.DockedRestore = window.ParentContainer.GetWindowRestore(window, null, null);
 				Detach(window);
 				form = new Form();
 				form.FormBorderStyle = FormBorderStyle.SizableToolWindow;
@@ -325,13 +338,15 @@ namespace App.Ui.Captions
 				form.Owner = FindForm();
 				form.FormClosing += new FormClosingEventHandler(OnFloatingClosing);
 				window.Dock = DockStyle.Fill;
-				form.Controls.Add(window);
 				floating.Add(window);
 				window.DockingModeProperty = DockingMode.Floating;
 				form.Text = window.Caption.Text;
 			}
 			form.Bounds = bounds;
 			form.Show();
+			// Added once the form shows, so that Mono lays out a list view's header
+			if (window.Parent != form)
+				form.Controls.Add(window);
 		}
 
 		/// <summary>
@@ -343,7 +358,7 @@ namespace App.Ui.Captions
 			if ((window == null) || window.IsDisposed)
 				return;
 			if (window.DockingModeProperty == DockingMode.Floating)
-				DockWindow(window, window.DockedMode);
+				DockWindow(window, window.DockedMode, window.DockedRestore);
 			else
 				Float(window, window.RectangleToScreen(window.ClientRectangle));
 		}

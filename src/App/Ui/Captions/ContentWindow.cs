@@ -12,6 +12,7 @@ namespace App.Ui.Captions
 	{
 		private CaptionButtonBase caption;
 		private DockingMode dockedMode = DockingMode.DockBottom;
+		private Restore dockedRestore;
 
 		public ContentWindow(CaptionBar manager) : base(manager)
 		{
@@ -48,6 +49,15 @@ namespace App.Ui.Captions
 		public DockingMode DockedMode
 		{
 			get { return dockedMode; }
+		}
+
+		/// <summary>
+		/// Where the window stood in its zone before it floated; docking back puts it there.
+		/// </summary>
+		public Restore DockedRestore
+		{
+			get { return dockedRestore; }
+			set { dockedRestore = value; }
 		}
 
 		public void AddContent(Content content)
