@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Controls.Commands;
 using App.Controls.Common.Persistence;
@@ -98,6 +99,19 @@ namespace App.Tests
 			Assert.Equal(1, clicks);
 			Application.RemoveMessageFilter(bar);
 			bar.Dispose();
+		}
+
+		[Fact]
+		public void AnOpenSubMenuTakesTheKeysBeforeItsParent()
+		{
+			using (PopupMenu parent = new PopupMenu())
+			using (PopupMenu sub = new PopupMenu())
+			{
+				typeof(PopupMenu).GetField("subMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(parent, sub);
+				Message key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+				Assert.False(parent.PreFilterMessage(ref key));
+				Assert.True(sub.PreFilterMessage(ref key));
+			}
 		}
 
 		[Fact]

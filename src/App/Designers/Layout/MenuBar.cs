@@ -41,8 +41,9 @@ namespace App.Designers.Layout
 		private const int			DLGC_WANTALLKEYS		= 0x0004;
 		private const uint			TME_LEAVE				= 0x00000002;
 
-		/// <summary>Message used to notify control that drop-down needed.</summary>
-		private readonly int _dropDownMessage = WM_USER + 1;
+		/// <summary>Message used to notify control that drop-down needed. Not WM_USER + 1, which Mono
+		/// sends as its mouse-enter message: each entry of the pointer would open another drop-down.</summary>
+		private readonly int _dropDownMessage = WM_USER + 2;
 		private bool _menuMessagePending;
 
 		private const int			_lengthGap				= 3;

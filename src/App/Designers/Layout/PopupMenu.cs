@@ -32,6 +32,9 @@ namespace App.Designers.Layout
 		private bool isSubMenu;
 		private MenuBar bar;
 		private PopupMenu subMenu;
+		private PopupMenu parentMenu;
+		private int pendingRow = -1;
+		private int pendingTime;
 		private CommandHost chosen;
 		private int direction;
 		private MenuClickEventArgs.ClickSource clickSource = MenuClickEventArgs.ClickSource.Mouse;
@@ -113,7 +116,15 @@ namespace App.Designers.Layout
 				while (!closed && !IsDisposed)
 				{
 					Application.DoEvents();
-					if (!closed)
+					// A sub-menu opens from here, not inside the handler that asked for it, so the
+					// mouse is not held by this menu while the sub-menu runs
+					if (!closed && (pendingRow >= 0) && (Environment.TickCount - pendingTime >= 0))
+					{
+						int row = pendingRow;
+						pendingRow = -1;
+						OpenSubMenu(row);
+					}
+					else if (!closed)
 						Thread.Sleep(10);
 				}
 			}
@@ -218,12 +229,21 @@ namespace App.Designers.Layout
 			CommandHost item = ItemAt(row);
 			if (item.Items.Count > 0)
 			{
-				OpenSubMenu(row);
+				OpenLater(row, 0);
 				return;
 			}
 			chosen = item;
 			clickSource = source;
 			closed = true;
+		}
+
+		/// <summary>
+		/// Asks the loop to open the row's sub-menu after the delay in milliseconds.
+		/// </summary>
+		private void OpenLater(int row, int delay)
+		{
+			pendingRow = row;
+			pendingTime = Environment.TickCount + delay;
 		}
 
 		private void OpenSubMenu(int row)
@@ -232,6 +252,7 @@ namespace App.Designers.Layout
 			Rectangle r = RectangleToScreen(RowBounds(row));
 			subMenu = new PopupMenu();
 			subMenu.isSubMenu = true;
+			subMenu.parentMenu = this;
 			subMenu.Style = Style;
 			subMenu.Font = Font;
 			item.OnPopupStart();
@@ -256,8 +277,9 @@ namespace App.Designers.Layout
 
 		public bool PreFilterMessage(ref Message m)
 		{
-			// A dismissed drop-down whose loop has not returned yet takes nothing
-			if (closed)
+			// A dismissed drop-down whose loop has not returned yet takes nothing, nor one whose
+			// sub-menu is open: the sub-menu's own filter takes the keys and presses
+			if (closed || (subMenu != null))
 				return false;
 			switch (m.Msg)
 			{
@@ -271,10 +293,20 @@ namespace App.Designers.Layout
 					Point pos = Control.MousePosition;
 					if (Bounds.Contains(pos))
 						return false;
+					// A press on a parent menu closes the sub-menus below it and is left to that menu
+					PopupMenu top = this;
+					for (; top.parentMenu != null; top = top.parentMenu)
+					{
+						if (top.parentMenu.Bounds.Contains(pos))
+						{
+							top.Dismiss();
+							return false;
+						}
+					}
 					// A press on the menu bar is left to the bar, which dismisses or moves on
-					if (bar != null && !isSubMenu && bar.RectangleToScreen(bar.ClientRectangle).Contains(pos))
+					if (bar != null && bar.RectangleToScreen(bar.ClientRectangle).Contains(pos))
 						return false;
-					Dismiss();
+					top.Dismiss();
 					return true;
 			}
 			return false;
@@ -303,7 +335,7 @@ namespace App.Designers.Layout
 					break;
 				case Keys.Right:
 					if (selected >= 0 && ItemAt(selected).Items.Count > 0)
-						OpenSubMenu(selected);
+						OpenLater(selected, 0);
 					else if (!isSubMenu)
 					{
 						direction = 1;
@@ -341,8 +373,16 @@ namespace App.Designers.Layout
 		protected override void OnMouseMove(MouseEventArgs e)
 		{
 			int row = RowAt(e.Location);
-			if (row >= 0 && Selectable(row))
+			if (row >= 0 && Selectable(row) && row != selected)
+			{
+				// Another row closes the open sub-menu; resting on a row with items opens its own
+				if (subMenu != null)
+					subMenu.Dismiss();
 				Select(row);
+				pendingRow = -1;
+				if (ItemAt(row).Items.Count > 0)
+					OpenLater(row, SystemInformation.MenuShowDelay);
+			}
 			base.OnMouseMove(e);
 		}
 
