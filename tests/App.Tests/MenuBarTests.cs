@@ -8,6 +8,7 @@ using App.Controls.Commands;
 using App.Controls.Common.Persistence;
 using App.Designers.Layout;
 using App.RecentFiles;
+using App.Ui.Controls;
 using Xunit;
 
 namespace App.Tests
@@ -111,6 +112,23 @@ namespace App.Tests
 				Message key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
 				Assert.False(parent.PreFilterMessage(ref key));
 				Assert.True(sub.PreFilterMessage(ref key));
+			}
+		}
+
+		[Fact]
+		public void AToolbarTooltipLeavesTheFocusWithTheForm()
+		{
+			// The toolbar hot-tracks and shows tooltips only while its form has the focus
+			using (Form form = new Form())
+			using (TooltipPopup tip = new TooltipPopup())
+			{
+				TextBox box = new TextBox();
+				form.Controls.Add(box);
+				form.Show();
+				box.Focus();
+				tip.Text = "Transform";
+				tip.ShowAt(new Point(10, 10));
+				Assert.True(form.ContainsFocus);
 			}
 		}
 

@@ -38,6 +38,10 @@ namespace App.Ui.Controls
 			this.ForeColor = SystemColors.InfoText;
 			this.Font = font;
 			fixedHeight = -1;
+			// Mono focuses each form it shows, whatever ShowWithoutActivation says, and then the
+			// form below, whose focus the toolbar reads, would have lost it; a disabled form it
+			// does not focus, and a tooltip takes no input
+			this.Enabled = false;
 		}
 
 		public new string Text
