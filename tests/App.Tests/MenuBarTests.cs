@@ -2,11 +2,13 @@ using System;
 using System.Collections;
 using System.Drawing;
 using System.IO;
+using System.Reflection;
 using System.Windows.Forms;
 using App.Controls.Commands;
 using App.Controls.Common.Persistence;
 using App.Designers.Layout;
 using App.RecentFiles;
+using App.Ui.Controls;
 using Xunit;
 
 namespace App.Tests
@@ -98,6 +100,36 @@ namespace App.Tests
 			Assert.Equal(1, clicks);
 			Application.RemoveMessageFilter(bar);
 			bar.Dispose();
+		}
+
+		[Fact]
+		public void AnOpenSubMenuTakesTheKeysBeforeItsParent()
+		{
+			using (PopupMenu parent = new PopupMenu())
+			using (PopupMenu sub = new PopupMenu())
+			{
+				typeof(PopupMenu).GetField("subMenu", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(parent, sub);
+				Message key = Message.Create(IntPtr.Zero, 0x100, (IntPtr)Keys.Escape, IntPtr.Zero);
+				Assert.False(parent.PreFilterMessage(ref key));
+				Assert.True(sub.PreFilterMessage(ref key));
+			}
+		}
+
+		[Fact]
+		public void AToolbarTooltipLeavesTheFocusWithTheForm()
+		{
+			// The toolbar hot-tracks and shows tooltips only while its form has the focus
+			using (Form form = new Form())
+			using (TooltipPopup tip = new TooltipPopup())
+			{
+				TextBox box = new TextBox();
+				form.Controls.Add(box);
+				form.Show();
+				box.Focus();
+				tip.Text = "Transform";
+				tip.ShowAt(new Point(10, 10));
+				Assert.True(form.ContainsFocus);
+			}
 		}
 
 		[Fact]
