@@ -41,9 +41,11 @@ namespace App.Drawing.Document.Surface
 			// libgdiplus turns a path clip into a bitmap, which it refuses past 262144 bytes (a
 			// page zoomed in the preview), and intersects rectangles wrongly under a flip
 			Matrix matrix = graphics.Transform;
-			if (clip != null && matrix.Elements[1] == 0 && matrix.Elements[2] == 0 && IsRectangle(clip))
+			float[] elements = matrix.Elements;
+			PointF[] points = clip == null ? null : clip.PathPoints;
+			if (points != null && elements[1] == 0 && elements[2] == 0 && IsRectangle(points))
 			{
-				PointF[] corners = { clip.PathPoints[0], clip.PathPoints[2] };
+				PointF[] corners = { points[0], points[2] };
 				matrix.TransformPoints(corners);
 				graphics.ResetTransform();
 				graphics.SetClip(RectangleF.FromLTRB(System.Math.Min(corners[0].X, corners[1].X), System.Math.Min(corners[0].Y, corners[1].Y),
@@ -54,9 +56,8 @@ namespace App.Drawing.Document.Surface
 				graphics.SetClip(clip, CombineMode.Intersect);
 		}
 
-		private static bool IsRectangle(GraphicsPath path)
+		private static bool IsRectangle(PointF[] points)
 		{
-			PointF[] points = path.PathPoints;
 			if (points.Length < 4 || points.Length > 5)
 				return false;
 			// Each side is either the first point's x (or y) or the one across from it
