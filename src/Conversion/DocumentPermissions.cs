@@ -14,18 +14,18 @@ namespace Conversion {
 		}
 
 		public bool AllowCopy {
-			get { return (documentInfo.Permissions & App.Core.PermissionFlags.Print) != 0; }
+			get { return (documentInfo.Permissions & App.Core.PermissionFlags.CopyContent) != 0; }
 			set {
 				switch (format) {
 					case DestinationFormat.Pdf2:
 						if (value) {
-							documentInfo.Permissions |= App.Core.PermissionFlags.Print;
+							documentInfo.Permissions |= App.Core.PermissionFlags.CopyContent;
 						} else {
 							// Clearing this also clears AllowAccessibility, which keeps the rule
 							// that accessibility is never on while this is off. The check skips
 							// that work when the flag is already clear.
 							if (AllowCopy) {
-								documentInfo.Permissions &= ~App.Core.PermissionFlags.Print;
+								documentInfo.Permissions &= ~App.Core.PermissionFlags.CopyContent;
 								AllowAccessibility = false;
 							}
 						}
@@ -37,14 +37,14 @@ namespace Conversion {
 		}
 		
 		public bool AllowPrinting {
-			get { return (documentInfo.Permissions & App.Core.PermissionFlags.Modify) != 0; }
+			get { return (documentInfo.Permissions & App.Core.PermissionFlags.PrintLowQuality) != 0; }
 			set {
 				switch (format) {
 					case DestinationFormat.Pdf2:
 					if (value) {
-						documentInfo.Permissions |= App.Core.PermissionFlags.Modify;
+						documentInfo.Permissions |= App.Core.PermissionFlags.PrintLowQuality;
 					} else {
-						documentInfo.Permissions &= ~App.Core.PermissionFlags.Modify;
+						documentInfo.Permissions &= ~App.Core.PermissionFlags.PrintLowQuality;
 					}
 					break;
 					default:
@@ -54,18 +54,18 @@ namespace Conversion {
 		}
 		
 		public bool AllowAccessibility {
-			get { return (documentInfo.Permissions & App.Core.PermissionFlags.PrintHighQuality) != 0; }
+			get { return (documentInfo.Permissions & App.Core.PermissionFlags.ExtractForAccessibility) != 0; }
 			set {
 				switch (format) {
 					case DestinationFormat.Pdf2:
 					if (value) {
-						documentInfo.Permissions |= App.Core.PermissionFlags.PrintHighQuality;
+						documentInfo.Permissions |= App.Core.PermissionFlags.ExtractForAccessibility;
 						// Turning this on also turns AllowCopy on, the mirror of the rule in
 						// AllowCopy. This causes no recursion, because AllowCopy calls back only
 						// when it is being set to false.
 						AllowCopy = true;
 					} else {
-						documentInfo.Permissions &= ~App.Core.PermissionFlags.PrintHighQuality;
+						documentInfo.Permissions &= ~App.Core.PermissionFlags.ExtractForAccessibility;
 					}
 					break;
 					default:
@@ -75,16 +75,16 @@ namespace Conversion {
 		}
 		
 		public bool AllowEditing {
-			get { return (documentInfo.Permissions & App.Core.PermissionFlags.Extract) != 0; }
+			get { return (documentInfo.Permissions & App.Core.PermissionFlags.ModifyContents) != 0; }
 			set {
 				switch (format) {
 					case DestinationFormat.Pdf2:
 					if (value) {
-						// Enabling adds both Annotate and Extract, but disabling clears only
-						// Extract, so Annotate stays set once it has been granted.
-						documentInfo.Permissions |= App.Core.PermissionFlags.Annotate | App.Core.PermissionFlags.Extract;
+						// Enabling adds both Annotate and ModifyContents, but disabling clears only
+						// ModifyContents, so Annotate stays set once it has been granted.
+						documentInfo.Permissions |= App.Core.PermissionFlags.Annotate | App.Core.PermissionFlags.ModifyContents;
 					} else {
-						documentInfo.Permissions &= ~App.Core.PermissionFlags.Extract;
+						documentInfo.Permissions &= ~App.Core.PermissionFlags.ModifyContents;
 					}
 					break;
 					default:

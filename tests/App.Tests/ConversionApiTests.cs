@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using App.Core;
 using Conversion;
 using Core.Events.Automation;
@@ -103,13 +104,15 @@ namespace App.Tests
 			Assert.False(File.Exists(pdf));
 		}
 
-		static string Convert(DocumentSettings settings, string input, OutputMethod method, string name)
+		static string Convert(DocumentSettings settings, string input, OutputMethod method, string name, Action<DocumentWriter> set = null)
 		{
 			string pdf = Path.Combine(Path.GetTempPath(), name);
 			using (DocumentWriter writer = service.CreateWriter(pdf, DestinationFormat.Pdf2, settings))
 			{
 				using (Transformer source = service.CreateTransformer(input, method))
 					Assert.True(service.Append(source, writer).Succeeded);
+				if (set != null)
+					set(writer);
 				Assert.True(writer.Save().Succeeded);
 			}
 			return pdf;
@@ -140,6 +143,32 @@ namespace App.Tests
 			Assert.Contains("extract for any purpose: allowed", rights);
 			Assert.DoesNotContain("FlateDecode", File.ReadAllText(pdf));
 			Assert.Contains("stream", File.ReadAllText(pdf));
+		}
+
+		[Fact]
+		public void WriterPermissionsWithholdTheirOwnRightWithOrWithoutAPassword()
+		{
+			string fo = OperationsTests.Write("api-rights.fo", Fo + Sequence + "</fo:root>");
+			Action<DocumentWriter>[] rights = {
+				w => w.Permissions.AllowPrinting = false,
+				w => w.Permissions.AllowCopy = false,
+				w => w.Permissions.AllowEditing = false,
+				w => w.Permissions.AllowAccessibility = false,
+			};
+			string[] withheld = {
+				"print low resolution|print high resolution",
+				"extract for accessibility|extract for any purpose",
+				"modify other|modify anything",
+				"extract for accessibility",
+			};
+			for (int i = 0; i < rights.Length; i++)
+			{
+				int row = i;
+				string pdf = Convert(Settings(), fo, OutputMethod.Fo, "api-rights.pdf", w => { if (row % 2 == 0) w.OwnerPassword = "secret"; rights[row](w); });
+				string shown = PdfOutputTests.Run("qpdf", "--show-encryption " + pdf);
+				Assert.Equal(withheld[i], string.Join("|", System.Text.RegularExpressions.Regex.Matches(shown, "(.+): not allowed").Cast<System.Text.RegularExpressions.Match>().Select(m => m.Groups[1].Value)));
+			}
+			Assert.Contains("File is not encrypted", PdfOutputTests.Run("qpdf", "--show-encryption " + Convert(Settings(), fo, OutputMethod.Fo, "api-rights.pdf")));
 		}
 
 		[Fact]

@@ -40,7 +40,10 @@ namespace App.Core
         [XmlEnum(Name = "AllowAll")]
         AllowAll = 4294967292u,
         Default = Reserved1,
-        Disabled = Reserved1,
+        /// <summary>
+        /// No right withheld: the program's permissions before the Permissions dialog sets any.
+        /// </summary>
+        Disabled = AllowAll,
         PrintLowQuality = Print,
         ModifyContents = Modify,
         ChangeDocument = Modify,

@@ -121,11 +121,15 @@ namespace Drawing.Document.Pdf{
         security.UserPassword=info.UserPassword;
         security.OwnerPassword=info.OwnerPassword;
         security.Permissions=(uint)info.Permissions;
+        // Rights withheld without a password of the caller's go through the encryption too,
+        // under a made-up owner password.
+        if(!security.IsEncrypted&&(info.Permissions&PermissionFlags.AllowAll)!=PermissionFlags.AllowAll)
+          security.OwnerPassword=Guid.NewGuid().ToString("N");
         }
       if(settings!=null){
         // The rights the settings withhold go as the Permissions dialog's do, through the
-        // encryption. Without a password of the caller's, whose permission bits then meant
-        // nothing, the others stay granted and the owner's password is made up.
+        // encryption. Without a password, the others stay granted and the owner's password
+        // is made up.
         PermissionFlags withheld=0;
         if(!settings.PrintEnabled)withheld|=PermissionFlags.Print|PermissionFlags.PrintHQ;
         if(!settings.CopyEnabled)withheld|=PermissionFlags.CopyPaste;
