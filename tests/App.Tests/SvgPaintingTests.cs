@@ -113,6 +113,38 @@ namespace App.Tests
 		}
 	
 		/// <summary>
+		/// A TIFF page, drawn as the preview and the printer draw, fills the linear gradient from
+		/// end to end and the radial one from its centre to its edge, padding the corners past it.
+		/// </summary>
+		[Fact]
+		public void GradientsAreFilledAcrossTheirShapesOnTiffPages()
+		{
+			string folder = Path.Combine(Path.GetTempPath(), Path.GetRandomFileName());
+			Directory.CreateDirectory(folder);
+			File.WriteAllText(Path.Combine(folder, "gradients.svg"), "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100'><defs><linearGradient id='lin'><stop offset='0' stop-color='#0000ff'/><stop offset='1' stop-color='#ffff00'/></linearGradient>"
+				+ "<radialGradient id='rad'><stop offset='0' stop-color='white'/><stop offset='1' stop-color='#008000'/></radialGradient></defs><rect width='100' height='100' fill='url(#lin)'/><rect x='100' width='100' height='100' fill='url(#rad)'/></svg>");
+			string fo = Path.Combine(folder, "gradients.fo"), tif = Path.Combine(folder, "gradients.tif");
+			File.WriteAllText(fo, "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='300pt' page-height='200pt'><fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
+				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('gradients.svg')\"/></fo:block></fo:flow></fo:page-sequence></fo:root>");
+			global::Core.Events.Automation.IFormatterService service = new global::Core.Events.Automation.FormatterService();
+			using (global::Conversion.DocumentWriter writer = service.CreateWriter(tif, global::Conversion.DestinationFormat.Tiff2, service.CreateOptions(Path.Combine(System.AppDomain.CurrentDomain.BaseDirectory, Path.Combine("conf", "default.conf")))))
+			{
+				using (global::Conversion.Transformer source = service.CreateTransformer(fo, global::Conversion.OutputMethod.Fo))
+					Assert.True(service.Append(source, writer).Succeeded);
+				Assert.True(writer.Save().Succeeded);
+			}
+			using (Bitmap page = new Bitmap(tif))
+			{
+				// The drawing stands at about (7.5, 11), on the first line
+				Near(0, 0, 255, page.GetPixel(8, 60));
+				Near(255, 255, 0, page.GetPixel(106, 60));
+				Near(255, 255, 255, page.GetPixel(157, 61));
+				Near(0, 128, 0, page.GetPixel(109, 13));
+				Near(0, 128, 0, page.GetPixel(205, 109));
+			}
+		}
+
+		/// <summary>
 		/// On the Alt output the text goes through the line writer's glyph records: the words
 		/// stand in the XML in their colours and sizes, and in the Alt PDF.
 		/// </summary>

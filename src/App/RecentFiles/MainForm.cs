@@ -509,6 +509,10 @@ namespace App.RecentFiles {
 		/// One preview page on each sheet, scaled to the paper.
 		/// </summary>
 		void OnPrintPage(object sender, PrintPageEventArgs e) {
+			// libgdiplus places a gradient brush on a printer's page, a surface in points,
+			// without the scale of the Display unit: that page is drawn in points
+			if(!printDocument.PrintController.IsPreview)
+				e.Graphics.PageUnit = GraphicsUnit.Point;
 			preview.PrintPage(printedPage++, e);
 			e.HasMorePages = printedPage < preview.PageCount;
 		}

@@ -99,16 +99,82 @@ namespace App.Drawing.Document.Surface
 		{
 			if (!fill && !stroke && clip == null)
 				return;
-			Brush brush = fill ? new SolidBrush(ToColor(state.FillColor)) : null;
+			Brush brush = fill ? CreateBrush(state.FillColor, shape) : null;
 			Pen pen = null;
 			if (stroke)
 			{
-				pen = new Pen(ToColor(state.StrokeColor), (float)state.LineWidth);
+				pen = new Pen(CreateBrush(state.StrokeColor, shape), (float)state.LineWidth);
 				pen.StartCap = pen.EndCap = state.LineCap;
 				pen.LineJoin = state.LineJoin;
 				pen.MiterLimit = (float)state.MiterLimit;
 			}
 			elements.Add(new ShapeElement(shape, state.Transform.Clone(), brush, pen, clip, Rule));
+		}
+
+		/// <summary>
+		/// A plain colour's brush, or a gradient's with its stops across the shape: a relative
+		/// gradient is resolved on the shape's box, and the end colours pad the box beyond the
+		/// gradient's ends (a radial one's when its focus lies inside its circle).
+		/// </summary>
+		private static Brush CreateBrush(IColor color, GraphicsPath shape)
+		{
+			GradientBrush gradient = color as GradientBrush;
+			if (gradient == null)
+				return new SolidBrush(ToColor(color));
+			RectangleF box = shape.GetBounds();
+			gradient = gradient.Resolve(new BoundingBox(box.Left, box.Top, box.Right, box.Bottom), GradientBrush.DefaultMode);
+			GradientBrush.GradientPaint paint = (GradientBrush.GradientPaint)gradient.Profile;
+			Matrix space = paint.Transform;
+			Matrix inverse = space.Clone();
+			inverse.Invert();
+			PointF[] corners = { new PointF(box.Left, box.Top), new PointF(box.Right, box.Top), new PointF(box.Left, box.Bottom), new PointF(box.Right, box.Bottom) };
+			inverse.TransformPoints(corners);
+			RadialBounds radial = paint.B as RadialBounds;
+			double ax = paint.A.PosX, ay = paint.A.PosY, dx = paint.B.PosX - ax, dy = paint.B.PosY - ay, focus = System.Math.Sqrt(dx * dx + dy * dy);
+			// How far the box reaches along the gradient, where 0 is its start and 1 its end: a
+			// radial gradient's circle t has its centre at A + t(B - A) and the radius t R
+			double from = 0, to = 1;
+			foreach (PointF corner in corners)
+			{
+				double qx = corner.X - ax, qy = corner.Y - ay, along = (qx * dx + qy * dy) / (focus * focus);
+				if (radial == null)
+				{
+					from = System.Math.Min(from, along);
+					to = System.Math.Max(to, along);
+				}
+				else if (radial.Radius > focus)
+					to = System.Math.Max(to, System.Math.Sqrt(qx * qx + qy * qy) / (radial.Radius - focus));
+			}
+			IList stops = paint.GetStops();
+			ColorBlend blend = new ColorBlend(stops.Count + 2);
+			for (int i = 0; i < blend.Colors.Length; i++)
+			{
+				GradientBrush.GradientStop stop = (GradientBrush.GradientStop)stops[System.Math.Min(System.Math.Max(i - 1, 0), stops.Count - 1)];
+				double t = i == 0 ? from : i > stops.Count ? to : stop.Offset;
+				// A path gradient's positions run from its rim to its centre
+				int j = radial == null ? i : blend.Colors.Length - 1 - i;
+				blend.Colors[j] = ToColor(stop.Out);
+				blend.Positions[j] = (float)(radial == null ? (t - from) / (to - from) : 1 - t / to);
+			}
+			if (radial == null)
+			{
+				LinearGradientBrush linear = new LinearGradientBrush(new PointF((float)(ax + from * dx), (float)(ay + from * dy)), new PointF((float)(ax + to * dx), (float)(ay + to * dy)), Color.Empty, Color.Empty);
+				linear.InterpolationColors = blend;
+				// Past the box's edge the end colour goes on, not the start's next tile
+				linear.WrapMode = WrapMode.TileFlipX;
+				linear.MultiplyTransform(space, MatrixOrder.Append);
+				return linear;
+			}
+			using (GraphicsPath rim = new GraphicsPath())
+			{
+				double r = to * radial.Radius;
+				rim.AddEllipse((float)(ax + to * dx - r), (float)(ay + to * dy - r), (float)(2 * r), (float)(2 * r));
+				PathGradientBrush brush = new PathGradientBrush(rim);
+				brush.CenterPoint = new PointF((float)ax, (float)ay);
+				brush.InterpolationColors = blend;
+				brush.MultiplyTransform(space, MatrixOrder.Append);
+				return brush;
+			}
 		}
 
 		private static Color ToColor(IColor color)

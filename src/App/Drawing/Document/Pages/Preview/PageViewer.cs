@@ -1218,6 +1218,9 @@ namespace App.Drawing.Document.Pages.Preview
 
 				transform.Multiply(AffineTransform.BetweenRects(page.Bounds , new BoundingBox(0,page.Bounds.Height,page.Bounds.Width , 0)));
 				#endregion
+				// A page drawn in points takes the hundredths of an inch as points
+				if(e.Graphics.PageUnit == GraphicsUnit.Point)
+					transform.Multiply(AffineTransform.CreateScale(0.72 , 0.72), AffineTransform.TransformOrder.Append);
 				RenderOptions options = new RenderOptions();
 				options.Antialias = true;
 
