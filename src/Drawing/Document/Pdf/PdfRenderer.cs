@@ -115,33 +115,20 @@ namespace Drawing.Document.Pdf{
         foreach(DictionaryEntry entry in fonts)
           writer.Write((App.Drawing.Charting.IFontFace)entry.Key,(PdfDictionary)((PdfReference)entry.Value).Resolve());
         }
-      DocumentSecurity security=null;
+      DocumentSecurity security=new DocumentSecurity();
       if(info!=null){
-        security=new DocumentSecurity();
         security.UserPassword=info.UserPassword;
         security.OwnerPassword=info.OwnerPassword;
         security.Permissions=(uint)info.Permissions;
-        // Rights withheld without a password of the caller's go through the encryption too,
-        // under a made-up owner password.
-        if(!security.IsEncrypted&&(info.Permissions&PermissionFlags.AllowAll)!=PermissionFlags.AllowAll)
-          security.OwnerPassword=Guid.NewGuid().ToString("N");
         }
       if(settings!=null){
         // The rights the settings withhold go as the Permissions dialog's do, through the
-        // encryption. Without a password, the others stay granted and the owner's password
-        // is made up.
+        // encryption.
         PermissionFlags withheld=0;
         if(!settings.PrintEnabled)withheld|=PermissionFlags.Print|PermissionFlags.PrintHQ;
         if(!settings.CopyEnabled)withheld|=PermissionFlags.CopyPaste;
         if(!settings.EditEnabled)withheld|=PermissionFlags.AllExceptPageExtraction;
-        if(withheld!=0){
-          if(security==null)security=new DocumentSecurity();
-          if(!security.IsEncrypted){
-            security.Permissions=(uint)PermissionFlags.AllowAll;
-            security.OwnerPassword=Guid.NewGuid().ToString("N");
-            }
-          security.Permissions&=~(uint)withheld;
-          }
+        security.Permissions&=~(uint)withheld;
         // Streams stored as they are are written plain instead of Flate-compressed.
         if(!settings.CompressStreams)
           foreach(PdfReference reference in document.Objects){
@@ -149,6 +136,10 @@ namespace Drawing.Document.Pdf{
             if(data!=null)data.SetData(data.GetDecodedData(),false);
             }
         }
+      // Rights withheld without a password of the caller's are withheld under a made-up owner
+      // password, the others granted.
+      if(!security.IsEncrypted&&(security.Permissions&(uint)PermissionFlags.AllowAll)!=(uint)PermissionFlags.AllowAll)
+        security.OwnerPassword=Guid.NewGuid().ToString("N");
       document.Save(stream,security);
       }
     private PdfDictionary CreateLink(PageObject link){
