@@ -685,18 +685,17 @@ namespace App.Controls.Configuration {
 		}
 
 		public static void WriteToFile(string filePath, SettingsStore data) {
-			using (System.IO.FileStream textStore = System.IO.File.Create(filePath)) {
-				WriteToStream(textStore, data);
+			using (System.IO.MemoryStream memStream = new System.IO.MemoryStream()) {
+				WriteToStream(memStream, data);
+				using (System.IO.FileStream textStore = System.IO.File.Create(filePath)) {
+					memStream.WriteTo(textStore);
+				}
 			}
 		}
 
 		public static void WriteToStream(System.IO.Stream outStream, SettingsStore data) {
-			try {
-				System.Runtime.Serialization.Formatters.Soap.SoapFormatter Serializer = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
-				Serializer.Serialize(outStream, data);
-			}
-			catch {
-			}
+			System.Runtime.Serialization.Formatters.Soap.SoapFormatter Serializer = new System.Runtime.Serialization.Formatters.Soap.SoapFormatter();
+			Serializer.Serialize(outStream, data);
 		}
 
 		#region ICloneable Members
