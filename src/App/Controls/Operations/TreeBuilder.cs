@@ -158,8 +158,8 @@ namespace App.Controls.Operations
 
 			if (showFileName)
 			{
-				// Failed maps to the Passed image and other statuses to the Warning image.
-				tn.ImageIndex = status==DocumentOperations.OperationStatus.Failed ? (int)TreeImage.Passed : (int)TreeImage.Warning;
+				// Failed maps to the Warning image and other statuses to the Passed image.
+				tn.ImageIndex = status==DocumentOperations.OperationStatus.Failed ? (int)TreeImage.Warning : (int)TreeImage.Passed;
 			}
 			else
 			{
