@@ -452,7 +452,7 @@ namespace App.Core
 		{
 			XmlSource source = Parse(document,null);
 			if (source != null)
-				source.InnerSource = Parse(stylesheet,null);
+				source.SetInner(Parse(stylesheet,null),true);
 			return source;
 		}
 
@@ -479,7 +479,7 @@ namespace App.Core
 			XmlSource baseSource = Parse(basePath,null);
 			XmlSource source = new DocumentStream(document,false,baseSource,basePath);
 			if (stylesheet!=null && stylesheet.Length>0)
-				source.InnerSource = Parse(stylesheet,baseSource);
+				source.SetInner(Parse(stylesheet,baseSource),true);
 			return source;
 		}
 
