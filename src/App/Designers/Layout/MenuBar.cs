@@ -2804,12 +2804,10 @@ namespace App.Designers.Layout
 				case WM_MBUTTONDOWN:
 				case WM_XBUTTONDOWN:
 				{
-					// Extract the mouse position
-					int _lPos = (int)msg.LParam;
-					// The low word of lParam is x and the high word is y. The test below compares
-					// them with ClientRectangle, so a press outside the bar's client area ends
-					// menu mode. The message is still dispatched afterwards.
-					Point _pos = new Point(_lPos & 0xFFFF, (_lPos >> 16) & 0xFFFF);
+					// The cursor position is mapped into the bar's client coordinates. The test
+					// below compares it with ClientRectangle, so a press outside the bar's client
+					// area ends menu mode. The message is still dispatched afterwards.
+					Point _pos = PointToClient(Control.MousePosition);
 
 					// Kill menu on any mouse down outside our boundary
 					if (!ClientRectangle.Contains(_pos))
