@@ -172,7 +172,7 @@ namespace App.Tests
 			string folder = Path.Combine(Path.GetTempPath(), "forms-" + Path.GetRandomFileName());
 			Directory.CreateDirectory(folder);
 			File.WriteAllText(Path.Combine(folder, "drawing.svg"), "<svg xmlns='http://www.w3.org/2000/svg' width='200' height='100'><rect width='200' height='100' fill='#ff0000'/>"
-				+ "<circle cx='170' cy='30' r='20' fill='#00ff00'/><text x='10' y='80' font-size='24'>Hotel India</text></svg>");
+				+ "<circle cx='170' cy='30' r='20' fill='#00ff00'/><text x='10' y='80' font-size='24'>Hotel India</text><defs><pattern id='p' width='200' height='2' patternUnits='userSpaceOnUse'><text y='1' font-size='1'>x" + new string('\u00e9', 1500) + "</text></pattern></defs><rect y='98' width='200' height='2' fill='url(#p)'/></svg>");
 			using (Bitmap tile = new Bitmap(10, 10))
 			{
 				using (Graphics g = Graphics.FromImage(tile))
@@ -202,7 +202,11 @@ namespace App.Tests
 					continue;
 				}
 				if (destination == Conversion.DestinationFormat.Rtf)
+				{
+					// The pattern's text, longer than a read buffer, comes through whole.
+					Assert.Contains(new string('\u00e9', 1500), ReadPart(path, "Documents/1/Pages/1.fpage"));
 					Assert.StartsWith("exit 0", PdfOutputTests.Run("xpstopdf", path + " " + (path += ".pdf")));
+				}
 				// The glyph-indexed PostScript text carries no Unicode: there the colours tell.
 				if (destination == Conversion.DestinationFormat.Pdf2 || destination == Conversion.DestinationFormat.Rtf)
 					Assert.Contains("Hotel India", PdfOutputTests.Run("pdftotext", path + " -"));

@@ -382,9 +382,11 @@ namespace App.Drawing.Document.Xps
 			System.Text.StringBuilder builder = new System.Text.StringBuilder();
 			byte[] buffer = new byte[2048];
 			int n;
+			System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+			char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 			while( (n = form.Stream.Read(buffer, 0, buffer.Length)) != 0 )
 			{
-				builder.Append( System.Text.Encoding.UTF8.GetString(buffer, 0, n) );
+				builder.Append( chars, 0, decoder.GetChars(buffer, 0, n, chars, 0) );
 			}
 			output.WriteRaw(builder.ToString());
 			
@@ -744,9 +746,11 @@ namespace App.Drawing.Document.Xps
 				System.Text.StringBuilder builder = new System.Text.StringBuilder();
 				byte[] buffer = new byte[2048];
 				int n;
+				System.Text.Decoder decoder = System.Text.Encoding.UTF8.GetDecoder();
+				char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buffer.Length)];
 				while( (n = page.Stream.Read(buffer, 0, buffer.Length)) != 0 )
 				{
-					builder.Append( System.Text.Encoding.UTF8.GetString(buffer, 0, n) );
+					builder.Append( chars, 0, decoder.GetChars(buffer, 0, n, chars, 0) );
 				}
 				output.WriteRaw(builder.ToString());
 			}
