@@ -97,9 +97,9 @@ namespace App.Drawing.Rendering
                         }
                     }
                     break;
-                // Every other format is accepted here without inspection.
+                // Every other format is declined.
                 default:
-                    result = true;
+                    result = false;
                     break;
             }
             return result;
