@@ -44,7 +44,8 @@ namespace App.Drawing.Rendering
 			try
 			{
 				// Rewinds because the source may already have been read once to inspect its root.
-				stream.Position = 0;
+				if(stream.CanSeek)
+					stream.Position = 0;
 				MathMlEntityReader reader = new MathMlEntityReader(stream);
 				Reader = reader;
 
