@@ -42,7 +42,7 @@ namespace App.Drawing.Rendering
 				// superscript's bottom sits a quarter below the base top.
 				sub.OffsetY = sub.OffsetY + sub.Ascent - baseBox.Height / 4 + baseBox.Descent;
 				sub.OffsetX = sub.OffsetX + preWidth + ( columnWidth - sub.Width ) / 2;
-				sup.OffsetY = sup.OffsetY - ( baseBox.Ascent - sup.Descent - baseBox.Height / 4 );
+				sup.OffsetY = sup.OffsetY - ( baseBox.Ascent + sup.Descent - baseBox.Height / 4 );
 				sup.OffsetX = sup.OffsetX + preWidth + ( columnWidth - sup.Width ) / 2;
 				preWidth = preWidth + columnWidth;
 			}
@@ -61,7 +61,7 @@ namespace App.Drawing.Rendering
 				sub.OffsetY = sub.OffsetY + sub.Ascent - baseBox.Height / 4 + baseBox.Descent;
 				// Post-script columns start after the pre-scripts and the base.
 				sub.OffsetX = sub.OffsetX + preWidth + baseBox.Width + postWidth + ( columnWidth - sub.Width ) / 2;
-				sup.OffsetY = sup.OffsetY - ( baseBox.Ascent - sup.Descent - baseBox.Height / 4 );
+				sup.OffsetY = sup.OffsetY - ( baseBox.Ascent + sup.Descent - baseBox.Height / 4 );
 				sup.OffsetX = sup.OffsetX + preWidth + baseBox.Width + postWidth + ( columnWidth - sup.Width ) / 2;
 				postWidth = postWidth + columnWidth;
 			}
