@@ -585,8 +585,8 @@ namespace App.Drawing.Rendering
 					break;
 
 				case 1:
-					this.Ascent = height - offset;
-					this.Descent = offset;
+					this.Ascent = align_row > 0 ? offset + Children[align_row - 1].Height : height;
+					this.Descent = height - this.Ascent;
 					break;
 			}
 
