@@ -44,7 +44,7 @@ namespace App.Markers
 						name = "C";
 						break;
 				}
-				dictionary["S"] = PdfFactory.CreateString(name);
+				dictionary["S"] = PdfFactory.CreateName(name);
 			}
 		}
 
