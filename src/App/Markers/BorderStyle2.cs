@@ -41,6 +41,7 @@ namespace App.Markers
 		{
 			get
 			{
+				if (dictionary == null) return null;
 				PdfArray array = dictionary["D"] as PdfArray;
 				if (array == null) return null;
 
@@ -55,9 +56,10 @@ namespace App.Markers
 			{
 				// value must not be null. Each entry is written as a real, and the getter casts
 				// each one back to a real.
+				if (dictionary == null) dictionary = PdfFactory.CreateDictionary();
 				PdfArray array = PdfFactory.CreateArray();
 
-				for (int i = 0; i < value.Length; i++) array[i] = PdfFactory.CreateReal(value[i]);
+				for (int i = 0; i < value.Length; i++) array.Add(PdfFactory.CreateReal(value[i]));
 				dictionary["D"] = array;
 			}
 		}
