@@ -59,6 +59,7 @@ namespace App.Markers
 			{
 				PdfFactory.Release(array);
 			}
+			space.AlternateSpace = colorShape;
 			return space;
 		}
 
@@ -85,7 +86,7 @@ namespace App.Markers
 		{
 			get
 			{
-				return 2;
+				return 1;
 			}
 		}
 	}
@@ -279,11 +280,15 @@ namespace App.Markers
 		}
 		public System.Collections.IEnumerator GetEnumerator()
 		{
+			if(colors==null)
+			{
+				return new Hashtable().GetEnumerator();
+			}
 			return colors.GetEnumerator();
 		}
 		public void CopyTo(System.Array target, int index)
 		{
-			colors.CopyTo(target,index);
+			if(colors!=null) colors.CopyTo(target,index);
 		}
 	}
 
