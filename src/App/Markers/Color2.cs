@@ -41,7 +41,7 @@ namespace App.Markers
 			{
 				// NaN marks an absent array rather than a stored value.
 				if (components == null) return double.NaN;
-				else return (components[0] as PdfReal).DoubleValue;
+				else return (components[0] as PdfNumber).DoubleValue;
 			}
 			set
 			{
@@ -60,7 +60,7 @@ namespace App.Markers
 			get
 			{
 				if (components == null) return double.NaN;
-				return (components[1] as PdfReal).DoubleValue; 
+				return (components[1] as PdfNumber).DoubleValue; 
 			}
 			set
 			{
@@ -78,7 +78,7 @@ namespace App.Markers
 			get
 			{
 				if (components == null) return double.NaN;
-				return (components[2] as PdfReal).DoubleValue; 
+				return (components[2] as PdfNumber).DoubleValue; 
 			}
 			set
 			{
