@@ -65,7 +65,12 @@ namespace App.Markers
 		{
 			get
 			{
-                switch (((Dictionary["FT"] as PdfName).Value))
+                PdfDictionary dict = Dictionary;
+                while (!(dict["FT"] is PdfName) && dict["Parent"] is PdfDictionary)
+                    dict = dict["Parent"] as PdfDictionary;
+
+                PdfName type = dict["FT"] as PdfName;
+                switch ((type == null ? "" : type.Value))
 				{
 					case "Btn": return FieldType.Button;
 					case "Tx": return FieldType.Text;
