@@ -893,7 +893,7 @@ namespace App.Markers
 		{
 			get
 			{
-				PdfReal number = Dictionary["FL"] as PdfReal;
+				PdfNumber number = Dictionary["FL"] as PdfNumber;
 				if (number == null) return double.NaN;
 				if (number.DoubleValue < 0)
 					throw new Exception("Illegal Flatness Tolerance value");
@@ -915,7 +915,7 @@ namespace App.Markers
 		{
 			get
 			{
-				PdfReal number = Dictionary["SM"] as PdfReal;
+				PdfNumber number = Dictionary["SM"] as PdfNumber;
 				if (number == null) return double.NaN;
 				return number.DoubleValue;
 			}
@@ -1003,7 +1003,7 @@ namespace App.Markers
 		{
 			get
 			{
-				PdfReal number = Dictionary["CA"] as PdfReal;
+				PdfNumber number = Dictionary["CA"] as PdfNumber;
 				if (number == null) return double.NaN;
 				return number.DoubleValue;
 			}
@@ -1025,7 +1025,7 @@ namespace App.Markers
 		{
 			get
 			{
-				PdfReal number = Dictionary["ca"] as PdfReal;
+				PdfNumber number = Dictionary["ca"] as PdfNumber;
 				if (number == null) return double.NaN;
 				return number.DoubleValue;
 			}
