@@ -62,7 +62,7 @@ namespace App.Markers
 		{
 			get
 			{
-				// RC may be a string or a stream. The stream is read in chunks of 65536 bytes.
+				// RC may be a string or a stream. The stream is read in chunks of 65536 characters.
 				PdfItem p3 = Dictionary["RC"];
 				if (p3 == null) return null;
 
@@ -70,15 +70,14 @@ namespace App.Markers
 				else
 				{
 					System.IO.Stream stream	= (p3 as PdfStream).OpenStream();
+					System.IO.StreamReader reader = new System.IO.StreamReader(stream, System.Text.Encoding.GetEncoding(28591), true);
 					int readLen				= 65536;
-					byte[] buf				= new byte[readLen];
 					char[] charBuffer		= new char[readLen];
 					string tmpStr			= null;
 					int bytesRead;
 
-					while ((bytesRead = stream.Read(buf, 0, readLen)) != 0)
+					while ((bytesRead = reader.Read(charBuffer, 0, readLen)) != 0)
 					{
-						buf.CopyTo(charBuffer, 0);
 						string tmpTmp = new string(charBuffer, 0, bytesRead);
 
 						tmpStr += tmpTmp;
