@@ -45,9 +45,10 @@ namespace App.Markers
 			}
 			set
 			{
-				// Only the dictionary entry is written here, and an already cached borderEffect is
-				// left as it was.
+				// The dictionary entry is written here, and the cached borderEffect is cleared so
+				// the next read wraps the stored entry.
 				this.Dictionary["BE"] = value.Dictionary;
+				borderEffect = null;
 			}
 		}
 
@@ -116,6 +117,7 @@ namespace App.Markers
 			set
 			{
 				this.Dictionary["BE"] = value.Dictionary;
+				borderEffect = null;
 			}
 		}
 
@@ -224,6 +226,7 @@ namespace App.Markers
 			set
 			{
 				this.Dictionary["BE"] = value.Dictionary;
+				borderEffect = null;
 			}
 		}
 	}
