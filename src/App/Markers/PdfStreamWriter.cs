@@ -327,10 +327,21 @@ namespace App.Markers {
         ///<param name="value">The string that is going to be written</param>
         public void WriteHexString(string value) {
             writer.Write("<");
+            string hexFormat = "X2";
             foreach (char ch in value) {
-                // X2 is a minimum width, so chars up to 0xFF give two digits and higher chars give
-                // more, e.g. 0x4E2D gives "4E2D".
-                writer.Write("{0:S}", ((int)ch).ToString("X2"));
+                if (ch > 0xFF) {
+                    hexFormat = "X4";
+                }
+            }
+            // Text with any char above 0xFF is written as UTF-16BE after the FE FF mark, so
+            // readers take it as Unicode text.
+            if (hexFormat == "X4") {
+                writer.Write("FEFF");
+            }
+            foreach (char ch in value) {
+                // Every char gets two digits, or four for all chars once any char is above 0xFF,
+                // e.g. 0x4E2D gives "4E2D" and 0x41 then gives "0041".
+                writer.Write("{0:S}", ((int)ch).ToString(hexFormat));
             }
             writer.Write(">");
         }
