@@ -506,7 +506,7 @@ namespace App.Markers
         DoNotSpellCheck = 4194304,
         DoNotScroll = 8388608,
         Comb = 16777216,
-        RichText = 134217728,
+        RichText = 33554432,
         Multiple = 2097152,
         Edit = 262144,
         Sort = 524288,
@@ -582,7 +582,7 @@ namespace App.Markers
 
     /// <summary>
     /// ReadWrite is Read | Write, and CreateAlways is Create | Truncate (256 | 512 = 768) plus Read
-    /// (1) and 511 more, so test with masks rather than equality.
+    /// (1), so test with masks rather than equality.
     /// </summary>
     [Flags]
     internal enum FileAccessMode : int
@@ -593,7 +593,7 @@ namespace App.Markers
         Append = 4,
         Create = 256,
         Truncate = 512,
-        CreateAlways = 1280,
+        CreateAlways = Create | Truncate | Read,
     }
 
     internal enum PlatformKind : int
