@@ -26,14 +26,14 @@ namespace App.Markers {
             }
 
             // Replaces one character. For example, Position 1, count 4, component 2 gives index 6.
-            // Bytes above 127 decode as '?' under ASCII.
+            // Each byte maps to the character with the same code (0-255).
             set {
                 base[component] = value;
                 string text = source.Value;
                 byte[] bytes;
                 byte[] singleByte = new byte[] {(byte)value};
                 bytes = singleByte;
-                text = text.Substring(0, Position * componentCount + component) + System.Text.Encoding.ASCII.GetChars(bytes)[0] + text.Substring(Position * componentCount + component + 1);
+                text = text.Substring(0, Position * componentCount + component) + (char)bytes[0] + text.Substring(Position * componentCount + component + 1);
                 source.Value = text;
             }
         }
