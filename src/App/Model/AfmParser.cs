@@ -44,14 +44,15 @@ namespace App.Model
 		public AfmParser(string path)
 		{
 			// The file is opened with read sharing, so other readers can open it at the same time.
-			Stream st = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read);
-			
-			keyToWidthInCharWidths = new Hashtable();
-			keyToDefWidthInCharWidths = new Hashtable();
-			fontBBox = new int[4];
+			using(Stream st = File.Open(path, FileMode.Open, FileAccess.Read, FileShare.Read))
+			{
+				keyToWidthInCharWidths = new Hashtable();
+				keyToDefWidthInCharWidths = new Hashtable();
+				fontBBox = new int[4];
 
-			//Process the *.afm file and initialize the private members based on the contents in it.
-			this.ProcessAfmStream(st);
+				//Process the *.afm file and initialize the private members based on the contents in it.
+				this.ProcessAfmStream(st);
+			}
 		}
 
 
