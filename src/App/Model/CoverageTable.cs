@@ -58,7 +58,7 @@ namespace App.Model
 						else
 							high = mid + low ;
 					}
-					for( ; mid < high ; mid ++)
+					for( mid = ( mid > 0 ? mid : 1 ) ; mid <= high ; mid ++)
 					{
 						if( (int)StreamReader.ReadUInt16( data, 4+ ( mid-1)*2) == glyphId)
 							return( mid-1 );				// glyph found
@@ -88,7 +88,7 @@ namespace App.Model
 						}
 					}
 
-					if( (int)StreamReader.ReadUInt16( data, 6 + ( (mid-1) * 6) ) <= glyphId)
+					if( mid == 0 || (int)StreamReader.ReadUInt16( data, 6 + ( (mid-1) * 6) ) < glyphId)
 					{
 						return( -1 ) ;
 					}
