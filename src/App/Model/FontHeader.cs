@@ -14,8 +14,9 @@ namespace App.Model
 		{
 			stream.Seek( 4, SeekOrigin.Begin );
 			byte[] buffer = new byte[4];
-			stream.Read( buffer, 0, 4 );
+			stream.Read( buffer, 0, 2 );
 			int format = (int)StreamReader.ReadUInt16( buffer );
+			stream.Read( buffer, 0, 2 );
 			version = (int)StreamReader.ReadUInt16( buffer );
 			if ( format != 0 )
 				return;
