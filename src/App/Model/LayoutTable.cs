@@ -377,7 +377,7 @@ namespace App.Model
 					if ( lookupIndex < 0 || lookupIndex >= lookupTypes.Length )
 						continue;
 					if ( lookupTypes[lookupIndex] != 1 )
-						break;
+						continue;
 					//		*********
 					//		*SUBTABLE*
 					//		*********
@@ -430,7 +430,7 @@ namespace App.Model
 					if ( lookupIndex < 0 || lookupIndex >= lookupTypes.Length )
 						continue;
 					if ( lookupTypes[lookupIndex] != 4 )
-						break;
+						continue;
 					//		*********
 					//		*SUBTABLE*
 					//		*********
@@ -497,7 +497,7 @@ namespace App.Model
 						if ( lookupIndex < 0 || lookupIndex >= lookupTypes.Length )
 							continue;
 						if ( lookupTypes[lookupIndex] != 4 )
-							break;
+							continue;
 						//		*********
 						//		*SUBTABLE*
 						//		*********
