@@ -114,6 +114,11 @@ using System.EnterpriseServices;
 			if ((int)glyphsByName[".notdef"] != 0)
 			{
 				glyphs = font.Glyphs;
+				string firstName = font.GetGlyphName(0);
+				if ((int)glyphsByName[firstName] == 0)
+				{
+					glyphsByName[firstName] = (int)glyphsByName[".notdef"];
+				}
 				glyphs.Swap(0, (int)glyphsByName[".notdef"]);
 				glyphsByName[".notdef"] = 0;
 			}
@@ -677,7 +682,11 @@ using System.EnterpriseServices;
 			{
 				selection |= 32;
 			}
-			// The italic bit is never set here, so the selection is always 32 or 64.
+			// The italic bit is kept from the table as read.
+			if ((os2.Selection & 1) != 0)
+			{
+				selection |= 1;
+			}
 			if ((selection & 1) == 0 && (selection & 32) == 0)
 			{
 				selection = 64;
