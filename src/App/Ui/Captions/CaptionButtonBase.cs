@@ -182,6 +182,10 @@ namespace App.Ui.Captions {
                     PinButton.GotFocus -= new System.EventHandler(OnButtonGotFocus);
                 }
 
+                // No longer interested in notifications from pinned content
+                if (PinnedContent != null)
+                    PinnedContent.n608A -= new System.EventHandler(OnPinnedContentChanged);
+
                 // Dispose embedded controls
                 if (ButtonImages != null)
                     ButtonImages.Dispose();
