@@ -63,10 +63,23 @@ public WindowCollection Windows
 get {return windows;}
 set
 {
-// Clearing the old collection first detaches its windows and can dispose this container when
-// DisposeWhenEmpty is set.
+// Clearing the old collection first detaches its windows; disposal is held off while the
+// collection is swapped.
+bool dispose = disposeWhenEmpty;
+disposeWhenEmpty = false;
 windows.Clear();
+disposeWhenEmpty = dispose;
+windows.Cleared -= new App.Ui.Rendering.CollectionResetHandler(OnWindowsCleared);
+windows.Inserted -= new App.Ui.Rendering.ItemChangedHandler(OnWindowAdded);
+windows.Removed -= new App.Ui.Rendering.ItemChangedHandler(OnWindowRemoved);
+windows.RemoveComplete -= new App.Ui.Rendering.ItemChangedHandler(OnWindowsEmptied);
 windows = value;
+windows.Cleared += new App.Ui.Rendering.CollectionResetHandler(OnWindowsCleared);
+windows.Inserted += new App.Ui.Rendering.ItemChangedHandler(OnWindowAdded);
+windows.Removed += new App.Ui.Rendering.ItemChangedHandler(OnWindowRemoved);
+windows.RemoveComplete += new App.Ui.Rendering.ItemChangedHandler(OnWindowsEmptied);
+for (int i = 0; i < windows.Count; i++)
+OnWindowAdded(i, windows[i]);
 }
 }
 #endregion
