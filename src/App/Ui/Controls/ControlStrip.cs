@@ -172,6 +172,7 @@ namespace App.Ui.Controls
 				right = this.Width;
 			}
 			ArrayList ordered = GetControlsByPosition();
+			ordered.Remove(tool);
 			for (int index = 0; index < ordered.Count; index++)
 			{
 				Control current = (Control) ordered[index];
@@ -236,8 +237,8 @@ namespace App.Ui.Controls
 		/// <summary>
 		/// Returns the children sorted by Left, ascending, with a selection sort that takes the
 		/// largest Left each pass and then reverses. Controls at a negative Left are still picked,
-		/// since a pass with no match falls back to the max of 0 never matching only when all are
-		/// negative; with an equal Left the first found is taken.
+		/// since each pass starts from the lowest possible Left; with an equal Left the first found
+		/// is taken.
 		/// </summary>
 		private ArrayList GetControlsByPosition()
 		{
@@ -250,7 +251,7 @@ namespace App.Ui.Controls
 			int maxLeft;
 			while (remaining.Count > 0)
 			{
-				maxLeft = 0;
+				maxLeft = int.MinValue;
 				foreach (Control candidate in remaining)
 				{
 					if (candidate.Left > maxLeft)
