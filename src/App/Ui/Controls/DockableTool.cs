@@ -193,7 +193,10 @@ namespace App.Ui.Controls
 				{
 					if(topPanel != Parent)
 					{
-						Parent.Controls.Remove(this);
+						if(Parent != null)
+						{
+							Parent.Controls.Remove(this);
+						}
 						topPanel.Controls.Add(this);
 					}
 
@@ -204,7 +207,10 @@ namespace App.Ui.Controls
 				{
 					if(bottomPanel != Parent)
 					{
-						Parent.Controls.Remove(this);
+						if(Parent != null)
+						{
+							Parent.Controls.Remove(this);
+						}
 						bottomPanel.Controls.Add(this);
 					}
 
@@ -291,7 +297,7 @@ namespace App.Ui.Controls
 			if(Parent != null)
 			{
 				// A tool dropped onto an ordinary container moves into a strip chosen by its Dock
-				// value: Top or None goes to the top strip, Bottom to the bottom strip. Dock is
+				// value: Bottom goes to the bottom strip, any other value to the top strip. Dock is
 				// then cleared so the strip lays it out.
 				if(!(Parent is ControlStrip) && !(Parent is FloatWindow))
 				{
@@ -303,7 +309,7 @@ namespace App.Ui.Controls
 						
 						EnsurePanels(container);
 					
-						if(Dock == DockStyle.Top || Dock == DockStyle.None)
+						if(Dock != DockStyle.Bottom)
 						{
 							topPanel.Controls.Add(this);
 						}
