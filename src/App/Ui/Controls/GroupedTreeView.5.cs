@@ -432,6 +432,7 @@ namespace App.Ui.Controls
 					NodeCollection nodes = Nodes;
 					for (int i = 0; i < path.Length; i++)
 					{
+						if (path[i] == -1) { focusedNode = null; target = null; break; }
 						TreeNodeItem node = nodes[path[i]];
 						if (node.Visible && !node.IsFiltered) { target = node; if (!target.IsExpanded) { break; } else { nodes = target.Nodes; } }
 						else
