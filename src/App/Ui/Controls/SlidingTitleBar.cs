@@ -1725,7 +1725,9 @@ namespace App.Ui.Controls {
                
                // The parent repaints the old rectangle, so the area the control gave up while
                // shrinking does not keep stale pixels.
-               Parent.Invalidate( oldBounds );
+               if ( Parent != null ) {
+                  Parent.Invalidate( oldBounds );
+               }
                
                // Children are invalidated one by one, because redraw was off while they were
                // repositioned.
@@ -1767,7 +1769,9 @@ namespace App.Ui.Controls {
                   
                   ResumeLayout( false );
                   
-                  Parent.Invalidate( previousBounds );
+                  if ( Parent != null ) {
+                     Parent.Invalidate( previousBounds );
+                  }
                   
                   InvalidateAll( this );
                }
@@ -1897,7 +1901,7 @@ namespace App.Ui.Controls {
             slideTimer.Stop();
             // Integer division gives the tick spacing. For example, 150 ms over 4 steps gives 37
             // ms per tick, so the total runs slightly short of SlideDuration.
-            slideTimer.Interval = ( SlideDuration / SlideSteps );
+            slideTimer.Interval = Math.Max( 1, ( SlideDuration / SlideSteps ) );
             slideTimer.Start();
          }
       }
@@ -1916,7 +1920,7 @@ namespace App.Ui.Controls {
             slideStep = 0;
             
             slideTimer.Stop();
-            slideTimer.Interval = ( SlideDuration / SlideSteps );
+            slideTimer.Interval = Math.Max( 1, ( SlideDuration / SlideSteps ) );
             slideTimer.Start();
          }
       }
