@@ -102,15 +102,15 @@ namespace App.Ui.Controls
 					shadowDepth = this.Shadow.Depth;
 				}
 				// Keeps the popup and its shadow inside the working area's width and height; the
-				// comparison uses sizes only, not the area's origin.
-				if ((position.X + popupSize.Width + shadowDepth) > Screen.GetWorkingArea(this).Width)
+				// comparison uses the right and bottom edges of the area holding the requested point.
+				if ((position.X + popupSize.Width + shadowDepth) > Screen.GetWorkingArea(position).Right)
 				{
-					Rectangle workArea = Screen.GetWorkingArea(this);
-					position.X = workArea.Width - popupSize.Width - shadowDepth;
+					Rectangle workArea = Screen.GetWorkingArea(position);
+					position.X = workArea.Right - popupSize.Width - shadowDepth;
 				}
-				if ((position.Y + popupSize.Height + shadowDepth) > Screen.GetWorkingArea(this).Height)
+				if ((position.Y + popupSize.Height + shadowDepth) > Screen.GetWorkingArea(position).Bottom)
 				{
-					position.Y = Screen.GetWorkingArea(this).Height - popupSize.Height - shadowDepth;
+					position.Y = Screen.GetWorkingArea(position).Bottom - popupSize.Height - shadowDepth;
 				}
 				SetBounds(position.X, position.Y, popupSize.Width, popupSize.Height);
 			}
