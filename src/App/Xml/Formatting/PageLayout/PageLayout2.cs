@@ -80,7 +80,8 @@ namespace App.Xml.Formatting.PageLayout
 				CurrentHolder holder = new CurrentHolder();
 				// The holder supplies the font size and the current element for resolving lengths
 				// and locating warnings.
-				holder.FontSize = settings.Font.Size;
+				if (settings != null)
+					holder.FontSize = settings.Font.Size;
 				holder.Current = master;
 
 				Hashtable areas = new Hashtable();
