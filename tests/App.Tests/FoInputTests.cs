@@ -271,22 +271,25 @@ namespace App.Tests
 		[Fact]
 		public void UnknownMasterGivesThePageOfTheSettingsAndAWarning()
 		{
-			string path = Path.Combine(Path.GetTempPath(), "fo-input-nomaster.fo");
-			File.WriteAllText(path, Head + "><fo:layout-master-set><fo:simple-page-master master-name=\"p\"><fo:region-body/>"
-				+ "</fo:simple-page-master></fo:layout-master-set><fo:page-sequence master-reference=\"q\"><fo:flow flow-name=\"xsl-region-body\"/>"
-				+ "</fo:page-sequence></fo:root>");
-			Conversion.Html.Bootstrap.Initialize();
-			DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
-			DocumentPipeline.ReloadFilters();
-			Recorder recorder = new Recorder();
-			string pdf = Path.GetTempFileName();
-			using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+			// The second layout-master-set holds no master at all.
+			foreach(string masters in new string[] { "><fo:simple-page-master master-name=\"p\"><fo:region-body/></fo:simple-page-master></fo:layout-master-set>", "/>" })
 			{
-				document.Place(XmlSource.Create(path), new PageFactory(document, null));
-				document.Save(pdf);
+				string path = Path.Combine(Path.GetTempPath(), "fo-input-nomaster.fo");
+				File.WriteAllText(path, Head + "><fo:layout-master-set" + masters + "<fo:page-sequence master-reference=\"q\"><fo:flow flow-name=\"xsl-region-body\"/>"
+					+ "</fo:page-sequence></fo:root>");
+				Conversion.Html.Bootstrap.Initialize();
+				DocumentPipeline.Register(new global::Drawing.Document.Pdf.PdfDocumentHandler());
+				DocumentPipeline.ReloadFilters();
+				Recorder recorder = new Recorder();
+				string pdf = Path.GetTempFileName();
+				using(DocumentModel document = DocumentPipeline.Create("pdf", recorder, new global::Core.Legacy.ConversionOptions()))
+				{
+					document.Place(XmlSource.Create(path), new PageFactory(document, null));
+					document.Save(pdf);
+				}
+				Assert.Matches("Page +1 size: +595.276 x 841.89 pts", PdfOutputTests.Run("pdfinfo", "-f 1 -l 1 " + pdf));
+				Assert.Contains("Can not find page-master", LogText(recorder));
 			}
-			Assert.Matches("Page +1 size: +595.276 x 841.89 pts", PdfOutputTests.Run("pdfinfo", "-f 1 -l 1 " + pdf));
-			Assert.Contains("Can not find page-master", LogText(recorder));
 		}
 
 		private static string LogText(Recorder recorder)

@@ -78,15 +78,17 @@ namespace App.Xml.Formatting.PageLayout
 			children = childList;
 
 			RegionReference reference;
-			// Iterates children, which was just set from childList; a null list throws here before
-			// the null check further down.
-			foreach (FoElement child in children)
+			// Iterates children, which was just set from childList; a null list is skipped.
+			if (children != null)
 			{
-				if (child.Name == FoNames.RegionReferenceElement)
+				foreach (FoElement child in children)
 				{
-					reference = child as RegionReference;
-					if (reference != null)
-						regionReferences[reference.RegionName] = reference;
+					if (child.Name == FoNames.RegionReferenceElement)
+					{
+						reference = child as RegionReference;
+						if (reference != null)
+							regionReferences[reference.RegionName] = reference;
+					}
 				}
 			}
 			MasterReference masterName;
