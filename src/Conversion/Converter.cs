@@ -283,16 +283,16 @@ namespace Conversion
 			/// </summary>
 			public void RenderPages()
 			{
-				// Without oddEven the collected pages repeat in turn: with 2 background pages and
+				// With oddEven the collected pages repeat in turn: with 2 background pages and
 				// range 3..7, pages 3,4,5,6,7 use backgrounds 0,1,0,1,0.
 				int pageIndex = 0;
 				for (int i = fromPage; i <= toPage; i++)
 				{
 					renderer.Children[i].SetBackground(pages[pageIndex] as DocumentObject, renderer.Children[i].Bounds, new PageOptions(opacity));
 
-					// With oddEven, pageIndex stays 0, so every page in the range gets the first
+					// Without oddEven, pageIndex stays 0, so every page in the range gets the first
 					// collected page.
-					if (!oddEven)
+					if (oddEven)
 					{
 						pageIndex++;
 						if (pageIndex == pages.Count)
