@@ -13,7 +13,7 @@ namespace Conversion.Html
 			Stream output = new FileStream(outputPath, FileMode.Create, FileAccess.Write);
 
 			// The file path also serves as the base URI for resolving relative references.
-			Convert(input, ref output, new Uri(inputPath), options, recorder);
+			Convert(input, ref output, new Uri(Path.GetFullPath(inputPath)), options, recorder);
 			
 			
 			try
@@ -141,6 +141,7 @@ namespace Conversion.Html
             }
             catch { }
 
+            output.Position = 0;
             return output;
         }
 
