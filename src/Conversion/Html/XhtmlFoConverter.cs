@@ -31,13 +31,18 @@ namespace Conversion.Html {
                 // while it is read.
                 reader.XmlResolver = null;
                 FoWriter writer = new FoWriter(outputPath, recorder, this);
-                writer.Formatting = Formatting.Indented;
-                writer.Options = options;
-                // Built from the input path, so relative references in the document resolve
-                // against the input file's location. An input path that cannot form a Uri throws
-                // here, and the error is recorded.
-                writer.BaseUri = new Uri(inputPath);
-                WriteDocument(reader, writer);
+                try {
+                    writer.Formatting = Formatting.Indented;
+                    writer.Options = options;
+                    // Built from the input path, so relative references in the document resolve
+                    // against the input file's location. An input path that cannot form a Uri throws
+                    // here, and the error is recorded.
+                    writer.BaseUri = new Uri(inputPath);
+                    WriteDocument(reader, writer);
+                } finally {
+                    writer.Close();
+                    reader.Close();
+                }
             } catch(XmlException xmlException) {
                 recorder.Errors.Add(new App.Core.Error("Error while parsing HTML "
                                                       +"tree", "Dalronia.XHT"
@@ -158,9 +163,13 @@ namespace Conversion.Html {
                 XmlTextReader reader = new XmlTextReader(buffer);
                 reader.XmlResolver = null;
                 FoWriter writer = new FoWriter(outputPath, recorder, this);
-                writer.Formatting = Formatting.Indented;
-                writer.Options = options;
-                WriteDocument(reader, writer);
+                try {
+                    writer.Formatting = Formatting.Indented;
+                    writer.Options = options;
+                    WriteDocument(reader, writer);
+                } finally {
+                    writer.Close();
+                }
                 // Runs only on success. If an exception escapes, the buffer is not closed here.
                 buffer.Close();
             } catch(XsltCompileException xsltException) {
