@@ -345,15 +345,17 @@ namespace Core.Model.Conditions
 				}
 				if (color == null)
 				{
-					// Unlike the other branches, a color that cannot be read does not stop the
-					// loop.
+					// As in the other branches, a color that is read moves on to the next token.
 					ColorValue parsedColor = CssParser.ParseColor(text, ref position);
 					color = parsedColor;
 					if (parsedColor != null)
 					{
 						tokenLength = -1;
+						continue;
 					}
 				}
+				AttributeParser.ReportInvalidValue(token, parser, target);
+				return;
 			}
 			if (width == null)
 			{
