@@ -61,7 +61,7 @@ namespace Core.Model.Conditions
 		
 		public void Sort(object comparer)
 		{
-			items.Sort();
+			items.Sort(comparer as IComparer);
 		}
 
 		private ArrayList items;
