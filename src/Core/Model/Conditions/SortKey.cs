@@ -16,8 +16,8 @@ namespace Core.Model.Conditions
                 throw new ArgumentNullException("selector");
             }
             this._Descriptor = descriptor;
-            this._Direction = direction2;
-            this._Direction2 = direction;
+            this._Direction = direction;
+            this._Direction2 = direction2;
         }
 
         /// <summary>
@@ -39,7 +39,7 @@ namespace Core.Model.Conditions
         {
             get
             {
-                return this._Direction;
+                return this._Direction2;
             }
         }
 
