@@ -118,6 +118,7 @@ namespace Core.Model.Status
 						{
 							failed = true; break;
 						}
+						text.SkipChar(',',ref index);
 						// After the first two arguments, further pairs repeat until a non-number.
 						// The first segment of each repeated pair keeps the command code, unlike
 						// the other loops, which reset code to None.
