@@ -122,6 +122,10 @@ namespace Core.Xml
 				CurrentStream = null;
 				throw exception;
 			}
+			finally
+			{
+				fileStream.Close();
+			}
 		}
 
 
