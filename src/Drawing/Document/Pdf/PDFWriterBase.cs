@@ -334,7 +334,7 @@ internal class PdfPageRenderer:LayeredPage{
       return GetName(pattern,"ptrn","Pattern");
       }
     public string GetColorSpaceName(IccBasedColorSpace space){
-      PdfReference mapped=renderer.Mapper("ColorSpace",space,false);
+      PdfReference mapped=renderer.Mapper("ColorSpace",space.Profile,false);
       // When no profile can be built, the colour space is not registered, so every later call
       // retries.
       if(mapped==null){
