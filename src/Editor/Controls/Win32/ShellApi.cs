@@ -20,7 +20,7 @@ namespace Editor.Controls.Win32
 		public struct FileInfoData
 		{
 			public IntPtr IconHandle;
-			public IntPtr IconIndex;
+			public int IconIndex;
 			public uint Attributes;
 			[MarshalAs(UnmanagedType.ByValTStr, SizeConst=260)] 
 			public string DisplayName;
