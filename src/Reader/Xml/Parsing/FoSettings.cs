@@ -617,8 +617,7 @@ namespace Reader.Xml.Parsing {
 			}
 			
 			/// <summary>
-			/// A new dialog is created on every edit. Cancelling returns null, which clears the
-			/// current value rather than keeping it.
+			/// A new dialog is created on every edit. Cancelling keeps the current value.
 			/// </summary>
 			public override object EditValue(ITypeDescriptorContext context, IServiceProvider provider, object value) {
 				System.Windows.Forms.OpenFileDialog dialog = new System.Windows.Forms.OpenFileDialog();
@@ -636,7 +635,7 @@ namespace Reader.Xml.Parsing {
 					return baseUri.MakeRelative(new Uri(dialog.FileName)).Replace("/", "\\");
 				}
 				else {
-					return null;
+					return value;
 				}
 			}
 		}
@@ -654,12 +653,16 @@ namespace Reader.Xml.Parsing {
 				dialog.Description = "Select file with debug information";
 				if (dialog.ShowDialog() == System.Windows.Forms.DialogResult.OK) {
 					Uri baseUri = new Uri(System.Windows.Forms.Application.StartupPath + "\\");
+					Uri relativeUri = baseUri.MakeRelativeUri(new Uri(dialog.SelectedPath));
+					if (relativeUri.IsAbsoluteUri) {
+						return dialog.SelectedPath + "\\";
+					}
 					// A backslash is appended so the stored path can be joined directly with a
 					// file name. Choosing the start folder itself gives just "\\".
-					return baseUri.MakeRelative(new Uri(dialog.SelectedPath)).Replace("/", "\\") + "\\";
+					return Uri.UnescapeDataString(relativeUri.ToString()).Replace("/", "\\") + "\\";
 				}
 				else {
-					return null;
+					return value;
 				}
 			}
 		}
