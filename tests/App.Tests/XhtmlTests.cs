@@ -98,7 +98,7 @@ namespace App.Tests
 		public void HtmlThatIsNotWellFormedIsReadByTheLoaderAndFormatted()
 		{
 			Conversion.Html.Bootstrap.Initialize();
-			string folder = Folder("<!DOCTYPE html><html><title>T</title><p>one<p>two &amp; <b>three<ul><li>a<li>b</ul>");
+			string folder = Folder("<!DOCTYPE html><html><title>T \U0001F600</title><p>one<p>two &amp; <b>three<ul><li>a<li>b</ul>");
 			string path = Path.Combine(folder, "page.html");
 			File.Move(Path.Combine(folder, "doc.xhtml"), path);
 			Assert.Equal("XHTML", ImageLoaderRegistry.Instance.FindLoaderName(XmlSource.Create(path)));
@@ -109,7 +109,7 @@ namespace App.Tests
 			Assert.True(transform(XmlSource.Create(path), output, null, recorder));
 			XmlDocument fo = new XmlDocument();
 			fo.LoadXml(Encoding.UTF8.GetString(output.ToArray()).TrimStart('\uFEFF'));
-			Assert.Equal("T", Find(fo, "//fo:title").InnerText);
+			Assert.Equal("T \U0001F600", Find(fo, "//fo:title").InnerText);
 			Assert.NotNull(Find(fo, "//fo:block[text()='one']"));
 			Assert.Equal("bold", Find(fo, "//fo:block[starts-with(., 'two')]/fo:inline").GetAttribute("font-weight"));
 			Assert.Equal(2, fo.GetElementsByTagName("fo:list-item").Count);

@@ -24,6 +24,8 @@ namespace Xml.HtmlReading
 
         // progress-variables
         int preamblePosition;
+        int charCount;
+        int charPosition;
 
         /// <summary>
         /// Open stream. Find look for enconding. 
@@ -61,8 +63,8 @@ namespace Xml.HtmlReading
             {
                 decoder = encoding.GetDecoder();
             }
-            // One-element buffers keep decoding to a single byte and a single char per step.
-            charBuffer = new char[1];
+            // Decoding takes a single byte per step; the char buffer holds up to a surrogate pair.
+            charBuffer = new char[2];
             byteBuffer = new byte[1];
         }
 
@@ -72,6 +74,10 @@ namespace Xml.HtmlReading
         /// <returns>Character. Empty, if no character!</returns>
         public char ReadChar()
         {
+            if (charPosition < charCount)
+            {
+                return charBuffer[charPosition++];
+            }
             int count = 0;
             // A decoder returns 0 chars while a multi-byte sequence is incomplete, so bytes are
             // fed until a char is produced.
@@ -97,6 +103,8 @@ namespace Xml.HtmlReading
                     preamblePosition++;
                 }
             }
+            charCount = count;
+            charPosition = 1;
             return charBuffer[0];
         }
 
@@ -158,11 +166,12 @@ namespace Xml.HtmlReading
         }
 
         /// <summary>
-        /// At end of stream this returns 0, not -1.
+        /// At end of stream this returns -1.
         /// </summary>
         public override int Read()
         {
-            return ReadChar();
+            char ch = ReadChar();
+            return ch == '\0' ? -1 : ch;
         }
 
         public override int Read(char[] buffer, int index, int count)
@@ -215,6 +224,10 @@ namespace Xml.HtmlReading
                     break;
                 }
                 result.Append(ch);
+            }
+            if (ch == '\0' && result.Length == 0)
+            {
+                return null;
             }
             return result.ToString();
         }
