@@ -600,8 +600,8 @@ namespace Xml.Layout.Blocks.Inlines
 			private int spaceCount;
 			private ExtentRange letterSpacing;
 			private ExtentRange wordSpacing;
-			private ExtentRange endExtent = ExtentRange.None;
-			private ExtentRange startExtent = ExtentRange.None;
+			private ExtentRange endExtent = null;
+			private ExtentRange startExtent = null;
 			private Text owner;
 			private CharacterBuffer.Glyph lastGlyph;
 
@@ -889,6 +889,7 @@ namespace Xml.Layout.Blocks.Inlines
 				if(this.direction == null)
 				{
 					state.Log.Warnings.Add(new Warning("Invalid bidi-direction.", "FO", ElementInfo.Create(element)));
+					this.direction = this.parent.Direction;
 				}
 			}
 			// A node whose direction differs from its parent gets its own mirrored layout box.
@@ -1417,9 +1418,9 @@ namespace Xml.Layout.Blocks.Inlines
 				this.runs.endIndex = cursor.Index - 1;
 				if(this.direction != this.parent.Direction)
 				{
-					// Both branches store the offset in the end slot; only the edge spacings swap
-					// for a reversed direction.
-					this.layoutBox.SetBox(FormattingContext.Create(this.direction, 0, 0, 0, cursor.lineBuilder.GetOffset(cursor.cursorOffset, -1)), this);
+					// For a reversed direction the offset goes into the other slot and the edge
+					// spacings swap, as in FillLine.
+					this.layoutBox.SetBox(FormattingContext.Create(this.direction, 0, 0, cursor.lineBuilder.GetOffset(cursor.cursorOffset, -1), 0), this);
 					this.edges.Start = Edge.Create(this.startSpace = cursor.lineBuilder.EndExtent);
 					this.edges.End = Edge.Create(this.endSpace = cursor.lineBuilder.StartExtent);
 				}
