@@ -46,13 +46,13 @@ namespace Xml.Layout.Spans
         }
 
         /// <summary>
-        /// Sums free space reachable outward: own start slack, then start slack of every Before
+        /// Sums free space reachable outward: own start and end slack, then start slack of every Before
         /// ancestor, then end slack along the After chain. Infinite slack is skipped so one
         /// unbounded side cannot make the total infinite.
         /// </summary>
         public virtual double GetLength()
         {
-            double length = StartSlack;
+            double length = StartSlack + EndSlack;
             ExpandableSpan current = Before;
             ExpandableSpan after = After;
             for (; current != null; current = current.Before)
@@ -403,16 +403,16 @@ namespace Xml.Layout.Spans
                 int startOrder, ExpandableSpan stopAt)
             {
                 // If Width already exceeds restriction the cap is negative, and the negative
-                // amount passes into base.ExpandStart and is returned as the remainder.
-                return base.ExpandStart(Math.Min(value, 
-                    restriction - Width), startOrder, stopAt);
+                // amount passes into base.ExpandStart; the part above the cap joins the remainder.
+                double capped = Math.Min(value, restriction - Width);
+                return base.ExpandStart(capped, startOrder, stopAt) + (value - capped);
             }
 
             protected override double ExpandEnd(double value, 
                 int startOrder, ExpandableSpan stopAt)
             {
-                return base.ExpandEnd(Math.Min(value,
-                    restriction - Width), startOrder, stopAt);
+                double capped = Math.Min(value, restriction - Width);
+                return base.ExpandEnd(capped, startOrder, stopAt) + (value - capped);
             }
 
             /// <summary>
