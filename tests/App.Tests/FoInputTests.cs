@@ -138,6 +138,13 @@ namespace App.Tests
 			Assert.Contains("blok is not allowed in flow; skipped. <fo:blok> at line 5", log);
 			Assert.Contains("Invalid font-size value \"big\". <fo:block> at line 6", log);
 			Assert.Equal(2, recorder.Warnings.Count);
+
+			// Content that is not well-formed after a nested end tag is an error, not a cut document.
+			Recorder broken = new Recorder();
+			Assert.Null(Parse(Head + "><fo:page-sequence master-reference=\"A\"><fo:flow flow-name=\"xsl-region-body\"><fo:block>one</fo:block>&amp</fo:flow></fo:page-sequence></fo:root>", broken));
+			StringWriter brokenLog = new StringWriter();
+			broken.Messages.WriteTo(brokenLog);
+			Assert.Contains("Invalid fo file", brokenLog.ToString());
 		}
 
 		[Fact]

@@ -175,12 +175,16 @@ namespace Xml.Parsing {
 							break;
 					}
 				}
-				// Reading past the end tag can fail at the end of the document; that failure is
+				// Reading past the root's end tag can fail at the end of the document; that failure is
 				// ignored so the finished element is still returned.
+				int endDepth = xmlReader.Depth;
 				try {
 					xmlReader.Read();
 				}
 				catch {
+					if( endDepth > 0 ) {
+						throw;
+					}
 				}
 			} else {
 				// 終了
