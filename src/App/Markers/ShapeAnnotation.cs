@@ -28,7 +28,7 @@ namespace App.Markers
 				}
 
 				if (interiorColor == null) return double.NaN;
-				return (interiorColor[0] as PdfReal).DoubleValue; 
+				return (interiorColor[0] as PdfNumber).DoubleValue; 
 			}
 			set
 			{
@@ -62,7 +62,7 @@ namespace App.Markers
 				}
 
 				if (interiorColor == null) return double.NaN;
-				return (interiorColor[1] as PdfReal).DoubleValue; 
+				return (interiorColor[1] as PdfNumber).DoubleValue; 
 			}
 			set
 			{
@@ -92,7 +92,7 @@ namespace App.Markers
 				}
 			
 				if (interiorColor == null) return double.NaN;
-				return (interiorColor[2] as PdfReal).DoubleValue; 
+				return (interiorColor[2] as PdfNumber).DoubleValue; 
 			}
 			set
 			{
