@@ -101,7 +101,7 @@ namespace Drawing.Document.Vml
 					}
 					break;
 				default :
-					readedTrue = true;
+					readedTrue = false;
 					break;
 			}
 			return readedTrue;
