@@ -59,7 +59,7 @@ namespace App.Tests
 			for(int i = 0; i < 12; i++)
 				rows += "<fo:table-row>" + Cell("#ffcccc", "10pt") + Cell("#ccffcc", "10pt") + "</fo:table-row>";
 			Recorder recorder = new Recorder();
-			string pdf = Format("fo-objects", "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>",
+			string pdf = Format("fo-objects", "<fo:bookmark-tree><fo:bookmark internal-destination=\"ch2\"><fo:bookmark-title>Chapter 2 \u0394</fo:bookmark-title></fo:bookmark></fo:bookmark-tree>",
 				"<fo:block text-align-last=\"justify\">Chapter 2 <fo:leader leader-pattern=\"dots\"/><fo:page-number-citation ref-id=\"ch2\"/></fo:block>"
 				+ "<fo:block>See <fo:basic-link internal-destination=\"ch2\">chapter 2</fo:basic-link>.</fo:block>"
 				+ "<fo:list-block provisional-distance-between-starts=\"40pt\"><fo:list-item><fo:list-item-label end-indent=\"label-end()\"><fo:block background-color=\"red\" padding=\"5pt\"/></fo:list-item-label>"
@@ -79,7 +79,7 @@ namespace App.Tests
 			// The links of the text and of the PNG, and the bookmark.
 			Assert.Equal(3, Regex.Matches(json, "\"/Dest\": \"u:ch2\"").Count);
 			Assert.Contains("\"/URI\": \"u:http://example.com/\"", json);
-			Assert.Contains("\"/Title\": \"u:Chapter 2\"", json);
+			Assert.Contains("\"/Title\": \"u:Chapter 2 \u0394\"", json);
 			Assert.Matches("\"/Dests\": \\{\\s*\"/Names\": \\[\\s*\"u:ch2\"", json);
 			// The citation gives the page of ch2 at the end of the line its leader fills.
 			Assert.Matches("Chapter 2 +3\n", PdfOutputTests.Run("pdftotext", "-layout -f 1 -l 1 " + pdf + " -"));

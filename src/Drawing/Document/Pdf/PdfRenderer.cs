@@ -173,7 +173,7 @@ namespace Drawing.Document.Pdf{
       foreach(OutlineItem item in items){
         PdfDictionary entry=PdfFactory.CreateDictionary();
         PdfReference reference=document.Objects.Add(entry);
-        entry["Title"]=PdfFactory.CreateString(item.Title);
+        entry["Title"]=PdfFactory.CreateUnicodeString(item.Title);
         entry["Parent"]=(PdfItem)parentReference;
         if(item.Destination!=null)
           entry["Dest"]=PdfFactory.CreateString(item.Destination);
