@@ -76,7 +76,7 @@ namespace Core.Model.Conditions {
 			CssValue style = null;	 // border-style
 			CssValue width = null;	 // border-width
 
-			// Tokens that fit none of the empty slots are passed over without any error.
+			// A token that fits none of the empty slots is reported as invalid.
 			while( value.SkipWhiteSpace( ref start ) ) {
 				CssValueHelpers.MeasureToken( value, start, ref end );
 				
@@ -91,9 +91,12 @@ namespace Core.Model.Conditions {
 					}
 				}
 				if( color == null ) {
-					color = GetValue( value, ref start, ref end );
+					if( (color = GetValue( value, ref start, ref end )) != null ) {
+						continue;
+					}
 				}
-
+				AttributeParser.ReportInvalidValue( param, parser, target );
+				return;
 			}
 
 			// A part left out is filled with its default, so "1pt solid" gives the colour invert.
