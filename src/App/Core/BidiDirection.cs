@@ -36,7 +36,7 @@ namespace App.Core {
 			}
 		}
 
-		public static BidiDirection n16AB(BidiDirection direction, int angle) {
+		public static BidiDirection Rotate(BidiDirection direction, int angle) {
 			int turns = ((angle / 90) % 4 + 4) % 4;
 			Alignment2 kind = direction.kind;
 			Alignment2 baseKind = direction.baseKind;
@@ -95,7 +95,7 @@ namespace App.Core {
 			get { return !IsVerticalKind(kind); }
 		}
 
-		public bool n0AE3 {
+		public bool IsVertical {
 			get { return IsVerticalKind(kind); }
 		}
 

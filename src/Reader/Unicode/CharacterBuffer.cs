@@ -273,7 +273,7 @@ namespace Reader.Unicode
 			/// </summary>
 			public FontAnchor GetBaseline(Axis axis, BidiDirection direction)
 			{
-				return font == null ? FontAnchor.Baseline : font.Metrics.ResolveAnchor(axis, direction.n0AE3);
+				return font == null ? FontAnchor.Baseline : font.Metrics.ResolveAnchor(axis, direction.IsVertical);
 			}
 
 			/// <summary>
@@ -281,7 +281,7 @@ namespace Reader.Unicode
 			/// </summary>
 			public double GetBaselineOffset(FontAnchor anchor, Axis axis, BidiDirection direction)
 			{
-				return font == null ? 0 : font.Metrics.MeasureAnchor(anchor, axis, direction.n0AE3) * size;
+				return font == null ? 0 : font.Metrics.MeasureAnchor(anchor, axis, direction.IsVertical) * size;
 			}
 
 			/// <summary>

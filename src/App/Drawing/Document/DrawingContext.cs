@@ -414,12 +414,12 @@ namespace App.Drawing.Document
 			return this;
 		}
 
-		public virtual DrawingContext n11BF(double spacing)
+		public virtual DrawingContext SetWordSpacing(double spacing)
 		{
 			return this;
 		}
 
-		public virtual DrawingContext n11BE(double spacing)
+		public virtual DrawingContext SetCharacterSpacing(double spacing)
 		{
 			return this;
 		}

@@ -27,8 +27,8 @@ namespace App.Drawing.Document {
 		/// </summary>
 		public static LineWriter Create(DrawingContext canvas, 
 			ExtentRange wordSpacing, ExtentRange letterSpacing, double spaceWidth, double fontSize) {
-			if((wordSpacing == null || wordSpacing.n160C || ExtentRange.n160F(wordSpacing)) 
-				&& (letterSpacing.n160C || ExtentRange.n160F(letterSpacing) 
+			if((wordSpacing == null || wordSpacing.IsFixed || ExtentRange.IsNone(wordSpacing)) 
+				&& (letterSpacing.IsFixed || ExtentRange.IsNone(letterSpacing) 
 				|| letterSpacing.Maximum == 0 && letterSpacing.Optimum == 0 
 				&& letterSpacing.Minimum == 0)) {
 				// The space glyph already adds its own width, so only the extra beyond it is kept.
@@ -110,8 +110,8 @@ namespace App.Drawing.Document {
 			public override void Begin(BidiDirection direction, DoublePoint start) {
 				this.direction = direction;
 				center = start;
-				canvas.n11BF(wordSpacing);
-				canvas.n11BE(letterSpacing);
+				canvas.SetWordSpacing(wordSpacing);
+				canvas.SetCharacterSpacing(letterSpacing);
 			}
 			public override void Append(int character, int index, byte rotation, IFontFace source, double scale, double offset, double spacing) {
 				// When the glyph cannot merge, the pending run is drawn and emptied before this
@@ -134,7 +134,7 @@ namespace App.Drawing.Document {
 				// Nothing is drawn until a real glyph has been appended, or when the last glyph
 				// has index 65535.
 				if(current.Source == null || current.Index == 65535) return;
-				BidiDirection rotated = BidiDirection.n16AB(direction, 
+				BidiDirection rotated = BidiDirection.Rotate(direction, 
 					current.Rotation * 90);
 				// When positionEach is true, every glyph is placed and drawn on its own. When it
 				// is false, the whole run goes out as one ShowText call at origin.
@@ -174,11 +174,11 @@ namespace App.Drawing.Document {
 							// by its far edge, so its width and offset are added to the advance.
 							default:
 								position = origin + step * (advance 
-									+ item.Width(rotated.n0AE3) 
+									+ item.Width(rotated.IsVertical) 
 									+ item.Offset * item.Scale);
 								break;
 							}
-							if(rotated.n0AE3 && !current.Source.IsBold) {
+							if(rotated.IsVertical && !current.Source.IsBold) {
 								GlyphBox box = current.Source.Metrics[item.Index];
 								position.Y -= box.HalfHeightTop * item.Scale;
 								position.X -= box.HalfWidthLeft * item.Scale;
@@ -204,10 +204,10 @@ namespace App.Drawing.Document {
 							}
 							// Only space characters get the word gap on top of letter spacing.
 							if(item.Character != 32) {
-								advance += letterSpacing + item.Width(direction.n0AE3);
+								advance += letterSpacing + item.Width(direction.IsVertical);
 							} else {
 								advance += letterSpacing + wordSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							}
 						}
 					}
@@ -220,10 +220,10 @@ namespace App.Drawing.Document {
 							characters.Add(item.Character);
 							if(item.Character != 32) {
 								advance += letterSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							} else {
 								advance += wordSpacing + letterSpacing 
-									+ item.Width(direction.n0AE3);
+									+ item.Width(direction.IsVertical);
 							}
 						}
 					}
@@ -384,8 +384,8 @@ namespace App.Drawing.Document {
 				public override void Begin(BidiDirection direction, DoublePoint start) {
 					this.direction = direction;
 					center = start;
-					canvas.n11BE(letterGap);
-					canvas.n11BF(defaultWordGap - spaceWidth);
+					canvas.SetCharacterSpacing(letterGap);
+					canvas.SetWordSpacing(defaultWordGap - spaceWidth);
 					// spaceRun counts the consecutive spaces, starting at 1 for the first.
 					spaceRun = 1;
 					accumulatedSpacing = ExtentRange.Combine(false, letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing);
@@ -421,11 +421,11 @@ namespace App.Drawing.Document {
 									wordSpacing, letterSpacing);
 								wordGap = accumulatedSpacing.ToDouble(fontSize) - wordGap 
 									- spaceWidth - letterGap;
-								canvas.n11BF(wordGap);
+								canvas.SetWordSpacing(wordGap);
 							}
 						} else if(current.Character == 32) {
 							if(spaceRun != 1) {
-								canvas.n11BF(defaultWordGap - spaceWidth);
+								canvas.SetWordSpacing(defaultWordGap - spaceWidth);
 								accumulatedSpacing = ExtentRange.Combine(false, 
 									letterSpacing, letterSpacing, wordSpacing, letterSpacing, letterSpacing);
 								wordGap = accumulatedSpacing.ToDouble(fontSize) 
@@ -450,7 +450,7 @@ namespace App.Drawing.Document {
 					if(current.Source == null 
 						|| current.Character == 65535) return;
 					IFontFace font = current.Source;
-					BidiDirection rotated = BidiDirection.n16AB(direction, 
+					BidiDirection rotated = BidiDirection.Rotate(direction, 
 						current.Rotation * 90);
 					bool positionEach;
 					if(font.IsBold) {
@@ -484,11 +484,11 @@ namespace App.Drawing.Document {
 									break;
 								default:
 									position = origin + step * (advance 
-										+ item.Width(rotated.n0AE3) 
+										+ item.Width(rotated.IsVertical) 
 										+ item.Offset * item.Scale);
 									break;
 								}
-								if(rotated.n0AE3 && !font.IsBold) {
+								if(rotated.IsVertical && !font.IsBold) {
 									GlyphBox box = font.Metrics[item.Index];
 									position.Y -= box.HalfHeightTop * item.Scale;
 									position.X -= box.HalfWidthLeft * item.Scale;
@@ -513,10 +513,10 @@ namespace App.Drawing.Document {
 								if(item.Character != 32) {
 									// Here the widths and gaps use the rotated direction, while
 									// the buffered writer uses the unrotated one.
-									advance += letterGap + item.Width(rotated.n0AE3);
+									advance += letterGap + item.Width(rotated.IsVertical);
 								} else {
 									advance += wordGap + letterGap 
-										+ item.Width(rotated.n0AE3);
+										+ item.Width(rotated.IsVertical);
 								}
 							}
 						}
@@ -529,10 +529,10 @@ namespace App.Drawing.Document {
 								glyphs.Add(item.Source.GetGlyphIndex(item.Index));
 								characters.Add(item.Character);
 								if(item.Character != 32) {
-									advance += letterGap + item.Width(rotated.n0AE3);
+									advance += letterGap + item.Width(rotated.IsVertical);
 								} else {
 									advance += wordGap + letterGap 
-										+ item.Width(rotated.n0AE3);
+										+ item.Width(rotated.IsVertical);
 								}
 							}
 						}

@@ -159,10 +159,10 @@ namespace Drawing.Document.Pdf{
       content.Append('/').Append(resources.GetMaskStateName(canvas.Reference)).Append(" gs\n");
       return this;
       }
-    public override DrawingContext n11BF(double spacing){
+    public override DrawingContext SetWordSpacing(double spacing){
       return Op("Tw",spacing);
       }
-    public override DrawingContext n11BE(double spacing){
+    public override DrawingContext SetCharacterSpacing(double spacing){
       return Op("Tc",spacing);
       }
     public override DrawingContext SetDash(params double[] dashes){

@@ -22,7 +22,7 @@ namespace Xml.Layout.Blocks
 			this.metrics = metrics;
 			this.dominant = dominant;
 			this.size = size;
-			this.vertical = orientation.Rotated.n0AE3;
+			this.vertical = orientation.Rotated.IsVertical;
 		}
 
 		public double this[FontAnchor anchor]

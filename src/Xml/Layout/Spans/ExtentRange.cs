@@ -108,12 +108,12 @@ namespace Xml.Layout.Spans
 			get { return conditional; }
 		}
 
-		public bool n160C
+		public bool IsFixed
 		{
 			get { return minimum == optimum && optimum == maximum; }
 		}
 
-		public static bool n160F(ExtentRange range)
+		public static bool IsNone(ExtentRange range)
 		{
 			return range == None;
 		}

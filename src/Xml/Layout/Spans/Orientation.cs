@@ -32,7 +32,7 @@ namespace Xml.Layout.Spans
 		/// </summary>
 		public BidiDirection Rotated
 		{
-			get { return BidiDirection.n16AB(direction, angle); }
+			get { return BidiDirection.Rotate(direction, angle); }
 		}
 	}
 }

@@ -153,8 +153,8 @@ namespace Core.Drawing.Document.Alt.Graphics
 				pen = builder.path.CurrentPoint - direction.InlineAxis * total;
 				builder.path.RemoveTrailingMove ();
 			}
-			BidiDirection rotated = BidiDirection.n16AB (direction, rotation * 90);
-			DoublePoint baseline = BidiDirection.n16AB (BidiDirection.LeftToRight, rotation * 90).InlineAxis;
+			BidiDirection rotated = BidiDirection.Rotate (direction, rotation * 90);
+			DoublePoint baseline = BidiDirection.Rotate (BidiDirection.LeftToRight, rotation * 90).InlineAxis;
 			bool along = baseline.X == direction.InlineAxis.X && baseline.Y == direction.InlineAxis.Y;
 
 			App.Drawing.Document.ColorReference state = owner.ActiveStyle.State;
