@@ -292,22 +292,22 @@ namespace App.Drawing.Document {
 			public override void Append(int character, int index, byte rotation, IFontFace source, double scale, double offset, double spacing) {
 				// A block carries one rotation, so a change of rotation closes the block that has
 				// already been started.
-				if(this.rotation != rotation && buffer.n17CD > 0) {
+				if(this.rotation != rotation && buffer.Count > 0) {
 					Flush();
 				}
 				// The cursor writers set bits in flags as fields are written. The final call
 				// stores the flags for the record.
 				byte flags = 0;
-				cursor.n17DE(ref flags, character);
-				cursor.n17E1(ref flags, index);
-				cursor.n17E3(ref flags, builder.resources[source]);
-				cursor.n17E6(ref flags, scale);
-				cursor.n17E8(ref flags, spacing);
-				cursor.n17EB(ref flags, offset);
-				cursor.n17ED(ref flags, letterSpacing);
-				cursor.n17EF(ref flags, wordSpacing);
-				cursor.n17F1(flags);
-				buffer.n17CD++;
+				cursor.WriteCharacter(ref flags, character);
+				cursor.WriteIndex(ref flags, index);
+				cursor.WriteFont(ref flags, builder.resources[source]);
+				cursor.WriteScale(ref flags, scale);
+				cursor.WriteSpacing(ref flags, spacing);
+				cursor.WriteOffset(ref flags, offset);
+				cursor.WriteLetterSpacing(ref flags, letterSpacing);
+				cursor.WriteWordSpacing(ref flags, wordSpacing);
+				cursor.EndRecord(flags);
+				buffer.Count++;
 				this.rotation = rotation;
 				// The advance is kept here so Flush can move the center past the recorded text. It
 				// follows the same width and height choice as LineItem.Width, but is keyed on a

@@ -122,7 +122,7 @@ namespace Core.Drawing.Document.Alt.Graphics
 		/// </summary>
 		public static GraphicsBlock Create (DocumentObject owner, ResourceSet resources, GraphicsBuffer buffer, byte rotation, BidiDirection direction)
 		{
-			int count = buffer.n17CD;
+			int count = buffer.Count;
 			int[] characters = new int[count], indices = new int[count];
 			ShapeResource[] fonts = new ShapeResource[count];
 			IFontFace[] faces = new IFontFace[count];
@@ -322,7 +322,7 @@ namespace Core.Drawing.Document.Alt.Graphics
 		{
 			private const int RecordSize = 1 + 4 * 3 + 8 * 5;
 
-			public int n17CD;
+			public int Count;
 			private byte[] data;
 			private int length;
 			private ArrayList fonts = new ArrayList ();
@@ -391,19 +391,19 @@ namespace Core.Drawing.Document.Alt.Graphics
 					get {return wordSpacing;}
 				}
 
-				public void n17DE (ref byte flags, int value)
+				public void WriteCharacter (ref byte flags, int value)
 				{
 					if (Writes (ref flags, 0x01, value != character))
 						WriteInt (character = value);
 				}
 
-				public void n17E1 (ref byte flags, int value)
+				public void WriteIndex (ref byte flags, int value)
 				{
 					if (Writes (ref flags, 0x02, value != index))
 						WriteInt (index = value);
 				}
 
-				public void n17E3 (ref byte flags, ShapeResource value)
+				public void WriteFont (ref byte flags, ShapeResource value)
 				{
 					if (Writes (ref flags, 0x04, value != font))
 					{
@@ -415,37 +415,37 @@ namespace Core.Drawing.Document.Alt.Graphics
 					}
 				}
 
-				public void n17E6 (ref byte flags, double value)
+				public void WriteScale (ref byte flags, double value)
 				{
 					if (Writes (ref flags, 0x08, value != scale))
 						WriteDouble (scale = value);
 				}
 
-				public void n17E8 (ref byte flags, double value)
+				public void WriteSpacing (ref byte flags, double value)
 				{
 					if (Writes (ref flags, 0x10, value != spacing))
 						WriteDouble (spacing = value);
 				}
 
-				public void n17EB (ref byte flags, double value)
+				public void WriteOffset (ref byte flags, double value)
 				{
 					if (Writes (ref flags, 0x20, value != offset))
 						WriteDouble (offset = value);
 				}
 
-				public void n17ED (ref byte flags, double value)
+				public void WriteLetterSpacing (ref byte flags, double value)
 				{
 					if (Writes (ref flags, 0x40, value != letterSpacing))
 						WriteDouble (letterSpacing = value);
 				}
 
-				public void n17EF (ref byte flags, double value)
+				public void WriteWordSpacing (ref byte flags, double value)
 				{
 					if (Writes (ref flags, 0x80, value != wordSpacing))
 						WriteDouble (wordSpacing = value);
 				}
 
-				public void n17F1 (byte flags)
+				public void EndRecord (byte flags)
 				{
 					Reserve (0);
 					buffer.data[start] = flags;
