@@ -44,7 +44,7 @@ namespace Core.Model
 			}
 			if (value == null)
 			{
-				value = MessageIds.n1DDA[key] as CssValue;
+				value = MessageIds.InitialValues[key] as CssValue;
 			}
 			return this;
 		}

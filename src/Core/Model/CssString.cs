@@ -209,7 +209,7 @@ namespace App.Core
 		/// Length of the quoted text that opens at the position, both quotes included; an
 		/// unclosed quote runs to the end.
 		/// </summary>
-		public int n164A(char quote, int position)
+		public int GetQuotedLength(char quote, int position)
 		{
 			int end = IndexOf(quote, position + 1);
 			return (end < 0 ? text.Length : end + 1) - position;

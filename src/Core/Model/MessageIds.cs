@@ -142,7 +142,7 @@ namespace Core.Model
 		/// <summary>
 		/// Initial values by property.
 		/// </summary>
-		public static readonly Hashtable n1DDA = new Hashtable();
+		public static readonly Hashtable InitialValues = new Hashtable();
 
 		static MessageIds()
 		{
@@ -152,23 +152,23 @@ namespace Core.Model
 				Inherited[key] = key;
 			}
 
-			n1DDA[Color] = new ColorValue(System.Drawing.Color.Black);
-			n1DDA[FontSize] = new ExpressionEvaluator(12, LengthUnit.Point);
-			n1DDA[FontStyle] = new KeywordValue(7, "normal");
-			n1DDA[FontWeight] = new KeywordValue(7, "normal");
-			n1DDA[FontVariant] = new KeywordValue(7, "normal");
-			n1DDA[BackgroundColor] = new ColorValue(System.Drawing.Color.Transparent);
+			InitialValues[Color] = new ColorValue(System.Drawing.Color.Black);
+			InitialValues[FontSize] = new ExpressionEvaluator(12, LengthUnit.Point);
+			InitialValues[FontStyle] = new KeywordValue(7, "normal");
+			InitialValues[FontWeight] = new KeywordValue(7, "normal");
+			InitialValues[FontVariant] = new KeywordValue(7, "normal");
+			InitialValues[BackgroundColor] = new ColorValue(System.Drawing.Color.Transparent);
 			ExpressionEvaluator zero = new ExpressionEvaluator(0, LengthUnit.Point);
 			KeywordValue none = new KeywordValue(7, "none");
 			KeywordValue medium = new KeywordValue(4, "medium");
 			foreach (ElementDefinition key in new ElementDefinition[] { n260C, n260F, n260D, n260E, n2616, n2619, n2617, n2618 })
 			{
-				n1DDA[key] = zero;
+				InitialValues[key] = zero;
 			}
 			foreach (ElementDefinition[] side in GetBorderSides(Border))
 			{
-				n1DDA[side[0]] = medium;
-				n1DDA[side[1]] = none;
+				InitialValues[side[0]] = medium;
+				InitialValues[side[1]] = none;
 			}
 		}
 
@@ -179,7 +179,7 @@ namespace Core.Model
 		/// <summary>
 		/// Gives every property name its code in the rule keyword table.
 		/// </summary>
-		public static void n1DB1(KeywordTable rules)
+		public static void AddPropertyNames(KeywordTable rules)
 		{
 			foreach (ElementDefinition definition in all)
 			{

@@ -16,7 +16,7 @@ namespace Core.Model.Conditions
 		/// <summary>
 		/// The parts held, by kind.
 		/// </summary>
-		protected Hashtable n16BA = new Hashtable();
+		protected Hashtable parts = new Hashtable();
 
 		public abstract void Dispose();
 

@@ -124,13 +124,13 @@ namespace Core.Model.Conditions {
 			Int32 size = 0;
 
 			Char current;
-			// A quoted value is measured by n164A from the opening quote.
+			// A quoted value is measured by GetQuotedLength from the opening quote.
 			Char first = current = text[position];	// default
 			if ('"' == first || '\'' == first) {
         //
         //Beginning characters are quotes
         //
-				size = text.n164A(current, position);
+				size = text.GetQuotedLength(current, position);
 			} else {
 				// With a known positive length, counting resumes after that length and extends
 				// over any further letters or digits.

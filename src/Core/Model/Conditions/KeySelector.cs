@@ -19,7 +19,7 @@ namespace Core.Model.Conditions
 		/// <summary>
 		/// Where the rule with this selector comes from.
 		/// </summary>
-		public StyleSheetCache.ParseScope n1D87;
+		public StyleSheetCache.ParseScope Scope;
 
 		private KeySelector(string text, Step[] steps)
 		{

@@ -25,13 +25,13 @@ namespace Core.Model.Conditions
 
 			foreach(SelectorRule rule in clone.Items)
 			{
-				rule.Selector.n1D87 = scope;
+				rule.Selector.Scope = scope;
 			}
 			return clone;
 		}
 		public void ApplyScope(StyleSheetCache.ParseScope scope) {
 			foreach(SelectorRule result in items) {
-				result.Selector.n1D87 = scope;
+				result.Selector.Scope = scope;
 			}
 		}
 		public void Clear()

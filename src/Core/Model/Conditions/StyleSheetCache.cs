@@ -21,11 +21,11 @@ namespace Core.Model.Conditions
 
 			// Rules are filled before Load registers the handlers, and defaultValues is assigned
 			// last.
-			MessageIds.n1DB1(rules);
+			MessageIds.AddPropertyNames(rules);
 
 			Load();
 
-			defaultValues = MessageIds.n1DDA;
+			defaultValues = MessageIds.InitialValues;
 		}
 
 		public override void Dispose()
@@ -42,7 +42,7 @@ namespace Core.Model.Conditions
 
 		public override CssComponent GetChild(CssComponent.NodeKind kind)
 		{
-			return n16BA[kind] as CssComponent;
+			return parts[kind] as CssComponent;
 		}
 
 		public RuleList ParseSheet(CssString text, AttributeParser parser) {

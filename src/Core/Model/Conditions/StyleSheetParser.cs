@@ -71,7 +71,7 @@ namespace Core.Model.Conditions
 						selectors = null;
 						break;
 					}
-					selector.n1D87 = scope;
+					selector.Scope = scope;
 					selectors.Add(selector);
 				}
 				if (selectors == null)
