@@ -16,8 +16,7 @@ namespace App.Ui.Captions
 		public enum State
 		{
 			Docked,
-			Hidden,
-			n6248 = Docked
+			Hidden
 		}
 
 		private const int DefaultExtent = 180;

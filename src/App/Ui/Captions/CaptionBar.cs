@@ -109,25 +109,12 @@ namespace App.Ui.Captions
 			get { return inactiveTextColor; }
 		}
 
-		/// <summary>
-		/// The glyph colour of plain captions.
-		/// </summary>
-		public Color n51E4
-		{
-			get { return inactiveTextColor; }
-		}
-
 		public bool PlainActiveCaption
 		{
 			get { return plainActiveCaption; }
 		}
 
 		public bool VerticalCaptions
-		{
-			get { return verticalCaptions; }
-		}
-
-		public bool n51ED
 		{
 			get { return verticalCaptions; }
 		}

@@ -208,8 +208,8 @@ namespace App.Ui.Captions {
 
         public override void SetRestoreEnabled(bool enabled) {
             // Any change to restore availability also recomputes the lock. While the linked window
-            // is in mode n0DD9 the restore button stays inert even if enabled is true.
-            IsStateLocked = (n6108.DockingModeProperty == DockingMode.Floating);
+            // is in mode Floating the restore button stays inert even if enabled is true.
+            IsStateLocked = (ParentWindow.DockingModeProperty == DockingMode.Floating);
             RestoreEnabled = enabled;
             LayoutButtons();
         }
@@ -307,18 +307,18 @@ namespace App.Ui.Captions {
 
         protected void PinButtonClick(object sender, System.EventArgs e) {
             // Check to ensure we have a linked control
-            if (n6108 != null) {
+            if (ParentWindow != null) {
                 // PinnedContent is read without a null check. This handler is only hooked while a
                 // pin button exists, and that is the same period in which PinnedContent is set.
                 if (PinnedContent.CanPin()) {
                     // Find out if active control is for this caption
-                    if (PinnedContent.IsPinned(n6108)) {
+                    if (PinnedContent.IsPinned(ParentWindow)) {
                         // Yes, then show all
                         PinnedContent.n6089();
                     }
                     else {
                         // Change from hide to normal visibility
-                        PinnedContent.n6088(n6108);
+                        PinnedContent.n6088(ParentWindow);
                     }
                 }
             }
@@ -337,8 +337,8 @@ namespace App.Ui.Captions {
         }
 
         protected void OnButtonGotFocus(object sender, System.EventArgs e) {
-            if (n6108 != null) {
-                n6108.n6205(this);
+            if (ParentWindow != null) {
+                ParentWindow.n6205(this);
             }
         }
 
@@ -355,12 +355,12 @@ namespace App.Ui.Captions {
             }
 
             // Check we are allow docking and ctrl dbl-click is OK
-            if (n5FAC.n60CD && n5FAC.n60CC) {
+            if (Manager.n60CD && Manager.n60CC) {
                 // Fire event to handler
                 RaiseRestore();
 
                 // Toggle the dock state
-                n5FAC.n60FF();
+                Manager.n60FF();
             }
         }
 
@@ -376,10 +376,10 @@ namespace App.Ui.Captions {
                     ActiveMove = null;
                 } else {
                     // Do we need to start a resizing
-                    if ((e.Button == System.Windows.Forms.MouseButtons.Left) && n5FAC.n60CC && n6108.n6000) {
+                    if ((e.Button == System.Windows.Forms.MouseButtons.Left) && Manager.n60CC && ParentWindow.n6000) {
                         // Only windows that can dock can be resized
-                        if (n6108 is ContentWindow) {
-                            ActiveMove = new MoveOperation(this, (ContentWindow)n6108, new System.Drawing.Point(e.X, e.Y));
+                        if (ParentWindow is ContentWindow) {
+                            ActiveMove = new MoveOperation(this, (ContentWindow)ParentWindow, new System.Drawing.Point(e.X, e.Y));
                         }
                     }
 

@@ -28,20 +28,10 @@ namespace App.Ui.Captions
 			get { return manager; }
 		}
 
-		public CaptionBar n5FAC
-		{
-			get { return manager; }
-		}
-
 		public Window ParentWindow
 		{
 			get { return parentWindow; }
 			set { parentWindow = value; }
-		}
-
-		public Window n6108
-		{
-			get { return parentWindow; }
 		}
 
 		public virtual DockContainer Target

@@ -49,14 +49,14 @@ namespace App.Ui.Captions {
         }
 
         /// <summary>
-        /// Only modes n5FE0 and n5FE1 can give a vertical layout, and only when n51ED is set. Modes
+        /// Only modes DockLeft and DockRight can give a vertical layout, and only when VerticalCaptions is set. Modes
         /// not listed leave the previous orientation unchanged.
         /// </summary>
         public override void SetDockingMode(DockingMode mode) {
             switch (mode) {
                 case DockingMode.DockLeft:
                 case DockingMode.DockRight:
-                    if (n5FAC.n51ED)
+                    if (Manager.VerticalCaptions)
                         verticalLayout = true;
                     else
                         verticalLayout = false;
@@ -68,7 +68,7 @@ namespace App.Ui.Captions {
                     break;
             }
 
-            IsStateLocked = (n6108.DockingModeProperty == DockingMode.Floating);
+            IsStateLocked = (ParentWindow.DockingModeProperty == DockingMode.Floating);
             LayoutButtons();
         }
 
@@ -81,14 +81,14 @@ namespace App.Ui.Captions {
             if (window != null) {
                 // We do not exist as a docking side
                 if (Dock != System.Windows.Forms.DockStyle.None) {
-                    System.Drawing.Size size = window.n61FC;
+                    System.Drawing.Size size = window.DisplaySize;
 
                     if (Dock == System.Windows.Forms.DockStyle.Left)
                         size.Width -= ButtonSpacing;
                     else
                         size.Height -= ButtonSpacing;
 
-                    window.n61FC = size;
+                    window.DisplaySize = size;
                 }
             }
         }
@@ -97,14 +97,14 @@ namespace App.Ui.Captions {
             if (window != null) {
                 // We do not exist as a docking side
                 if (Dock != System.Windows.Forms.DockStyle.None) {
-                    System.Drawing.Size size = window.n61FC;
+                    System.Drawing.Size size = window.DisplaySize;
 
                     if (Dock == System.Windows.Forms.DockStyle.Left)
                         size.Width += ButtonSpacing;
                     else
                         size.Height += ButtonSpacing;
 
-                    window.n61FC = size;
+                    window.DisplaySize = size;
                 }
             }
         }
@@ -116,9 +116,9 @@ namespace App.Ui.Captions {
             enabledMap.OldColor = System.Drawing.Color.Black;
             // Black pixels in the button bitmaps are recolored. The disabled map uses the same
             // color at alpha 128, which gives a half-transparent look.
-            enabledMap.NewColor = n5FAC.n51E4;
+            enabledMap.NewColor = Manager.CaptionTextInactive;
             disabledMap.OldColor = System.Drawing.Color.Black;
-            disabledMap.NewColor = System.Drawing.Color.FromArgb(128, n5FAC.n51E4);
+            disabledMap.NewColor = System.Drawing.Color.FromArgb(128, Manager.CaptionTextInactive);
             CaptionButtonBase.EnabledImageAttributes.SetRemapTable(new System.Drawing.Imaging.ColorMap[] { enabledMap }, System.Drawing.Imaging.ColorAdjustType.Bitmap);
             CaptionButtonBase.DisabledImageAttributes.SetRemapTable(new System.Drawing.Imaging.ColorMap[] { disabledMap }, System.Drawing.Imaging.ColorAdjustType.Bitmap);
         }
@@ -202,9 +202,9 @@ namespace App.Ui.Captions {
                 else
                     PinButton.ImageAttributes = CaptionButtonBase.DisabledImageAttributes;
 
-                bool isActive = PinnedContent.IsPinned(n6108);
+                bool isActive = PinnedContent.IsPinned(ParentWindow);
 
-                if (PinnedContent.n1683 == AutoHideControl.State.n6248) {
+                if (PinnedContent.n1683 == AutoHideControl.State.Docked) {
                     if (isActive)
                         PinButton.Image = ButtonImages.Images[(int)(ImageIndex.AutoHideActive)];
                     else
@@ -227,9 +227,9 @@ namespace App.Ui.Captions {
             if (verticalLayout) {
                 // Do we need to change our edge
                 if (Dock != System.Windows.Forms.DockStyle.Left) {
-                    ShrinkWindow(n6108);
+                    ShrinkWindow(ParentWindow);
                     Dock = System.Windows.Forms.DockStyle.Left;
-                    GrowWindow(n6108);
+                    GrowWindow(ParentWindow);
                 }
 
                 // Correctly position first button
@@ -255,9 +255,9 @@ namespace App.Ui.Captions {
             } else {
                 // Do we need to change our edge
                 if (Dock != System.Windows.Forms.DockStyle.Top) {
-                    ShrinkWindow(n6108);
+                    ShrinkWindow(ParentWindow);
                     Dock = System.Windows.Forms.DockStyle.Top;
-                    GrowWindow(n6108);
+                    GrowWindow(ParentWindow);
                 }
 
                 System.Drawing.Size clientSize = ClientSize;
@@ -330,8 +330,8 @@ namespace App.Ui.Captions {
                 darkPoints[3].X = ButtonInset;
             }
 
-            using (System.Drawing.Pen lightPen = new System.Drawing.Pen(System.Windows.Forms.ControlPaint.LightLight(n5FAC.BackColor)))
-            using (System.Drawing.Pen darkPen = new System.Drawing.Pen(System.Windows.Forms.ControlPaint.Dark(n5FAC.BackColor))) {
+            using (System.Drawing.Pen lightPen = new System.Drawing.Pen(System.Windows.Forms.ControlPaint.LightLight(Manager.BackColor)))
+            using (System.Drawing.Pen darkPen = new System.Drawing.Pen(System.Windows.Forms.ControlPaint.Dark(Manager.BackColor))) {
                 // Draw the lines in the correct orientation
                 e.Graphics.DrawLine(lightPen, lightPoints[0], lightPoints[1]);
                 e.Graphics.DrawLine(lightPen, lightPoints[2], lightPoints[3]);

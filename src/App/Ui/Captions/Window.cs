@@ -35,12 +35,6 @@ namespace App.Ui.Captions
 			set { displaySize = value; }
 		}
 
-		public Size n61FC
-		{
-			get { return DisplaySize; }
-			set { DisplaySize = value; }
-		}
-
 		public virtual DockingMode DockingModeProperty
 		{
 			get { return dockingMode; }
