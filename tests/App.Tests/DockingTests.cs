@@ -124,9 +124,9 @@ namespace App.Tests
 			Assert.False(zone.IsPinned(window));
 			Assert.True(zone.Border.Visible);
 
-			zone.n6088(window);
+			zone.Pin(window);
 			Assert.True(zone.IsPinned(window));
-			Assert.Equal(AutoHideControl.State.Hidden, zone.n1683);
+			Assert.Equal(AutoHideControl.State.Hidden, zone.CurrentState);
 			SlidingTitleBar slider = (SlidingTitleBar)zone.Parent.Parent.Parent;
 			Assert.Same(manager, slider.Parent);
 			Assert.False(manager.Controls.Contains(zone));
@@ -134,7 +134,7 @@ namespace App.Tests
 			Assert.False(slider.Open);
 			Assert.False(zone.Border.Visible);
 
-			zone.n6089();
+			zone.Unpin();
 			Assert.True(slider.IsDisposed);
 			Assert.True(manager.Controls.Contains(zone));
 			Assert.Equal(DockStyle.Bottom, zone.Dock);
@@ -148,7 +148,7 @@ namespace App.Tests
 			Content first, second;
 			CaptionBar manager = Manager(out first, out second);
 			AutoHideControl zone = manager.Zone(DockingMode.DockBottom);
-			zone.n6088(first.ParentWindow);
+			zone.Pin(first.ParentWindow);
 			manager.HideContent(first);
 			SlidingTitleBar slider = (SlidingTitleBar)zone.Parent.Parent.Parent;
 			Assert.Equal("Second", slider.Text);
@@ -183,7 +183,7 @@ namespace App.Tests
 			Point edge = caption.PointToClient(new Point(area.Left + 2, area.Top + 100));
 			move = new MoveOperation(caption, window, start);
 			move.OnMouseMove(new MouseEventArgs(MouseButtons.Left, 0, edge.X, edge.Y, 0));
-			move.n6147(null);
+			move.EndMove(null);
 			Assert.Equal(DockingMode.Floating, window.DockingModeProperty);
 
 			move = new MoveOperation(caption, window, start);
@@ -210,9 +210,9 @@ namespace App.Tests
 			CaptionBar manager = Manager(out first, out second);
 			ContentWindow window = first.ParentWindow;
 			manager.ActiveContent = window;
-			manager.n60FF();
+			manager.ToggleFloating();
 			Assert.Equal(DockingMode.Floating, window.DockingModeProperty);
-			manager.n60FF();
+			manager.ToggleFloating();
 			Assert.Same(window, manager.Zone(DockingMode.DockBottom).Windows[0]);
 			manager.FindForm().Dispose();
 		}

@@ -53,13 +53,13 @@ namespace App.Ui.Captions
 			get { return border; }
 		}
 
-		public event EventHandler n608A
+		public event EventHandler StateChanged
 		{
 			add { stateChanged += value; }
 			remove { stateChanged -= value; }
 		}
 
-		public State n1683
+		public State CurrentState
 		{
 			get { return (slider == null) ? State.Docked : State.Hidden; }
 		}
@@ -122,7 +122,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Hides the zone to its edge.
 		/// </summary>
-		public void n6088(Window window)
+		public void Pin(Window window)
 		{
 			if (slider != null)
 				return;
@@ -149,7 +149,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Docks the hidden zone against its side again.
 		/// </summary>
-		public void n6089()
+		public void Unpin()
 		{
 			if (slider == null)
 				return;
@@ -209,7 +209,7 @@ namespace App.Ui.Captions
 		{
 			base.OnWindowsEmptied(index, value);
 			if (Windows.Count == 0)
-				n6089();
+				Unpin();
 			UpdateVisible();
 		}
 

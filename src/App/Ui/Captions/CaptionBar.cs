@@ -122,7 +122,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Whether windows may be moved by dragging their captions.
 		/// </summary>
-		public bool n60CC
+		public bool AllowDocking
 		{
 			get { return allowDocking; }
 		}
@@ -130,7 +130,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Whether a double click on a caption floats or docks its window.
 		/// </summary>
-		public bool n60CD
+		public bool AllowToggle
 		{
 			get { return allowToggle; }
 		}
@@ -339,7 +339,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Floats a docked window where it is, or docks a floating one back to its last side.
 		/// </summary>
-		public void n60FF()
+		public void ToggleFloating()
 		{
 			ContentWindow window = ActiveContent as ContentWindow;
 			if ((window == null) || window.IsDisposed)

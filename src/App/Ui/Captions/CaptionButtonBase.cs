@@ -184,7 +184,7 @@ namespace App.Ui.Captions {
 
                 // No longer interested in notifications from pinned content
                 if (PinnedContent != null)
-                    PinnedContent.n608A -= new System.EventHandler(OnPinnedContentChanged);
+                    PinnedContent.StateChanged -= new System.EventHandler(OnPinnedContentChanged);
 
                 // Dispose embedded controls
                 if (ButtonImages != null)
@@ -259,7 +259,7 @@ namespace App.Ui.Captions {
 
                 // Remember which control is the active one
                 PinnedContent = content;
-                PinnedContent.n608A += new System.EventHandler(OnPinnedContentChanged);
+                PinnedContent.StateChanged += new System.EventHandler(OnPinnedContentChanged);
 
                 // Update graphics
                 LayoutButtons();
@@ -277,7 +277,7 @@ namespace App.Ui.Captions {
         protected void DetachPinnedContent() {
             if (PinnedContent != null) {
                 // No longer interested in notifcations
-                PinnedContent.n608A -= new System.EventHandler(OnPinnedContentChanged);
+                PinnedContent.StateChanged -= new System.EventHandler(OnPinnedContentChanged);
 
                 // Remember to remove from here, so that 'set' property code will know that there is no AutoHide window active
                 PinnedContent = null;
@@ -314,11 +314,11 @@ namespace App.Ui.Captions {
                     // Find out if active control is for this caption
                     if (PinnedContent.IsPinned(ParentWindow)) {
                         // Yes, then show all
-                        PinnedContent.n6089();
+                        PinnedContent.Unpin();
                     }
                     else {
                         // Change from hide to normal visibility
-                        PinnedContent.n6088(ParentWindow);
+                        PinnedContent.Pin(ParentWindow);
                     }
                 }
             }
@@ -338,7 +338,7 @@ namespace App.Ui.Captions {
 
         protected void OnButtonGotFocus(object sender, System.EventArgs e) {
             if (ParentWindow != null) {
-                ParentWindow.n6205(this);
+                ParentWindow.OnCaptionFocused(this);
             }
         }
 
@@ -355,28 +355,28 @@ namespace App.Ui.Captions {
             }
 
             // Check we are allow docking and ctrl dbl-click is OK
-            if (Manager.n60CD && Manager.n60CC) {
+            if (Manager.AllowToggle && Manager.AllowDocking) {
                 // Fire event to handler
                 RaiseRestore();
 
                 // Toggle the dock state
-                Manager.n60FF();
+                Manager.ToggleFloating();
             }
         }
 
         /// <summary>
-        /// A second mouse down while a move is active ends that move through n6147 instead of
+        /// A second mouse down while a move is active ends that move through EndMove instead of
         /// starting a new one. Only a left press on a ContentWindow may begin a move.
         /// </summary>
         protected override void OnMouseDown(System.Windows.Forms.MouseEventArgs e) {
             if (!IsDisposed) {
                 // Check if we are in the middle of a resizing
                 if (ActiveMove != null) {
-                    ActiveMove.n6147(e);
+                    ActiveMove.EndMove(e);
                     ActiveMove = null;
                 } else {
                     // Do we need to start a resizing
-                    if ((e.Button == System.Windows.Forms.MouseButtons.Left) && Manager.n60CC && ParentWindow.n6000) {
+                    if ((e.Button == System.Windows.Forms.MouseButtons.Left) && Manager.AllowDocking && ParentWindow.AllowDocking) {
                         // Only windows that can dock can be resized
                         if (ParentWindow is ContentWindow) {
                             ActiveMove = new MoveOperation(this, (ContentWindow)ParentWindow, new System.Drawing.Point(e.X, e.Y));
@@ -485,7 +485,7 @@ namespace App.Ui.Captions {
                     // Have we started a resizing
                     if (ActiveMove != null) {
                         // Cancel the resizing process
-                        ActiveMove.n6147(null);
+                        ActiveMove.EndMove(null);
                         ActiveMove = null;
                         return true;
                     }

@@ -44,13 +44,13 @@ namespace App.Ui.Captions
 
 		public void OnMouseUp(MouseEventArgs e)
 		{
-			n6147(e);
+			EndMove(e);
 		}
 
 		/// <summary>
 		/// Ends the move at the event's point, or cancels it when the event is null.
 		/// </summary>
-		public void n6147(MouseEventArgs e)
+		public void EndMove(MouseEventArgs e)
 		{
 			if (framed)
 				FrameRenderer.DrawFrame(frame, FrameWidth);

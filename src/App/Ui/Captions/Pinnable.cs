@@ -14,14 +14,14 @@ namespace App.Ui.Captions
 		bool IsPinned(Window window);
 
 		/// <summary>Hides the window's zone to the edge.</summary>
-		void n6088(Window window);
+		void Pin(Window window);
 
 		/// <summary>Shows the hidden windows docked again.</summary>
-		void n6089();
+		void Unpin();
 
 		/// <summary>Raised when the hidden state changes.</summary>
-		event EventHandler n608A;
+		event EventHandler StateChanged;
 
-		AutoHideControl.State n1683 { get; }
+		AutoHideControl.State CurrentState { get; }
 	}
 }

@@ -204,7 +204,7 @@ namespace App.Ui.Captions {
 
                 bool isActive = PinnedContent.IsPinned(ParentWindow);
 
-                if (PinnedContent.n1683 == AutoHideControl.State.Docked) {
+                if (PinnedContent.CurrentState == AutoHideControl.State.Docked) {
                     if (isActive)
                         PinButton.Image = ButtonImages.Images[(int)(ImageIndex.AutoHideActive)];
                     else

@@ -50,7 +50,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// Whether the window may be moved to another place by dragging its caption.
 		/// </summary>
-		public bool n6000
+		public bool AllowDocking
 		{
 			get { return allowDocking; }
 		}
@@ -62,7 +62,7 @@ namespace App.Ui.Captions
 		/// <summary>
 		/// A caption button got the focus: it passes on to the window's selected page.
 		/// </summary>
-		public virtual void n6205(Control caption)
+		public virtual void OnCaptionFocused(Control caption)
 		{
 			if (SelectedPage != null)
 				SelectedPage.Focus();

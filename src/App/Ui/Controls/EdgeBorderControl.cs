@@ -15,8 +15,8 @@ namespace App.Ui.Controls
             // back colour keeps its own derived shades.
             if (Style == App.Ui.Rendering.VisualStyle.Office2003 && BackColor == System.Drawing.SystemColors.Control)
             {
-                darkColor = ThemeProvider.n5106;
-                darkDarkColor = ThemeProvider.n5111;
+                darkColor = ThemeProvider.BackgroundDark;
+                darkDarkColor = ThemeProvider.BackgroundBorder;
                 // Left and top edges then use the darkest theme colour instead of a highlight.
                 lightColor = darkDarkColor;
             }

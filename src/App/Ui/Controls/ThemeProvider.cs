@@ -11,13 +11,13 @@ namespace App.Ui.Controls
 		private static ColorScheme colors = new ColorScheme();
 
 		/// <summary>The dark edge shade.</summary>
-		public static Color n5106
+		public static Color BackgroundDark
 		{
 			get { return colors.BackgroundDark; }
 		}
 
 		/// <summary>The darkest edge shade, the border colour.</summary>
-		public static Color n5111
+		public static Color BackgroundBorder
 		{
 			get { return colors.BackgroundBorder; }
 		}
