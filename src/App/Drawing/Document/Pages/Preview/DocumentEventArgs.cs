@@ -3,7 +3,6 @@ using System.Drawing;
 using System.Collections;
 
 using App.Core;
-using n1A47 = App.Core.ConfigurableObject;
 
 namespace App.Drawing.Document.Pages.Preview
 {
@@ -23,9 +22,9 @@ namespace App.Drawing.Document.Pages.Preview
 
 	internal enum ViewMode
 	{
-		[n1A47.DisplayName("Single Page View")]
+		[ConfigurableObject.DisplayName("Single Page View")]
 		SinglePage,
-		[n1A47.DisplayName("Continuous View")]
+		[ConfigurableObject.DisplayName("Continuous View")]
 		Continuous
 	}
 
@@ -54,16 +53,16 @@ namespace App.Drawing.Document.Pages.Preview
 
 	internal enum FitMode
 	{
-		[n1A47.DisplayName("Normal")]
+		[ConfigurableObject.DisplayName("Normal")]
 		Normal,
-		[n1A47.DisplayName("Fit Width")]
+		[ConfigurableObject.DisplayName("Fit Width")]
 		FitWidth,
 		/// <summary>
 		/// The display string is shown to users as written.
 		/// </summary>
-		[n1A47.DisplayName("Fit Heigth")]
+		[ConfigurableObject.DisplayName("Fit Heigth")]
 		FitHeight,
-		[n1A47.DisplayName("Fit Image")]
+		[ConfigurableObject.DisplayName("Fit Image")]
 		FitImage
 	}
 
