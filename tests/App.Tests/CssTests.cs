@@ -63,19 +63,19 @@ namespace App.Tests
 			ComputedStyle note = ((StyleTarget)Find(root, "p", 1)).ComputedStyle;
 			// div p is more specific than p; the style attribute wins over both.
 			Assert.Equal(Color.Blue.ToArgb(), note.GetColor(MessageIds.Color).ToArgb());
-			Assert.Equal(1, note.GetLength(MessageIds.n260C, LengthUnit.Point), 6);
-			Assert.Equal(2, note.GetLength(MessageIds.n260F, LengthUnit.Point), 6);
-			Assert.Equal(-3, note.GetLength(MessageIds.n260D, LengthUnit.Point), 6);
-			Assert.Equal(108, note.GetLength(MessageIds.n260E, LengthUnit.Point), 6);
-			Assert.Equal(1.5, note.GetLength(MessageIds.n2596, LengthUnit.Point), 6);
-			Assert.Equal("solid", note.GetValue(MessageIds.n259F).ToString());
-			Assert.Equal(Color.Red.ToArgb(), note.GetColor(MessageIds.n259B).ToArgb());
+			Assert.Equal(1, note.GetLength(MessageIds.MarginTop, LengthUnit.Point), 6);
+			Assert.Equal(2, note.GetLength(MessageIds.MarginRight, LengthUnit.Point), 6);
+			Assert.Equal(-3, note.GetLength(MessageIds.MarginBottom, LengthUnit.Point), 6);
+			Assert.Equal(108, note.GetLength(MessageIds.MarginLeft, LengthUnit.Point), 6);
+			Assert.Equal(1.5, note.GetLength(MessageIds.BorderLeftWidth, LengthUnit.Point), 6);
+			Assert.Equal("solid", note.GetValue(MessageIds.BorderTopStyle).ToString());
+			Assert.Equal(Color.Red.ToArgb(), note.GetColor(MessageIds.BorderBottomColor).ToArgb());
 
 			// b inherits colour and size from its p, and is not matched by div p.
 			ComputedStyle bold = ((StyleTarget)Find(root, "b", 0)).ComputedStyle;
 			Assert.Equal(Color.Blue.ToArgb(), bold.GetColor(MessageIds.Color).ToArgb());
 			Assert.Equal(14, bold.GetLength(MessageIds.FontSize, LengthUnit.Point), 6);
-			Assert.Equal(0, bold.GetLength(MessageIds.n260C, LengthUnit.Point), 6);
+			Assert.Equal(0, bold.GetLength(MessageIds.MarginTop, LengthUnit.Point), 6);
 			Assert.Equal(0, recorder.Warnings.Count);
 			Directory.Delete(folder, true);
 		}
@@ -91,10 +91,10 @@ namespace App.Tests
 
 			ComputedStyle title = ((StyleTarget)Find((ModelElement)document.Root, "h1", 0)).ComputedStyle;
 			Assert.Equal(Color.Red.ToArgb(), title.GetColor(MessageIds.Color).ToArgb());
-			Assert.Equal(5, title.GetLength(MessageIds.n260C, LengthUnit.Point), 6);
-			Assert.Equal(4, title.GetLength(MessageIds.n2618, LengthUnit.Point), 6);
+			Assert.Equal(5, title.GetLength(MessageIds.MarginTop, LengthUnit.Point), 6);
+			Assert.Equal(4, title.GetLength(MessageIds.PaddingLeft, LengthUnit.Point), 6);
 			Assert.Equal(12, title.GetLength(MessageIds.FontSize, LengthUnit.Point), 6);
-			Assert.Equal("none", title.GetValue(MessageIds.n259F).ToString());
+			Assert.Equal("none", title.GetValue(MessageIds.BorderTopStyle).ToString());
 			// The declaration without a colon, the bad border colour and the two bad selectors.
 			Assert.Equal(4, recorder.Warnings.Count);
 		}

@@ -33,19 +33,11 @@ namespace Core.Model
 		public static readonly ElementDefinition LineHeight = Define("line-height", 253);
 
 		public static readonly ElementDefinition Margin = Define("margin", 400);
-		public static readonly ElementDefinition n260C = Define("margin-top", 401);
-		public static readonly ElementDefinition n260D = Define("margin-bottom", 403);
-		public static readonly ElementDefinition n260E = Define("margin-left", 404);
-		public static readonly ElementDefinition n260F = Define("margin-right", 402);
 		public static readonly ElementDefinition MarginTop = Define("margin-top", 401);
 		public static readonly ElementDefinition MarginRight = Define("margin-right", 402);
 		public static readonly ElementDefinition MarginBottom = Define("margin-bottom", 403);
 		public static readonly ElementDefinition MarginLeft = Define("margin-left", 404);
 		public static readonly ElementDefinition Padding = Define("padding", 410);
-		public static readonly ElementDefinition n2616 = Define("padding-top", 411);
-		public static readonly ElementDefinition n2617 = Define("padding-bottom", 413);
-		public static readonly ElementDefinition n2618 = Define("padding-left", 414);
-		public static readonly ElementDefinition n2619 = Define("padding-right", 412);
 		public static readonly ElementDefinition PaddingTop = Define("padding-top", 411);
 		public static readonly ElementDefinition PaddingRight = Define("padding-right", 412);
 		public static readonly ElementDefinition PaddingBottom = Define("padding-bottom", 413);
@@ -57,28 +49,16 @@ namespace Core.Model
 		public static readonly ElementDefinition BorderBottom = Define("border-bottom", 153);
 		public static readonly ElementDefinition BorderLeft = Define("border-left", 154);
 		public static readonly ElementDefinition BorderWidth = Define("border-width", 160);
-		public static readonly ElementDefinition n2594 = Define("border-top-width", 161);
-		public static readonly ElementDefinition n2595 = Define("border-bottom-width", 163);
-		public static readonly ElementDefinition n2596 = Define("border-left-width", 164);
-		public static readonly ElementDefinition n2597 = Define("border-right-width", 162);
 		public static readonly ElementDefinition BorderTopWidth = Define("border-top-width", 161);
 		public static readonly ElementDefinition BorderRightWidth = Define("border-right-width", 162);
 		public static readonly ElementDefinition BorderBottomWidth = Define("border-bottom-width", 163);
 		public static readonly ElementDefinition BorderLeftWidth = Define("border-left-width", 164);
 		public static readonly ElementDefinition BorderStyle = Define("border-style", 170);
-		public static readonly ElementDefinition n259F = Define("border-top-style", 171);
-		public static readonly ElementDefinition n25A0 = Define("border-bottom-style", 173);
-		public static readonly ElementDefinition n25A1 = Define("border-left-style", 174);
-		public static readonly ElementDefinition n25A2 = Define("border-right-style", 172);
 		public static readonly ElementDefinition BorderTopStyle = Define("border-top-style", 171);
 		public static readonly ElementDefinition BorderRightStyle = Define("border-right-style", 172);
 		public static readonly ElementDefinition BorderBottomStyle = Define("border-bottom-style", 173);
 		public static readonly ElementDefinition BorderLeftStyle = Define("border-left-style", 174);
 		public static readonly ElementDefinition BorderColor = Define("border-color", 180);
-		public static readonly ElementDefinition n259A = Define("border-top-color", 181);
-		public static readonly ElementDefinition n259B = Define("border-bottom-color", 183);
-		public static readonly ElementDefinition n259C = Define("border-left-color", 184);
-		public static readonly ElementDefinition n259D = Define("border-right-color", 182);
 		public static readonly ElementDefinition BorderTopColor = Define("border-top-color", 181);
 		public static readonly ElementDefinition BorderRightColor = Define("border-right-color", 182);
 		public static readonly ElementDefinition BorderBottomColor = Define("border-bottom-color", 183);
@@ -161,7 +141,7 @@ namespace Core.Model
 			ExpressionEvaluator zero = new ExpressionEvaluator(0, LengthUnit.Point);
 			KeywordValue none = new KeywordValue(7, "none");
 			KeywordValue medium = new KeywordValue(4, "medium");
-			foreach (ElementDefinition key in new ElementDefinition[] { n260C, n260F, n260D, n260E, n2616, n2619, n2617, n2618 })
+			foreach (ElementDefinition key in new ElementDefinition[] { MarginTop, MarginRight, MarginBottom, MarginLeft, PaddingTop, PaddingRight, PaddingBottom, PaddingLeft })
 			{
 				InitialValues[key] = zero;
 			}
@@ -193,10 +173,10 @@ namespace Core.Model
 		/// </summary>
 		public static ElementDefinition[][] GetBorderSides(ElementDefinition shorthand)
 		{
-			ElementDefinition[] top = new ElementDefinition[] { n2594, n259F, n259A };
-			ElementDefinition[] right = new ElementDefinition[] { n2597, n25A2, n259D };
-			ElementDefinition[] bottom = new ElementDefinition[] { n2595, n25A0, n259B };
-			ElementDefinition[] left = new ElementDefinition[] { n2596, n25A1, n259C };
+			ElementDefinition[] top = new ElementDefinition[] { BorderTopWidth, BorderTopStyle, BorderTopColor };
+			ElementDefinition[] right = new ElementDefinition[] { BorderRightWidth, BorderRightStyle, BorderRightColor };
+			ElementDefinition[] bottom = new ElementDefinition[] { BorderBottomWidth, BorderBottomStyle, BorderBottomColor };
+			ElementDefinition[] left = new ElementDefinition[] { BorderLeftWidth, BorderLeftStyle, BorderLeftColor };
 			if (Border.Equals(shorthand))
 			{
 				return new ElementDefinition[][] { top, right, bottom, left };

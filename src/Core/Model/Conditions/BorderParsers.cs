@@ -238,31 +238,31 @@ namespace Core.Model.Conditions {
 			// is also stored under the shorthand key.
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[0] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n260C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n260D, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n260E, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n260F, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.MarginTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.MarginBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.MarginLeft, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.MarginRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				// Zero values or more than four are handed to the generic parser. After an earlier
@@ -318,31 +318,31 @@ namespace Core.Model.Conditions {
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[0] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n2616, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2617, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2618, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n2619, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingTop, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingBottom, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingLeft, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.PaddingRight, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
@@ -417,31 +417,31 @@ namespace Core.Model.Conditions {
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[0] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n2594, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n2595, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n2596, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n2597, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopWidth, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomWidth, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftWidth, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightWidth, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
@@ -514,31 +514,31 @@ namespace Core.Model.Conditions {
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[0] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n259A, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n259B, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n259C, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n259D, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopColor, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomColor, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftColor, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightColor, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
@@ -598,31 +598,31 @@ namespace Core.Model.Conditions {
 
 			switch (values.Count) {
 				case 1:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[0] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 2:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 3:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[1] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				case 4:
-					target.Attributes.Add(MessageIds.n259F, values[0] as CssValue);
-					target.Attributes.Add(MessageIds.n25A0, values[2] as CssValue);
-					target.Attributes.Add(MessageIds.n25A1, values[3] as CssValue);
-					target.Attributes.Add(MessageIds.n25A2, values[1] as CssValue);
+					target.Attributes.Add(MessageIds.BorderTopStyle, values[0] as CssValue);
+					target.Attributes.Add(MessageIds.BorderBottomStyle, values[2] as CssValue);
+					target.Attributes.Add(MessageIds.BorderLeftStyle, values[3] as CssValue);
+					target.Attributes.Add(MessageIds.BorderRightStyle, values[1] as CssValue);
 					target.Attributes.Add(token.CurrentName, new LiteralValue(value));
 					break;
 				default:
