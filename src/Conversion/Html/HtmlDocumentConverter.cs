@@ -117,16 +117,14 @@ namespace Conversion.Html
                     if (contentEncoding == "gzip")
                     {
                         //слой, который распаковывает поток сообщения
-                        System.IO.Stream reader23 = new App.Compression.Modes.Streams.GZipReadStream(inputStream);
                         //читаем сообщение
-                        inputStream = reader23;
+                        inputStream = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(inputStream);
                     }
                     if (contentEncoding == "deflate")
                     {
                         //слой, который распаковывает поток сообщения
-                        System.IO.Stream reader23 = new App.Compression.Modes.Streams.DeflateReadStream(inputStream);
                         //читаем сообщение
-                        inputStream = reader23;
+                        inputStream = new ICSharpCode.SharpZipLib.Zip.Compression.Streams.InflaterInputStream(inputStream);
                     }
                 }
 

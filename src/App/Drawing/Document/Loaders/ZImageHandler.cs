@@ -22,7 +22,7 @@ namespace App.Drawing.Document.Loaders
 		/// The whole image is inflated into memory and rewound so the preview reads from its start.
 		/// </summary>
 		private System.IO.Stream Decompress(System.IO.Stream input) {
-			System.IO.Stream tmp = new App.Compression.Modes.GZip.GZipReadStream(input);
+			System.IO.Stream tmp = new ICSharpCode.SharpZipLib.GZip.GZipInputStream(input);
 			System.IO.Stream tmp_s = new System.IO.MemoryStream();
 			int l = 2048;
 			byte[] buf = new byte[2048];
