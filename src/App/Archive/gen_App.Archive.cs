@@ -1,7 +1,5 @@
 using System;
-// The zip entry and test status are those of SharpZipLib
-using ZipEntry = ICSharpCode.SharpZipLib.Zip.ZipEntry;
-using CheckStatus = ICSharpCode.SharpZipLib.Zip.TestStatus;
+using ICSharpCode.SharpZipLib.Zip;
 
 namespace App.Archive
 {
@@ -103,7 +101,7 @@ namespace App.Archive
     /// <summary>
     /// The status and message are passed in each call.
     /// </summary>
-    internal delegate void CheckResultHandler(CheckStatus status, string message);
+    internal delegate void CheckResultHandler(TestStatus status, string message);
 
     internal enum EntryKind
     {
