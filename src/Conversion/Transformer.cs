@@ -26,8 +26,7 @@ namespace Conversion
         }
         private static Conversion.Transformer Create(App.Core.XmlSource source, OutputMethod method)
         {
-            Conversion.Transformer transformer = new Conversion.Transformer(source, method);
-            return transformer;
+            return new Conversion.Transformer(source, method);
         }
 
         public static Conversion.Transformer Create(string path)

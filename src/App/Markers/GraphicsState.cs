@@ -31,8 +31,7 @@ namespace App.Markers
 		public static GraphicsState Create() 
 		{
 			PdfDictionary retExt = PdfFactory.CreateDictionary();
-			GraphicsState extGS = Resources.Get(retExt, typeof(GraphicsState)) as GraphicsState;
-			return extGS;
+			return Resources.Get(retExt, typeof(GraphicsState)) as GraphicsState;
 		}
 
 		#region Factory

@@ -30,8 +30,7 @@ namespace App.Markers
 				PdfDictionary p1 = (Dictionary["Popup"] as PdfDictionary);
 				if (p1 == null) return null;
 
-				PopupAnnotation p2 = App.Markers.Resources.Get(p1, typeof(PopupAnnotation)) as PopupAnnotation;
-				return p2;
+				return App.Markers.Resources.Get(p1, typeof(PopupAnnotation)) as PopupAnnotation;
 			}
 			set
 			{

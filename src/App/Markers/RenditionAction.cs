@@ -87,8 +87,7 @@ namespace App.Markers
 				PdfDictionary p1 = (Dictionary["R"] as PdfDictionary);
 				if (p1 == null) return null;
 
-				MediaResource p2 = App.Markers.Resources.Get(p1, typeof(MediaResource)) as MediaResource;
-				return p2;
+				return App.Markers.Resources.Get(p1, typeof(MediaResource)) as MediaResource;
 			}
 			set
 			{
@@ -108,8 +107,7 @@ namespace App.Markers
 				PdfDictionary p1 = (Dictionary["AN"] as PdfDictionary);
 				if (p1 == null) return null;
 
-				ScreenAnnotation p2 = App.Markers.Resources.Get(p1, typeof(ScreenAnnotation)) as ScreenAnnotation;
-				return p2;
+				return App.Markers.Resources.Get(p1, typeof(ScreenAnnotation)) as ScreenAnnotation;
 			}
 			set
 			{

@@ -43,8 +43,7 @@ namespace App.Markers
 			{
 				// There is no null guard here, so a missing Trans key is passed straight to
 				// Resources.Get.
-				TransitionStyle p2 = App.Markers.Resources.Get(Dictionary["Trans"] as PdfDictionary, typeof(TransitionStyle)) as TransitionStyle;
-				return p2;
+				return App.Markers.Resources.Get(Dictionary["Trans"] as PdfDictionary, typeof(TransitionStyle)) as TransitionStyle;
 			}
 			set
 			{

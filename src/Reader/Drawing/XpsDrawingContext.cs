@@ -136,8 +136,7 @@ namespace Reader.Drawing {
             // The key is checked rather than the value, so a null load result is also stored and
             // never retried. Sources with the same text share one image.
             if (!images.ContainsKey(source.Text)) images[source.Text] = loader.LoadImage(source, model, imageSources);
-            Image image = images[source.Text] as Image;
-            return image;
+            return images[source.Text] as Image;
         }
 
         public ConfigNode Resources { get { return config; }  }

@@ -133,8 +133,7 @@ namespace App.Drawing.Rendering
         {
             try
             {
-                Image mathRenderer = new ImageRenderer(source, model, model.Resources);
-                return mathRenderer;
+                return new ImageRenderer(source, model, model.Resources);
             }
             catch
             {

@@ -20,9 +20,7 @@ namespace App.Ui.Controls
         public virtual bool IsRootLevel(GroupedTreeView tree, NodeCollection nodes)
 		{
             //Test if tree level is the 'Nodes' collection
-		    bool tf = object.ReferenceEquals(tree.Nodes, nodes);
-
-            return tf;
+		    return object.ReferenceEquals(tree.Nodes, nodes);
 		}
 
 		/// <summary>

@@ -445,8 +445,7 @@ namespace App.Drawing.Document.PostScript {
 			ShadingEntry fr = new ShadingEntry(this, options, Writer);
 			// The layer starts inside a saved graphics state, so its changes stay within that
 			// layer.
-			DrawingContext font = fr.SaveState();
-			return font;
+			return fr.SaveState();
 		}
 
 		/// <summary>

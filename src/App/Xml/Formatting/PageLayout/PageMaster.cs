@@ -32,8 +32,7 @@ namespace App.Xml.Formatting.PageLayout
 		/// </summary>
 		public virtual PageLayout2 CreateLayout(int pageNumber, FormattingContext pageSize, FoSettings settings, FoElement element)
 		{
-			PageLayout2.SimplePageLayout layout = new PageLayout2.SimplePageLayout(this, settings, pageSize, ownerSequence.Validation);
-			return layout;
+			return new PageLayout2.SimplePageLayout(this, settings, pageSize, ownerSequence.Validation);
 		}
 
 		public static IElementParser Factory
