@@ -238,12 +238,12 @@ namespace Core.Model.Status
 			{
 				if (((PresetShape)node).Stroked)
 				{
-					// The 2/3 ids pair with the "true"/"false" text; keep them matched with
+					// The TrueId/FalseId ids pair with the "true"/"false" text; keep them matched with
 					// ParseFilledFlag.
-					node.Attributes.Add(token.CurrentName, new KeywordValue(2, "true"));
+					node.Attributes.Add(token.CurrentName, new KeywordValue(BooleanLookup.TrueId, "true"));
 					return;
 				}
-				node.Attributes.Add(token.CurrentName, new KeywordValue(3, "false"));
+				node.Attributes.Add(token.CurrentName, new KeywordValue(BooleanLookup.FalseId, "false"));
 				return;
 			}
 			AttributeParser.ReportInvalidValue(token, context, node);
@@ -256,10 +256,10 @@ namespace Core.Model.Status
 			{
 				if (((PresetShape)node).Filled)
 				{
-					node.Attributes.Add(token.CurrentName, new KeywordValue(2, "true"));
+					node.Attributes.Add(token.CurrentName, new KeywordValue(BooleanLookup.TrueId, "true"));
 					return;
 				}
-				node.Attributes.Add(token.CurrentName, new KeywordValue(3, "false"));
+				node.Attributes.Add(token.CurrentName, new KeywordValue(BooleanLookup.FalseId, "false"));
 				return;
 			}
 			AttributeParser.ReportInvalidValue(token, context, node);
