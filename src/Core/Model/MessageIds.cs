@@ -134,13 +134,13 @@ namespace Core.Model
 
 			InitialValues[Color] = new ColorValue(System.Drawing.Color.Black);
 			InitialValues[FontSize] = new ExpressionEvaluator(12, LengthUnit.Point);
-			InitialValues[FontStyle] = new KeywordValue(7, "normal");
-			InitialValues[FontWeight] = new KeywordValue(7, "normal");
-			InitialValues[FontVariant] = new KeywordValue(7, "normal");
+			InitialValues[FontStyle] = new KeywordValue(Conditions.CssFontParser.Style.Normal, "normal");
+			InitialValues[FontWeight] = new KeywordValue(Conditions.CssFontParser.FontWeight.Normal, "normal");
+			InitialValues[FontVariant] = new KeywordValue(Conditions.CssFontParser.FontVariant.Normal, "normal");
 			InitialValues[BackgroundColor] = new ColorValue(System.Drawing.Color.Transparent);
 			ExpressionEvaluator zero = new ExpressionEvaluator(0, LengthUnit.Point);
-			KeywordValue none = new KeywordValue(7, "none");
-			KeywordValue medium = new KeywordValue(4, "medium");
+			KeywordValue none = new KeywordValue(Conditions.BorderParser.Style.None, "none");
+			KeywordValue medium = new KeywordValue(Conditions.BorderParser.Width.Medium, "medium");
 			foreach (ElementDefinition key in new ElementDefinition[] { MarginTop, MarginRight, MarginBottom, MarginLeft, PaddingTop, PaddingRight, PaddingBottom, PaddingLeft })
 			{
 				InitialValues[key] = zero;
