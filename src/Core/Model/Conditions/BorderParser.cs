@@ -17,7 +17,7 @@ namespace Core.Model.Conditions
 
 			internal static System.Collections.Hashtable keywords;
 
-			public static KeywordValue Default = new KeywordValue(4, "medium");
+			public static KeywordValue Default = new KeywordValue(Medium, "medium");
 		}
 
 		public class Color
@@ -53,7 +53,7 @@ namespace Core.Model.Conditions
 
 			internal static System.Collections.Hashtable keywords;
 
-			public static KeywordValue Default = new KeywordValue(7, "none");
+			public static KeywordValue Default = new KeywordValue(None, "none");
 		}
 
 		public class BorderCollapse
@@ -64,7 +64,7 @@ namespace Core.Model.Conditions
 
 			internal static System.Collections.Hashtable keywords;
 
-			public static KeywordValue Default = new KeywordValue(18, "separate");
+			public static KeywordValue Default = new KeywordValue(Separate, "separate");
 		}
 
 		static BorderParser()
