@@ -139,8 +139,8 @@ namespace Core.Model
 			InitialValues[FontVariant] = new KeywordValue(Conditions.CssFontParser.FontVariant.Normal, "normal");
 			InitialValues[BackgroundColor] = new ColorValue(System.Drawing.Color.Transparent);
 			ExpressionEvaluator zero = new ExpressionEvaluator(0, LengthUnit.Point);
-			KeywordValue none = new KeywordValue(Conditions.BorderParser.Style.None, "none");
-			KeywordValue medium = new KeywordValue(Conditions.BorderParser.Width.Medium, "medium");
+			KeywordValue none = Conditions.BorderParser.Style.Default;
+			KeywordValue medium = Conditions.BorderParser.Width.Default;
 			foreach (ElementDefinition key in new ElementDefinition[] { MarginTop, MarginRight, MarginBottom, MarginLeft, PaddingTop, PaddingRight, PaddingBottom, PaddingLeft })
 			{
 				InitialValues[key] = zero;
