@@ -105,7 +105,7 @@ namespace App.Drawing.Document.PostScript
 				{
 					name = entry.Value as string;
 					ShadingEntry shading =
-						(ShadingEntry)this[DocumentObject.ResolveKey(this[(PageOptions)entry.Key], options)];
+						(ShadingEntry)this[DocumentObject.ResolveKey(pattern[(PageOptions)entry.Key], options)];
 					shading.Begin();
 					shading.SaveState();
 					shading.DrawResource(name);

@@ -465,7 +465,7 @@ namespace App.Drawing.Document.PostScript {
 					string dt = de.Value as string;
 					// Each index entry is a form, drawn into the layer its key resolves to under the
 					// current options.
-					ShadingEntry paintTextFont = (ShadingEntry) this[DocumentObject.ResolveKey(this[(PageOptions) de.Key], options)];
+					ShadingEntry paintTextFont = (ShadingEntry) this[DocumentObject.ResolveKey(ico[(PageOptions) de.Key], options)];
 					paintTextFont.Begin();
 					// Each raw fragment sits inside its own save/restore so it cannot change later
 					// drawing.
