@@ -65,6 +65,8 @@ namespace App.Tests
 			Assert.Contains("50 700 200 100 re", text);
 			Assert.Matches("2 \\[ Fit +\\] \"target\"", Run("pdfinfo", "-dests " + path));
 			Assert.Contains("/Contents <feff004e006f007400650020002800310029>", text);
+			QuadPoints2 quad = new QuadPoints2(PdfConvert.ToArray(new int[] {10, 20, 110, 20, 10, 5, 110, 5}));
+			Assert.Equal(110, HighlightAnnotation.Create(new BoundingBox(10, 5, 110, 20), quad).Points.X2);
 		}
 
 		[Theory]

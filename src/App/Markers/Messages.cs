@@ -253,8 +253,8 @@ namespace App.Markers
 			get
 			{
 				// Nothing is cached, so each read fetches a new wrapper from the current
-				// QuadPoints entry, and an entry that is not a dictionary gives null.
-				PdfDictionary entry = this.Dictionary["QuadPoints"] as PdfDictionary;
+				// QuadPoints entry, and an entry that is not an array gives null.
+				PdfArray entry = this.Dictionary["QuadPoints"] as PdfArray;
 				if (entry == null)
 				{
 					return null;
