@@ -190,8 +190,12 @@ namespace App.Tests
 		public void BrokenPathAndUnknownElementWarnAndTheRestIsDrawn()
 		{
 			Recorder recorder = new Recorder();
-			string pdf = Convert("<svg xmlns='http://www.w3.org/2000/svg' width='400' height='300'><path d='M 10 10 L 100 10 L x 50' stroke='black'/>"
-				+ "<blink/><rect x='200' y='100' width='100' height='100' fill='blue'/></svg>", recorder);
+			// Two patterns that link to each other end the search for their attributes
+			System.Threading.Tasks.Task<string> run = System.Threading.Tasks.Task.Run(() => Convert("<svg xmlns='http://www.w3.org/2000/svg' xmlns:xlink='http://www.w3.org/1999/xlink' width='400' height='300'><path d='M 10 10 L 100 10 L x 50' stroke='black'/>"
+				+ "<defs><pattern id='a' xlink:href='#b'/><pattern id='b' xlink:href='#a' width='10' height='10'/></defs><rect width='50' height='50' fill='url(#a)'/>"
+				+ "<blink/><rect x='200' y='100' width='100' height='100' fill='blue'/></svg>", recorder));
+			Assert.True(run.Wait(60000));
+			string pdf = run.Result;
 			Assert.Equal(2, recorder.Warnings.Count);
 			PdfOutputTests.Run("pdftoppm", "-png -r 72 -singlefile " + pdf + " " + pdf);
 			using (Bitmap page = new Bitmap(pdf + ".png"))

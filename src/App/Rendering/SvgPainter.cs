@@ -197,10 +197,12 @@ namespace App.Rendering
 					specified.Add("cont");
 
 				string href = pattern.Href.Link.Value.Replace("#", "");
-				// Follows href links until one is empty or cannot be found among root.Definitions.
-				// A cycle of patterns that refer to each other would never end this loop.
-				while (href != null && href.Length != 0)
+				// Follows href links until one is empty, cannot be found among root.Definitions or
+				// was followed already, so patterns that refer to each other end the loop.
+				ArrayList followed = new ArrayList();
+				while (href != null && href.Length != 0 && !followed.Contains(href))
 				{
+					followed.Add(href);
 					SvgPatternElement basePattern = null;
 
 					foreach(SvgNode definition in root.Definitions)
