@@ -51,6 +51,10 @@ namespace App.Tests
 				Assert.True(log.Visible);
 				Assert.True(form.logItem.Checked);
 				Assert.Equal(DockingMode.DockBottom, log.ParentWindow.DockingModeProperty);
+
+				// A second main window's toolbar sits in a strip of its own
+				using (MainForm other = new MainForm())
+					Assert.Same(other, other.toolbar.Parent.Parent);
 			} finally {
 				form.Dispose();
 			}

@@ -494,13 +494,14 @@ namespace App.Ui.Controls
 		}
 
 		/// <summary>
-		/// Creates each strip once. Existing controls docked to that edge are taken out and added
-		/// back in reverse after the strip, so the docking order keeps them where they were and the
-		/// strip docks at the outside edge.
+		/// Creates each strip once for a container; a strip that another container holds, or that
+		/// was disposed with its form, is made anew. Existing controls docked to that edge are taken
+		/// out and added back in reverse after the strip, so the docking order keeps them where they
+		/// were and the strip docks at the outside edge.
 		/// </summary>
 		public static void EnsurePanels(ContainerControl container)
 		{
-			if(topPanel == null)
+			if(topPanel == null || topPanel.Parent != container)
 			{
 				ArrayList topControls = new ArrayList();
 
@@ -527,7 +528,7 @@ namespace App.Ui.Controls
 					container.Controls.Add(control);
 				}
 			}
-			if(bottomPanel == null)
+			if(bottomPanel == null || bottomPanel.Parent != container)
 			{
 				ArrayList bottomControls = new ArrayList();
 
