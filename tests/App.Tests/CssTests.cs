@@ -83,7 +83,7 @@ namespace App.Tests
 		[Fact]
 		public void SyntaxErrorWarnsAndTheRestOfTheSheetApplies()
 		{
-			string html = "<style>h1 { color: red; font-size 20pt; border: 1px solid nocolor; margin-top: 5pt }"
+			string html = "<style>h1 { color: red; font-size 20pt; border: 1px solid nocolor; margin: bar; padding: 3pt foo; margin-top: 5pt }"
 				+ " h1..x { color: blue } h1 > { color: blue }"
 				+ " h1 { padding-left: 4pt }</style><h1>Title</h1>";
 			Recorder recorder = new Recorder();
@@ -93,10 +93,12 @@ namespace App.Tests
 			Assert.Equal(Color.Red.ToArgb(), title.GetColor(MessageIds.Color).ToArgb());
 			Assert.Equal(5, title.GetLength(MessageIds.MarginTop, LengthUnit.Point), 6);
 			Assert.Equal(4, title.GetLength(MessageIds.PaddingLeft, LengthUnit.Point), 6);
+			Assert.Equal(0, title.GetLength(MessageIds.PaddingTop, LengthUnit.Point), 6);
 			Assert.Equal(12, title.GetLength(MessageIds.FontSize, LengthUnit.Point), 6);
 			Assert.Equal("none", title.GetValue(MessageIds.BorderTopStyle).ToString());
-			// The declaration without a colon, the bad border colour and the two bad selectors.
-			Assert.Equal(4, recorder.Warnings.Count);
+			// The declaration without a colon, the bad border colour, margin and padding, and the
+			// two bad selectors.
+			Assert.Equal(6, recorder.Warnings.Count);
 		}
 
 		[Fact]

@@ -56,8 +56,7 @@ namespace Core.Model.Conditions
 			int count = 0;
 			while (value.SkipWhiteSpace(ref pos))
 			{
-				// A fifth value, or one that won't parse, is reported and stops the loop;
-				// TryAddFourSides is still called with what was gathered.
+				// A fifth value, or one that won't parse, is reported, and no side is set.
 				if (count < 4)
 				{
 					CssValue item;
@@ -68,7 +67,7 @@ namespace Core.Model.Conditions
 					}
 				}
 				AttributeParser.ReportInvalidValue(token, reporter, target);
-				break;
+				return;
 			}
 			// TryAddFourSides spreads count values onto top, right, bottom and left; an empty
 			// value leaves count at 0.

@@ -145,8 +145,7 @@ namespace Core.Model.Conditions
 
 		/// <summary>
 		/// Takes one to four widths for the four sides. A fifth value, or a value that cannot be
-		/// read, is reported as invalid, yet the values read so far are still handed to
-		/// TryAddFourSides.
+		/// read, is reported as invalid, and no side is set.
 		/// </summary>
 		private static void ParseWidths(XmlTokenReader token, AttributeParser parser, StyleTarget target)
 		{
@@ -171,7 +170,7 @@ namespace Core.Model.Conditions
 					}
 				}
 				AttributeParser.ReportInvalidValue(token, parser, target);
-				break;
+				return;
 			}
 			// If the side values are accepted, the raw text is also stored under the shorthand's
 			// own name.
@@ -234,7 +233,7 @@ namespace Core.Model.Conditions
 					}
 				}
 				AttributeParser.ReportInvalidValue(token, parser, target);
-				break;
+				return;
 			}
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.BorderTopColor, MessageIds.BorderRightColor, MessageIds.BorderBottomColor, MessageIds.BorderLeftColor))
 			{
@@ -295,7 +294,7 @@ namespace Core.Model.Conditions
 					}
 				}
 				AttributeParser.ReportInvalidValue(token, parser, target);
-				break;
+				return;
 			}
 			if (CssValueHelpers.TryAddFourSides(target, values, count, MessageIds.BorderTopStyle, MessageIds.BorderRightStyle, MessageIds.BorderBottomStyle, MessageIds.BorderLeftStyle))
 			{

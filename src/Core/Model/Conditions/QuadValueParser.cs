@@ -54,7 +54,7 @@ namespace Core.Model.Conditions
 				if(count < 4)
 				{
 					ParsedValue item;
-					// An item that isn't optional stops the loop, and the whole value is reported.
+					// An item that isn't optional is reported, and no side is set.
 					if((item = CssParser.ParseOptionalExpression(value, ref pos)) != null)
 					{
 						values[count++] = item;
@@ -62,7 +62,7 @@ namespace Core.Model.Conditions
 					}
 				}
 				AttributeParser.ReportInvalidValue(token, reporter, target);
-				break;
+				return;
 			}
 			if(CssValueHelpers.TryAddFourSides(target,  values, count, MessageIds.PaddingTop, MessageIds.PaddingRight, MessageIds.PaddingBottom, MessageIds.PaddingLeft))
 			{
