@@ -142,6 +142,9 @@ namespace App.Tests
     <v:formulas><v:f eqn=""val #0""/></v:formulas>
   </v:shapetype>
   <v:shape type=""#tri"" adj=""21600"" style=""position:absolute;left:2900;top:1100;width:1000;height:800"" fillcolor=""yellow""/>
+  <v:shape type=""#tri"" style=""position:absolute;left:3100;top:2000;width:800;height:800"" fillcolor=""black"" stroked=""f"">
+    <v:formulas><v:f eqn=""val 0""/></v:formulas>
+  </v:shape>
   <v:shape path=""m0,0l1000,500,0,1000xe"" style=""position:absolute;left:1100;top:2000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt""/>
   <v:group style=""position:absolute;left:2000;top:2000;width:1000;height:900"" coordorigin=""100,100"" coordsize=""100,100"">
     <v:rect style=""position:absolute;left:100;top:100;width:50;height:50"" fillcolor=""aqua"" stroked=""f""/>
@@ -171,6 +174,8 @@ namespace App.Tests
 				// The adjust value puts the triangle's tip over its right corner.
 				Assert.Equal(Color.FromArgb(255, 255, 0), page.GetPixel(330, 122));
 				Assert.Equal(Color.FromArgb(255, 255, 255), page.GetPixel(250, 62));
+				// A shape's own formula puts the tip of its type's triangle at the left.
+				Assert.Equal(Color.FromArgb(0, 0, 0), page.GetPixel(268, 166));
 				Assert.Equal(Color.FromArgb(255, 0, 255), page.GetPixel(80, 182));
 				Assert.Equal(Color.FromArgb(0, 255, 255), page.GetPixel(175, 164));
 				Assert.Equal(Color.FromArgb(0, 0, 0), page.GetPixel(225, 209));

@@ -352,9 +352,9 @@ namespace Core.Model.Status
 				case Abs:
 				case Sqrt:
 					first = ArgumentReader.ReadArgument(formula, ref pos);
-					// Adds through FormulaList, which returns the template's list while this
-					// shape's own list is empty, so the first formula can land in the template.
-					FormulaList.Add(new FormulaEntry(first, null, null, function));
+					// Added to this shape's own list, never to the template's list that FormulaList
+					// returns while the own list is empty.
+					formulas.Add(new FormulaEntry(first, null, null, function));
 					return;
 				case Mid:
 				case Min:
@@ -365,7 +365,7 @@ namespace Core.Model.Status
 				case Tan:
 					first = ArgumentReader.ReadArgument(formula, ref pos);
 					second = ArgumentReader.ReadArgument(formula, ref pos);
-					FormulaList.Add(new FormulaEntry(first, second, null, function));
+					formulas.Add(new FormulaEntry(first, second, null, function));
 					return;
 				case Sum:
 				case Product:
@@ -378,7 +378,7 @@ namespace Core.Model.Status
 					first = ArgumentReader.ReadArgument(formula, ref pos);
 					second = ArgumentReader.ReadArgument(formula, ref pos);
 					third = ArgumentReader.ReadArgument(formula, ref pos);
-					FormulaList.Add(new FormulaEntry(first, second, third, function));
+					formulas.Add(new FormulaEntry(first, second, third, function));
 					return;
 				default:
 					return;
