@@ -271,6 +271,17 @@ namespace App.Tests
 				Control shown = (Control)views[0];
 				Assert.Equal(new Size(297, 421), shown.Size);
 				Assert.Equal((viewer.Width - shown.Width) / 2, shown.Left);
+
+				// A drag ends when the button is released outside the pane
+				viewer.Selection = App.Drawing.Document.Pages.Preview.SelectionMode.Dragging;
+				Cursor.Position = viewer.PointToScreen(new Point(20, 20));
+				Message down = Message.Create(viewer.Handle, 0x0201, IntPtr.Zero, (IntPtr)((20 << 16) | 20));
+				viewer.PreFilterMessage(ref down);
+				Assert.Same(PageViewer.ViewerCursors.GrabCursor, viewer.Cursor);
+				Cursor.Position = viewer.PointToScreen(new Point(-20, -20));
+				Message up = Message.Create(viewer.Handle, 0x0202, IntPtr.Zero, IntPtr.Zero);
+				viewer.PreFilterMessage(ref up);
+				Assert.Same(PageViewer.ViewerCursors.Hand, viewer.Cursor);
 			}
 			finally
 			{

@@ -983,7 +983,8 @@ namespace App.Drawing.Document.Pages.Preview
 			{
 				Rectangle rec = 
 					new Rectangle(this.PointToScreen(new Point(0 , 0)) , this.Size);
-				if(rec.Contains(Cursor.Position))
+				// A drag or selection ends wherever the button is released.
+				if(rec.Contains(Cursor.Position) || isDragging || isSelecting)
 				{
 					IntPtr lp = m.LParam;
 					Point loc = new Point(lp.ToInt32());
