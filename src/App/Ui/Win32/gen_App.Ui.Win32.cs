@@ -46,9 +46,9 @@ namespace App.Ui.Win32
         public int Message;
         public System.IntPtr WParam;
         public System.IntPtr LParam;
+        public int Time;
         public int X;
         public int Y;
-        public int Time;
     }
 
     internal struct NativePoint
