@@ -22,6 +22,7 @@ namespace App.Tests
     <radialGradient id='rad'><stop offset='0' stop-color='white'/><stop offset='1' stop-color='#008000'/></radialGradient>
     <symbol id='star' viewBox='0 0 10 10'><rect width='10' height='10' fill='#800080'/></symbol>
     <clipPath id='half'><rect x='300' y='10' width='40' height='80'/></clipPath>
+    <clipPath id='box' clipPathUnits='objectBoundingBox'><rect width='0.5' height='1'/></clipPath>
   </defs>
   <rect x='10' y='10' width='80' height='60' fill='red' stroke='black' stroke-width='4'/>
   <circle cx='150' cy='40' r='30' fill='rgb(0,0,255)' stroke='#00ff00' stroke-width='3'/>
@@ -36,6 +37,8 @@ namespace App.Tests
   <a xlink:href='http://example.com/'><rect x='210' y='170' width='50' height='20' fill='#808000'/></a>
   <image x='280' y='170' width='40' height='40' xlink:href='dot.png'/>
   <text x='10' y='250' font-size='20' fill='black'>Hello <tspan fill='red' font-size='30'>SVG</tspan></text>
+  <g clip-path='url(#box)'><text x='210' y='290' font-size='8'>a <a xlink:href='#x'>b</a><tspan>c <a xlink:href='#y'>d</a></tspan></text></g>
+  <g clip-path='url(#box)'><rect width='40' height='20' transform='translate(340,270)' fill='#00ff00'/></g>
 </svg>";
 
 		/// <summary>
@@ -102,6 +105,9 @@ namespace App.Tests
 				Near(255, 0, 255, PixelAt(page, 160, 165));
 				Near(128, 128, 0, PixelAt(page, 235, 180));
 				Near(255, 128, 0, PixelAt(page, 300, 190));
+				// A clip in the units of its group's box takes the box of the shape as moved
+				Near(0, 255, 0, PixelAt(page, 350, 280));
+				Near(255, 255, 255, PixelAt(page, 370, 280));
 				Assert.Contains("Hello SVG", PdfOutputTests.Run("pdftotext", pdf + " -"));
 				Color left = PixelAt(page, 202, 110), right = PixelAt(page, 278, 110);
 				Assert.True(left.B > 200 && left.R < 60, left.ToString());
@@ -193,7 +199,7 @@ namespace App.Tests
 			// Two patterns that link to each other end the search for their attributes
 			System.Threading.Tasks.Task<string> run = System.Threading.Tasks.Task.Run(() => Convert("<svg xmlns='http://www.w3.org/2000/svg' xmlns:xlink='http://www.w3.org/1999/xlink' width='400' height='300'><path d='M 10 10 L 100 10 L x 50' stroke='black'/>"
 				+ "<defs><pattern id='a' xlink:href='#b'/><pattern id='b' xlink:href='#a' width='10' height='10'/></defs><rect width='50' height='50' fill='url(#a)'/>"
-				+ "<blink/><rect x='200' y='100' width='100' height='100' fill='blue'/></svg>", recorder));
+				+ "<blink/><image width='10' height='10' xlink:href='' transform='translate(100,0)'/><rect x='200' y='100' width='100' height='100' fill='blue'/></svg>", recorder));
 			Assert.True(run.Wait(60000));
 			string pdf = run.Result;
 			Assert.Equal(2, recorder.Warnings.Count);

@@ -749,7 +749,13 @@ namespace App.Rendering
 				if ( localBounds )
 					return DrawShapeGeometry(shape);
 				else
-					return TransformBounds(DrawShapeGeometry(shape));
+				{
+					// The shape's own transform counts, as it does when the shape is painted.
+					PushTransform(shape.Transform.Matrix);
+					BoundingBox measured = TransformBounds(DrawShapeGeometry(shape));
+					transformStack.RemoveAt(transformStack.Count - 1);
+					return measured;
+				}
 			}
 
 			// Inside a clip path the graphics state must not be saved, because the clip set by
@@ -1267,7 +1273,7 @@ namespace App.Rendering
 				}
 				else if ( child is SvgAnchorElement )
 				{
-					boundsList.Add(PaintAnchor(child as SvgAnchorElement));
+					boundsList.AddRange(PaintAnchor(child as SvgAnchorElement));
 				}
 				else
 				{
@@ -1770,7 +1776,7 @@ namespace App.Rendering
 				}
 				else if ( child is SvgAnchorElement )
 				{
-					boundsList.Add(PaintAnchor(child as SvgAnchorElement));
+					boundsList.AddRange(PaintAnchor(child as SvgAnchorElement));
 				}
 				else if ( child is SvgTextPathElement )
 				{
@@ -2199,12 +2205,14 @@ namespace App.Rendering
 
 
         /// <summary>
-        /// The image transform is pushed before the bounds are computed. Every exit path while
-        /// measuring or painting must remove it again.
+        /// The image transform is pushed before the bounds are computed, inside the saved state
+        /// while painting. Every exit path while measuring or painting must remove it again.
         /// </summary>
         private 
             BoundingBox PaintImage(SvgImageElement image)
 		{
+			if ( !measuring )
+				page.ContentElement.Save();
 			if ( image.Transform != null )
 			{
 				PushTransform(image.Transform.Matrix);
@@ -2230,8 +2238,6 @@ namespace App.Rendering
 				return bounds;
 			}
 
-			page.ContentElement.Save();
-            
 			ApplyClip(image.Clip, bounds);
 
 			PushOpacity(image.Opacity);
@@ -2267,16 +2273,15 @@ namespace App.Rendering
 						page.ContentElement.Parent,
 						imageBounds,
 						page.ContentElement,ResourceResolver );
-
-					PopOpacity();
-
-					if ( image.Transform != null )
-					{
-						transformStack.RemoveAt(transformStack.Count - 1);
-					}
-					page.ContentElement.Restore();
-					
 				}
+
+				PopOpacity();
+
+				if ( image.Transform != null )
+				{
+					transformStack.RemoveAt(transformStack.Count - 1);
+				}
+				page.ContentElement.Restore();
 			}
 
 			return bounds;
