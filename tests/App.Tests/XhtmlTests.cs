@@ -92,6 +92,12 @@ namespace App.Tests
 			Assert.NotNull(new Reader.Xml.Parsing.FoParser(XmlSource.Create(output).CreateReader(parsed), null).Parse(parsed));
 			Assert.Empty(parsed.Entries);
 			Directory.Delete(folder, true);
+
+			// A body of text alone keeps its text.
+			folder = Folder("<html><body>Plain &amp; simple</body></html>");
+			new HtmlDocumentConverter().Convert(Path.Combine(folder, "doc.xhtml"), output = Path.Combine(folder, "doc.fo"), new XhtmlOptions(new PageSettings()), recorder);
+			fo.Load(output);
+			Assert.Equal("Plain & simple", Find(fo, "//fo:flow").InnerText);
 		}
 
 		[Fact]

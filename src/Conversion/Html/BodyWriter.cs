@@ -115,8 +115,8 @@ namespace Conversion.Html
 
             bodyXmlWriter.OtherEncoding(xmlWriter);
 
-            // Decides whether the buffered content is written at all. Only element cases set it;
-            // text, entity references and a stray li leave it false, and so does an empty body.
+            // Decides whether the buffered content is written at all. Whatever is converted sets
+            // it; an empty body leaves it false.
             bool contentFlag = false;
             // Names of what was written, in document order; the line-break converter reads the
             // last entry to decide whether an extra line is needed.
@@ -151,6 +151,7 @@ namespace Conversion.Html
                         // node. That node is then handled in this same pass by the end-of-body
                         // check and the switch below.
                         bodyXmlWriter.WriteString(reader.ReadString());
+                        contentFlag = true;
                         contentStack.Add("text");
                     }
                     if (XmlNodeType.EntityReference == reader.NodeType)
@@ -161,6 +162,7 @@ namespace Conversion.Html
                         bodyXmlWriter.WriteAttributeString("linefeed-treatment", "preserve");
                         bodyXmlWriter.WriteString(EntityResolver.Replace(reader.Name));
                         bodyXmlWriter.WriteEndElement();
+                        contentFlag = true;
                         contentStack.Add("text");
                     }
 
@@ -395,6 +397,7 @@ namespace Conversion.Html
                             bodyXmlWriter.WriteStartElement("fo:list-block");
                             ListItemElement.Process(reader, bodyXmlWriter, true, 0, contentStack);
                             bodyXmlWriter.WriteEndElement();
+                            contentFlag = true;
                             contentStack.Add("li");
                             break;
                         case "script":
@@ -506,13 +509,13 @@ namespace Conversion.Html
 
             myattr = new Core.Xml.XmlValueAttribute(null, xmlWriter.area);
             xmlWriter.area = myattr.ToString();
-            xmlWriter.Area(xmlWriter.area);
             Core.Xml.XmlValueAttribute myqattr = new Core.Xml.XmlValueAttribute(null, xmlWriter.areaq);
             xmlWriter.areaq = myqattr.ToString();
 
             // Decimal commas become dots, so 12,5pt reads 12.5pt as XSL-FO expects.
             xmlWriter.area = xmlWriter.area.Replace(",", ".");
             xmlWriter.areaq = xmlWriter.areaq.Replace(",", ".");
+            xmlWriter.Area(xmlWriter.area);
             // Everything computed into area and areaq above reaches the output only through the
             // Area call. The page-width and page-height attributes always come from the page
             // settings, in points.
