@@ -179,10 +179,17 @@ namespace App.Tests
 					g.Clear(Color.Blue);
 				tile.Save(Path.Combine(folder, "tile.png"), System.Drawing.Imaging.ImageFormat.Png);
 			}
+			// A band as wide as the page and shorter than its block is repeated down the block.
+			using (Bitmap band = new Bitmap(400, 8))
+			{
+				using (Graphics g = Graphics.FromImage(band))
+					g.Clear(Color.Magenta);
+				band.Save(Path.Combine(folder, "band.png"), System.Drawing.Imaging.ImageFormat.Png);
+			}
 			string fo = Path.Combine(folder, "forms.fo");
 			File.WriteAllText(fo, "<fo:root xmlns:fo='http://www.w3.org/1999/XSL/Format'><fo:layout-master-set><fo:simple-page-master master-name='p' page-width='300pt' page-height='200pt' margin='20pt'><fo:region-body/></fo:simple-page-master></fo:layout-master-set>"
 				+ "<fo:page-sequence master-reference='p'><fo:flow flow-name='xsl-region-body'><fo:block><fo:external-graphic src=\"url('drawing.svg')\"/></fo:block>"
-				+ "<fo:block background-image=\"url('tile.png')\" padding='10pt'>Tiled</fo:block></fo:flow></fo:page-sequence></fo:root>");
+				+ "<fo:block background-image=\"url('tile.png')\" padding='10pt'>Tiled</fo:block><fo:block background-image=\"url('band.png')\" padding='8pt'/></fo:flow></fo:page-sequence></fo:root>");
 			global::Core.Events.Automation.IFormatterService service = new global::Core.Events.Automation.FormatterService();
 			foreach (Conversion.DestinationFormat destination in new Conversion.DestinationFormat[] {Conversion.DestinationFormat.Pdf2, Conversion.DestinationFormat.Html2, Conversion.DestinationFormat.Rtf, Conversion.DestinationFormat.Tiff2, Conversion.DestinationFormat.Alt})
 			{
@@ -224,6 +231,7 @@ namespace App.Tests
 					Assert.Equal(Color.FromArgb(255, 0, 0), page.GetPixel(40, 30));
 					Assert.Equal(Color.FromArgb(0, 255, 0), page.GetPixel(190, 30));
 					Assert.Equal(Color.FromArgb(0, 0, 255), page.GetPixel(270, 135));
+					Assert.Equal(Color.FromArgb(255, 0, 255), page.GetPixel(150, 161));
 				}
 			}
 		}

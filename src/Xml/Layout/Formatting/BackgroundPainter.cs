@@ -185,11 +185,12 @@ namespace Xml.Layout.Formatting {
 					}
 					break;
 				case "repeat":
-					// Column and row counts are computed before the width check, so they are set
-					// even when only one copy is drawn.
+					// Column and row counts are computed before the size check, so they are set
+					// even when only one copy is drawn. Tiling is used when the image is narrower
+					// or shorter than the box.
 					int n = (int)( bounds.Width / w ) + 1;
 					int k = (int)( bounds.Height / h ) + 1;
-					if ( w < bounds.Width) {
+					if ( w < bounds.Width || h < bounds.Height ) {
 						DocumentObject baseRV = area.Page.Document.CreatePage( image.Origin );
 						image.Paint( baseRV, baseRV.Bounds, baseRV.ActiveStyle, this.area.ContentElement.Parent.Document.Recorder );
 						double aa = 0;
