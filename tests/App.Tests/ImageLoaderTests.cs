@@ -130,7 +130,8 @@ namespace App.Tests
 		/// <summary>
 		/// A group of 300 by 200 points with a coordinate space of 3000 by 2000 from 1000,1000: a
 		/// rect, an oval, a shape of a shape type whose adjust value its path reads, a path with
-		/// fill and stroke colours, and a group with its own coordinate space.
+		/// fill and stroke colours whose formula reads an adjust value it lacks, and a group with
+		/// its own coordinate space.
 		/// </summary>
 		internal static string Vml()
 		{
@@ -145,7 +146,9 @@ namespace App.Tests
   <v:shape type=""#tri"" style=""position:absolute;left:3100;top:2000;width:800;height:800"" fillcolor=""black"" stroked=""f"">
     <v:formulas><v:f eqn=""val 0""/></v:formulas>
   </v:shape>
-  <v:shape path=""m0,0l1000,500,0,1000xe"" style=""position:absolute;left:1100;top:2000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt""/>
+  <v:shape path=""m@0,0l1000,500,0,1000xe"" style=""position:absolute;left:1100;top:2000;width:800;height:800"" fillcolor=""fuchsia"" strokecolor=""navy"" strokeweight=""3pt"">
+    <v:formulas><v:f eqn=""val #0""/></v:formulas>
+  </v:shape>
   <v:group style=""position:absolute;left:2000;top:2000;width:1000;height:900"" coordorigin=""100,100"" coordsize=""100,100"">
     <v:rect style=""position:absolute;left:100;top:100;width:50;height:50"" fillcolor=""aqua"" stroked=""f""/>
     <v:rect style=""position:absolute;left:150;top:150;width:50;height:50"" fillcolor=""black"" stroked=""f""/>

@@ -560,12 +560,12 @@ namespace Core.Model.Status
 		{
 			get
 			{
-				// Null and empty both fall back to the template, which must then exist.
+				// Null and empty both fall back to the template, when there is one.
 				if (adjustValues == null)
 				{
-					return Template.adjustValues;
+					return Template == null ? null : Template.adjustValues;
 				}
-				if (adjustValues.Count == 0)
+				if (adjustValues.Count == 0 && Template != null)
 				{
 					return Template.adjustValues;
 				}
@@ -866,7 +866,8 @@ namespace Core.Model.Status
 					case LengthUnit.Ex:
 						return ExpressionEvaluator.Multiply(LengthUnit.Pixel, to, null);
 					case LengthUnit.Point:
-						return 1d;
+						// The inverse of the point-to-unit factor below.
+						return DefaultWidth / size.X.GetLength(LengthUnit.None, this);
 				}
 			}
 			if (to == LengthUnit.None)
