@@ -76,14 +76,14 @@ namespace App.Drawing.Document.Loaders.Images
 				#region IDisposable Members
 
 				/// <summary>
-				/// Explicit implementation: calling Dispose through an Image reference runs the
-				/// base method, which disposes only the source. Only a call through IDisposable
-				/// disposes the inner document, and that path does not dispose the source.
+				/// Disposes the inner document, then the source through the base method, whether
+				/// it is called through an Image reference or through IDisposable.
 				/// </summary>
-				void IDisposable.Dispose()
+				public override void Dispose()
 				{
 					if ( innerDocument is IDisposable )
 						((IDisposable)innerDocument).Dispose();
+					base.Dispose();
 				}
 
 				#endregion
