@@ -561,11 +561,15 @@ namespace Core.Model.Status
 			get
 			{
 				// Null and empty both fall back to the template, when there is one.
+				if (Template == null)
+				{
+					return adjustValues;
+				}
 				if (adjustValues == null)
 				{
-					return Template == null ? null : Template.adjustValues;
+					return Template.adjustValues;
 				}
-				if (adjustValues.Count == 0 && Template != null)
+				if (adjustValues.Count == 0)
 				{
 					return Template.adjustValues;
 				}
@@ -867,7 +871,7 @@ namespace Core.Model.Status
 						return ExpressionEvaluator.Multiply(LengthUnit.Pixel, to, null);
 					case LengthUnit.Point:
 						// The inverse of the point-to-unit factor below.
-						return DefaultWidth / size.X.GetLength(LengthUnit.None, this);
+						return 1d / GetFactor(LengthUnit.Point, LengthUnit.None);
 				}
 			}
 			if (to == LengthUnit.None)
